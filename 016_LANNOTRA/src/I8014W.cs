@@ -1,0 +1,30 @@
+using System;
+using System.Windows.Forms;
+using Utility;
+
+namespace LANNOTRA
+{
+    /// <summary>
+    /// Plug-in entry that opens the settings dialog for the card described by io.
+    /// </summary>
+    public class I8014W : IPlugin
+    {
+        public void Execute(CIO io, bool ifOffline)
+        {
+            // Any exception from building or showing the form is reported through EventCenter
+            // instead of propagating to the host.
+            try
+            {
+                frmI8014W frmBDI = new frmI8014W(io);
+                if (frmBDI.ShowDialog() == DialogResult.OK)
+                    frmBDI.Text = io.module.ID + "====Slot[" + io.slotLocate + "]";
+                // ShowDialog does not dispose the form when it closes, so it is disposed here.
+                frmBDI.Dispose();
+            }
+            catch (Exception x)
+            {
+                EventCenter.Raise(io.module.ID + " Load Form Failed", x.Message);
+            }
+        }
+    }
+}

@@ -1,0 +1,33 @@
+using System;
+using IOModule;
+using System.Runtime.CompilerServices;
+using System.Resources;
+using System.Windows.Forms;
+
+namespace LANNOTRA
+{
+  public class I8093W : IPlugin
+  {
+    public void Execute(CIO io, bool ifOffline)
+    {
+      try
+      {
+        using (frmI8093W frmI8093W = new frmI8093W(io))
+        {
+          bool flag = frmI8093W.ShowDialog() == DialogResult.OK;
+          // The title changes only when the dialog is confirmed.
+          if (flag)
+          {
+            frmI8093W.Text = io.module.ID + "====Slot[" + io.slotLocate.ToString() + "]";
+          }
+        }
+      }
+      catch (System.Exception ex)
+      {
+        // Failures while building or showing the form are reported under the module ID, not
+        // rethrown, so the host keeps running.
+        EventCenter.Raise(io.module.ID + " Load Form Failed", ex.Message);
+      }
+    }
+  }
+}
