@@ -14,11 +14,25 @@ namespace LANNOTRA
         #region GetPortList()
         /// <summary>
         /// Returns the system COM port names. A name containing backslashes is reduced to its last
-        /// segment.
+        /// segment. Where paths use '/' (Mono on Linux), "COM" + n opens the file of that name in
+        /// the working folder, so the ports are the COMn entries there.
         /// </summary>
         public static List<string> GetPortList()
         {
             string[] ports = SerialPort.GetPortNames();
+            if (Path.DirectorySeparatorChar == '/')
+            {
+                List<string> names = new List<string>();
+                foreach (string f in Directory.GetFiles(".", "COM*"))
+                {
+                    int n;
+                    string name = Path.GetFileName(f);
+                    if (int.TryParse(name.Substring(3), out n) && name == "COM" + n.ToString())
+                        names.Add(name);
+                }
+                names.Sort(delegate (string a, string b) { return int.Parse(a.Substring(3)).CompareTo(int.Parse(b.Substring(3))); });
+                ports = names.ToArray();
+            }
             List<int> portsList = new List<int>();
             List<string> _portsList = new List<string>();
 

@@ -102,10 +102,19 @@ namespace LANNOTRA
         }
         static public string GetAppPath()
         {
-            // On Compact Framework CodeBase is a file path here, so Path.GetDirectoryName gives
-            // the program's folder without the file name.
-            string cb = Assembly.GetExecutingAssembly().GetName().CodeBase;
+            // Location is the file path of this library, which sits in the program's folder, so
+            // Path.GetDirectoryName gives that folder without the file name.
+            string cb = Assembly.GetExecutingAssembly().Location;
             return Path.GetDirectoryName(cb);
+        }
+        /// <summary>
+        /// Model name of the controller, e.g. one containing "WP9000" or "WP5231".
+        /// </summary>
+        static public string GetModelName()
+        {
+            string name = string.Empty;
+            GetMCUModelName(ref name);
+            return name;
         }
         public static int GetPlatForm()
         {

@@ -518,7 +518,7 @@ namespace DCON_Utility
 
 			// Get All serial Port
 			string portname = "COM" + LANNOTRA.Utility.sOption.portNumber.ToString();
-			foreach( string coms in SerialPort.GetPortNames() )
+			foreach( string coms in LANNOTRA.IOAPI.GetPortList() )
 			{
 				// Only the port matching this platform's backplane name gets the tag. When ff is
 				// empty, no port is tagged.
@@ -591,6 +591,8 @@ namespace DCON_Utility
 
 			// Option
 			LANNOTRA.Utility.sOption.portNumber = m;	
+
+			LANNOTRA.Utility.sOption.useTimeout = Convert.ToInt16(txtTimeout.Text);
 
 			// Option
 			LANNOTRA.Utility.sOption.baudrate.Clear();	

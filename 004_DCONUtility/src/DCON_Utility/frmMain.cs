@@ -408,7 +408,7 @@ namespace DCON_Utility
 
         /// <summary>
         /// Status and progress for each probe during a search. Slot probes use a scale of 8 and
-        /// address probes a scale of 255. The value is position + 1, so slot 3 shows 4 of 8.
+        /// address probes a scale of 256. The value is position + 1, so slot 3 shows 4 of 8.
         /// </summary>
         private void OnSearchChagneEvent(LANNOTRA.CIO io)
         {
@@ -448,7 +448,7 @@ namespace DCON_Utility
                 }
                 else
                 {
-                    pBar.Maximum = 255;
+                    pBar.Maximum = 256;
                     pBar.Value = io.netAddress + 1;
                     str += " || Address:" + io.netAddress.ToString() + String.Format("[{0:X2}h]", io.netAddress);
                 }

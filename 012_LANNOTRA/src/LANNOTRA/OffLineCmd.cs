@@ -1,0 +1,66 @@
+using System;
+using System.Collections.Generic;
+
+namespace LANNOTRA
+{
+    /// <summary>
+    /// The configuration commands of each slot of an offline 87Pn unit: module screens opened
+    /// offline edit them through GetCmd and SetCmd, and IOConfigComment lists them.
+    /// </summary>
+    public static partial class OffLineIO
+    {
+        /// <summary>
+        /// Per slot, each command as its lead character in hex followed by its data, e.g.
+        /// "25" + "NNTTCCFF" for MODULE_CONFIG; AutoConfigTitle holds the command titles in step.
+        /// </summary>
+        public static List<string>[] AutoConfigCmd = NewSlots();
+        public static List<string>[] AutoConfigTitle = NewSlots();
+
+        private static List<string>[] NewSlots()
+        {
+            List<string>[] slots = new List<string>[8];
+            for (int i = 0; i < slots.Length; i++)
+                slots[i] = new List<string>();
+            return slots;
+        }
+
+        /// <summary>
+        /// The command titled title in the slot, with index set to its position, or an empty
+        /// string and index -1.
+        /// </summary>
+        public static string GetCmd(short slot, string title, ref int index)
+        {
+            index = AutoConfigTitle[slot].IndexOf(title);
+            return index < 0 ? string.Empty : AutoConfigCmd[slot][index];
+        }
+
+        /// <summary>
+        /// Stores leadHex + data as the command titled title in the slot (replacing it, or added
+        /// when absent), sets index to its position and returns the DCON text it stands for, e.g.
+        /// "%" + address + data.
+        /// </summary>
+        public static string SetCmd(CIO io, short netAddress, short slot, ref int index, string leadHex, string title, string data)
+        {
+            string cmd = leadHex + data;
+            if (index < 0 || index >= AutoConfigTitle[slot].Count || AutoConfigTitle[slot][index] != title)
+                index = AutoConfigTitle[slot].IndexOf(title);
+            if (index < 0)
+            {
+                AutoConfigTitle[slot].Add(title);
+                AutoConfigCmd[slot].Add(cmd);
+                index = AutoConfigCmd[slot].Count - 1;
+            }
+            else
+                AutoConfigCmd[slot][index] = cmd;
+            return ((char)Convert.ToByte(leadHex, 16)).ToString() + netAddress.ToString("X2") + data;
+        }
+
+        /// <summary>
+        /// The configuration-file line of one command: title=command.
+        /// </summary>
+        public static string GetOffLineCmdComments(CIO io, string title, string cmd)
+        {
+            return title + "=" + cmd;
+        }
+    }
+}

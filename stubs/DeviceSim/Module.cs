@@ -1,0 +1,103 @@
+// Part of the device stand-in for the RS-485 I/O modules: one simulated module
+// (DCON or Modbus RTU) and its in-memory state.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+
+namespace DeviceSim
+{
+    internal enum Protocol { Dcon, Rtu }
+
+    internal class Module
+    {
+        public int Port;
+        /// <summary>Current address (decimal in the data file; DCON shows it as 2 hex digits).</summary>
+        public int Address;
+        public string Id = "";
+        public string Firmware = "";
+        /// <summary>TT: type code (input range).</summary>
+        public byte TypeCode;
+        /// <summary>CC: bits 0-5 baud code, bits 6-7 framing (0=N81, 1=N82, 2=E81, 3=O81).</summary>
+        public byte Config = 0x06;
+        /// <summary>FF: data format; bit 6 = checksum enabled.</summary>
+        public byte Format;
+        public Protocol Proto = Protocol.Dcon;
+        /// <summary>Backplane slot (port 0 only), or null.</summary>
+        public int? Slot;
+        /// <summary>Parallel-bus module code (e.g. 8041), or null. Such modules never answer on the line.</summary>
+        public int? Code;
+        /// <summary>Every key=value of the module's line, plus whatever commands store later.</summary>
+        public readonly Dictionary<string, string> State = new Dictionary<string, string>();
+        /// <summary>Line number in the data file (for messages).</summary>
+        public int Line;
+
+        public bool ChecksumEnabled { get { return (Format & 0x40) != 0; } }
+        public string AddrHex { get { return Address.ToString("X2"); } }
+
+        /// <summary>Gets a state value or the given default.</summary>
+        public string Get(string key, string def = null)
+        {
+            string v;
+            return State.TryGetValue(key, out v) ? v : def;
+        }
+
+        /// <summary>Gets an integer state value (decimal) or the given default.</summary>
+        public int GetInt(string key, int def)
+        {
+            int v;
+            return int.TryParse(Get(key), NumberStyles.Integer, CultureInfo.InvariantCulture, out v) ? v : def;
+        }
+
+        /// <summary>Builds a module from the key=value pairs of a "module" line.</summary>
+        public static Module FromPairs(Dictionary<string, string> kv, int line)
+        {
+            var m = new Module { Line = line };
+            foreach (var p in kv)
+                m.State[p.Key] = p.Value;
+
+            string v;
+            if (!kv.TryGetValue("port", out v))
+                throw new FormatException("line " + line + ": module without port=");
+            m.Port = ParseDec(v, "port", line);
+            if (kv.TryGetValue("addr", out v)) m.Address = ParseDec(v, "addr", line);
+            if (kv.TryGetValue("id", out v)) m.Id = v;
+            if (kv.TryGetValue("fw", out v)) m.Firmware = v;
+            if (kv.TryGetValue("tt", out v)) m.TypeCode = ParseHexByte(v, "tt", line);
+            if (kv.TryGetValue("cc", out v)) m.Config = ParseHexByte(v, "cc", line);
+            if (kv.TryGetValue("ff", out v)) m.Format = ParseHexByte(v, "ff", line);
+            if (kv.TryGetValue("slot", out v)) m.Slot = ParseDec(v, "slot", line);
+            if (kv.TryGetValue("code", out v)) m.Code = ParseDec(v, "code", line);
+            if (kv.TryGetValue("proto", out v))
+            {
+                switch (v.ToUpperInvariant())
+                {
+                    case "DCON": m.Proto = Protocol.Dcon; break;
+                    case "RTU": m.Proto = Protocol.Rtu; break;
+                    default: throw new FormatException("line " + line + ": unknown proto=" + v);
+                }
+            }
+            return m;
+        }
+
+        private static int ParseDec(string v, string key, int line)
+        {
+            int r;
+            if (!int.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out r))
+                throw new FormatException("line " + line + ": " + key + "=" + v + " is not a decimal number");
+            return r;
+        }
+
+        private static byte ParseHexByte(string v, string key, int line)
+        {
+            byte r;
+            if (v.Length != 2 || !byte.TryParse(v, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out r))
+                throw new FormatException("line " + line + ": " + key + "=" + v + " is not two hex digits");
+            return r;
+        }
+
+        public override string ToString()
+        {
+            return string.Format("{0} addr={1} port={2}{3}", Id, Address, Port, Slot.HasValue ? " slot=" + Slot : "");
+        }
+    }
+}

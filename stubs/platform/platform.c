@@ -1,0 +1,160 @@
+/* Stand-in for the controller platform library CE7_PlatFormBase_arm.dll: only
+ * model name, slot count, slot selection and the high-resolution counter.
+ * Built with gcc into an ELF shared object named "CE7_PlatFormBase_arm.dll",
+ * which Mono loads from the folder of the calling assembly.
+ *
+ * The simulated controller is described by the data file whose path is in the
+ * environment variable DCON_SIM_DATA (read again at each call), see
+ * stubs/devices.txt:
+ *   pac name=WP9000-CE7 slots=8
+ *   module port=0 slot=1 id=8041 code=8041
+ *
+ * Build: gcc -shared -fPIC -O2 -o CE7_PlatFormBase_arm.dll platform.c
+ */
+#define _GNU_SOURCE
+#include <stdio.h>
+#include <stdlib.h>
+#include <string.h>
+#include <time.h>
+
+/* Looks up the value of "key=" among the whitespace separated tokens of line
+ * (the first token is the item kind). Copies it into out; returns 1 if found. */
+static int get_value(const char *line, const char *key, char *out, size_t outsz)
+{
+    size_t klen = strlen(key);
+    const char *p = line;
+    while (*p) {
+        while (*p == ' ' || *p == '\t')
+            p++;
+        const char *tok = p;
+        while (*p && *p != ' ' && *p != '\t')
+            p++;
+        if ((size_t)(p - tok) > klen && strncmp(tok, key, klen) == 0 && tok[klen] == '=') {
+            size_t vlen = (size_t)(p - tok) - klen - 1;
+            if (vlen >= outsz)
+                vlen = outsz - 1;
+            memcpy(out, tok + klen + 1, vlen);
+            out[vlen] = 0;
+            return 1;
+        }
+    }
+    return 0;
+}
+
+/* Reads the next item line of the data file into buf: comments (#...) and the
+ * line end are cut off, tabs kept. Returns 0 at end of file. */
+static int next_line(FILE *f, char *buf, size_t size)
+{
+    if (!fgets(buf, (int)size, f))
+        return 0;
+    buf[strcspn(buf, "#\r\n")] = 0;
+    return 1;
+}
+
+/* Returns 1 when the line's first token equals kind. */
+static int is_kind(const char *line, const char *kind)
+{
+    while (*line == ' ' || *line == '\t')
+        line++;
+    size_t n = strlen(kind);
+    return strncmp(line, kind, n) == 0 && (line[n] == ' ' || line[n] == '\t' || line[n] == 0);
+}
+
+static FILE *open_data(void)
+{
+    const char *path = getenv("DCON_SIM_DATA");
+    if (!path || !*path)
+        return NULL;
+    return fopen(path, "r");
+}
+
+/* Reads the "pac" line: model name and slot count (defaults "" and 0). */
+static void read_pac(char *name, size_t namesz, int *slots)
+{
+    char line[1024], val[256];
+    name[0] = 0;
+    *slots = 0;
+    FILE *f = open_data();
+    if (!f)
+        return;
+    while (next_line(f, line, sizeof line)) {
+        if (!is_kind(line, "pac"))
+            continue;
+        get_value(line, "name", name, namesz);
+        if (get_value(line, "slots", val, sizeof val))
+            *slots = atoi(val);
+        break;
+    }
+    fclose(f);
+}
+
+/* C# side: static extern bool GetMCUModelName(ref string name). Mono frees the
+ * returned string with free(). */
+int GetMCUModelName(char **name)
+{
+    char model[256];
+    int slots;
+    if (!name)
+        return 0;
+    read_pac(model, sizeof model, &slots);
+    *name = strdup(model);
+    return 1;
+}
+
+int GetMCUSlotCount(void)
+{
+    char model[256];
+    int slots;
+    read_pac(model, sizeof model, &slots);
+    return slots;
+}
+
+/* Selects a backplane slot: writes its number to ./COM0.slot (read by the
+ * device stand-in) and returns the module code of that slot: code=NNNN for a
+ * parallel-bus module, 0 for a module without code (serial module answering on
+ * COM0), -1 for an empty slot. */
+short ChangeSlot(unsigned char slot)
+{
+    FILE *out = fopen("COM0.slot", "w");
+    if (out) {
+        fprintf(out, "%u\n", (unsigned)slot);
+        fclose(out);
+    }
+
+    short result = -1;
+    char line[1024], val[64];
+    FILE *f = open_data();
+    if (!f)
+        return -1;
+    while (next_line(f, line, sizeof line)) {
+        if (!is_kind(line, "module"))
+            continue;
+        if (!get_value(line, "port", val, sizeof val) || atoi(val) != 0)
+            continue;
+        if (!get_value(line, "slot", val, sizeof val) || atoi(val) != slot)
+            continue;
+        result = get_value(line, "code", val, sizeof val) ? (short)strtol(val, NULL, 10) : 0;
+        break;
+    }
+    fclose(f);
+    return result;
+}
+
+/* High-resolution counter: nanoseconds of a monotonic clock. */
+int QueryCounter(long long *count)
+{
+    struct timespec ts;
+    if (!count)
+        return 0;
+    clock_gettime(CLOCK_MONOTONIC, &ts);
+    *count = (long long)ts.tv_sec * 1000000000LL + ts.tv_nsec;
+    return 1;
+}
+
+int QueryFrequency(long long *freq)
+{
+    if (!freq)
+        return 0;
+    *freq = 1000000000LL;
+    return 1;
+}
