@@ -589,6 +589,8 @@ namespace DCON_Utility
             }
             catch ( System.Exception ex )
             {
+                // Control is back here, so the failure is shown.
+                activated = true;
                 LANNOTRA.EventCenter.Raise(ex.Message, "Can not load Logger.dll");
             }
 
@@ -649,6 +651,8 @@ namespace DCON_Utility
             }
             catch ( System.Exception ex )
             {
+                // Control is back here, so the failure is shown.
+                activated = true;
                 LANNOTRA.EventCenter.Raise(ex.Message, "Can not load UI_AutoConfig.dll");
             }
             activated = true;
@@ -1165,6 +1169,8 @@ namespace DCON_Utility
             }
             catch ( System.Exception ex )
             {
+                // Control is back here, so the failure is shown.
+                activated = true;
                 LANNOTRA.EventCenter.Raise(ex.Message, "Can not load UI_Remote.dll");
             }
             activated = true;

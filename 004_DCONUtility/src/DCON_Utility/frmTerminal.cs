@@ -385,6 +385,8 @@ namespace DCON_Utility
         private void ChangePortOption(string comport)
         {
             int i = 0;
+            // Commands go to the port chosen here, e.g. "COM2" gives port 2.
+            port = Convert.ToInt16(comport.Substring(3));
             // Only a known OS platform (above 0) whose backplane port is chosen gets the slot
             // layout; every other port gets the plain address layout.
             if ((Utility.OSPlatform > 0) && (comport == backplaneCOM))

@@ -28,7 +28,9 @@ namespace LANNOTRA
         /// <summary>
         /// Sets cmd.cmd to the text of the command cmd.cmdName under io.useProtocol, with the
         /// address io.netAddress: DCON text, spaced hex bytes for Modbus RTU, ':' and hex for
-        /// Modbus ASCII. A command without a text for that protocol gives an empty text.
+        /// Modbus ASCII. AA stays in the text when io.netAddress is no address (no address chosen
+        /// on the command line), for the user to fill in. A command without a text for that
+        /// protocol gives an empty text.
         /// </summary>
         public static void GetCmdByName(CIO io, ref CmdDebug cmd)
         {
@@ -40,7 +42,8 @@ namespace LANNOTRA
                 if (c[NAME] != cmd.cmdName)
                     continue;
                 string text = io.useProtocol == COMM_PROTOCOL.Traditional_DCON ? c[DCON] : c[MODBUS];
-                text = text.Replace("AA", io.netAddress.ToString("X2"));
+                if (io.netAddress >= 0 && io.netAddress <= 255)
+                    text = text.Replace("AA", io.netAddress.ToString("X2"));
                 if (io.useProtocol == COMM_PROTOCOL.Modbus_ASCII && text != string.Empty)
                     text = ":" + text.Replace(" ", "");
                 cmd.cmd = text;
