@@ -5,5 +5,5 @@ set -e
 cd "$(dirname "$0")"
 dotnet build DCON.sln
 export MONO_IOMAP=all
-LD_PRELOAD="$PWD/bin/ptyshim.so" xvfb-run -a dotnet test tests/DCON.Tests --no-build \
+LD_PRELOAD="$PWD/bin/ptyshim.so" timeout 1800 xvfb-run -a dotnet test tests/DCON.Tests --no-build \
     --results-directory bin/TestResults --logger "trx;LogFileName=results.trx" "$@"

@@ -1,0 +1,104 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using LANNOTRA;
+
+namespace DCON.Tests
+{
+    /// <summary>
+    /// Drives the program's windows as a user would: toolbar clicks, dialogs answered while they
+    /// are open, message boxes read and closed.
+    /// </summary>
+    public static class Ui
+    {
+        private const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+
+        public static T Get<T>(object o, string field)
+        {
+            return (T)o.GetType().GetField(field, Any).GetValue(o);
+        }
+
+        /// <summary>
+        /// A fresh program state: no event subscribers left by earlier windows, default search
+        /// options, and the option file holding the given lines.
+        /// </summary>
+        public static void Reset(params string[] optionLines)
+        {
+            foreach (FieldInfo f in typeof(EventCenter).GetFields(Any))
+            {
+                if (typeof(Delegate).IsAssignableFrom(f.FieldType))
+                    f.SetValue(null, null);
+            }
+            Utility.sOption = new SearchComportOption();
+            File.WriteAllLines(Path.Combine(Line.AppDir, "SearchOption.ini"), optionLines);
+        }
+
+        /// <summary>
+        /// Raises the form's Activated event, which a window manager gives when the window gets
+        /// the focus (the tests' virtual display has none).
+        /// </summary>
+        public static void Activate(Form form)
+        {
+            typeof(Form).GetMethod("OnActivated", Any).Invoke(form, new object[] { EventArgs.Empty });
+        }
+
+        /// <summary>
+        /// Clicks the toolbar button with the given tag.
+        /// </summary>
+        public static void Click(ToolBar bar, string tag)
+        {
+            foreach (ToolBarButton b in bar.Buttons)
+            {
+                if ((string)b.Tag == tag)
+                {
+                    typeof(ToolBar).GetMethod("OnButtonClick", Any).Invoke(bar, new object[] { new ToolBarButtonClickEventArgs(b) });
+                    return;
+                }
+            }
+            throw new ArgumentException(tag);
+        }
+
+        /// <summary>
+        /// Runs act once on the first shown form of type T (e.g. a dialog that a click opens),
+        /// from inside that form's message loop.
+        /// </summary>
+        public static void When<T>(Action<T> act) where T : Form
+        {
+            When(f => f is T, f => act((T)f));
+        }
+
+        public static void When(Func<Form, bool> match, Action<Form> act)
+        {
+            Timer t = new Timer();
+            t.Interval = 50;
+            t.Tick += delegate
+            {
+                foreach (Form f in Application.OpenForms)
+                {
+                    if (f.Visible && match(f))
+                    {
+                        t.Stop();
+                        t.Dispose();
+                        act(f);
+                        return;
+                    }
+                }
+            };
+            t.Start();
+        }
+
+        /// <summary>
+        /// Closes the next message box and adds "caption: text" to shown.
+        /// </summary>
+        public static void OnMessageBox(List<string> shown)
+        {
+            When(f => f.GetType().Name == "MessageBoxForm", f =>
+            {
+                shown.Add(f.Text + ": " + Get<string>(f, "msgbox_text"));
+                f.Close();
+            });
+        }
+    }
+}
