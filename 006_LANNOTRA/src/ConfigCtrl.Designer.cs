@@ -6,7 +6,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using System.Runtime.InteropServices;
-using Protocol;
 using LANNOTRA;
 namespace LANNOTRA
 {

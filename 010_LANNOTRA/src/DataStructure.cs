@@ -48,7 +48,7 @@ namespace LANNOTRA
   /// </summary>
   public enum ErrorCode
   {
-    NoError = 0,
+    NO_ERROR = 0,
     FunctionError = 1,
     PortError = 2,
     BaudRateError = 3,

@@ -2,7 +2,7 @@
 // protocol side of a module: checksum handling and the command table.
 //
 // Request: lead char ($ # % @ ~) + 2 hex address digits + command [+ 2 hex checksum] + CR.
-// Reply:   '!' or '?' + text [+ 2 hex checksum] + CR.
+// Reply:   '!', '?' or '>' (digital I/O) + text [+ 2 hex checksum] + CR.
 // The checksum is the low byte of the sum of all preceding bytes, as 2 uppercase hex digits.
 using System;
 using System.Collections.Generic;
@@ -82,22 +82,135 @@ namespace DeviceSim
             // $AA2: configuration TT CC FF
             .Add('$', "2", (m, a) => "!" + m.AddrHex + m.TypeCode.ToString("X2") + m.Config.ToString("X2") + m.Format.ToString("X2"))
             // %AANNTTCCFF: new address, type, baud/framing and format
-            .Add('%', "(?<nn>[0-9A-Fa-f]{2})(?<tt>[0-9A-Fa-f]{2})(?<cc>[0-9A-Fa-f]{2})(?<ff>[0-9A-Fa-f]{2})", SetConfig);
+            .Add('%', "(?<nn>[0-9A-Fa-f]{2})(?<tt>[0-9A-Fa-f]{2})(?<cc>[0-9A-Fa-f]{2})(?<ff>[0-9A-Fa-f]{2})", SetConfig)
+            // $AAPN: protocol from now on, 0 = DCON, 1 = Modbus RTU (needs INIT*)
+            .Add('$', "P(?<n>[0-9A-Fa-f])", SetProtocol)
+            // ~AA0: status (0x04 = host watchdog timed out)
+            .Add('~', "0", (m, a) => "!" + m.AddrHex + m.Status.ToString("X2"))
+            // ~AA1: clears the status
+            .Add('~', "1", (m, a) => { m.Status = 0; return "!" + m.AddrHex; })
+            // ~AA2: host watchdog enable flag and timeout (0.1 s)
+            .Add('~', "2", (m, a) => "!" + m.AddrHex + (m.WatchdogEnabled ? "1" : "0") + m.WatchdogTimeout.ToString("X2"))
+            // ~AA3EVV: sets the host watchdog and restarts its clock
+            .Add('~', "3(?<e>[01])(?<vv>[0-9A-Fa-f]{2})", SetWatchdog)
+            // ~AARD: response delay in ms (our own choice)
+            .Add('~', "RD", (m, a) => "!" + m.AddrHex + m.Delay.ToString("X2"))
+            // ~AARDVV: sets the response delay (our own choice)
+            .Add('~', "RD(?<vv>[0-9A-Fa-f]{2})", (m, a) => { m.Delay = Hex(a.Groups["vv"].Value); return "!" + m.AddrHex; })
+            // ~AARF: radio power (our own choice)
+            .Add('~', "RF", (m, a) => "!" + m.AddrHex + m.GetInt("rfpower", 0).ToString("X2"))
+            // ~AARFVV: sets the radio power (our own choice)
+            .Add('~', "RF(?<vv>[0-9A-Fa-f]{2})", (m, a) =>
+            {
+                m.State["rfpower"] = Hex(a.Groups["vv"].Value).ToString(CultureInfo.InvariantCulture);
+                return "!" + m.AddrHex;
+            })
+            // $AAS: 16 DIP switch bits (4 hex digits) + rotary switch << 4 (2 hex digits) (our own choice)
+            .Add('$', "S", (m, a) => "!" + m.AddrHex + (Hex(m.Get("dip", "0")) & 0xFFFF).ToString("X4")
+                + ((m.GetInt("rotary", 0) & 0x0F) << 4).ToString("X2"));
 
+        /// <summary>Commands of digital I/O modules (di= or do= in the data file).</summary>
+        public static readonly DconCommandTable DioTable = Common.Extend()
+            // @AA: DO and DI values
+            .Add('@', "", (m, a) => ">" + HexDigits(m.Dio.DoValue, m.Dio.DoDigits) + HexDigits(m.Dio.DiValue, m.Dio.DiDigits))
+            // @AA(data): sets the DO outputs
+            .Add('@', "(?<d>[0-9A-Fa-f]+)", SetOutputs)
+            // $AAL0: latched-low DI
+            .Add('$', "L0", (m, a) => "!" + HexDigits(m.Dio.LatchedLow, m.Dio.DiDigits) + "00")
+            // $AAL1: latched-high DI
+            .Add('$', "L1", (m, a) => "!" + HexDigits(m.Dio.LatchedHigh, m.Dio.DiDigits) + "00")
+            // $AAC: clears both latches
+            .Add('$', "C", (m, a) => { m.Dio.ClearLatches(); return "!" + m.AddrHex; })
+            // $AACN: clears counter N
+            .Add('$', "C(?<n>[0-9A-Fa-f])", ClearCounter)
+            // #AAN: counter N, 5 decimal digits (10 with 32-bit counters)
+            .Add('#', "(?<n>[0-9A-Fa-f])", ReadCounter)
+            // ~AAD: DI reverse flag (our own choice)
+            .Add('~', "D", (m, a) => "!" + m.AddrHex + (m.Dio.Reverse ? "1" : "0"))
+            // ~AADV: sets the DI reverse flag (our own choice)
+            .Add('~', "D(?<v>[01])", (m, a) => { m.Dio.Reverse = a.Groups["v"].Value == "1"; return "!" + m.AddrHex; })
+            // ~AAC: 32-bit counters flag (our own choice)
+            .Add('~', "C", (m, a) => "!" + m.AddrHex + (m.Dio.Counter32 ? "1" : "0"))
+            // ~AACV: sets the 32-bit counters flag (our own choice)
+            .Add('~', "C(?<v>[01])", (m, a) => { m.Dio.Counter32 = a.Groups["v"].Value == "1"; return "!" + m.AddrHex; });
+
+        /// <summary>Changing baud rate, framing or the checksum needs the INIT* terminal
+        /// shorted (state key init=1); the address, type and other format bits do not.</summary>
         private static string SetConfig(Module m, Match a)
         {
+            byte cc = (byte)Hex(a.Groups["cc"].Value);
+            byte ff = (byte)Hex(a.Groups["ff"].Value);
+            if (!InitShorted(m) && (cc != m.Config || ((ff ^ m.Format) & 0x40) != 0))
+                return "?" + m.AddrHex;
             m.Address = Hex(a.Groups["nn"].Value);
             m.TypeCode = (byte)Hex(a.Groups["tt"].Value);
-            m.Config = (byte)Hex(a.Groups["cc"].Value);
-            m.Format = (byte)Hex(a.Groups["ff"].Value);
+            m.Config = cc;
+            m.Format = ff;
             return "!" + m.AddrHex;
         }
 
-        /// <summary>The command table of a module. Later work: return a family table
-        /// (Common.Extend().Add(...)) chosen by m.Id.</summary>
+        private static string SetProtocol(Module m, Match a)
+        {
+            int n = Hex(a.Groups["n"].Value);
+            if (!InitShorted(m) || n > 1) return "?" + m.AddrHex;
+            m.Proto = n == 1 ? Protocol.Rtu : Protocol.Dcon;
+            return "!" + m.AddrHex;
+        }
+
+        private static string SetWatchdog(Module m, Match a)
+        {
+            m.WatchdogEnabled = a.Groups["e"].Value == "1";
+            m.WatchdogTimeout = Hex(a.Groups["vv"].Value);
+            m.RestartWatchdog();
+            return "!" + m.AddrHex;
+        }
+
+        /// <summary>The data must be exactly as wide as the DO value; no DO, no write.</summary>
+        private static string SetOutputs(Module m, Match a)
+        {
+            string d = a.Groups["d"].Value;
+            if (m.Dio.DoCount == 0 || d.Length != m.Dio.DoDigits) return "?" + m.AddrHex;
+            m.Dio.DoValue = (uint)long.Parse(d, NumberStyles.HexNumber, CultureInfo.InvariantCulture) & m.Dio.DoMask;
+            return ">";
+        }
+
+        private static string ReadCounter(Module m, Match a)
+        {
+            int n = Hex(a.Groups["n"].Value);
+            if (n >= m.Dio.DiCount) return "?" + m.AddrHex;
+            return "!" + m.AddrHex + m.Dio.Counter(n).ToString(m.Dio.Counter32 ? "D10" : "D5", CultureInfo.InvariantCulture);
+        }
+
+        private static string ClearCounter(Module m, Match a)
+        {
+            int n = Hex(a.Groups["n"].Value);
+            if (n >= m.Dio.DiCount) return "?" + m.AddrHex;
+            m.Dio.ClearCounter(n);
+            return "!" + m.AddrHex;
+        }
+
+        private static bool InitShorted(Module m)
+        {
+            return m.GetInt("init", 0) == 1;
+        }
+
+        /// <summary>value as the given number of uppercase hex digits ("" for 0 digits).</summary>
+        private static string HexDigits(uint value, int digits)
+        {
+            return digits == 0 ? "" : value.ToString("X" + digits);
+        }
+
+        /// <summary>The command table of a module: DIO modules get the DIO commands too.</summary>
         public static DconCommandTable TableFor(Module m)
         {
-            return Common;
+            return m.Dio != null ? DioTable : Common;
+        }
+
+        /// <summary>True for the broadcast host OK "~**" (with its checksum when checksum is given).</summary>
+        public static bool IsHostOk(string request)
+        {
+            return request == "~**" || (request.Length == 5 && request.StartsWith("~**")
+                && request.Substring(3).ToUpperInvariant() == Checksum("~**"));
         }
 
         public static int Hex(string s)

@@ -30,9 +30,59 @@ namespace DeviceSim
         public readonly Dictionary<string, string> State = new Dictionary<string, string>();
         /// <summary>Line number in the data file (for messages).</summary>
         public int Line;
+        /// <summary>DI/DO channels, counters and latches; null for a module without di= or do=.</summary>
+        public DioState Dio;
+
+        /// <summary>Status bits; 0x04 = the host watchdog timed out.</summary>
+        public byte Status;
+        /// <summary>Host watchdog enabled.</summary>
+        public bool WatchdogEnabled;
+        /// <summary>Host watchdog timeout in 0.1 s.</summary>
+        public int WatchdogTimeout;
+        private long watchdogSince;     // clock (ms) of the last host OK
+        private bool watchdogTimedOut;  // timed out since then (acts once)
 
         public bool ChecksumEnabled { get { return (Format & 0x40) != 0; } }
         public string AddrHex { get { return Address.ToString("X2"); } }
+
+        /// <summary>Response delay in ms (state key delay): waited before every reply.</summary>
+        public int Delay
+        {
+            get { return GetInt("delay", 0); }
+            set { State["delay"] = value.ToString(CultureInfo.InvariantCulture); }
+        }
+
+        /// <summary>Checks the host watchdog against the clock: when it is enabled and no host
+        /// OK came for longer than the timeout, sets status 0x04 and the DO outputs take the
+        /// safe value (state key safe, hex). Called at each request and each host OK.</summary>
+        public void CheckWatchdog()
+        {
+            if (!WatchdogEnabled || watchdogTimedOut) return;
+            if (SimClock.Ms - watchdogSince <= WatchdogTimeout * 100L) return;
+            watchdogTimedOut = true;
+            Status |= 0x04;
+            if (Dio != null)
+            {
+                uint safe;
+                if (!uint.TryParse(Get("safe", "0"), NumberStyles.HexNumber, CultureInfo.InvariantCulture, out safe))
+                    safe = 0;
+                Dio.DoValue = safe & Dio.DoMask;
+            }
+        }
+
+        /// <summary>Restarts the host watchdog clock (host OK, or a new watchdog setting).</summary>
+        public void RestartWatchdog()
+        {
+            watchdogSince = SimClock.Ms;
+            watchdogTimedOut = false;
+        }
+
+        /// <summary>Host OK (~**): a timeout already due still counts, then the clock restarts.</summary>
+        public void HostOk()
+        {
+            CheckWatchdog();
+            RestartWatchdog();
+        }
 
         /// <summary>Gets a state value or the given default.</summary>
         public string Get(string key, string def = null)
@@ -76,6 +126,12 @@ namespace DeviceSim
                     default: throw new FormatException("line " + line + ": unknown proto=" + v);
                 }
             }
+            int di = kv.TryGetValue("di", out v) ? ParseDec(v, "di", line) : 0;
+            int dout = kv.TryGetValue("do", out v) ? ParseDec(v, "do", line) : 0;
+            foreach (string key in new[] { "din", "dout", "dtoggle", "safe", "dip" })
+                if (kv.TryGetValue(key, out v)) ParseHex(v, key, line);
+            if (di > 0 || dout > 0)
+                m.Dio = new DioState(m, di, dout);
             return m;
         }
 
@@ -84,6 +140,14 @@ namespace DeviceSim
             int r;
             if (!int.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out r))
                 throw new FormatException("line " + line + ": " + key + "=" + v + " is not a decimal number");
+            return r;
+        }
+
+        private static uint ParseHex(string v, string key, int line)
+        {
+            uint r;
+            if (!uint.TryParse(v, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out r))
+                throw new FormatException("line " + line + ": " + key + "=" + v + " is not a hex number");
             return r;
         }
 

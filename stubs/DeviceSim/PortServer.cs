@@ -174,6 +174,13 @@ namespace DeviceSim
             int addr = Dcon.AddressOf(request);
             LineSettings? line = CurrentLine();
             if (Verbose) Console.Error.WriteLine("{0} [{1}] <- {2}", Link, line.HasValue ? line.ToString() : "?", request);
+            // ~** (host OK, broadcast, no reply) restarts the host watchdog of every module on the line.
+            if (Dcon.IsHostOk(request))
+            {
+                foreach (var m in Modules) m.HostOk();
+                return;
+            }
+            CheckWatchdogs();
             if (addr < 0) return;
             int slot = Port == 0 ? SelectedSlot() : -1;
             foreach (var m in Modules)
@@ -181,6 +188,7 @@ namespace DeviceSim
                 if (m.Proto != Protocol.Dcon || !Answers(m, addr, line, slot)) continue;
                 string reply = Dcon.Handle(m, request);
                 if (reply == null) continue;
+                WaitDelay(m);
                 if (Verbose) Console.Error.WriteLine("{0} -> {1}", Link, reply.TrimEnd('\r'));
                 Native.Write(devFd, Dcon.Bytes(reply));
             }
@@ -190,6 +198,7 @@ namespace DeviceSim
         {
             LineSettings? line = CurrentLine();
             if (Verbose) Console.Error.WriteLine("{0} [{1}] <- RTU {2}", Link, line.HasValue ? line.ToString() : "?", Hex(frame));
+            CheckWatchdogs();
             int addr = frame[0];
             if (addr == 0) return; // broadcast: no reply
             byte[] pdu = new byte[frame.Length - 2];
@@ -201,9 +210,23 @@ namespace DeviceSim
                 byte[] reply = ModbusRtu.Handle(m, pdu);
                 if (reply == null) continue;
                 reply = ModbusRtu.WithCrc(reply);
+                WaitDelay(m);
                 if (Verbose) Console.Error.WriteLine("{0} -> RTU {1}", Link, Hex(reply));
                 Native.Write(devFd, reply);
             }
+        }
+
+        /// <summary>The host watchdog of each module is checked against the clock at each request.</summary>
+        private void CheckWatchdogs()
+        {
+            foreach (var m in Modules) m.CheckWatchdog();
+        }
+
+        /// <summary>A module with a response delay waits that long before its reply.</summary>
+        private static void WaitDelay(Module m)
+        {
+            int delay = m.Delay;
+            if (delay > 0) Thread.Sleep(delay);
         }
 
         /// <summary>

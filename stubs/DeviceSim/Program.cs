@@ -22,6 +22,8 @@ namespace DeviceSim
 
         private static int Main(string[] args)
         {
+            // Pulse inputs and the host watchdog count from here.
+            SimClock.Start();
             string path = null;
             foreach (string a in args)
             {

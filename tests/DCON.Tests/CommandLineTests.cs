@@ -84,7 +84,10 @@ namespace DCON.Tests
                 names.SelectedIndex = names.Items.IndexOf("Read Firmware Version");
                 seen.Add(Ui.Get<TextBox>(t, "txtCmd").Text);
             });
-            Assert.Equal(new[] { "7050,7017,7015,7060", "Read Module Name,Read Firmware Version,Read Configuration,Set Configuration", "$AAF" }, seen);
+            Assert.Contains(",7050,", "," + seen[0] + ",");
+            Assert.StartsWith("Read Module Name,Read Firmware Version,Read Configuration,Set Configuration,", seen[1]);
+            Assert.Contains(",Read DI/DO Status,", seen[1]);
+            Assert.Equal("$AAF", seen[2]);
         }
 
         [Fact]

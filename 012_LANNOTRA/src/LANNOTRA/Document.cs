@@ -21,8 +21,8 @@ namespace LANNOTRA
         }
 
         /// <summary>
-        /// Reads Utility.sOption from the option file, one key=value a line. A missing file or key
-        /// leaves the current value.
+        /// Reads Utility.sOption from the option file, one key=value a line, and the program's
+        /// Debug and LogProtocol flags. A missing file or key leaves the current value.
         /// </summary>
         public static void LoadSearchOption()
         {
@@ -61,6 +61,8 @@ namespace LANNOTRA
                         case "E81": o.useEven = v == "1"; break;
                         case "O81": o.useOdd = v == "1"; break;
                         case "RTSToggle": o.needRTSToggle = v == "1"; break;
+                        case "Debug": Utility.Debug = v == "1"; break;
+                        case "LogProtocol": Utility.LogProtocol = v == "1"; break;
                     }
                 }
                 catch (FormatException)
@@ -85,8 +87,51 @@ namespace LANNOTRA
                 "NoChecksum=" + Flag(o.noChecksum), "NeedChecksum=" + Flag(o.needChecksum),
                 "DCON=" + Flag(o.useDCON), "ModbusRTU=" + Flag(o.useRTU), "ModbusASCII=" + Flag(o.useASCII),
                 "N81=" + Flag(o.useN81), "N82=" + Flag(o.useN82), "E81=" + Flag(o.useEven), "O81=" + Flag(o.useOdd),
-                "RTSToggle=" + Flag(o.needRTSToggle) };
+                "RTSToggle=" + Flag(o.needRTSToggle), "Debug=" + Flag(Utility.Debug), "LogProtocol=" + Flag(Utility.LogProtocol) };
             File.WriteAllLines(SearchOptionFile, lines);
+        }
+
+        /// <summary>
+        /// Texts of a screen in a language: system/language/lang/id.txt, one "name=text" line a
+        /// control. False when the file is missing.
+        /// </summary>
+        public static bool LoadLanguage(string id, string lang, ref ArrayList names, ref ArrayList texts)
+        {
+            string file = LanguageFile(id, lang);
+            if (!File.Exists(file))
+                return false;
+            foreach (string line in File.ReadAllLines(file))
+            {
+                string[] kv = line.Split(new char[] { '=' }, 2);
+                if (kv.Length == 2)
+                {
+                    names.Add(kv[0]);
+                    texts.Add(kv[1]);
+                }
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Writes the texts of a screen in a language (see LoadLanguage), adding to the file when
+        /// append is set.
+        /// </summary>
+        public static void SaveUILanguage(string id, string lang, ArrayList names, ArrayList texts, bool append)
+        {
+            string file = LanguageFile(id, lang);
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            string[] lines = new string[names.Count];
+            for (int i = 0; i < names.Count; i++)
+                lines[i] = names[i] + "=" + texts[i];
+            if (append)
+                File.AppendAllLines(file, lines);
+            else
+                File.WriteAllLines(file, lines);
+        }
+
+        private static string LanguageFile(string id, string lang)
+        {
+            return Path.Combine(Platform.GetAppPath(), "system", "language", lang, id + ".txt");
         }
 
         private static string Flag(bool b)

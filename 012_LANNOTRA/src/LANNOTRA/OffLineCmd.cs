@@ -56,10 +56,13 @@ namespace LANNOTRA
         }
 
         /// <summary>
-        /// The configuration-file line of one command: title=command.
+        /// The configuration-file line of one command: title=command, or "; " + text for a
+        /// comment (lead ';', hex 3B).
         /// </summary>
         public static string GetOffLineCmdComments(CIO io, string title, string cmd)
         {
+            if (cmd.StartsWith("3B"))
+                return "; " + cmd.Substring(2);
             return title + "=" + cmd;
         }
     }

@@ -12,7 +12,13 @@ namespace LANNOTRA
     /// </summary>
     public static class Utility
     {
+        /// <summary>
+        /// Debug logs of the transport, and the Event Log tab of the module screens (CIO.ifDebug).
+        /// </summary>
         public static bool Debug = false;
+        /// <summary>
+        /// Module screens log the commands they send (CIO.SaveServiceCmd) when they close.
+        /// </summary>
         public static bool LogProtocol = false;
         /// <summary>
         /// Platform code, Platform.GetPlatForm(): 1 to 5 have a backplane (OSType CE5 ... CE7_arm).
@@ -23,6 +29,10 @@ namespace LANNOTRA
         /// </summary>
         public static string PacName = string.Empty;
         public static SearchComportOption sOption = new SearchComportOption();
+        /// <summary>
+        /// Language of the screens' texts (Document.LoadLanguage).
+        /// </summary>
+        public static string UseLanguage = "English";
 
         private static Assembly assem = Assembly.GetExecutingAssembly();
         private static AssemblyName assemN = assem.GetName();
@@ -203,6 +213,7 @@ namespace LANNOTRA
             io.useChecksum = checksum;
             io.useTimeout = sOption.useTimeout;
             io.retry = 1;
+            io.ifDebug = (short)(Debug ? 1 : 0);
             return io;
         }
 
@@ -237,17 +248,15 @@ namespace LANNOTRA
             }
             else
             {
-                // Function 0x46, sub-function 0x00 answers address, 0x46, 0x00 and the name in ASCII.
-                byte[] cmd = { (byte)io.netAddress, 0x46, 0x00 };
-                byte[] rec = new byte[1024];
-                if (IOAPI.doModbusCmd(io, p, (short)cmd.Length, cmd, ref readCnt, rec, ref wT) != 0 || rec[0] != cmd[0] || rec[1] != 0x46)
+                // Function 0x46 answers the name (sub-function 0x00) and the firmware (0x01) in ASCII.
+                byte[] name = null;
+                if (Protocol.Sub46(io, ref p, Var.CmdType._START_STATE_, 0x00, new byte[0], ref name) != 0 || name.Length < 2)
                     return false;
-                // RTU counts bytes up to the CRC; ASCII counts the hex characters after ':' up
-                // to the LRC.
-                int end = io.useProtocol == COMM_PROTOCOL.Modbus_RTU ? readCnt - 2 : (readCnt - 1) / 2 - 1;
-                if (end - 3 < 2)
-                    return false;
-                io.module.ID = Encoding.ASCII.GetString(rec, 3, end - 3);
+                io.module.ID = Encoding.ASCII.GetString(name);
+                byte[] firmware = null;
+                p = new CmdDebug("Firmware");
+                if (Protocol.Sub46(io, ref p, Var.CmdType._START_STATE_, 0x01, new byte[0], ref firmware) == 0)
+                    io.module.Firmware = Encoding.ASCII.GetString(firmware);
             }
             IOList.LoadModule(io);
             return true;

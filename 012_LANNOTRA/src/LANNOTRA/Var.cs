@@ -12,7 +12,7 @@ namespace LANNOTRA
         /// </summary>
         public enum ErrorCode
         {
-            OK = (int)LANNOTRA.ErrorCode.NoError,
+            OK = (int)LANNOTRA.ErrorCode.NO_ERROR,
             Comport_Open_Failed = (int)LANNOTRA.ErrorCode.PortError,
             ERR_CommChecksumError = (int)LANNOTRA.ErrorCode.CheckSumError,
             Comport_Not_Open = (int)LANNOTRA.ErrorCode.ComPortNotOpen,
@@ -104,6 +104,14 @@ namespace LANNOTRA
         public static string[] protocolStr = { "DCON", "Modbus RTU", "", "Modbus ASCII" };
 
         public static string remoteINIConfigError = "Remote I/O configuration error";
+
+        /// <summary>
+        /// Texts of configuration events of grades 2, 3, 5 and 6.
+        /// </summary>
+        public static string communicationConfigInfo = "The module's communication settings changed or it stopped answering. Search for the module again.";
+        public static string communicationConfigError = "The communication settings could not be set.";
+        public static string possibleInitConfigInfo = "This setting may need the module's INIT* terminal to be shorted.";
+        public static string ZTConfigInfo = "The module takes the new settings after it is powered off and on.";
     }
 
     /// <summary>
@@ -130,6 +138,25 @@ namespace LANNOTRA
     public static class BUS
     {
         public const short Serial = (short)Var.Interface.COMPORT;
+    }
+
+    /// <summary>
+    /// CmdDebug.cmdType of configuration writes: SET changes the communication settings,
+    /// SAVE_INIT only values kept in the module (address, type code, format).
+    /// </summary>
+    public static class CmdType
+    {
+        public const short SET = (short)Var.CmdType._SR_SET_;
+        public const short SAVE_INIT = (short)Var.CmdType._SR_QUERY_;
+    }
+
+    /// <summary>
+    /// Grades of configuration events (ConfigGrade's numbers).
+    /// </summary>
+    public enum DebugState
+    {
+        NORMAL = (int)ConfigGrade.normalConfigOK,
+        ERROR = (int)ConfigGrade.normalConfigError,
     }
 
     /// <summary>
