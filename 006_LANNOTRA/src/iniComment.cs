@@ -33,11 +33,11 @@ namespace LANNOTRA
             this.SuspendLayout();
             this.lbComment.Location = new Point(0, 3);
             this.lbComment.Name = "lbComment";
-            this.lbComment.Size = new Size(70, 20);
+            this.lbComment.Size = new Size(90, 20);
             this.lbComment.Text = "Comment";
-            this.txtComment.Location = new Point(72, 0);
+            this.txtComment.Location = new Point(92, 0);
             this.txtComment.Name = "txtComment";
-            this.txtComment.Size = new Size(268, 22);
+            this.txtComment.Size = new Size(248, 22);
             this.AutoScaleDimensions = new SizeF(96F, 96F);
             this.AutoScaleMode = AutoScaleMode.Dpi;
             this.Controls.Add(this.lbComment);

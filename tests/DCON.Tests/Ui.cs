@@ -22,7 +22,7 @@ namespace DCON.Tests
 
         /// <summary>
         /// A fresh program state: no event subscribers left by earlier windows, default search
-        /// options, and the option file holding the given lines.
+        /// options and flags, and the option file holding the given lines.
         /// </summary>
         public static void Reset(params string[] optionLines)
         {
@@ -32,6 +32,8 @@ namespace DCON.Tests
                     f.SetValue(null, null);
             }
             Utility.sOption = new SearchComportOption();
+            Utility.Debug = false;
+            Utility.LogProtocol = false;
             File.WriteAllLines(Path.Combine(Line.AppDir, "SearchOption.ini"), optionLines);
         }
 
@@ -85,6 +87,28 @@ namespace DCON.Tests
                         return;
                     }
                 }
+            };
+            t.Start();
+        }
+
+        /// <summary>
+        /// Runs the steps one after the other, pause ms apart, from the message loop that is
+        /// running then (a module screen's polling loop, say), so the screen updates between them.
+        /// </summary>
+        public static void Steps(int pause, params Action[] steps)
+        {
+            int next = 0;
+            Timer t = new Timer();
+            t.Interval = pause;
+            t.Tick += delegate
+            {
+                if (next >= steps.Length)
+                {
+                    t.Stop();
+                    t.Dispose();
+                    return;
+                }
+                steps[next++]();
             };
             t.Start();
         }

@@ -108,7 +108,7 @@ namespace LANNOTRA
         /// <summary>
         /// Texts of configuration events of grades 2, 3, 5 and 6.
         /// </summary>
-        public static string communicationConfigInfo = "The module's communication settings changed or it stopped answering. Search for the module again.";
+        public static string communicationConfigInfo = "The module refused the setting, stopped answering or changed its communication settings. Search for the module again.";
         public static string communicationConfigError = "The communication settings could not be set.";
         public static string possibleInitConfigInfo = "This setting may need the module's INIT* terminal to be shorted.";
         public static string ZTConfigInfo = "The module takes the new settings after it is powered off and on.";
