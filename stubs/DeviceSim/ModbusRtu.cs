@@ -65,6 +65,9 @@ namespace DeviceSim
             { 0x11, (m, f) => Reply46(f, (byte)m.Delay) },
             // 12 VV: sets the response delay
             { 0x12, (m, f) => Set46(f, 1, v => m.Delay = v[0]) },
+            // 13: software watchdog (FF bit 4) -> 0/1; 14 V: sets it
+            { 0x13, (m, f) => Reply46(f, (byte)(m.Format >> 4 & 1)) },
+            { 0x14, (m, f) => Set46(f, 1, v => m.Format = (byte)(m.Format & ~0x10 | (v[0] & 1) << 4)) },
         };
 
         private static byte[] Function46(Module m, byte[] f)
