@@ -65,6 +65,25 @@ namespace LANNOTRA
         }
 
         /// <summary>
+        /// Reads the alarm mode of channel 0, the DO bits and the DI bits of a module with
+        /// analog inputs and shows the DI bits; "Error" in the title when the module does not
+        /// answer.
+        /// </summary>
+        public void UpdateAlarmDIO(ref short alarmMode, ref short doValue, ref short diValue)
+        {
+            if (OffLineFlag)
+                return;
+            CmdDebug cmd = new CmdDebug("GetSimpleAI_AlarmStatus_DIO");
+            if (AIProtocol.GetSimpleAI_AlarmStatus_DIO(gIO, ref cmd, ref alarmMode, ref doValue, ref diValue) == 0)
+            {
+                ShowBits(lbCh, (ushort)diValue);
+                lbDI.Text = "DI Status";
+            }
+            else
+                lbDI.Text = "DI Status: Error";
+        }
+
+        /// <summary>
         /// A row of count lamps named prefix + channel, 8 a row, from top down.
         /// </summary>
         internal static Label[] Lamps(Control parent, string prefix, int count, int top)

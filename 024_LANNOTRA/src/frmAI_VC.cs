@@ -1804,6 +1804,19 @@ namespace LANNOTRA
 				}
 			}
 		}		
+		private void btnSaveEvent_Click(object sender, System.EventArgs e)
+		{
+			try
+			{
+				for (int i = 0; i < lstEvent.Items.Count; i++)
+					Document.TLog(ID, lstEvent.Items[i].ToString());
+				statusBar.Text = "Save Event Log OK";
+			}
+			catch (Exception xxx)
+			{
+				EventCenter.Raise(xxx.Message, "Exception at SaveEventMessage");
+			}
+		}
 		private void btnClear_Click(object sender, System.EventArgs e)
 		{
 			lstEvent.Items.Clear();
@@ -2102,6 +2115,7 @@ namespace LANNOTRA
             this.btnSaveEvent.Size = new System.Drawing.Size(177, 23);
             this.btnSaveEvent.TabIndex = 108;
             this.btnSaveEvent.Text = "Save to path\\log_report\\";
+            this.btnSaveEvent.Click += new System.EventHandler(this.btnSaveEvent_Click);
             // 
             // btnClear
             // 

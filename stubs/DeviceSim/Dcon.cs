@@ -2,7 +2,7 @@
 // protocol side of a module: checksum handling and the command table.
 //
 // Request: lead char ($ # % @ ~) + 2 hex address digits + command [+ 2 hex checksum] + CR.
-// Reply:   '!', '?' or '>' (digital I/O) + text [+ 2 hex checksum] + CR.
+// Reply:   '!', '?' or '>' (I/O data) + text [+ 2 hex checksum] + CR.
 // The checksum is the low byte of the sum of all preceding bytes, as 2 uppercase hex digits.
 using System;
 using System.Collections.Generic;
@@ -134,6 +134,345 @@ namespace DeviceSim
             // ~AACV: sets the 32-bit counters flag (our own choice)
             .Add('~', "C(?<v>[01])", (m, a) => { m.Dio.Counter32 = a.Groups["v"].Value == "1"; return "!" + m.AddrHex; });
 
+        // Argument patterns of the analog commands: channel "Ci" (C + 1-2 hex digits) and
+        // data: sign + decimal number (engineering or percent) or 4 hex digits.
+        private const string Ch = "C(?<ch>[0-9A-Fa-f]{1,2})";
+        private const string OptCh = "(?:" + Ch + ")?";
+        private const string Data = "(?<d>[+-][0-9]+(?:\\.[0-9]+)?|[0-9A-Fa-f]{4})";
+        private const string Eng = "(?<d>[+-][0-9]+(?:\\.[0-9]+)?)";
+
+        /// <summary>Commands of analog modules (ai= or ao=).</summary>
+        public static readonly DconCommandTable AnalogTable = AddAnalog(Common.Extend());
+
+        /// <summary>Commands of analog modules with DI/DO: the analog ones are tried first
+        /// (so #AAN reads AI and @AACA clears alarms), then the DIO ones ($AAL0, @AA ...).</summary>
+        public static readonly DconCommandTable AnalogDioTable = AddAnalog(DioTable.Extend());
+
+        private static DconCommandTable AddAnalog(DconCommandTable t)
+        {
+            return t
+            // #AA: AI channel 0 (channel 1 when a 7016 selects it)
+            .Add('#', "", IfAi((m, a) => ReadAi(m, m.Analog.ChannelSelect == 1 && m.Analog.AiCount > 1 ? 1 : 0)))
+            // #AACi(data): writes AO channel i -> ">"
+            .Add('#', Ch + Data, IfAo(WriteAo))
+            // #AAN: AI channel N (1-2 hex digits)
+            .Add('#', "(?<n>[0-9A-Fa-f]{1,2})", IfAi((m, a) => ReadAi(m, Hex(a.Groups["n"].Value))))
+            // $AA8Ci: type code of channel i -> !AACiRrr (AI channel; AO channel on a module without AI)
+            .Add('$', "8" + Ch, GetChannelType)
+            // $AA7CiRrr: sets it (an AO channel for codes 30..35)
+            .Add('$', "7" + Ch + "R(?<rr>[0-9A-Fa-f]{2})", SetChannelType)
+            // $AA6: AI channel enable mask, 2 hex digits per 8 channels
+            .Add('$', "6", IfAi((m, a) => "!" + m.AddrHex + HexDigits(m.Analog.Enabled & m.Analog.AiMask, m.Analog.AiDigits)))
+            // $AA5(mask): sets it (same width)
+            .Add('$', "5(?<mask>[0-9A-Fa-f]+)", IfAi(SetEnabled))
+            // ~AAZ: 1 single-ended, 0 differential
+            .Add('~', "Z", IfAi((m, a) => "!" + m.AddrHex + (m.Analog.Single ? "1" : "0")))
+            // ~AAZV: sets it (doubles or halves the channel count)
+            .Add('~', "Z(?<v>[01])", IfAi((m, a) => { m.Analog.Single = a.Groups["v"].Value == "1"; return "!" + m.AddrHex; }))
+            // ~AAB: DSub connector, 1 = disconnected
+            .Add('~', "B", IfAi((m, a) => "!" + m.AddrHex + (m.Analog.DSubOpen ? "1" : "0")))
+            // ~AAS: sample config, 0 = 10 Hz (normal), 1 = 1 Hz
+            .Add('~', "S", IfAi((m, a) => "!" + m.AddrHex + m.Analog.Sample))
+            // ~AASV: sets it
+            .Add('~', "S(?<v>[01])", IfAi((m, a) => { m.Analog.Sample = Hex(a.Groups["v"].Value); return "!" + m.AddrHex; }))
+            // $AA9Ci: CJC offset of channel i in counts -> !AA(+|-)NNNN
+            .Add('$', "9" + Ch, IfAi((m, a) => AiChannel(m, a, ch =>
+                "!" + m.AddrHex + (m.Analog.Cjc(ch) < 0 ? "-" : "+") + Math.Abs(m.Analog.Cjc(ch)).ToString("D4"))))
+            // $AA9Ci(+|-)NNNN: sets it
+            .Add('$', "9" + Ch + "(?<d>[+-][0-9]{4})", IfAi((m, a) => AiChannel(m, a, ch =>
+            {
+                m.Analog.SetCjc(ch, int.Parse(a.Groups["d"].Value, NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture));
+                return "!" + m.AddrHex;
+            })))
+            // ~AAX: 7016 channel select, 0 CH0, 1 CH1, 2 dual
+            .Add('~', "X", IfAi((m, a) => "!" + m.AddrHex + m.Analog.ChannelSelect))
+            // ~AAXN: sets it
+            .Add('~', "X(?<n>[012])", IfAi((m, a) => { m.Analog.ChannelSelect = Hex(a.Groups["n"].Value); return "!" + m.AddrHex; }))
+
+            // Alarms (modules with AI and DO); without Ci: every channel (reads: channel 0).
+            // @AACiEAT: enables the alarm, T = M momentary, L latch
+            .Add('@', OptCh + "EA(?<t>[ML])", IfAlarm((m, a) => EachAiChannel(m, a, ch =>
+                m.Analog.SetAlarmMode(ch, a.Groups["t"].Value == "L" ? 2 : 1))))
+            // @AACiDA: disables it
+            .Add('@', OptCh + "DA", IfAlarm((m, a) => EachAiChannel(m, a, ch => m.Analog.SetAlarmMode(ch, 0))))
+            // @AACiRM: alarm mode -> !AAm (0 off, 1 momentary, 2 latch)
+            .Add('@', OptCh + "RM", IfAlarm((m, a) => AiChannel(m, a, ch => "!" + m.AddrHex + m.Analog.AlarmMode(ch))))
+            // @AACiHI(data) / @AACiLO(data): high / low limit, engineering data
+            .Add('@', OptCh + "(?<hl>HI|LO)" + Eng, IfAlarm(SetLimit))
+            // @AACiRH / @AACiRL: reads it -> !AA(data)
+            .Add('@', OptCh + "R(?<hl>[HL])", IfAlarm(ReadLimit))
+            // @AACiCA: clears the latched alarm
+            .Add('@', OptCh + "CA", IfAlarm((m, a) => EachAiChannel(m, a, ch => m.Analog.ClearLatch(ch))))
+            // @AAAS: high-alarm mask + low-alarm mask, 2 hex digits per 8 channels each
+            .Add('@', "AS", IfAlarm((m, a) => "!" + m.AddrHex + HexDigits(m.Analog.HighAlarms, m.Analog.AiDigits)
+                + HexDigits(m.Analog.LowAlarms, m.Analog.AiDigits)))
+            // @AADI: alarm mode of channel 0 + DO bits (2 hex) + DI bits (2 hex)
+            .Add('@', "DI", IfAlarm((m, a) => "!" + m.AddrHex + m.Analog.AlarmMode(0)
+                + (m.Dio.DoValue & 0xFF).ToString("X2") + (m.Dio.DiValue & 0xFF).ToString("X2")))
+            // @AADO(OO): sets the DO bits; DOs driven by an alarm keep the alarm's state
+            .Add('@', "DO(?<oo>[0-9A-Fa-f]{2})", IfAlarm((m, a) =>
+            {
+                m.Dio.DoValue = (uint)Hex(a.Groups["oo"].Value) & m.Dio.DoMask;
+                return "!" + m.AddrHex;
+            }))
+
+            // DI counters of modules with AI: @AARE(n) -> !AA + 5 decimal digits; @AACE(n) clears it
+            .Add('@', "RE(?<n>[0-9A-Fa-f])", IfAiDi((m, a) => DiCounter(m, a, n =>
+                "!" + m.AddrHex + m.Dio.Counter(n).ToString("D5", CultureInfo.InvariantCulture))))
+            .Add('@', "CE(?<n>[0-9A-Fa-f])", IfAiDi((m, a) => DiCounter(m, a, n => { m.Dio.ClearCounter(n); return "!" + m.AddrHex; })))
+
+            // LED (D models): @AALC -> !AAV (0 the module's AI, 1 the host's data)
+            .Add('@', "LC", IfLed((m, a) => "!" + m.AddrHex + m.Analog.LedMode))
+            // @AALCV: sets it
+            .Add('@', "LC(?<v>[01])", IfLed((m, a) => { m.Analog.LedMode = Hex(a.Groups["v"].Value); return "!" + m.AddrHex; }))
+            // @AALD(text): text shown while V = 1 (up to 5 digits/signs, points not counted)
+            .Add('@', "LD(?<t>[0-9+.-]+)", IfLed((m, a) =>
+            {
+                string text = a.Groups["t"].Value;
+                if (!LedTextOk(text)) return "?" + m.AddrHex;
+                m.Analog.LedText = text;
+                return "!" + m.AddrHex;
+            }))
+
+            // AO: $AA6Ci current output, $AAGCi last value the host wrote -> !AA(data)
+            .Add('$', "6" + Ch, IfAo((m, a) => AoChannel(m, a, ch => "!" + m.AddrHex + AoText(m, ch, m.Analog.AoOutput(ch)))))
+            .Add('$', "GC(?<ch>[0-9A-Fa-f]{1,2})", IfAo((m, a) => AoChannel(m, a, ch => "!" + m.AddrHex + AoText(m, ch, m.Analog.AoWritten(ch)))))
+            // ~AA4Ci / ~AA4Ci(data): power-on value; ~AA5Ci / ~AA5Ci(data): safe value
+            .Add('~', "4" + Ch, IfAo((m, a) => AoChannel(m, a, ch => "!" + m.AddrHex + AoText(m, ch, m.Analog.AoPowerOn(ch)))))
+            .Add('~', "4" + Ch + Data, IfAo((m, a) => AoValue(m, a, (ch, v) => m.Analog.SetAoPowerOn(ch, v), "!" + m.AddrHex)))
+            .Add('~', "5" + Ch, IfAo((m, a) => AoChannel(m, a, ch => "!" + m.AddrHex + AoText(m, ch, m.Analog.AoSafe(ch)))))
+            .Add('~', "5" + Ch + Data, IfAo((m, a) => AoValue(m, a, (ch, v) => m.Analog.SetAoSafe(ch, v), "!" + m.AddrHex)))
+            // ~AATCi: slew-rate code -> !AASs (Ss = 2 hex digits, 00..0F); ~AATCiSs: sets it
+            .Add('~', "T" + Ch, IfAo((m, a) => AoChannel(m, a, ch => "!" + m.AddrHex + m.Analog.AoSlew(ch).ToString("X2"))))
+            .Add('~', "T" + Ch + "(?<s>[0-9A-Fa-f]{2})", IfAo((m, a) => AoChannel(m, a, ch =>
+            {
+                int slew = Hex(a.Groups["s"].Value);
+                if (slew > 15) return "?" + m.AddrHex;
+                m.Analog.SetAoSlew(ch, (byte)slew);
+                return "!" + m.AddrHex;
+            })))
+            // ~AAW: AO open-wire mask, 2 hex digits per 8 AO channels
+            .Add('~', "W", IfAo((m, a) => "!" + m.AddrHex + HexDigits(m.Analog.Wire & AnalogState.Mask(m.Analog.AoCount), m.Analog.AoDigits)))
+            // ~AAK: battery backup mask of the AO (2 hex digits); ~AAKMM: sets it
+            .Add('~', "K", IfAo((m, a) => "!" + m.AddrHex + HexDigits(m.Analog.Battery, 2)))
+            .Add('~', "K(?<vv>[0-9A-Fa-f]{2})", IfAo((m, a) => { m.Analog.Battery = (uint)Hex(a.Groups["vv"].Value) & AnalogState.Mask(m.Analog.AoCount); return "!" + m.AddrHex; }));
+        }
+
+        // ---- Analog handlers
+
+        private static bool HasAi(Module m) { return m.Analog != null && m.Analog.AiBase > 0; }
+        private static bool HasAo(Module m) { return m.Analog != null && m.Analog.AoCount > 0; }
+
+        /// <summary>The handler when the module has AI channels, else a refusal.</summary>
+        private static DconHandler IfAi(DconHandler h)
+        {
+            return (m, a) => HasAi(m) ? h(m, a) : "?" + m.AddrHex;
+        }
+
+        private static DconHandler IfAo(DconHandler h)
+        {
+            return (m, a) => HasAo(m) ? h(m, a) : "?" + m.AddrHex;
+        }
+
+        /// <summary>Alarms, @AADI and @AADO: modules with AI and DO.</summary>
+        private static DconHandler IfAlarm(DconHandler h)
+        {
+            return (m, a) => HasAi(m) && m.Dio != null && m.Dio.DoCount > 0 ? h(m, a) : "?" + m.AddrHex;
+        }
+
+        private static DconHandler IfAiDi(DconHandler h)
+        {
+            return (m, a) => HasAi(m) && m.Dio != null && m.Dio.DiCount > 0 ? h(m, a) : "?" + m.AddrHex;
+        }
+
+        /// <summary>LED commands: modules with AI whose ID ends with D (e.g. 7012D).</summary>
+        private static DconHandler IfLed(DconHandler h)
+        {
+            return (m, a) => IsLedModel(m) ? h(m, a) : "?" + m.AddrHex;
+        }
+
+        public static bool IsLedModel(Module m)
+        {
+            return HasAi(m) && m.Id.EndsWith("D", StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>Up to 5 digits or signs; decimal points do not take a place.</summary>
+        public static bool LedTextOk(string text)
+        {
+            int places = 0;
+            foreach (char c in text)
+            {
+                if (c == '.') continue;
+                if (!char.IsDigit(c) && c != '+' && c != '-') return false;
+                places++;
+            }
+            return places >= 1 && places <= 5;
+        }
+
+        /// <summary>Calls f with the AI channel of group ch (below the channel count now), else refuses.</summary>
+        private static string AiChannel(Module m, Match a, Func<int, string> f)
+        {
+            int ch = a.Groups["ch"].Success ? Hex(a.Groups["ch"].Value) : 0;
+            return ch < m.Analog.AiCount ? f(ch) : "?" + m.AddrHex;
+        }
+
+        /// <summary>Applies f to the AI channel of group ch, or to every channel without it.</summary>
+        private static string EachAiChannel(Module m, Match a, Action<int> f)
+        {
+            if (!a.Groups["ch"].Success)
+            {
+                for (int ch = 0; ch < m.Analog.AiCount; ch++) f(ch);
+                return "!" + m.AddrHex;
+            }
+            return AiChannel(m, a, ch => { f(ch); return "!" + m.AddrHex; });
+        }
+
+        private static string AoChannel(Module m, Match a, Func<int, string> f)
+        {
+            int ch = Hex(a.Groups["ch"].Value);
+            return ch < m.Analog.AoCount ? f(ch) : "?" + m.AddrHex;
+        }
+
+        private static string DiCounter(Module m, Match a, Func<int, string> f)
+        {
+            int n = Hex(a.Groups["n"].Value);
+            return n < m.Dio.DiCount ? f(n) : "?" + m.AddrHex;
+        }
+
+        /// <summary>DCON data format: FF bits 0-1 (0 engineering, 1 percent of FS, 2 hex).</summary>
+        private static int DataFormat(Module m)
+        {
+            return m.Format & 0x03;
+        }
+
+        /// <summary>Value of AI channel ch as ">" + data; refused when its type code has no range.</summary>
+        private static string ReadAi(Module m, int ch)
+        {
+            if (ch >= m.Analog.AiCount) return "?" + m.AddrHex;
+            byte tt = m.Analog.AiType(ch);
+            double fs = AnalogState.AiFullScale(tt);
+            if (fs == 0) return "?" + m.AddrHex;
+            int range = AnalogState.AiRangeState(tt, m.Analog.AiValue(ch));
+            if (range != 0)
+            {
+                if (DataFormat(m) == 2) return ">" + (range > 0 ? "7FFF" : "8000");
+                return ">" + (range > 0 ? "+9999.9" : "-9999.9");
+            }
+            return ">" + DataText(m.Analog.AiValue(ch), fs, DataFormat(m));
+        }
+
+        /// <summary>A value as DCON data: 0 engineering ("+05.123", or "+123.45" when full
+        /// scale >= 100), 1 percent of full scale ("+051.23"), 2 hex (16-bit two's complement
+        /// of value / full scale * 32767).</summary>
+        public static string DataText(double v, double fs, int format)
+        {
+            switch (format)
+            {
+                case 1: return Signed(v / fs * 100, 3, 2);
+                case 2: return ((ushort)AnalogCount(v / fs * 32767)).ToString("X4");
+                default: return fs >= 100 ? Signed(v, 3, 2) : Signed(v, 2, 3);
+            }
+        }
+
+        /// <summary>Reads DCON data in the given format; false when it is not of that format.</summary>
+        public static bool ParseData(string d, double fs, int format, out double v)
+        {
+            v = 0;
+            bool hex = d[0] != '+' && d[0] != '-';
+            if (hex != (format == 2)) return false;
+            if (hex)
+            {
+                v = (short)Hex(d) / 32767.0 * fs;
+                return true;
+            }
+            v = double.Parse(d, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture);
+            if (format == 1) v = v * fs / 100;
+            return true;
+        }
+
+        /// <summary>Rounded (half away from zero) to a signed 16-bit count.</summary>
+        public static short AnalogCount(double x)
+        {
+            return (short)Math.Max(-32768, Math.Min(32767, Math.Round(x, MidpointRounding.AwayFromZero)));
+        }
+
+        private static string Signed(double v, int intDigits, int decimals)
+        {
+            double r = Math.Round(v, decimals, MidpointRounding.AwayFromZero);
+            return (r < 0 ? "-" : "+") + Math.Abs(r).ToString(new string('0', intDigits) + "." + new string('0', decimals), CultureInfo.InvariantCulture);
+        }
+
+        private static string GetChannelType(Module m, Match a)
+        {
+            if (HasAi(m)) return AiChannel(m, a, ch => "!" + m.AddrHex + "C" + ch.ToString("X") + "R" + m.Analog.AiType(ch).ToString("X2"));
+            if (HasAo(m)) return AoChannel(m, a, ch => "!" + m.AddrHex + "C" + ch.ToString("X") + "R" + m.Analog.AoType(ch).ToString("X2"));
+            return "?" + m.AddrHex;
+        }
+
+        /// <summary>AO codes 30..35 set an AO channel; other codes with a range set an AI channel.</summary>
+        private static string SetChannelType(Module m, Match a)
+        {
+            byte tt = (byte)Hex(a.Groups["rr"].Value);
+            if (AnalogState.AoFullScale(tt) > 0)
+                return HasAo(m) ? AoChannel(m, a, ch => { m.Analog.SetAoType(ch, tt); return "!" + m.AddrHex; }) : "?" + m.AddrHex;
+            if (!HasAi(m) || AnalogState.AiFullScale(tt) == 0) return "?" + m.AddrHex;
+            return AiChannel(m, a, ch => { m.Analog.SetAiType(ch, tt); return "!" + m.AddrHex; });
+        }
+
+        /// <summary>The mask must be exactly as wide as $AA6 shows it; hidden channels keep their bits.</summary>
+        private static string SetEnabled(Module m, Match a)
+        {
+            string mask = a.Groups["mask"].Value;
+            if (mask.Length != m.Analog.AiDigits) return "?" + m.AddrHex;
+            uint shown = m.Analog.AiMask;
+            m.Analog.Enabled = m.Analog.Enabled & ~shown | (uint)Convert.ToInt64(mask, 16) & shown;
+            return "!" + m.AddrHex;
+        }
+
+        private static string SetLimit(Module m, Match a)
+        {
+            double v = double.Parse(a.Groups["d"].Value, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture);
+            bool high = a.Groups["hl"].Value == "HI";
+            return EachAiChannel(m, a, ch => m.Analog.SetAlarmLimit(ch, high, v));
+        }
+
+        /// <summary>A limit as engineering data; refused when the channel's type code has no range.</summary>
+        private static string ReadLimit(Module m, Match a)
+        {
+            return AiChannel(m, a, ch =>
+            {
+                double fs = AnalogState.AiFullScale(m.Analog.AiType(ch));
+                if (fs == 0) return "?" + m.AddrHex;
+                return "!" + m.AddrHex + DataText(m.Analog.AlarmLimit(ch, a.Groups["hl"].Value == "H"), fs, 0);
+            });
+        }
+
+        private static string AoText(Module m, int ch, double v)
+        {
+            return DataText(v, AnalogState.AoFullScale(m.Analog.AoType(ch)), DataFormat(m));
+        }
+
+        /// <summary>Reads the data of an AO command in the data format and applies it when in the
+        /// channel's range; refused otherwise.</summary>
+        private static string AoValue(Module m, Match a, Action<int, double> apply, string ok)
+        {
+            return AoChannel(m, a, ch =>
+            {
+                byte tt = m.Analog.AoType(ch);
+                double v;
+                if (!ParseData(a.Groups["d"].Value, AnalogState.AoFullScale(tt), DataFormat(m), out v)
+                    || !AnalogState.AoInRange(tt, v))
+                    return "?" + m.AddrHex;
+                apply(ch, v);
+                return ok;
+            });
+        }
+
+        private static string WriteAo(Module m, Match a)
+        {
+            return AoValue(m, a, (ch, v) => m.Analog.WriteAo(ch, v), ">");
+        }
+
         /// <summary>Changing baud rate, framing or the checksum needs the INIT* terminal
         /// shorted (state key init=1); the address, type and other format bits do not.</summary>
         private static string SetConfig(Module m, Match a)
@@ -200,9 +539,11 @@ namespace DeviceSim
             return digits == 0 ? "" : value.ToString("X" + digits);
         }
 
-        /// <summary>The command table of a module: DIO modules get the DIO commands too.</summary>
+        /// <summary>The command table of a module: DIO modules get the DIO commands too,
+        /// analog modules the analog ones.</summary>
         public static DconCommandTable TableFor(Module m)
         {
+            if (m.Analog != null) return m.Dio != null ? AnalogDioTable : AnalogTable;
             return m.Dio != null ? DioTable : Common;
         }
 

@@ -35,7 +35,7 @@ namespace DeviceSim
         private readonly uint toggle;   // pulse channels
         private readonly long period;   // toggle period of the pulse channels, ms
         /// <summary>DO outputs as written by the host (or set to the safe value).</summary>
-        public uint DoValue;
+        public uint DoWritten;
         private readonly long[] counterBase;   // counter value at its last clear
         private readonly long[] counterSince;  // clock (ms) of its last clear
         private long latchSince;               // clock (ms) of the last latch clear
@@ -48,7 +48,7 @@ namespace DeviceSim
             din = HexKey("din") & DiMask;
             toggle = HexKey("dtoggle") & DiMask;
             period = Math.Max(1, m.GetInt("dperiod", 500));
-            DoValue = HexKey("dout") & DoMask;
+            DoWritten = HexKey("dout") & DoMask;
             counterBase = new long[di];
             counterSince = new long[di];
             for (int n = 0; n < di; n++)
@@ -57,6 +57,14 @@ namespace DeviceSim
                 if (long.TryParse(m.Get("cnt" + n), NumberStyles.Integer, CultureInfo.InvariantCulture, out v))
                     counterBase[n] = v;
             }
+        }
+
+        /// <summary>DO outputs as they are: the written ones, except the DOs that an AI alarm
+        /// drives (analog modules); setting it writes them.</summary>
+        public uint DoValue
+        {
+            get { return (m.Analog != null ? m.Analog.DriveDo(DoWritten) : DoWritten) & DoMask; }
+            set { DoWritten = value; }
         }
 
         public uint DiMask { get { return Mask(DiCount); } }

@@ -68,7 +68,157 @@ namespace DeviceSim
             // 13: software watchdog (FF bit 4) -> 0/1; 14 V: sets it
             { 0x13, (m, f) => Reply46(f, (byte)(m.Format >> 4 & 1)) },
             { 0x14, (m, f) => Set46(f, 1, v => m.Format = (byte)(m.Format & ~0x10 | (v[0] & 1) << 4)) },
+
+            // Analog modules (sub-functions of the analog command set, our own choice).
+            // 15: AI channel enable mask -> 4 bytes, low byte first; 16 + 4 bytes: sets it
+            { 0x15, Ai((m, a, f) => Reply46(f, Bytes32(a.Enabled & a.AiMask))) },
+            { 0x16, Ai((m, a, f) => Set46(f, 4, v => a.Enabled = a.Enabled & ~a.AiMask | Uint32(v, 0) & a.AiMask)) },
+            // 17 CH: type code -> CH TT; 18 CH TT: sets it (codes with a range only)
+            { 0x17, Ai((m, a, f) => AiChannel(f, a, 4, ch => Reply46(f, (byte)ch, a.AiType(ch)))) },
+            { 0x18, Ai((m, a, f) => AiChannel(f, a, 5, ch => AnalogState.AiFullScale(f[4]) == 0
+                ? Exception(f, 0x03) : Set46(f, 2, v => a.SetAiType(ch, v[1])))) },
+            // 19: single-ended (1) or differential (0) -> V; 1A V: sets it
+            { 0x19, Ai((m, a, f) => Reply46(f, (byte)(a.Single ? 1 : 0))) },
+            { 0x1A, Ai((m, a, f) => f.Length == 4 && f[3] > 1 ? Exception(f, 0x03) : Set46(f, 1, v => a.Single = v[0] == 1)) },
+            // 1B: DSub connector, 1 = disconnected -> V
+            { 0x1B, Ai((m, a, f) => Reply46(f, (byte)(a.DSubOpen ? 1 : 0))) },
+            // 1C: sample config (0 = 10 Hz, 1 = 1 Hz) -> V; 1D V: sets it
+            { 0x1C, Ai((m, a, f) => Reply46(f, (byte)a.Sample)) },
+            { 0x1D, Ai((m, a, f) => f.Length == 4 && f[3] > 1 ? Exception(f, 0x03) : Set46(f, 1, v => a.Sample = v[0])) },
+            // 1E CH: CJC offset counts -> CH HI LO (signed 16 bits); 1F CH HI LO: sets it
+            { 0x1E, Ai((m, a, f) => AiChannel(f, a, 4, ch => Reply46(f, (byte)ch, (byte)(a.Cjc(ch) >> 8), (byte)a.Cjc(ch)))) },
+            { 0x1F, Ai((m, a, f) => AiChannel(f, a, 6, ch => Set46(f, 3, v => a.SetCjc(ch, (short)(v[1] << 8 | v[2]))))) },
+            // 20: 7016 channel select (0 CH0, 1 CH1, 2 dual) -> V; 21 V: sets it
+            { 0x20, Ai((m, a, f) => Reply46(f, (byte)a.ChannelSelect)) },
+            { 0x21, Ai((m, a, f) => f.Length == 4 && f[3] > 2 ? Exception(f, 0x03) : Set46(f, 1, v => a.ChannelSelect = v[0])) },
+            // Alarms (modules with AI and DO). 22 CH MODE: sets the mode (0 off, 1 momentary, 2 latch)
+            { 0x22, Alarm((m, a, f) => AiChannel(f, a, 5, ch => f[4] > 2 ? Exception(f, 0x03) : Set46(f, 2, v => a.SetAlarmMode(ch, v[1])))) },
+            // 23 CH: mode -> CH MODE
+            { 0x23, Alarm((m, a, f) => AiChannel(f, a, 4, ch => Reply46(f, (byte)ch, (byte)a.AlarmMode(ch)))) },
+            // 24 CH HL F0..F3: sets the high (HL 1) or low (0) limit, IEEE float low byte first
+            { 0x24, Alarm((m, a, f) => AiChannel(f, a, 9, ch => f[4] > 1 ? Exception(f, 0x03)
+                : Set46(f, 6, v => a.SetAlarmLimit(ch, v[1] == 1, Float32(v, 2))))) },
+            // 25 CH HL: reads it -> CH HL F0..F3
+            { 0x25, Alarm((m, a, f) => AiChannel(f, a, 5, ch => f[4] > 1 ? Exception(f, 0x03)
+                : Reply46(f, Concat(new[] { (byte)ch, f[4] }, FloatBytes((float)a.AlarmLimit(ch, f[4] == 1)))))) },
+            // 26 CH: clears the latched alarm (CH FF: every channel)
+            { 0x26, Alarm(ClearLatch) },
+            // 27: high-alarm mask (4 bytes) + low-alarm mask (4 bytes), low byte first
+            { 0x27, Alarm((m, a, f) => Reply46(f, Concat(Bytes32(a.HighAlarms), Bytes32(a.LowAlarms)))) },
+            // LED (D models). 28: 0 = the module's AI, 1 = the host's data -> V; 29 V: sets it
+            { 0x28, Led((m, a, f) => Reply46(f, (byte)a.LedMode)) },
+            { 0x29, Led((m, a, f) => f.Length == 4 && f[3] > 1 ? Exception(f, 0x03) : Set46(f, 1, v => a.LedMode = v[0])) },
+            // 2A + text in ASCII: the host's text (up to 5 digits/signs, points not counted)
+            { 0x2A, Led(SetLedText) },
         };
+
+        // ---- Analog sub-functions
+
+        private delegate byte[] AnalogHandler(Module m, AnalogState a, byte[] frame);
+
+        /// <summary>The handler for modules with AI; exception 01 for others.</summary>
+        private static RtuHandler Ai(AnalogHandler h)
+        {
+            return (m, f) => m.Analog != null && m.Analog.AiBase > 0 ? h(m, m.Analog, f) : Exception(f, 0x01);
+        }
+
+        /// <summary>Alarms: modules with AI and DO.</summary>
+        private static RtuHandler Alarm(AnalogHandler h)
+        {
+            return Ai((m, a, f) => m.Dio != null && m.Dio.DoCount > 0 ? h(m, a, f) : Exception(f, 0x01));
+        }
+
+        private static RtuHandler Led(AnalogHandler h)
+        {
+            return (m, f) => Dcon.IsLedModel(m) ? h(m, m.Analog, f) : Exception(f, 0x01);
+        }
+
+        /// <summary>A request AA 46 SS CH ... of the given length whose CH is an AI channel now.</summary>
+        private static byte[] AiChannel(byte[] f, AnalogState a, int length, Func<int, byte[]> h)
+        {
+            if (f.Length != length) return Exception(f, 0x03);
+            return f[3] < a.AiCount ? h(f[3]) : Exception(f, 0x03);
+        }
+
+        private static byte[] ClearLatch(Module m, AnalogState a, byte[] f)
+        {
+            if (f.Length == 4 && f[3] == 0xFF)
+                return Set46(f, 1, v => { for (int ch = 0; ch < a.AiCount; ch++) a.ClearLatch(ch); });
+            return AiChannel(f, a, 4, ch => Set46(f, 1, v => a.ClearLatch(ch)));
+        }
+
+        private static byte[] SetLedText(Module m, AnalogState a, byte[] f)
+        {
+            string text = Encoding.ASCII.GetString(f, 3, f.Length - 3);
+            if (!Dcon.LedTextOk(text)) return Exception(f, 0x03);
+            a.LedText = text;
+            return (byte[])f.Clone();
+        }
+
+        private static byte[] Bytes32(uint v)
+        {
+            return new[] { (byte)v, (byte)(v >> 8), (byte)(v >> 16), (byte)(v >> 24) };
+        }
+
+        private static uint Uint32(byte[] b, int at)
+        {
+            return (uint)(b[at] | b[at + 1] << 8 | b[at + 2] << 16 | b[at + 3] << 24);
+        }
+
+        /// <summary>IEEE float, low byte first.</summary>
+        private static byte[] FloatBytes(float v)
+        {
+            return Bytes32(BitConverter.ToUInt32(BitConverter.GetBytes(v), 0));
+        }
+
+        private static float Float32(byte[] b, int at)
+        {
+            return BitConverter.ToSingle(BitConverter.GetBytes(Uint32(b, at)), 0);
+        }
+
+        private static byte[] Concat(byte[] a, byte[] b)
+        {
+            var r = new byte[a.Length + b.Length];
+            a.CopyTo(r, 0);
+            b.CopyTo(r, a.Length);
+            return r;
+        }
+
+        // ---- Analog values as registers: signed 16-bit counts by the Modbus data format
+        // (0x46 07/08): 1 = engineering count (value * EnginSize), else two's complement
+        // (value / full scale * 32767).
+
+        private static bool EngineeringFormat(Module m)
+        {
+            return (m.Format & 0x03) == 1;
+        }
+
+        /// <summary>AI channel ch as a register: 32767 over range, -32768 under range; null
+        /// when its type code has no range.</summary>
+        private static ushort? AiRegister(Module m, int ch)
+        {
+            byte tt = m.Analog.AiType(ch);
+            double fs = AnalogState.AiFullScale(tt), v = m.Analog.AiValue(ch);
+            if (fs == 0) return null;
+            int range = AnalogState.AiRangeState(tt, v);
+            if (range != 0) return (ushort)(range > 0 ? 32767 : -32768);
+            return (ushort)Dcon.AnalogCount(EngineeringFormat(m) ? v * AnalogState.EnginSize(tt) : v / fs * 32767);
+        }
+
+        private static ushort AoRegister(Module m, int ch, double v)
+        {
+            byte tt = m.Analog.AoType(ch);
+            return (ushort)Dcon.AnalogCount(EngineeringFormat(m) ? v * AnalogState.EnginSize(tt) : v / AnalogState.AoFullScale(tt) * 32767);
+        }
+
+        /// <summary>A register written to AO channel ch as a value; false when outside its range.</summary>
+        private static bool AoValue(Module m, int ch, int register, out double v)
+        {
+            byte tt = m.Analog.AoType(ch);
+            short count = (short)register;
+            v = EngineeringFormat(m) ? (double)count / AnalogState.EnginSize(tt) : count / 32767.0 * AnalogState.AoFullScale(tt);
+            return AnalogState.AoInRange(tt, v);
+        }
 
         private static byte[] Function46(Module m, byte[] f)
         {
@@ -207,30 +357,48 @@ namespace DeviceSim
         }
 
         // 03: holding registers 100 = host watchdog enable (0/1), 101 = its timeout (0.1 s) (our own choice).
+        // AO modules (analog command set): 0+ch current output, 32+ch last value written,
+        // 200+ch power-on value, 232+ch safe value, 264+ch type code << 8 | slew code,
+        // 296 open-wire mask, 297 battery backup mask.
         private static byte[] ReadHoldingRegisters(Module m, byte[] f)
         {
             int start, qty;
             byte[] error;
             if (!ReadRange(f, 125, out start, out qty, out error)) return error;
+            int ao = m.Analog != null ? m.Analog.AoCount : 0;
             return RegistersReply(f, start, qty, a =>
             {
                 if (a == 100) return (ushort)(m.WatchdogEnabled ? 1 : 0);
                 if (a == 101) return (ushort)m.WatchdogTimeout;
+                if (ao == 0) return null;
+                if (a < ao) return AoRegister(m, a, m.Analog.AoOutput(a));
+                if (a >= 32 && a < 32 + ao) return AoRegister(m, a - 32, m.Analog.AoWritten(a - 32));
+                if (a >= 200 && a < 200 + ao) return AoRegister(m, a - 200, m.Analog.AoPowerOn(a - 200));
+                if (a >= 232 && a < 232 + ao) return AoRegister(m, a - 232, m.Analog.AoSafe(a - 232));
+                if (a >= 264 && a < 264 + ao) return (ushort)(m.Analog.AoType(a - 264) << 8 | m.Analog.AoSlew(a - 264));
+                if (a == 296) return (ushort)(m.Analog.Wire & AnalogState.Mask(ao));
+                if (a == 297) return (ushort)(m.Analog.Battery & AnalogState.Mask(ao));
                 return null;
             });
         }
 
         // 04: input registers 0.. = counter N low 16 bits, 32+2N / 33+2N = counter N as
-        // 32 bits (high word first), 100 = status (our own choice).
+        // 32 bits (high word first), 100 = status (our own choice). On a module with AI,
+        // 0.. = the AI channels instead (analog command set).
         private static byte[] ReadInputRegisters(Module m, byte[] f)
         {
             int start, qty;
             byte[] error;
             if (!ReadRange(f, 125, out start, out qty, out error)) return error;
             int di = m.Dio != null ? m.Dio.DiCount : 0;
+            int ai = m.Analog != null ? m.Analog.AiCount : 0;
             return RegistersReply(f, start, qty, a =>
             {
-                if (a < di) return (ushort)m.Dio.Counter(a);
+                if (ai > 0)
+                {
+                    if (a < ai) return AiRegister(m, a);
+                }
+                else if (a < di) return (ushort)m.Dio.Counter(a);
                 if (a >= 32 && a < 32 + 2 * di)
                 {
                     uint c = m.Dio.Counter((a - 32) / 2);
@@ -253,8 +421,8 @@ namespace DeviceSim
             bool on = v == 0xFF00;
             if (a < m.Dio.DoCount)
             {
-                if (on) m.Dio.DoValue |= 1u << a;
-                else m.Dio.DoValue &= ~(1u << a);
+                if (on) m.Dio.DoWritten |= 1u << a;
+                else m.Dio.DoWritten &= ~(1u << a);
             }
             else if (a >= 256 && a < 256 + m.Dio.DiCount)
             {
@@ -270,12 +438,15 @@ namespace DeviceSim
         }
 
         // 06: holding register 100 = host watchdog enable (0/1), 101 = its timeout (0.1 s,
-        // up to 255), 102 = any value clears the status (our own choice). The reply echoes the request.
+        // up to 255), 102 = any value clears the status (our own choice); AO registers as
+        // read by 03 except the read-only 32+ch and 296. The reply echoes the request.
         private static byte[] WriteSingleRegister(Module m, byte[] f)
         {
             if (f.Length != 6) return Exception(f, 0x03);
             int a = f[2] << 8 | f[3];
             int v = f[4] << 8 | f[5];
+            if (m.Analog != null && m.Analog.AoCount > 0 && a != 100 && a != 101 && a != 102)
+                return WriteAoRegister(m, f, a, v);
             switch (a)
             {
                 case 100:
@@ -297,6 +468,39 @@ namespace DeviceSim
             return (byte[])f.Clone();
         }
 
+        private static byte[] WriteAoRegister(Module m, byte[] f, int a, int v)
+        {
+            AnalogState an = m.Analog;
+            int ao = an.AoCount;
+            double value;
+            if (a < ao)
+            {
+                if (!AoValue(m, a, v, out value)) return Exception(f, 0x03);
+                an.WriteAo(a, value);
+            }
+            else if (a >= 200 && a < 200 + ao)
+            {
+                if (!AoValue(m, a - 200, v, out value)) return Exception(f, 0x03);
+                an.SetAoPowerOn(a - 200, value);
+            }
+            else if (a >= 232 && a < 232 + ao)
+            {
+                if (!AoValue(m, a - 232, v, out value)) return Exception(f, 0x03);
+                an.SetAoSafe(a - 232, value);
+            }
+            else if (a >= 264 && a < 264 + ao)
+            {
+                if (AnalogState.AoFullScale((byte)(v >> 8)) == 0 || (v & 0xFF) > 15) return Exception(f, 0x03);
+                an.SetAoType(a - 264, (byte)(v >> 8));
+                an.SetAoSlew(a - 264, (byte)(v & 0xFF));
+            }
+            else if (a == 297)
+                an.Battery = (uint)v & AnalogState.Mask(ao);
+            else
+                return Exception(f, 0x02);
+            return (byte[])f.Clone();
+        }
+
         // 0F: DO channels from the start address; reply AA 0F start qty.
         private static byte[] WriteMultipleCoils(Module m, byte[] f)
         {
@@ -310,8 +514,8 @@ namespace DeviceSim
             for (int i = 0; i < qty; i++)
             {
                 uint bit = 1u << (start + i);
-                if ((f[7 + i / 8] >> (i % 8) & 1) == 1) m.Dio.DoValue |= bit;
-                else m.Dio.DoValue &= ~bit;
+                if ((f[7 + i / 8] >> (i % 8) & 1) == 1) m.Dio.DoWritten |= bit;
+                else m.Dio.DoWritten &= ~bit;
             }
             return new[] { f[0], f[1], f[2], f[3], f[4], f[5] };
         }

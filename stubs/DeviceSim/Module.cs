@@ -32,6 +32,8 @@ namespace DeviceSim
         public int Line;
         /// <summary>DI/DO channels, counters and latches; null for a module without di= or do=.</summary>
         public DioState Dio;
+        /// <summary>AI/AO channels, alarms and LED; null for a module without ai= or ao=.</summary>
+        public AnalogState Analog;
 
         /// <summary>Status bits; 0x04 = the host watchdog timed out.</summary>
         public byte Status;
@@ -54,7 +56,8 @@ namespace DeviceSim
 
         /// <summary>Checks the host watchdog against the clock: when it is enabled and no host
         /// OK came for longer than the timeout, sets status 0x04 and the DO outputs take the
-        /// safe value (state key safe, hex). Called at each request and each host OK.</summary>
+        /// safe value (state key safe, hex) and the AO outputs their safe values.
+        /// Called at each request and each host OK.</summary>
         public void CheckWatchdog()
         {
             if (!WatchdogEnabled || watchdogTimedOut) return;
@@ -68,6 +71,8 @@ namespace DeviceSim
                     safe = 0;
                 Dio.DoValue = safe & Dio.DoMask;
             }
+            if (Analog != null)
+                Analog.TakeSafeValues();
         }
 
         /// <summary>Restarts the host watchdog clock (host OK, or a new watchdog setting).</summary>
@@ -132,6 +137,12 @@ namespace DeviceSim
                 if (kv.TryGetValue(key, out v)) ParseHex(v, key, line);
             if (di > 0 || dout > 0)
                 m.Dio = new DioState(m, di, dout);
+            int ai = kv.TryGetValue("ai", out v) ? ParseDec(v, "ai", line) : 0;
+            int ao = kv.TryGetValue("ao", out v) ? ParseDec(v, "ao", line) : 0;
+            if (ai > 16 || ao > 32)
+                throw new FormatException("line " + line + ": at most ai=16 (32 single-ended) and ao=32");
+            if (ai > 0 || ao > 0)
+                m.Analog = new AnalogState(m, ai, ao);
             return m;
         }
 

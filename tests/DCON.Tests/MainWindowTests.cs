@@ -202,20 +202,16 @@ namespace DCON.Tests
         {
             Open();
             string file = Path.Combine(Line.RunDir, "87Pn.ini");
-            List<string> shown = new List<string>();
             Ui.When<frm87Pn>(d =>
             {
                 ComboBox[] slots = Ui.Get<ComboBox[]>(d, "cboSlot");
                 slots[0].SelectedIndex = slots[0].Items.IndexOf("87017");
                 slots[3].SelectedIndex = slots[3].Items.IndexOf("87054");
-                Ui.OnMessageBox(shown);
-                Ui.Get<Button[]>(d, "btnConfig")[0].PerformClick();
                 Ui.Get<TextBox>(d, "txtFile").Text = file;
                 Ui.Get<Button>(d, "btnSave").PerformClick();
                 d.Close();
             });
             Ui.Click(Ui.Get<ToolBar>(main, "searchBar"), "ru_offline");
-            Assert.Equal(new[] { "Notication: Does not support 87017 Configuration function" }, shown);
             Assert.Equal(new[] {
                 "[R0 Configurations]", "ID=87017", "Firmware=0000h", "MODULE_CONFIG=2500000A00",
                 "[R3 Configurations]", "ID=87054", "Firmware=0000h", "MODULE_CONFIG=2500000A00" }, File.ReadAllLines(file));

@@ -7,6 +7,8 @@ namespace LANNOTRA
     /// Modbus: coils 0.. are the outputs, discrete inputs 0.. the inputs, 32.. the latched-high
     /// and 64.. the latched-low inputs; input registers 0.. the counters, 32.. the counters as
     /// 32 bits; coil 256+N clears counter N and coil 512 the latches (our own choice of addresses).
+    /// DCON counters: #AAN / $AACN, or @AAREN -&gt; !AA + 5 decimal digits / @AACEN on modules
+    /// with analog inputs (module.aiCh &gt; 0; our own choice).
     /// </summary>
     public static class DIOProtocol
     {
@@ -146,14 +148,15 @@ namespace LANNOTRA
         }
 
         /// <summary>
-        /// Counter of input ch: DCON #AAN -> !AA + decimal count.
+        /// Counter of input ch: DCON #AAN (@AAREN on modules with AI) -> !AA + decimal count.
         /// </summary>
         public static short ReadDICnt(CIO io, ref CmdDebug cmd, int ch, ref uint count)
         {
             if (IsDcon(io))
             {
                 string data = string.Empty;
-                short ret = Protocol.DconData(io, ref cmd, Var.CmdType._SR_INPUT_, "#" + Protocol.AA(io) + ch.ToString("X"), ref data);
+                string command = (io.module.aiCh > 0 ? "@" + Protocol.AA(io) + "RE" : "#" + Protocol.AA(io)) + ch.ToString("X");
+                short ret = Protocol.DconData(io, ref cmd, Var.CmdType._SR_INPUT_, command, ref data);
                 if (ret == 0)
                     count = Convert.ToUInt32(data);
                 return ret;
@@ -171,14 +174,15 @@ namespace LANNOTRA
         }
 
         /// <summary>
-        /// Clears the counter of input ch: DCON $AACN.
+        /// Clears the counter of input ch: DCON $AACN (@AACEN on modules with AI).
         /// </summary>
         public static short ClearDICnt(CIO io, ref CmdDebug cmd, int ch)
         {
             if (!IsDcon(io))
                 return WriteCoil(io, ref cmd, Var.CmdType._CR_CLEAR_, (ushort)(256 + ch), true);
             string rec = string.Empty;
-            return Protocol.Dcon(io, ref cmd, Var.CmdType._CR_CLEAR_, "$" + Protocol.AA(io) + "C" + ch.ToString("X"), ref rec);
+            string command = (io.module.aiCh > 0 ? "@" + Protocol.AA(io) + "CE" : "$" + Protocol.AA(io) + "C") + ch.ToString("X");
+            return Protocol.Dcon(io, ref cmd, Var.CmdType._CR_CLEAR_, command, ref rec);
         }
 
         /// <summary>

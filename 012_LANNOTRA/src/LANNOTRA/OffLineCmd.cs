@@ -56,6 +56,21 @@ namespace LANNOTRA
         }
 
         /// <summary>
+        /// A 17Z/17D module switched between differential and single-ended inputs: its channel
+        /// count follows (differential 8, single-ended 16; 10 and 20 for 17Z), and a module in a
+        /// slot keeps the switch as its SINGLE_ENDED command (~AAZ0 or ~AAZ1).
+        /// </summary>
+        public static void ChangeSingle_DifferentConfigCmd(CIO io, bool isSingleEnded)
+        {
+            short channels = (short)(io.module.ID.IndexOf("17Z") >= 0 ? 10 : 8);
+            io.module.aiCh = (short)(isSingleEnded ? channels * 2 : channels);
+            if (io.slotLocate < 0)
+                return;
+            int index = -1;
+            SetCmd(io, io.netAddress, io.slotLocate, ref index, "7E", "SINGLE_ENDED", "Z" + (isSingleEnded ? "1" : "0"));
+        }
+
+        /// <summary>
         /// The configuration-file line of one command: title=command, or "; " + text for a
         /// comment (lead ';', hex 3B).
         /// </summary>

@@ -11,7 +11,8 @@ namespace LANNOTRA
     /// Modbus configuration uses function 0x46 with a sub-function (our own choice of
     /// sub-functions): 00 name, 01 firmware, 02/04 read/set address, 05/06 read/set communication, 07/08 data
     /// format, 09/0A type code, 0B/0C filter, 0D/0E slew rate, 0F/10 DI reverse, 11/12 response
-    /// delay, 13/14 software watchdog.
+    /// delay, 13/14 software watchdog, 15/16 channel enable, 17/18 channel type code, 1B D-Sub
+    /// connector; analog inputs use 19-21 and alarms 22-2A (AIProtocol).
     /// </summary>
     public static class Protocol
     {
@@ -526,5 +527,99 @@ namespace LANNOTRA
         }
 
         #endregion Host watchdog
+
+        #region Channels
+
+        /// <summary>
+        /// DCON channel field: C + channel number in hex.
+        /// </summary>
+        internal static string Ch(short ch)
+        {
+            return "C" + ch.ToString("X");
+        }
+
+        /// <summary>
+        /// Type code of one channel: DCON $AA8Ci -> !AACiRrr; Modbus 0x46 17 [ch] -> [ch, tt].
+        /// </summary>
+        public static short GetChTypeCode(CIO io, ref CmdDebug cmd, short ch, ref byte tt)
+        {
+            if (IsDcon(io))
+            {
+                string data = string.Empty;
+                short ret = DconData(io, ref cmd, Var.CmdType._SR_GET_, "$" + AA(io) + "8" + Ch(ch), ref data);
+                return ret == 0 ? Hex(data, data.Length - 2, 2, ref tt) : ret;
+            }
+            byte[] reply = null;
+            short r = Sub46(io, ref cmd, Var.CmdType._SR_GET_, 0x17, new byte[] { (byte)ch }, ref reply);
+            if (r == 0 && reply.Length < 2)
+                r = (short)Var.ErrorCode.ERR_CommResponseLengthError;
+            if (r == 0)
+                tt = reply[1];
+            return r;
+        }
+
+        /// <summary>
+        /// DCON $AA7CiRrr; Modbus 0x46 18 [ch, tt].
+        /// </summary>
+        public static short SetChTypeCode(CIO io, ref CmdDebug cmd, short ch, byte tt)
+        {
+            if (!IsDcon(io))
+                return Set46(io, ref cmd, 0x18, (byte)ch, tt);
+            string rec = string.Empty;
+            return Dcon(io, ref cmd, Var.CmdType._SR_SET_, "$" + AA(io) + "7" + Ch(ch) + "R" + tt.ToString("X2"), ref rec);
+        }
+
+        /// <summary>
+        /// Enabled channels, channel 0 in bit 0: DCON $AA6 -> !AA + mask (2 hex digits per 8
+        /// channels); Modbus 0x46 15 -> 4 bytes, low byte first.
+        /// </summary>
+        public static short GetChannelStatus(CIO io, ref CmdDebug cmd, ref uint status)
+        {
+            if (IsDcon(io))
+            {
+                string data = string.Empty;
+                short ret = DconData(io, ref cmd, Var.CmdType._SR_GET_, "$" + AA(io) + "6", ref data);
+                if (ret == 0 && data.Length < 2)
+                    ret = (short)Var.ErrorCode.ERR_CommResponseLengthError;
+                if (ret == 0)
+                    status = Convert.ToUInt32(data, 16);
+                return ret;
+            }
+            byte[] reply = null;
+            short r = Sub46(io, ref cmd, Var.CmdType._SR_GET_, 0x15, new byte[0], ref reply);
+            if (r == 0 && reply.Length < 4)
+                r = (short)Var.ErrorCode.ERR_CommResponseLengthError;
+            if (r == 0)
+                status = BitConverter.ToUInt32(reply, 0);
+            return r;
+        }
+
+        /// <summary>
+        /// DCON $AA5 + mask, as wide as the module's channels; Modbus 0x46 16 [4 bytes].
+        /// </summary>
+        public static short SetChannelStatus(CIO io, ref CmdDebug cmd, uint status)
+        {
+            if (!IsDcon(io))
+                return Set46(io, ref cmd, 0x16, (byte)status, (byte)(status >> 8), (byte)(status >> 16), (byte)(status >> 24));
+            string rec = string.Empty;
+            string mask = status.ToString("X8");
+            int digits = Math.Max(1, (io.module.aiCh + 7) / 8) * 2;
+            return Dcon(io, ref cmd, Var.CmdType._SR_SET_, "$" + AA(io) + "5" + mask.Substring(8 - digits), ref rec);
+        }
+
+        /// <summary>
+        /// Whether the D-Sub connector is unplugged (1) or in place (0): DCON ~AAB -> !AAV;
+        /// Modbus 0x46 1B.
+        /// </summary>
+        public static short GetDSubConnector(CIO io, ref CmdDebug cmd, ref byte state)
+        {
+            if (!IsDcon(io))
+                return Get46(io, ref cmd, 0x1B, ref state);
+            string data = string.Empty;
+            short ret = DconData(io, ref cmd, Var.CmdType._SR_STATUS_, "~" + AA(io) + "B", ref data);
+            return ret == 0 ? Hex(data, 0, 1, ref state) : ret;
+        }
+
+        #endregion Channels
     }
 }

@@ -65,6 +65,29 @@ namespace LANNOTRA
         }
 
         /// <summary>
+        /// value with at least intDigits integer digits and exactly decDigits decimals, e.g.
+        /// Float2Str(1.5f, 2, 3) gives "01.500"; negatives get "-", positives no sign.
+        /// </summary>
+        public static string Float2Str(float value, int intDigits, int decDigits)
+        {
+            return Double2Str(value, intDigits, decDigits);
+        }
+
+        public static string Double2Str(double value, int intDigits, int decDigits)
+        {
+            string format = new string('0', Math.Max(intDigits, 1)) + (decDigits > 0 ? "." + new string('0', decDigits) : string.Empty);
+            return value.ToString(format, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// A number typed or received as text ("1.5", "+05.000", "-0.25").
+        /// </summary>
+        public static float Str2Float(string text)
+        {
+            return float.Parse(text.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
         /// Firmware text as a number of four hex digits: "B1.09" and "B109" give 0xB109. Text
         /// without hex digits gives 0.
         /// </summary>

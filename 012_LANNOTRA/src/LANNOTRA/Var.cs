@@ -103,6 +103,98 @@ namespace LANNOTRA
 
         public static string[] protocolStr = { "DCON", "Modbus RTU", "", "Modbus ASCII" };
 
+        /// <summary>
+        /// Data formats by FF bits 0-1. Under Modbus the data format is 0 for the 2's complement
+        /// and 1 for the engineering unit, listed in that order.
+        /// </summary>
+        public static string[] formatString = { "Engineering Unit", "% of FSR", "2's Complement HEX", "Ohms" };
+
+        /// <summary>
+        /// Input and output range of each type code. Analog outputs use 0x30-0x35 (AO codes
+        /// 0-5 plus 48); 0xFF means each channel has its own type code.
+        /// </summary>
+        public static string[] gsRangeCode = RangeCodes();
+
+        private static string[] RangeCodes()
+        {
+            string[] names = new string[256];
+            for (int i = 0; i < names.Length; i++)
+                names[i] = string.Empty;
+            string[] ai = {
+                "-15 mV ~ +15 mV", "-50 mV ~ +50 mV", "-100 mV ~ +100 mV", "-500 mV ~ +500 mV",
+                "-1 V ~ +1 V", "-2.5 V ~ +2.5 V", "-20 mA ~ +20 mA", "+4 mA ~ +20 mA",
+                "-10 V ~ +10 V", "-5 V ~ +5 V", "-1 V ~ +1 V", "-500 mV ~ +500 mV",
+                "-150 mV ~ +150 mV", "-20 mA ~ +20 mA" };
+            ai.CopyTo(names, 0);
+            names[0x1A] = "0 mA ~ +20 mA";
+            names[0x1B] = "-150 V ~ +150 V";
+            names[0x1C] = "-50 V ~ +50 V";
+            names[0x1D] = "-2.5 V ~ +2.5 V";
+            string[] ao = { "0 mA ~ +20 mA", "+4 mA ~ +20 mA", "0 V ~ +10 V", "-10 V ~ +10 V", "0 V ~ +5 V", "-5 V ~ +5 V" };
+            ao.CopyTo(names, 0x30);
+            names[0xFF] = "Channel Type Code";
+            return names;
+        }
+
+        /// <summary>
+        /// Ranges of the RMS input modules by type code.
+        /// </summary>
+        public static string[] gRMSRangeCode = { "", "", "", "", "", "", "", "",
+            "0 V ~ +10 V (RMS)", "0 V ~ +5 V (RMS)", "0 V ~ +1 V (RMS)", "0 mV ~ +500 mV (RMS)", "0 mV ~ +150 mV (RMS)" };
+
+        /// <summary>
+        /// Engineering counts per unit of each type code under Modbus: the count is the value
+        /// times this factor, the largest power of ten that keeps the full scale within 32767.
+        /// </summary>
+        public static float[] gMEnginSize = EnginSizes();
+
+        private static float[] EnginSizes()
+        {
+            float[] sizes = new float[256];
+            for (int tt = 0; tt < sizes.Length; tt++)
+            {
+                float fullScale = FullScale((byte)tt);
+                sizes[tt] = 1;
+                while (fullScale > 0 && fullScale * sizes[tt] * 10 <= 32767 && sizes[tt] < 10000)
+                    sizes[tt] *= 10;
+            }
+            return sizes;
+        }
+
+        /// <summary>
+        /// Upper end of the range of an input type code in its unit (mV, V or mA); 0 when the
+        /// code has no linear range.
+        /// </summary>
+        public static float FullScale(byte tt)
+        {
+            float[] fullScale = { 15, 50, 100, 500, 1, 2.5f, 20, 20, 10, 5, 1, 500, 150, 20 };
+            if (tt < fullScale.Length)
+                return fullScale[tt];
+            switch (tt)
+            {
+                case 0x1A: return 20;
+                case 0x1B: return 150;
+                case 0x1C: return 50;
+                case 0x1D: return 2.5f;
+            }
+            return 0;
+        }
+
+        /// <summary>
+        /// Slew rates of the analog outputs by slew code: current and voltage ranges.
+        /// </summary>
+        public static string[] gsSlewRate_Current = SlewRates("mA/s", 0.125f);
+        public static string[] gsSlewRate_Voltage = SlewRates("V/s", 0.0625f);
+
+        private static string[] SlewRates(string unit, float first)
+        {
+            string[] rates = new string[16];
+            rates[0] = "Immediate";
+            for (int i = 1; i < rates.Length; i++)
+                rates[i] = (first * (1 << (i - 1))).ToString(System.Globalization.CultureInfo.InvariantCulture) + " " + unit;
+            return rates;
+        }
+
         public static string remoteINIConfigError = "Remote I/O configuration error";
 
         /// <summary>

@@ -1,0 +1,337 @@
+// Part of the device stand-in for the RS-485 I/O modules: the analog side of a module:
+// AI channel values and type codes, channel enable mask, single-ended/differential
+// switch, CJC offsets, AI alarms (and the DOs they drive), LED display, and the AO
+// channels (outputs, power-on and safe values, type and slew codes).
+//
+// Data file keys: ai (AI channel count, differential), ai<N> (value of AI channel N in
+// the unit of its range: mV, V or mA; default 0), tt<N> (type code of AI channel N, hex;
+// default the module's tt), chtt (1 = channels keep their own codes: tt<N> or tt at
+// start), single (1 = single-ended: twice the channels), dsub
+// (1 = DSub connector disconnected), en (channel enable mask, hex; default all on),
+// ahi<N> / alo<N> (alarm limits of AI channel N; default the ends of its range),
+// amode<N> (alarm mode 0 off, 1 momentary, 2 latch; default 0), ao (AO channel count),
+// ao<N> (starting output of AO channel N, also its power-on value; default 0, 4 for
+// 4..20 mA, where the safe values start too),
+// aott<N> (AO type code 30..35, hex; default 30), wire (open-wire mask of the AO
+// channels, hex; default 0).
+// AI values do not change while the stand-in runs; alarms are computed from them and
+// from the limits at each request.
+using System;
+using System.Globalization;
+
+namespace DeviceSim
+{
+    internal class AnalogState
+    {
+        private readonly Module m;
+        /// <summary>AI channels in differential mode (ai=); single-ended has twice as many.</summary>
+        public readonly int AiBase;
+        public readonly int AoCount;
+        private readonly double[] aiValue;
+        private readonly byte?[] aiType;     // null: the module's type code
+        private readonly int[] cjc;
+        private readonly int[] alarmMode;    // 0 off, 1 momentary, 2 latch
+        private readonly double[] alarmHigh;
+        private readonly double[] alarmLow;
+        private readonly bool[] latchedHigh;
+        private readonly bool[] latchedLow;
+
+        /// <summary>Channel enable mask, channel 0 = bit 0 (kept for all channels).</summary>
+        public uint Enabled;
+        /// <summary>Single-ended (true) or differential wiring.</summary>
+        public bool Single;
+        /// <summary>DSub connector disconnected (read only).</summary>
+        public readonly bool DSubOpen;
+        /// <summary>Sample config: 0 = 10 Hz (normal), 1 = 1 Hz.</summary>
+        public int Sample;
+        /// <summary>7016 channel select: 0 CH0, 1 CH1, 2 dual.</summary>
+        public int ChannelSelect;
+        /// <summary>LED shows 0 = the module's AI, 1 = the host's data (LedText).</summary>
+        public int LedMode;
+        public string LedText = "";
+
+        private readonly double[] aoOutput;  // current output
+        private readonly double[] aoWritten; // last value the host wrote
+        private readonly double[] aoPowerOn;
+        private readonly double[] aoSafe;
+        private readonly byte[] aoType;
+        private readonly byte[] aoSlew;
+        /// <summary>AO open-wire mask (read only).</summary>
+        public readonly uint Wire;
+        /// <summary>AO battery backup mask.</summary>
+        public uint Battery;
+
+        public AnalogState(Module m, int ai, int ao)
+        {
+            this.m = m;
+            AiBase = ai;
+            AoCount = ao;
+            int max = 2 * ai;
+            aiValue = new double[max];
+            aiType = new byte?[max];
+            cjc = new int[max];
+            alarmMode = new int[max];
+            alarmHigh = new double[max];
+            alarmLow = new double[max];
+            latchedHigh = new bool[max];
+            latchedLow = new bool[max];
+            for (int n = 0; n < max; n++)
+            {
+                aiValue[n] = Number("ai" + n, 0);
+                string v = m.Get("tt" + n);
+                if (v != null) aiType[n] = (byte)HexKey("tt" + n, 0);
+                else if (m.GetInt("chtt", 0) == 1) aiType[n] = m.TypeCode;
+                byte tt = AiType(n);
+                alarmHigh[n] = Number("ahi" + n, AiFullScale(tt));
+                alarmLow[n] = Number("alo" + n, AiLow(tt));
+                alarmMode[n] = (int)Number("amode" + n, 0);
+                if (alarmMode[n] < 0 || alarmMode[n] > 2)
+                    throw new FormatException("line " + m.Line + ": amode" + n + " must be 0, 1 or 2");
+            }
+            Enabled = HexKey("en", 0xFFFFFFFF);
+            Single = m.GetInt("single", 0) == 1;
+            DSubOpen = m.GetInt("dsub", 0) == 1;
+
+            aoOutput = new double[ao];
+            aoWritten = new double[ao];
+            aoPowerOn = new double[ao];
+            aoSafe = new double[ao];
+            aoType = new byte[ao];
+            aoSlew = new byte[ao];
+            for (int n = 0; n < ao; n++)
+            {
+                aoType[n] = (byte)HexKey("aott" + n, 0x30);
+                if (AoFullScale(aoType[n]) == 0)
+                    throw new FormatException("line " + m.Line + ": aott" + n + " must be 30..35");
+                aoOutput[n] = aoWritten[n] = aoPowerOn[n] = Number("ao" + n, Math.Max(0, AoLow(aoType[n])));
+                aoSafe[n] = Math.Max(0, AoLow(aoType[n]));
+                if (!AoInRange(aoType[n], aoOutput[n]))
+                    throw new FormatException("line " + m.Line + ": ao" + n + " is outside the range of its type code");
+            }
+            Wire = HexKey("wire", 0);
+            Evaluate();
+        }
+
+        /// <summary>AI channels now: twice ai= when single-ended.</summary>
+        public int AiCount { get { return Single ? 2 * AiBase : AiBase; } }
+
+        /// <summary>Hex digits of an AI channel mask: 2 per 8 channels now.</summary>
+        public int AiDigits { get { return (AiCount + 7) / 8 * 2; } }
+        public int AoDigits { get { return (AoCount + 7) / 8 * 2; } }
+        public uint AiMask { get { return Mask(AiCount); } }
+
+        public double AiValue(int ch) { return aiValue[ch]; }
+
+        public byte AiType(int ch) { return aiType[ch] ?? m.TypeCode; }
+
+        public void SetAiType(int ch, byte tt)
+        {
+            aiType[ch] = tt;
+            Evaluate();
+        }
+
+        public int Cjc(int ch) { return cjc[ch]; }
+        public void SetCjc(int ch, int counts) { cjc[ch] = counts; }
+
+        // ---- Ranges
+
+        /// <summary>Upper end of an AI type code's range in its unit (mV, V or mA); 0 when unknown.</summary>
+        public static double AiFullScale(byte tt)
+        {
+            double[] fs = { 15, 50, 100, 500, 1, 2.5, 20, 20, 10, 5, 1, 500, 150, 20 };
+            if (tt < fs.Length) return fs[tt];
+            switch (tt)
+            {
+                case 0x1A: return 20;
+                case 0x1B: return 150;
+                case 0x1C: return 50;
+                case 0x1D: return 2.5;
+            }
+            return 0;
+        }
+
+        /// <summary>Lower end of an AI range: 4 mA for type 07, otherwise -full scale.</summary>
+        public static double AiLow(byte tt)
+        {
+            return tt == 0x07 ? 4 : -AiFullScale(tt);
+        }
+
+        /// <summary>+1 over range, -1 under range, 0 in range (AI type code tt).</summary>
+        public static int AiRangeState(byte tt, double v)
+        {
+            double fs = AiFullScale(tt);
+            if (v > fs) return 1;
+            if (v < AiLow(tt)) return -1;
+            return 0;
+        }
+
+        /// <summary>Upper end of an AO type code's range (30..35); 0 for other codes.</summary>
+        public static double AoFullScale(byte tt)
+        {
+            switch (tt)
+            {
+                case 0x30: case 0x31: return 20;   // 0..+20 mA, +4..+20 mA
+                case 0x32: case 0x33: return 10;   // 0..+10 V, -10..+10 V
+                case 0x34: case 0x35: return 5;    // 0..+5 V, -5..+5 V
+            }
+            return 0;
+        }
+
+        /// <summary>Lower end of an AO range: 4 mA for 31, -full scale for 33 and 35, else 0.</summary>
+        public static double AoLow(byte tt)
+        {
+            return tt == 0x31 ? 4 : tt == 0x33 || tt == 0x35 ? -AoFullScale(tt) : 0;
+        }
+
+        public static bool AoInRange(byte tt, double v)
+        {
+            double fs = AoFullScale(tt);
+            return fs > 0 && v >= AoLow(tt) - 1e-9 && v <= fs + 1e-9;
+        }
+
+        /// <summary>Full scale of a type code, AI or AO.</summary>
+        public static double FullScale(byte tt)
+        {
+            return tt >= 0x30 && tt <= 0x35 ? AoFullScale(tt) : AiFullScale(tt);
+        }
+
+        /// <summary>Modbus engineering counts per unit: the largest of 1, 10 .. 10000 with
+        /// full scale * size &lt;= 32767.</summary>
+        public static int EnginSize(byte tt)
+        {
+            double fs = FullScale(tt);
+            int size = 1;
+            while (fs > 0 && fs * size * 10 <= 32767 && size < 10000) size *= 10;
+            return size;
+        }
+
+        // ---- Alarms (need DO: DO k follows the alarm of channel k while that is enabled)
+
+        public int AlarmMode(int ch) { return alarmMode[ch]; }
+
+        public void SetAlarmMode(int ch, int mode)
+        {
+            if (mode != 2) latchedHigh[ch] = latchedLow[ch] = false;
+            alarmMode[ch] = mode;
+            Evaluate();
+        }
+
+        public double AlarmLimit(int ch, bool high) { return high ? alarmHigh[ch] : alarmLow[ch]; }
+
+        public void SetAlarmLimit(int ch, bool high, double v)
+        {
+            Evaluate();
+            if (high) alarmHigh[ch] = v;
+            else alarmLow[ch] = v;
+            Evaluate();
+        }
+
+        /// <summary>Clears the latched alarm; it latches again at once if the value is still beyond a limit.</summary>
+        public void ClearLatch(int ch)
+        {
+            latchedHigh[ch] = latchedLow[ch] = false;
+            Evaluate();
+        }
+
+        /// <summary>Latch-mode alarms remember every time their value was beyond a limit.</summary>
+        private void Evaluate()
+        {
+            for (int ch = 0; ch < aiValue.Length; ch++)
+            {
+                if (alarmMode[ch] != 2) continue;
+                if (aiValue[ch] > alarmHigh[ch]) latchedHigh[ch] = true;
+                if (aiValue[ch] < alarmLow[ch]) latchedLow[ch] = true;
+            }
+        }
+
+        /// <summary>High alarm of each channel now (bit = channel).</summary>
+        public uint HighAlarms
+        {
+            get
+            {
+                uint r = 0;
+                for (int ch = 0; ch < AiCount; ch++)
+                    if (alarmMode[ch] == 1 ? aiValue[ch] > alarmHigh[ch] : alarmMode[ch] == 2 && latchedHigh[ch])
+                        r |= 1u << ch;
+                return r;
+            }
+        }
+
+        public uint LowAlarms
+        {
+            get
+            {
+                uint r = 0;
+                for (int ch = 0; ch < AiCount; ch++)
+                    if (alarmMode[ch] == 1 ? aiValue[ch] < alarmLow[ch] : alarmMode[ch] == 2 && latchedLow[ch])
+                        r |= 1u << ch;
+                return r;
+            }
+        }
+
+        /// <summary>DO value with the alarm-driven DOs applied: DO k shows channel k's alarm
+        /// while that alarm is enabled; the other DOs keep the written value.</summary>
+        public uint DriveDo(uint written)
+        {
+            uint driven = 0;
+            for (int ch = 0; ch < AiCount && ch < 32; ch++)
+                if (alarmMode[ch] != 0) driven |= 1u << ch;
+            return (written & ~driven) | ((HighAlarms | LowAlarms) & driven);
+        }
+
+        // ---- AO (values in the unit of the channel's range)
+
+        public double AoOutput(int ch) { return aoOutput[ch]; }
+        public double AoWritten(int ch) { return aoWritten[ch]; }
+        public double AoPowerOn(int ch) { return aoPowerOn[ch]; }
+        public double AoSafe(int ch) { return aoSafe[ch]; }
+        public byte AoType(int ch) { return aoType[ch]; }
+        public byte AoSlew(int ch) { return aoSlew[ch]; }
+
+        /// <summary>The host writes an output (value checked by the caller).</summary>
+        public void WriteAo(int ch, double v)
+        {
+            aoOutput[ch] = aoWritten[ch] = v;
+        }
+
+        public void SetAoPowerOn(int ch, double v) { aoPowerOn[ch] = v; }
+        public void SetAoSafe(int ch, double v) { aoSafe[ch] = v; }
+        public void SetAoSlew(int ch, byte slew) { aoSlew[ch] = slew; }
+
+        public void SetAoType(int ch, byte tt) { aoType[ch] = tt; }
+
+        /// <summary>Host watchdog timeout: every AO takes its safe value.</summary>
+        public void TakeSafeValues()
+        {
+            for (int ch = 0; ch < AoCount; ch++)
+                aoOutput[ch] = aoSafe[ch];
+        }
+
+        // ---- Data file
+
+        private double Number(string key, double def)
+        {
+            string v = m.Get(key);
+            if (v == null) return def;
+            double r;
+            if (!double.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out r))
+                throw new FormatException("line " + m.Line + ": " + key + "=" + v + " is not a number");
+            return r;
+        }
+
+        private uint HexKey(string key, uint def)
+        {
+            string v = m.Get(key);
+            if (v == null) return def;
+            uint r;
+            if (!uint.TryParse(v, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out r))
+                throw new FormatException("line " + m.Line + ": " + key + "=" + v + " is not a hex number");
+            return r;
+        }
+
+        public static uint Mask(int bits)
+        {
+            return bits >= 32 ? 0xFFFFFFFF : (1u << bits) - 1;
+        }
+    }
+}
