@@ -62,19 +62,19 @@ namespace LANNOTRA
             this.lbAlarm.Name = "lbAlarm";
             this.lbAlarm.Size = new Size(300, 20);
             this.lbAlarm.Text = "AI Alarm";
-            this.lbMode.Location = new Point(32, 28);
+            this.lbMode.Location = new Point(36, 28);
             this.lbMode.Name = "lbMode";
-            this.lbMode.Size = new Size(80, 18);
+            this.lbMode.Size = new Size(78, 18);
             this.lbMode.Text = "Mode";
-            this.lbHigh.Location = new Point(118, 28);
+            this.lbHigh.Location = new Point(116, 28);
             this.lbHigh.Name = "lbHigh";
-            this.lbHigh.Size = new Size(52, 18);
+            this.lbHigh.Size = new Size(50, 18);
             this.lbHigh.Text = "High";
-            this.lbLow.Location = new Point(174, 28);
+            this.lbLow.Location = new Point(168, 28);
             this.lbLow.Name = "lbLow";
-            this.lbLow.Size = new Size(52, 18);
+            this.lbLow.Size = new Size(50, 18);
             this.lbLow.Text = "Low";
-            this.lbAlarmOn.Location = new Point(256, 28);
+            this.lbAlarmOn.Location = new Point(248, 28);
             this.lbAlarmOn.Name = "lbAlarmOn";
             this.lbAlarmOn.Size = new Size(40, 18);
             this.lbAlarmOn.Text = "H  L";
@@ -91,7 +91,7 @@ namespace LANNOTRA
             this.Controls.Add(this.lbAlarmOn);
             this.Controls.Add(this.btnClearLatch);
             this.Name = "aiAlarmCtrl";
-            this.Size = new Size(335, 200);
+            this.Size = new Size(330, 200);
             this.ResumeLayout(false);
         }
 
@@ -114,32 +114,32 @@ namespace LANNOTRA
             for (int i = 0; i < rows; i++)
             {
                 int y = top + i * 26;
-                lbCh[i] = RowLabel("lbCh" + i.ToString(), rows == 1 ? "AI" : "CH" + i.ToString(), 0, y, 32);
+                lbCh[i] = RowLabel("lbCh" + i.ToString(), rows == 1 ? "AI" : "CH" + i.ToString(), 10, y, 26);
                 cboMode[i] = new ComboBox();
                 cboMode[i].Name = "cboMode" + i.ToString();
                 cboMode[i].DropDownStyle = ComboBoxStyle.DropDownList;
                 cboMode[i].Items.AddRange(new object[] { "Disable", "Momentary", "Latch" });
                 cboMode[i].SelectedIndex = 0;
-                cboMode[i].Location = new Point(32, y);
-                cboMode[i].Size = new Size(82, 22);
+                cboMode[i].Location = new Point(36, y);
+                cboMode[i].Size = new Size(78, 22);
                 txtHigh[i] = new TextBox();
                 txtHigh[i].Name = "txtHigh" + i.ToString();
-                txtHigh[i].Location = new Point(118, y);
-                txtHigh[i].Size = new Size(52, 22);
+                txtHigh[i].Location = new Point(116, y);
+                txtHigh[i].Size = new Size(50, 22);
                 txtLow[i] = new TextBox();
                 txtLow[i].Name = "txtLow" + i.ToString();
-                txtLow[i].Location = new Point(174, y);
-                txtLow[i].Size = new Size(52, 22);
-                lbUnit[i] = RowLabel("lbUnit" + i.ToString(), string.Empty, 228, y, 28);
-                lbHighCh[i] = RowLabel("HI" + i.ToString(), string.Empty, 256, y, 18);
+                txtLow[i].Location = new Point(168, y);
+                txtLow[i].Size = new Size(50, 22);
+                lbUnit[i] = RowLabel("lbUnit" + i.ToString(), string.Empty, 220, y, 26);
+                lbHighCh[i] = RowLabel("HI" + i.ToString(), string.Empty, 248, y, 18);
                 lbHighCh[i].BackColor = Color.DimGray;
-                lbLowCh[i] = RowLabel("LO" + i.ToString(), string.Empty, 277, y, 18);
+                lbLowCh[i] = RowLabel("LO" + i.ToString(), string.Empty, 268, y, 18);
                 lbLowCh[i].BackColor = Color.DimGray;
                 btnSet[i] = new Button();
                 btnSet[i].Name = "btnSet" + i.ToString();
                 btnSet[i].Text = "Set";
                 btnSet[i].Tag = i;
-                btnSet[i].Location = new Point(298, y);
+                btnSet[i].Location = new Point(290, y);
                 btnSet[i].Size = new Size(36, 22);
                 btnSet[i].Click += new EventHandler(this.btnSet_Click);
                 Controls.Add(cboMode[i]);
@@ -147,7 +147,7 @@ namespace LANNOTRA
                 Controls.Add(txtLow[i]);
                 Controls.Add(btnSet[i]);
             }
-            btnClearLatch.Location = new Point(32, top + rows * 26 + 2);
+            btnClearLatch.Location = new Point(36, top + rows * 26 + 2);
             Height = btnClearLatch.Bottom + 5;
         }
 

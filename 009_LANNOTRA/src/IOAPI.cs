@@ -1137,10 +1137,9 @@ namespace LANNOTRA
                                         EventCenter.ConfigEvent(errorType, DateTime.Now.ToShortTimeString() + " :: " + p.logName + "[ " + p.cmd + " ]; [ " + p.rec + " ]; [ " + wT.ToString() + " ms]", "OK");
                                         #endregion
                                     }
-
-                                    return (short)Var.ErrorCode.OK;
                                 }
                                 #endregion
+                                return (short)Var.ErrorCode.OK;
                             }
 
                             else if (io.useProtocol == (byte)Var.Protocol._ModbusASCII)

@@ -12,7 +12,7 @@
 // amode<N> (alarm mode 0 off, 1 momentary, 2 latch; default 0), ao (AO channel count),
 // ao<N> (starting output of AO channel N, also its power-on value; default 0, 4 for
 // 4..20 mA, where the safe values start too),
-// aott<N> (AO type code 30..35, hex; default 30), wire (open-wire mask of the AO
+// aott<N> (AO type code 30..35, or 00..05 on XV boards, hex; default 30), wire (open-wire mask of the AO
 // channels, hex; default 0).
 // AI values do not change while the stand-in runs; alarms are computed from them and
 // from the limits at each request.
@@ -102,7 +102,7 @@ namespace DeviceSim
             {
                 aoType[n] = (byte)HexKey("aott" + n, 0x30);
                 if (AoFullScale(aoType[n]) == 0)
-                    throw new FormatException("line " + m.Line + ": aott" + n + " must be 30..35");
+                    throw new FormatException("line " + m.Line + ": aott" + n + " must be 30..35 or 00..05");
                 aoOutput[n] = aoWritten[n] = aoPowerOn[n] = Number("ao" + n, Math.Max(0, AoLow(aoType[n])));
                 aoSafe[n] = Math.Max(0, AoLow(aoType[n]));
                 if (!AoInRange(aoType[n], aoOutput[n]))
@@ -165,10 +165,16 @@ namespace DeviceSim
             return 0;
         }
 
-        /// <summary>Upper end of an AO type code's range (30..35); 0 for other codes.</summary>
+        /// <summary>An AO type code as 30..35: XV boards number them 00..05.</summary>
+        public static byte AoCode(byte tt)
+        {
+            return (byte)(tt < 0x30 ? tt + 0x30 : tt);
+        }
+
+        /// <summary>Upper end of an AO type code's range (30..35 or 00..05); 0 for other codes.</summary>
         public static double AoFullScale(byte tt)
         {
-            switch (tt)
+            switch (AoCode(tt))
             {
                 case 0x30: case 0x31: return 20;   // 0..+20 mA, +4..+20 mA
                 case 0x32: case 0x33: return 10;   // 0..+10 V, -10..+10 V
@@ -180,7 +186,8 @@ namespace DeviceSim
         /// <summary>Lower end of an AO range: 4 mA for 31, -full scale for 33 and 35, else 0.</summary>
         public static double AoLow(byte tt)
         {
-            return tt == 0x31 ? 4 : tt == 0x33 || tt == 0x35 ? -AoFullScale(tt) : 0;
+            byte code = AoCode(tt);
+            return code == 0x31 ? 4 : code == 0x33 || code == 0x35 ? -AoFullScale(tt) : 0;
         }
 
         public static bool AoInRange(byte tt, double v)

@@ -413,7 +413,7 @@ namespace DeviceSim
         private static string SetChannelType(Module m, Match a)
         {
             byte tt = (byte)Hex(a.Groups["rr"].Value);
-            if (AnalogState.AoFullScale(tt) > 0)
+            if (tt >= 0x30 && AnalogState.AoFullScale(tt) > 0)
                 return HasAo(m) ? AoChannel(m, a, ch => { m.Analog.SetAoType(ch, tt); return "!" + m.AddrHex; }) : "?" + m.AddrHex;
             if (!HasAi(m) || AnalogState.AiFullScale(tt) == 0) return "?" + m.AddrHex;
             return AiChannel(m, a, ch => { m.Analog.SetAiType(ch, tt); return "!" + m.AddrHex; });

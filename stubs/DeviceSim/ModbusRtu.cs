@@ -186,7 +186,7 @@ namespace DeviceSim
 
         // ---- Analog values as registers: signed 16-bit counts by the Modbus data format
         // (0x46 07/08): 1 = engineering count (value * EnginSize), else two's complement
-        // (value / full scale * 32767).
+        // (value / full scale * 32767); an AO with a range from 0 or 4 up uses 0..65535 for it.
 
         private static bool EngineeringFormat(Module m)
         {
@@ -208,7 +208,9 @@ namespace DeviceSim
         private static ushort AoRegister(Module m, int ch, double v)
         {
             byte tt = m.Analog.AoType(ch);
-            return (ushort)Dcon.AnalogCount(EngineeringFormat(m) ? v * AnalogState.EnginSize(tt) : v / AnalogState.AoFullScale(tt) * 32767);
+            if (!EngineeringFormat(m) && AnalogState.AoLow(tt) >= 0)
+                return (ushort)Math.Round((v - AnalogState.AoLow(tt)) / (AnalogState.AoFullScale(tt) - AnalogState.AoLow(tt)) * 65535);
+            return (ushort)Dcon.AnalogCount(EngineeringFormat(m) ? v * AnalogState.EnginSize(AnalogState.AoCode(tt)) : v / AnalogState.AoFullScale(tt) * 32767);
         }
 
         /// <summary>A register written to AO channel ch as a value; false when outside its range.</summary>
@@ -216,7 +218,10 @@ namespace DeviceSim
         {
             byte tt = m.Analog.AoType(ch);
             short count = (short)register;
-            v = EngineeringFormat(m) ? (double)count / AnalogState.EnginSize(tt) : count / 32767.0 * AnalogState.AoFullScale(tt);
+            if (!EngineeringFormat(m) && AnalogState.AoLow(tt) >= 0)
+                v = AnalogState.AoLow(tt) + (ushort)register / 65535.0 * (AnalogState.AoFullScale(tt) - AnalogState.AoLow(tt));
+            else
+                v = EngineeringFormat(m) ? (double)count / AnalogState.EnginSize(AnalogState.AoCode(tt)) : Math.Max(count / 32767.0, -1) * AnalogState.AoFullScale(tt);
             return AnalogState.AoInRange(tt, v);
         }
 

@@ -23,24 +23,9 @@ namespace DCON.Tests
                 main.Dispose();
         }
 
-        /// <summary>
-        /// Searches one address with the given options, opens the module found there and runs
-        /// the steps on its screen while the screen polls, then leaves the screen.
-        /// </summary>
         private void OnModule(string[] options, Func<Form, Action[]> steps)
         {
-            Ui.Reset(options);
-            main = new frmMain();
-            main.Show();
-            Ui.Click(Ui.Get<ToolBar>(main, "searchBar"), "startsearch");
-            Ui.When(IsDio, f =>
-            {
-                List<Action> all = new List<Action>(steps(f));
-                all.Add(delegate { Ui.Get<Button>(f, "btnExit").PerformClick(); });
-                Ui.Steps(300, all.ToArray());
-                Ui.Activate(f);
-            });
-            Ui.Get<ListView>(main, "lstV").Items[0].Selected = true;
+            main = Ui.OpenModule(options, 0, IsDio, steps);
         }
 
         private static bool IsDio(Form f)

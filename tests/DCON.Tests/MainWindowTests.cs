@@ -157,7 +157,8 @@ namespace DCON.Tests
             Assert.Equal(new[] {
                 "87017|Slot0|115200|Disabled|N81||[DCON]8 AI",
                 "8041|Slot1|-|-|-||[8KIO]32 DO",
-                "87054|Slot2|115200|Disabled|N81||[DCON]8 DI, 8 DO" }, Rows());
+                "87054|Slot2|115200|Disabled|N81||[DCON]8 DI, 8 DO",
+                "87017Z|Slot3|115200|Disabled|N81||[DCON]10 differential / 20 single-ended AI" }, Rows());
 
             // Basic I/O without a configuration screen.
             List<string> shown = new List<string>();

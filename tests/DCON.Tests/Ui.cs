@@ -71,7 +71,10 @@ namespace DCON.Tests
             When(f => f is T, f => act((T)f));
         }
 
-        public static void When(Func<Form, bool> match, Action<Form> act)
+        /// <summary>
+        /// As When&lt;T&gt;; the timer returned stops the watch when disposed.
+        /// </summary>
+        public static Timer When(Func<Form, bool> match, Action<Form> act)
         {
             Timer t = new Timer();
             t.Interval = 50;
@@ -89,6 +92,7 @@ namespace DCON.Tests
                 }
             };
             t.Start();
+            return t;
         }
 
         /// <summary>
@@ -114,11 +118,32 @@ namespace DCON.Tests
         }
 
         /// <summary>
+        /// Searches with the given options, opens the module in the given row of the list and
+        /// runs the steps on its screen while the screen polls, then leaves the screen.
+        /// </summary>
+        public static DCON_Utility.frmMain OpenModule(string[] options, int row, Func<Form, bool> isScreen, Func<Form, Action[]> steps)
+        {
+            Reset(options);
+            DCON_Utility.frmMain main = new DCON_Utility.frmMain();
+            main.Show();
+            Click(Get<ToolBar>(main, "searchBar"), "startsearch");
+            When(isScreen, f =>
+            {
+                List<Action> all = new List<Action>(steps(f));
+                all.Add(delegate { Get<Button>(f, "btnExit").PerformClick(); });
+                Steps(300, all.ToArray());
+                Activate(f);
+            });
+            Get<ListView>(main, "lstV").Items[row].Selected = true;
+            return main;
+        }
+
+        /// <summary>
         /// Closes the next message box and adds "caption: text" to shown.
         /// </summary>
-        public static void OnMessageBox(List<string> shown)
+        public static Timer OnMessageBox(List<string> shown)
         {
-            When(f => f.GetType().Name == "MessageBoxForm", f =>
+            return When(f => f.GetType().Name == "MessageBoxForm", f =>
             {
                 shown.Add(f.Text + ": " + Get<string>(f, "msgbox_text"));
                 f.Close();
