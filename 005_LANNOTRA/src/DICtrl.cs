@@ -27,6 +27,7 @@ namespace LANNOTRA
             InitializeComponent();
             lbCh = Lamps(this, "DI", gIO.module.diCh, lbDI.Top + 30);
             Height = lbCh[lbCh.Length - 1].Bottom + 10;
+            Width = Math.Max(lbCh[Math.Min(lbCh.Length, 8) - 1].Right, lbDI.Right) + 10;
         }
 
         private void InitializeComponent()
@@ -36,7 +37,7 @@ namespace LANNOTRA
             this.lbDI.Font = new Font("Tahoma", 11F, FontStyle.Regular);
             this.lbDI.Location = new Point(20, 10);
             this.lbDI.Name = "lbDI";
-            this.lbDI.Size = new Size(300, 20);
+            this.lbDI.Size = new Size(160, 20);
             this.lbDI.Text = "DI Status";
             this.AutoScaleDimensions = new SizeF(96F, 96F);
             this.AutoScaleMode = AutoScaleMode.Dpi;

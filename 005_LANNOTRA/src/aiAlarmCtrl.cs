@@ -148,7 +148,8 @@ namespace LANNOTRA
                 Controls.Add(btnSet[i]);
             }
             btnClearLatch.Location = new Point(36, top + rows * 26 + 2);
-            Height = btnClearLatch.Bottom + 5;
+            // At least as tall as an LED panel under a one-channel AI panel beside it.
+            Height = Math.Max(btnClearLatch.Bottom + 5, 170);
         }
 
         private Label RowLabel(string name, string text, int left, int top, int width)

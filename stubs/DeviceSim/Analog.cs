@@ -1,6 +1,6 @@
 // Part of the device stand-in for the RS-485 I/O modules: the analog side of a module:
 // AI channel values and type codes, channel enable mask, single-ended/differential
-// switch, CJC offsets, AI alarms (and the DOs they drive), LED display, and the AO
+// switch, CJC and temperature offsets, AI alarms (and the DOs they drive), LED display, and the AO
 // channels (outputs, power-on and safe values, type and slew codes).
 //
 // Data file keys: ai (AI channel count, differential), ai<N> (value of AI channel N in
@@ -29,6 +29,7 @@ namespace DeviceSim
         public readonly int AoCount;
         private readonly double[] aiValue;
         private readonly byte?[] aiType;     // null: the module's type code
+        private readonly double[] tempOffset; // degrees added to each channel's value
         private readonly int[] cjc;
         private readonly int[] alarmMode;    // 0 off, 1 momentary, 2 latch
         private readonly double[] alarmHigh;
@@ -70,6 +71,7 @@ namespace DeviceSim
             aiValue = new double[max];
             aiType = new byte?[max];
             cjc = new int[max];
+            tempOffset = new double[max];
             alarmMode = new int[max];
             alarmHigh = new double[max];
             alarmLow = new double[max];
@@ -120,7 +122,16 @@ namespace DeviceSim
         public int AoDigits { get { return (AoCount + 7) / 8 * 2; } }
         public uint AiMask { get { return Mask(AiCount); } }
 
-        public double AiValue(int ch) { return aiValue[ch]; }
+        /// <summary>The value channel ch reports: its data-file value plus its temperature offset.</summary>
+        public double AiValue(int ch) { return aiValue[ch] + tempOffset[ch]; }
+
+        public double TempOffset(int ch) { return tempOffset[ch]; }
+
+        public void SetTempOffset(int ch, double offset)
+        {
+            tempOffset[ch] = offset;
+            Evaluate();
+        }
 
         public byte AiType(int ch) { return aiType[ch] ?? m.TypeCode; }
 
@@ -135,11 +146,33 @@ namespace DeviceSim
 
         // ---- Ranges
 
-        /// <summary>Upper end of an AI type code's range in its unit (mV, V or mA); 0 when unknown.</summary>
+        // RTD ranges in degrees C (low, high): type codes 20..2F, then 80..85.
+        private static readonly double[,] Rtd = {
+            { -100, 100 }, { 0, 100 }, { 0, 200 }, { 0, 600 }, { -100, 100 }, { 0, 100 }, { 0, 200 }, { 0, 600 },
+            { -80, 100 }, { 0, 100 }, { -200, 600 }, { -20, 150 }, { 0, 200 }, { -20, 150 }, { -200, 200 }, { -200, 200 } };
+        private static readonly double[,] Rtd2 = { { -200, 600 }, { -200, 600 }, { -50, 150 }, { -50, 150 }, { -60, 160 }, { -50, 180 } };
+
+        /// <summary>Row of an RTD type code in Rtd/Rtd2 (Rtd2 rows after 16), or -1.</summary>
+        private static int RtdRow(byte tt)
+        {
+            if (tt >= 0x20 && tt <= 0x2F) return tt - 0x20;
+            if (tt >= 0x80 && tt <= 0x85) return 16 + tt - 0x80;
+            return -1;
+        }
+
+        private static double RtdEnd(byte tt, int end)
+        {
+            int row = RtdRow(tt);
+            return row < 16 ? Rtd[row, end] : Rtd2[row - 16, end];
+        }
+
+        /// <summary>Upper end of an AI type code's range in its unit (mV, V, mA or degrees C
+        /// for RTD codes); 0 when unknown.</summary>
         public static double AiFullScale(byte tt)
         {
             double[] fs = { 15, 50, 100, 500, 1, 2.5, 20, 20, 10, 5, 1, 500, 150, 20 };
             if (tt < fs.Length) return fs[tt];
+            if (RtdRow(tt) >= 0) return RtdEnd(tt, 1);
             switch (tt)
             {
                 case 0x1A: return 20;
@@ -150,9 +183,11 @@ namespace DeviceSim
             return 0;
         }
 
-        /// <summary>Lower end of an AI range: 4 mA for type 07, otherwise -full scale.</summary>
+        /// <summary>Lower end of an AI range: 4 mA for type 07, the RTD range's low end,
+        /// otherwise -full scale.</summary>
         public static double AiLow(byte tt)
         {
+            if (RtdRow(tt) >= 0) return RtdEnd(tt, 0);
             return tt == 0x07 ? 4 : -AiFullScale(tt);
         }
 
@@ -246,8 +281,8 @@ namespace DeviceSim
             for (int ch = 0; ch < aiValue.Length; ch++)
             {
                 if (alarmMode[ch] != 2) continue;
-                if (aiValue[ch] > alarmHigh[ch]) latchedHigh[ch] = true;
-                if (aiValue[ch] < alarmLow[ch]) latchedLow[ch] = true;
+                if (AiValue(ch) > alarmHigh[ch]) latchedHigh[ch] = true;
+                if (AiValue(ch) < alarmLow[ch]) latchedLow[ch] = true;
             }
         }
 
@@ -258,7 +293,7 @@ namespace DeviceSim
             {
                 uint r = 0;
                 for (int ch = 0; ch < AiCount; ch++)
-                    if (alarmMode[ch] == 1 ? aiValue[ch] > alarmHigh[ch] : alarmMode[ch] == 2 && latchedHigh[ch])
+                    if (alarmMode[ch] == 1 ? AiValue(ch) > alarmHigh[ch] : alarmMode[ch] == 2 && latchedHigh[ch])
                         r |= 1u << ch;
                 return r;
             }
@@ -270,7 +305,7 @@ namespace DeviceSim
             {
                 uint r = 0;
                 for (int ch = 0; ch < AiCount; ch++)
-                    if (alarmMode[ch] == 1 ? aiValue[ch] < alarmLow[ch] : alarmMode[ch] == 2 && latchedLow[ch])
+                    if (alarmMode[ch] == 1 ? AiValue(ch) < alarmLow[ch] : alarmMode[ch] == 2 && latchedLow[ch])
                         r |= 1u << ch;
                 return r;
             }

@@ -175,6 +175,13 @@ namespace DeviceSim
             .Add('~', "S", IfAi((m, a) => "!" + m.AddrHex + m.Analog.Sample))
             // ~AASV: sets it
             .Add('~', "S(?<v>[01])", IfAi((m, a) => { m.Analog.Sample = Hex(a.Groups["v"].Value); return "!" + m.AddrHex; }))
+            // ~AAOCi: temperature offset of channel i -> !AA(+|-)dd.dd; ~AAOCi(+|-)dd.dd: sets it
+            .Add('~', "O" + Ch, IfAi((m, a) => AiChannel(m, a, ch => "!" + m.AddrHex + Signed(m.Analog.TempOffset(ch), 2, 2))))
+            .Add('~', "O" + Ch + "(?<d>[+-][0-9]{2}\\.[0-9]{2})", IfAi((m, a) => AiChannel(m, a, ch =>
+            {
+                m.Analog.SetTempOffset(ch, double.Parse(a.Groups["d"].Value, NumberStyles.Float, CultureInfo.InvariantCulture));
+                return "!" + m.AddrHex;
+            })))
             // $AA9Ci: CJC offset of channel i in counts -> !AA(+|-)NNNN
             .Add('$', "9" + Ch, IfAi((m, a) => AiChannel(m, a, ch =>
                 "!" + m.AddrHex + (m.Analog.Cjc(ch) < 0 ? "-" : "+") + Math.Abs(m.Analog.Cjc(ch)).ToString("D4"))))

@@ -88,6 +88,9 @@ namespace DeviceSim
             // 1E CH: CJC offset counts -> CH HI LO (signed 16 bits); 1F CH HI LO: sets it
             { 0x1E, Ai((m, a, f) => AiChannel(f, a, 4, ch => Reply46(f, (byte)ch, (byte)(a.Cjc(ch) >> 8), (byte)a.Cjc(ch)))) },
             { 0x1F, Ai((m, a, f) => AiChannel(f, a, 6, ch => Set46(f, 3, v => a.SetCjc(ch, (short)(v[1] << 8 | v[2]))))) },
+            // 2B CH: temperature offset -> CH + float (low byte first); 2C CH float: sets it
+            { 0x2B, Ai((m, a, f) => AiChannel(f, a, 4, ch => Reply46(f, Concat(new[] { (byte)ch }, FloatBytes((float)a.TempOffset(ch)))))) },
+            { 0x2C, Ai((m, a, f) => AiChannel(f, a, 8, ch => Set46(f, 5, v => a.SetTempOffset(ch, BitConverter.ToSingle(new[] { v[1], v[2], v[3], v[4] }, 0))))) },
             // 20: 7016 channel select (0 CH0, 1 CH1, 2 dual) -> V; 21 V: sets it
             { 0x20, Ai((m, a, f) => Reply46(f, (byte)a.ChannelSelect)) },
             { 0x21, Ai((m, a, f) => f.Length == 4 && f[3] > 2 ? Exception(f, 0x03) : Set46(f, 1, v => a.ChannelSelect = v[0])) },

@@ -110,8 +110,9 @@ namespace LANNOTRA
         public static string[] formatString = { "Engineering Unit", "% of FSR", "2's Complement HEX", "Ohms" };
 
         /// <summary>
-        /// Input and output range of each type code. Analog outputs use 0x30-0x35 (AO codes
-        /// 0-5 plus 48); 0xFF means each channel has its own type code.
+        /// Input and output range of each type code: voltage and current 0x00-0x1D, RTD
+        /// 0x20-0x2F and 0x80-0x85; analog outputs use 0x30-0x35 (AO codes 0-5 plus 48); 0xFF
+        /// means each channel has its own type code.
         /// </summary>
         public static string[] gsRangeCode = RangeCodes();
 
@@ -130,6 +131,17 @@ namespace LANNOTRA
             names[0x1B] = "-150 V ~ +150 V";
             names[0x1C] = "-50 V ~ +50 V";
             names[0x1D] = "-2.5 V ~ +2.5 V";
+            string[] rtd = {
+                "Pt100, a=0.00385, -100 ~ +100 C", "Pt100, a=0.00385, 0 ~ +100 C", "Pt100, a=0.00385, 0 ~ +200 C",
+                "Pt100, a=0.00385, 0 ~ +600 C", "Pt100, a=0.003916, -100 ~ +100 C", "Pt100, a=0.003916, 0 ~ +100 C",
+                "Pt100, a=0.003916, 0 ~ +200 C", "Pt100, a=0.003916, 0 ~ +600 C", "Ni120, -80 ~ +100 C",
+                "Ni120, 0 ~ +100 C", "Pt1000, a=0.00385, -200 ~ +600 C", "Cu100, a=0.00421, -20 ~ +150 C",
+                "Cu100, a=0.00427, 0 ~ +200 C", "Cu1000, a=0.00421, -20 ~ +150 C", "Pt100, a=0.00385, -200 ~ +200 C",
+                "Pt100, a=0.003916, -200 ~ +200 C" };
+            rtd.CopyTo(names, 0x20);
+            string[] rtd2 = { "Pt100, a=0.00385, -200 ~ +600 C", "Pt100, a=0.003916, -200 ~ +600 C", "Cu50, a=0.00428, -50 ~ +150 C",
+                "Cu100, a=0.00428, -50 ~ +150 C", "Ni1000, -60 ~ +160 C", "Ni1000, -50 ~ +180 C" };
+            rtd2.CopyTo(names, 0x80);
             string[] ao = { "0 mA ~ +20 mA", "+4 mA ~ +20 mA", "0 V ~ +10 V", "-10 V ~ +10 V", "0 V ~ +5 V", "-5 V ~ +5 V" };
             ao.CopyTo(names, 0x30);
             names[0xFF] = "Channel Type Code";
@@ -162,8 +174,8 @@ namespace LANNOTRA
         }
 
         /// <summary>
-        /// Upper end of the range of an input type code in its unit (mV, V or mA); 0 when the
-        /// code has no linear range.
+        /// Upper end of the range of an input type code in its unit (mV, V, mA or degrees C);
+        /// 0 when the code has no range.
         /// </summary>
         public static float FullScale(byte tt)
         {
@@ -177,6 +189,12 @@ namespace LANNOTRA
                 case 0x1C: return 50;
                 case 0x1D: return 2.5f;
             }
+            float[] rtd = { 100, 100, 200, 600, 100, 100, 200, 600, 100, 100, 600, 150, 200, 150, 200, 200 };
+            if (tt >= 0x20 && tt <= 0x2F)
+                return rtd[tt - 0x20];
+            float[] rtd2 = { 600, 600, 150, 150, 160, 180 };
+            if (tt >= 0x80 && tt <= 0x85)
+                return rtd2[tt - 0x80];
             return 0;
         }
 
