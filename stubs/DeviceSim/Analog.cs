@@ -1,6 +1,6 @@
 // Part of the device stand-in for the RS-485 I/O modules: the analog side of a module:
 // AI channel values and type codes, channel enable mask, single-ended/differential
-// switch, CJC and temperature offsets, AI alarms (and the DOs they drive), LED display, and the AO
+// switch, CJC and temperature offsets, display unit and user type coefficients, AI alarms (and the DOs they drive), LED display, and the AO
 // channels (outputs, power-on and safe values, type and slew codes).
 //
 // Data file keys: ai (AI channel count, differential), ai<N> (value of AI channel N in
@@ -125,6 +125,16 @@ namespace DeviceSim
         /// <summary>The value channel ch reports: its data-file value plus its temperature offset.</summary>
         public double AiValue(int ch) { return aiValue[ch] + tempOffset[ch]; }
 
+        /// <summary>Channel ch in the display unit: degrees F when Fahrenheit is set (values
+        /// are kept in degrees C).</summary>
+        public double Shown(int ch) { return Fahrenheit ? AiValue(ch) * 9 / 5 + 32 : AiValue(ch); }
+
+        /// <summary>Display unit of a thermistor module: degrees F instead of C.</summary>
+        public bool Fahrenheit;
+
+        /// <summary>Coefficients A, B, C (IEEE float bits) of the user type codes 70..77.</summary>
+        public readonly uint[,] UserCoefficients = new uint[8, 3];
+
         public double TempOffset(int ch) { return tempOffset[ch]; }
 
         public void SetTempOffset(int ch, double offset)
@@ -152,6 +162,22 @@ namespace DeviceSim
             { -80, 100 }, { 0, 100 }, { -200, 600 }, { -20, 150 }, { 0, 200 }, { -20, 150 }, { -200, 200 }, { -200, 200 } };
         private static readonly double[,] Rtd2 = { { -200, 600 }, { -200, 600 }, { -50, 150 }, { -50, 150 }, { -60, 160 }, { -50, 180 } };
 
+        /// <summary>Thermistor ranges in degrees C: type code 60 -30..240, 61..6C and the user
+        /// types 70..77 -50..150 (those from 63 on -40..150 but 63).</summary>
+        private static double ThermistorEnd(byte tt, int end)
+        {
+            if (tt == 0x60) return end == 0 ? -30 : 240;
+            if (end == 1) return 150;
+            if (tt == 0x62) return -20;
+            if (tt == 0x64) return -30;
+            return tt == 0x61 || tt == 0x63 || tt >= 0x70 ? -50 : -40;
+        }
+
+        private static bool IsThermistor(byte tt)
+        {
+            return (tt >= 0x60 && tt <= 0x6C) || (tt >= 0x70 && tt <= 0x77);
+        }
+
         /// <summary>Row of an RTD type code in Rtd/Rtd2 (Rtd2 rows after 16), or -1.</summary>
         private static int RtdRow(byte tt)
         {
@@ -173,6 +199,7 @@ namespace DeviceSim
             double[] fs = { 15, 50, 100, 500, 1, 2.5, 20, 20, 10, 5, 1, 500, 150, 20 };
             if (tt < fs.Length) return fs[tt];
             if (RtdRow(tt) >= 0) return RtdEnd(tt, 1);
+            if (IsThermistor(tt)) return ThermistorEnd(tt, 1);
             switch (tt)
             {
                 case 0x1A: return 20;
@@ -188,6 +215,7 @@ namespace DeviceSim
         public static double AiLow(byte tt)
         {
             if (RtdRow(tt) >= 0) return RtdEnd(tt, 0);
+            if (IsThermistor(tt)) return ThermistorEnd(tt, 0);
             return tt == 0x07 ? 4 : -AiFullScale(tt);
         }
 

@@ -175,6 +175,19 @@ namespace DeviceSim
             .Add('~', "S", IfAi((m, a) => "!" + m.AddrHex + m.Analog.Sample))
             // ~AASV: sets it
             .Add('~', "S(?<v>[01])", IfAi((m, a) => { m.Analog.Sample = Hex(a.Groups["v"].Value); return "!" + m.AddrHex; }))
+            // ~AAU: display unit -> !AAV (0 degrees C, 1 degrees F); ~AAUV: sets it
+            .Add('~', "U", IfAi((m, a) => "!" + m.AddrHex + (m.Analog.Fahrenheit ? "1" : "0")))
+            .Add('~', "U(?<v>[01])", IfAi((m, a) => { m.Analog.Fahrenheit = a.Groups["v"].Value == "1"; return "!" + m.AddrHex; }))
+            // ~AAYtt: coefficients A, B, C of user type code tt (70..77) -> !AA + 3 x 8 hex digits;
+            // ~AAYtt + A + B + C: sets them
+            .Add('~', "Y7(?<n>[0-7])", IfAi((m, a) => "!" + m.AddrHex + UserCoefficients(m, Hex(a.Groups["n"].Value))))
+            .Add('~', "Y7(?<n>[0-7])(?<c>[0-9A-Fa-f]{24})", IfAi((m, a) =>
+            {
+                int n = Hex(a.Groups["n"].Value);
+                for (int i = 0; i < 3; i++)
+                    m.Analog.UserCoefficients[n, i] = uint.Parse(a.Groups["c"].Value.Substring(8 * i, 8), NumberStyles.HexNumber, CultureInfo.InvariantCulture);
+                return "!" + m.AddrHex;
+            }))
             // ~AAOCi: temperature offset of channel i -> !AA(+|-)dd.dd; ~AAOCi(+|-)dd.dd: sets it
             .Add('~', "O" + Ch, IfAi((m, a) => AiChannel(m, a, ch => "!" + m.AddrHex + Signed(m.Analog.TempOffset(ch), 2, 2))))
             .Add('~', "O" + Ch + "(?<d>[+-][0-9]{2}\\.[0-9]{2})", IfAi((m, a) => AiChannel(m, a, ch =>
@@ -352,6 +365,11 @@ namespace DeviceSim
             return m.Format & 0x03;
         }
 
+        private static string UserCoefficients(Module m, int n)
+        {
+            return m.Analog.UserCoefficients[n, 0].ToString("X8") + m.Analog.UserCoefficients[n, 1].ToString("X8") + m.Analog.UserCoefficients[n, 2].ToString("X8");
+        }
+
         /// <summary>Value of AI channel ch as ">" + data; refused when its type code has no range.</summary>
         private static string ReadAi(Module m, int ch)
         {
@@ -365,7 +383,7 @@ namespace DeviceSim
                 if (DataFormat(m) == 2) return ">" + (range > 0 ? "7FFF" : "8000");
                 return ">" + (range > 0 ? "+9999.9" : "-9999.9");
             }
-            return ">" + DataText(m.Analog.AiValue(ch), fs, DataFormat(m));
+            return ">" + DataText(m.Analog.Shown(ch), fs, DataFormat(m));
         }
 
         /// <summary>A value as DCON data: 0 engineering ("+05.123", or "+123.45" when full

@@ -88,6 +88,14 @@ namespace DeviceSim
             // 1E CH: CJC offset counts -> CH HI LO (signed 16 bits); 1F CH HI LO: sets it
             { 0x1E, Ai((m, a, f) => AiChannel(f, a, 4, ch => Reply46(f, (byte)ch, (byte)(a.Cjc(ch) >> 8), (byte)a.Cjc(ch)))) },
             { 0x1F, Ai((m, a, f) => AiChannel(f, a, 6, ch => Set46(f, 3, v => a.SetCjc(ch, (short)(v[1] << 8 | v[2]))))) },
+            // 2D: display unit -> V (0 degrees C, 1 degrees F); 2E V: sets it
+            { 0x2D, Ai((m, a, f) => Reply46(f, (byte)(a.Fahrenheit ? 1 : 0))) },
+            { 0x2E, Ai((m, a, f) => f.Length == 4 && f[3] > 1 ? Exception(f, 0x03) : Set46(f, 1, v => a.Fahrenheit = v[0] == 1)) },
+            // 2F TT: user type code 70..77 -> TT + A, B, C (floats, low byte first); 30 TT A B C: sets them
+            { 0x2F, Ai((m, a, f) => f.Length != 4 || f[3] < 0x70 || f[3] > 0x77 ? Exception(f, 0x03)
+                : Reply46(f, Concat(new[] { f[3] }, Concat(Concat(Bytes32(a.UserCoefficients[f[3] - 0x70, 0]), Bytes32(a.UserCoefficients[f[3] - 0x70, 1])), Bytes32(a.UserCoefficients[f[3] - 0x70, 2]))))) },
+            { 0x30, Ai((m, a, f) => f.Length != 16 || f[3] < 0x70 || f[3] > 0x77 ? Exception(f, 0x03)
+                : Set46(f, 13, v => { for (int i = 0; i < 3; i++) a.UserCoefficients[v[0] - 0x70, i] = Uint32(v, 1 + 4 * i); })) },
             // 2B CH: temperature offset -> CH + float (low byte first); 2C CH float: sets it
             { 0x2B, Ai((m, a, f) => AiChannel(f, a, 4, ch => Reply46(f, Concat(new[] { (byte)ch }, FloatBytes((float)a.TempOffset(ch)))))) },
             { 0x2C, Ai((m, a, f) => AiChannel(f, a, 8, ch => Set46(f, 5, v => a.SetTempOffset(ch, BitConverter.ToSingle(new[] { v[1], v[2], v[3], v[4] }, 0))))) },
@@ -205,6 +213,7 @@ namespace DeviceSim
             if (fs == 0) return null;
             int range = AnalogState.AiRangeState(tt, v);
             if (range != 0) return (ushort)(range > 0 ? 32767 : -32768);
+            v = m.Analog.Shown(ch);
             return (ushort)Dcon.AnalogCount(EngineeringFormat(m) ? v * AnalogState.EnginSize(tt) : v / fs * 32767);
         }
 

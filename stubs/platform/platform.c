@@ -1,5 +1,6 @@
 /* Stand-in for the controller platform library CE7_PlatFormBase_arm.dll: only
- * model name, slot count, slot selection and the high-resolution counter.
+ * model name, slot count, slot selection, the high-resolution counter and the
+ * bits of a float.
  * Built with gcc into an ELF shared object named "CE7_PlatFormBase_arm.dll",
  * which Mono loads from the folder of the calling assembly.
  *
@@ -157,4 +158,12 @@ int QueryFrequency(long long *freq)
         return 0;
     *freq = 1000000000LL;
     return 1;
+}
+
+/* The IEEE 754 bits of a float. */
+unsigned int FloatToHex(float value)
+{
+    unsigned int bits;
+    memcpy(&bits, &value, sizeof bits);
+    return bits;
 }

@@ -80,6 +80,14 @@ namespace LANNOTRA
         }
 
         /// <summary>
+        /// The IEEE 754 bits of value, as the platform library gives them.
+        /// </summary>
+        public static uint FloatToHex(float value)
+        {
+            return Platform.FloatToHex(value);
+        }
+
+        /// <summary>
         /// A number typed or received as text ("1.5", "+05.000", "-0.25").
         /// </summary>
         public static float Str2Float(string text)

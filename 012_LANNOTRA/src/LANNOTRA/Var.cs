@@ -111,7 +111,7 @@ namespace LANNOTRA
 
         /// <summary>
         /// Input and output range of each type code: voltage and current 0x00-0x1D, RTD
-        /// 0x20-0x2F and 0x80-0x85; analog outputs use 0x30-0x35 (AO codes 0-5 plus 48); 0xFF
+        /// 0x20-0x2F and 0x80-0x85, thermistor 0x60-0x6C and user types 0x70-0x77; analog outputs use 0x30-0x35 (AO codes 0-5 plus 48); 0xFF
         /// means each channel has its own type code.
         /// </summary>
         public static string[] gsRangeCode = RangeCodes();
@@ -142,6 +142,15 @@ namespace LANNOTRA
             string[] rtd2 = { "Pt100, a=0.00385, -200 ~ +600 C", "Pt100, a=0.003916, -200 ~ +600 C", "Cu50, a=0.00428, -50 ~ +150 C",
                 "Cu100, a=0.00428, -50 ~ +150 C", "Ni1000, -60 ~ +160 C", "Ni1000, -50 ~ +180 C" };
             rtd2.CopyTo(names, 0x80);
+            string[] thermistor = {
+                "Thermistor 10K (Type III), -30 ~ +240 C", "Thermistor 10K (Type U), -50 ~ +150 C", "Thermistor 3K (Type U), -20 ~ +150 C",
+                "Thermistor 10K, -50 ~ +150 C", "Thermistor 5K, -30 ~ +150 C", "Thermistor 2.252K, -40 ~ +150 C",
+                "Thermistor 3K, -40 ~ +150 C", "Thermistor 10K, -40 ~ +150 C", "Thermistor 20K, -40 ~ +150 C",
+                "Thermistor 1K, -40 ~ +150 C", "Thermistor 2K, -40 ~ +150 C", "Thermistor 30K, -40 ~ +150 C",
+                "Thermistor 100K, -40 ~ +150 C" };
+            thermistor.CopyTo(names, 0x60);
+            for (int i = 0; i < 8; i++)
+                names[0x70 + i] = "User Defined Type " + i.ToString() + ", -50 ~ +150 C";
             string[] ao = { "0 mA ~ +20 mA", "+4 mA ~ +20 mA", "0 V ~ +10 V", "-10 V ~ +10 V", "0 V ~ +5 V", "-5 V ~ +5 V" };
             ao.CopyTo(names, 0x30);
             names[0xFF] = "Channel Type Code";
@@ -195,7 +204,9 @@ namespace LANNOTRA
             float[] rtd2 = { 600, 600, 150, 150, 160, 180 };
             if (tt >= 0x80 && tt <= 0x85)
                 return rtd2[tt - 0x80];
-            return 0;
+            if (tt == 0x60)
+                return 240;
+            return tt > 0x60 && tt <= 0x77 && (tt <= 0x6C || tt >= 0x70) ? 150 : 0;
         }
 
         /// <summary>
