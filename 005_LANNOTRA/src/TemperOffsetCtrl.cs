@@ -46,16 +46,16 @@ namespace LANNOTRA
             this.rdoTenth = new RadioButton();
             this.SuspendLayout();
             this.lbTitle.Font = new Font("Tahoma", 11F, FontStyle.Regular);
-            this.lbTitle.Location = new Point(10, 5);
+            this.lbTitle.Location = new Point(10, 2);
             this.lbTitle.Name = "lbTitle";
             this.lbTitle.Size = new Size(230, 20);
             this.lbTitle.Text = Title;
             this.rdoOne.Checked = true;
-            this.rdoOne.Location = new Point(20, 30);
+            this.rdoOne.Location = new Point(20, 24);
             this.rdoOne.Name = "rdoOne";
             this.rdoOne.Size = new Size(70, 22);
             this.rdoOne.Text = "Step 1";
-            this.rdoTenth.Location = new Point(100, 30);
+            this.rdoTenth.Location = new Point(100, 24);
             this.rdoTenth.Name = "rdoTenth";
             this.rdoTenth.Size = new Size(80, 22);
             this.rdoTenth.Text = "Step 0.1";
@@ -82,7 +82,7 @@ namespace LANNOTRA
             int top = rdoOne.Bottom + 6;
             for (int i = 0; i < rows; i++)
             {
-                int y = top + i * 30;
+                int y = top + i * 27;
                 lbCh[i] = new Label();
                 lbCh[i].Name = "lbCh" + i.ToString();
                 lbCh[i].Text = "CH" + i.ToString();
