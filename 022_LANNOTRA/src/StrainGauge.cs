@@ -1,7 +1,5 @@
 using System;
-using IOModule;
 using System.Windows.Forms;
-using Utility;
 
 namespace LANNOTRA
 {

@@ -445,6 +445,7 @@ namespace LANNOTRA
                     // AI read.
                     linCtrl.UpdateLinearMap(useChannelTypeCode);
                     step = 8;
+                    diCnt.UpdateCnt();
                     step = 0;
                     wdt.UpdateWDT();
 

@@ -16,6 +16,9 @@
 // channels, hex; default 0).
 // AI values do not change while the stand-in runs; alarms are computed from them and
 // from the limits at each request.
+// Linear mapping of each AI channel (our own commands, see Dcon.cs ~AAMCi and ModbusRtu.cs
+// 0x46 33/34): an enable flag and four floats inLow, inHigh, outLow, outHigh, disabled and
+// zero at start; the module only stores them, its readings are not changed.
 using System;
 using System.Globalization;
 
@@ -36,6 +39,8 @@ namespace DeviceSim
         private readonly double[] alarmLow;
         private readonly bool[] latchedHigh;
         private readonly bool[] latchedLow;
+        private readonly bool[] linearEnable;
+        private readonly float[][] linearMap; // inLow, inHigh, outLow, outHigh
 
         /// <summary>Channel enable mask, channel 0 = bit 0 (kept for all channels).</summary>
         public uint Enabled;
@@ -77,8 +82,11 @@ namespace DeviceSim
             alarmLow = new double[max];
             latchedHigh = new bool[max];
             latchedLow = new bool[max];
+            linearEnable = new bool[max];
+            linearMap = new float[max][];
             for (int n = 0; n < max; n++)
             {
+                linearMap[n] = new float[4];
                 aiValue[n] = Number("ai" + n, 0);
                 string v = m.Get("tt" + n);
                 if (v != null) aiType[n] = (byte)HexKey("tt" + n, 0);
@@ -91,6 +99,7 @@ namespace DeviceSim
                     throw new FormatException("line " + m.Line + ": amode" + n + " must be 0, 1 or 2");
             }
             Enabled = HexKey("en", 0xFFFFFFFF);
+            Bridge = m.GetInt("bridge", 0);
             Single = m.GetInt("single", 0) == 1;
             DSubOpen = m.GetInt("dsub", 0) == 1;
 
@@ -132,10 +141,26 @@ namespace DeviceSim
         /// <summary>Display unit of a thermistor module: degrees F instead of C.</summary>
         public bool Fahrenheit;
 
+        /// <summary>Strain gauge bridges: bit 0 CH0, bit 1 CH1, each 0 full and 1 half bridge;
+        /// only a module with a bridge= key has the setting.</summary>
+        public int Bridge;
+        public bool HasBridge { get { return m.Get("bridge") != null; } }
+
         /// <summary>Coefficients A, B, C (IEEE float bits) of the user type codes 70..77.</summary>
         public readonly uint[,] UserCoefficients = new uint[8, 3];
 
         public double TempOffset(int ch) { return tempOffset[ch]; }
+
+        /// <summary>Linear mapping of channel ch: enable flag and inLow, inHigh, outLow, outHigh
+        /// (only stored).</summary>
+        public bool LinearEnabled(int ch) { return linearEnable[ch]; }
+        public float[] LinearMap(int ch) { return (float[])linearMap[ch].Clone(); }
+
+        public void SetLinearMap(int ch, bool enable, float[] map)
+        {
+            linearEnable[ch] = enable;
+            Array.Copy(map, linearMap[ch], 4);
+        }
 
         public void SetTempOffset(int ch, double offset)
         {

@@ -175,6 +175,14 @@ namespace DeviceSim
             .Add('~', "S", IfAi((m, a) => "!" + m.AddrHex + m.Analog.Sample))
             // ~AASV: sets it
             .Add('~', "S(?<v>[01])", IfAi((m, a) => { m.Analog.Sample = Hex(a.Groups["v"].Value); return "!" + m.AddrHex; }))
+            // ~AAH: strain gauge bridges -> !AAV (bit 0 CH0, bit 1 CH1: 0 full, 1 half); ~AAHV: sets it
+            .Add('~', "H", IfAi((m, a) => m.Analog.HasBridge ? "!" + m.AddrHex + m.Analog.Bridge : "?" + m.AddrHex))
+            .Add('~', "H(?<v>[0-3])", IfAi((m, a) =>
+            {
+                if (!m.Analog.HasBridge) return "?" + m.AddrHex;
+                m.Analog.Bridge = Hex(a.Groups["v"].Value);
+                return "!" + m.AddrHex;
+            }))
             // ~AAU: display unit -> !AAV (0 degrees C, 1 degrees F); ~AAUV: sets it
             .Add('~', "U", IfAi((m, a) => "!" + m.AddrHex + (m.Analog.Fahrenheit ? "1" : "0")))
             .Add('~', "U(?<v>[01])", IfAi((m, a) => { m.Analog.Fahrenheit = a.Groups["v"].Value == "1"; return "!" + m.AddrHex; }))
@@ -193,6 +201,18 @@ namespace DeviceSim
             .Add('~', "O" + Ch + "(?<d>[+-][0-9]{2}\\.[0-9]{2})", IfAi((m, a) => AiChannel(m, a, ch =>
             {
                 m.Analog.SetTempOffset(ch, double.Parse(a.Groups["d"].Value, NumberStyles.Float, CultureInfo.InvariantCulture));
+                return "!" + m.AddrHex;
+            })))
+            // ~AAMCi: linear mapping of channel i -> !AA + E (0/1) + inLow, inHigh, outLow, outHigh
+            // (IEEE floats, 8 hex digits each; our own command); ~AAMCi + E + the four floats: sets it
+            .Add('~', "M" + Ch, IfAi((m, a) => AiChannel(m, a, ch => "!" + m.AddrHex + LinearMapText(m, ch))))
+            .Add('~', "M" + Ch + "(?<e>[01])(?<f>[0-9A-Fa-f]{32})", IfAi((m, a) => AiChannel(m, a, ch =>
+            {
+                float[] map = new float[4];
+                for (int i = 0; i < 4; i++)
+                    map[i] = BitConverter.ToSingle(BitConverter.GetBytes(uint.Parse(a.Groups["f"].Value.Substring(8 * i, 8),
+                        NumberStyles.HexNumber, CultureInfo.InvariantCulture)), 0);
+                m.Analog.SetLinearMap(ch, a.Groups["e"].Value == "1", map);
                 return "!" + m.AddrHex;
             })))
             // $AA9Ci: CJC offset of channel i in counts -> !AA(+|-)NNNN
@@ -368,6 +388,15 @@ namespace DeviceSim
         private static string UserCoefficients(Module m, int n)
         {
             return m.Analog.UserCoefficients[n, 0].ToString("X8") + m.Analog.UserCoefficients[n, 1].ToString("X8") + m.Analog.UserCoefficients[n, 2].ToString("X8");
+        }
+
+        /// <summary>Linear mapping of AI channel ch: E + the four floats as 8 hex digits each.</summary>
+        private static string LinearMapText(Module m, int ch)
+        {
+            var text = new StringBuilder(m.Analog.LinearEnabled(ch) ? "1" : "0");
+            foreach (float v in m.Analog.LinearMap(ch))
+                text.Append(BitConverter.ToUInt32(BitConverter.GetBytes(v), 0).ToString("X8"));
+            return text.ToString();
         }
 
         /// <summary>Value of AI channel ch as ">" + data; refused when its type code has no range.</summary>

@@ -88,6 +88,9 @@ namespace DeviceSim
             // 1E CH: CJC offset counts -> CH HI LO (signed 16 bits); 1F CH HI LO: sets it
             { 0x1E, Ai((m, a, f) => AiChannel(f, a, 4, ch => Reply46(f, (byte)ch, (byte)(a.Cjc(ch) >> 8), (byte)a.Cjc(ch)))) },
             { 0x1F, Ai((m, a, f) => AiChannel(f, a, 6, ch => Set46(f, 3, v => a.SetCjc(ch, (short)(v[1] << 8 | v[2]))))) },
+            // 31: strain gauge bridges -> V (bit 0 CH0, bit 1 CH1: 0 full, 1 half); 32 V: sets it
+            { 0x31, Ai((m, a, f) => !a.HasBridge ? Exception(f, 0x01) : Reply46(f, (byte)a.Bridge)) },
+            { 0x32, Ai((m, a, f) => !a.HasBridge ? Exception(f, 0x01) : f.Length == 4 && f[3] > 3 ? Exception(f, 0x03) : Set46(f, 1, v => a.Bridge = v[0])) },
             // 2D: display unit -> V (0 degrees C, 1 degrees F); 2E V: sets it
             { 0x2D, Ai((m, a, f) => Reply46(f, (byte)(a.Fahrenheit ? 1 : 0))) },
             { 0x2E, Ai((m, a, f) => f.Length == 4 && f[3] > 1 ? Exception(f, 0x03) : Set46(f, 1, v => a.Fahrenheit = v[0] == 1)) },
@@ -99,6 +102,17 @@ namespace DeviceSim
             // 2B CH: temperature offset -> CH + float (low byte first); 2C CH float: sets it
             { 0x2B, Ai((m, a, f) => AiChannel(f, a, 4, ch => Reply46(f, Concat(new[] { (byte)ch }, FloatBytes((float)a.TempOffset(ch)))))) },
             { 0x2C, Ai((m, a, f) => AiChannel(f, a, 8, ch => Set46(f, 5, v => a.SetTempOffset(ch, BitConverter.ToSingle(new[] { v[1], v[2], v[3], v[4] }, 0))))) },
+            // 33 CH: linear mapping -> CH E + inLow, inHigh, outLow, outHigh (floats, low byte first);
+            // 34 CH E + the four floats: sets it (our own sub-functions)
+            { 0x33, Ai((m, a, f) => AiChannel(f, a, 4, ch =>
+            {
+                byte[] r = { (byte)ch, (byte)(a.LinearEnabled(ch) ? 1 : 0) };
+                foreach (float v in a.LinearMap(ch))
+                    r = Concat(r, FloatBytes(v));
+                return Reply46(f, r);
+            })) },
+            { 0x34, Ai((m, a, f) => AiChannel(f, a, 21, ch => f[4] > 1 ? Exception(f, 0x03)
+                : Set46(f, 18, v => a.SetLinearMap(ch, v[1] == 1, new[] { Float32(v, 2), Float32(v, 6), Float32(v, 10), Float32(v, 14) })))) },
             // 20: 7016 channel select (0 CH0, 1 CH1, 2 dual) -> V; 21 V: sets it
             { 0x20, Ai((m, a, f) => Reply46(f, (byte)a.ChannelSelect)) },
             { 0x21, Ai((m, a, f) => f.Length == 4 && f[3] > 2 ? Exception(f, 0x03) : Set46(f, 1, v => a.ChannelSelect = v[0])) },

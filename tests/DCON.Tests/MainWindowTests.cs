@@ -158,7 +158,8 @@ namespace DCON.Tests
                 "87017|Slot0|115200|Disabled|N81||[DCON]8 AI",
                 "8041|Slot1|-|-|-||[8KIO]32 DO",
                 "87054|Slot2|115200|Disabled|N81||[DCON]8 DI, 8 DO",
-                "87017Z|Slot3|115200|Disabled|N81||[DCON]10 differential / 20 single-ended AI" }, Rows());
+                "87017Z|Slot3|115200|Disabled|N81||[DCON]10 differential / 20 single-ended AI",
+                "87016|Slot4|115200|Disabled|N81||[DCON]2 strain gauge input, excitation output, 1 DI, 2 DO, alarms" }, Rows());
 
             // Basic I/O without a configuration screen.
             List<string> shown = new List<string>();

@@ -11,7 +11,8 @@ namespace LANNOTRA
     /// signed count, the engineering count (value x Var.gMEnginSize) or the two's complement by
     /// the Modbus data format; 32767 / -32768 are over and under the range. The other commands
     /// are our own choice: ~AAS sample rate, ~AAX 7016 channel selection, ~AAZ 17Z single-ended
-    /// inputs, $AA9Ci CJC offset; under Modbus 0x46 sub-functions 1C/1D, 20/21, 19/1A, 1E/1F.
+    /// inputs, ~AAH strain gauge bridges, $AA9Ci CJC offset; under Modbus 0x46 sub-functions
+    /// 1C/1D, 20/21, 19/1A, 31/32, 1E/1F.
     /// </summary>
     public static partial class AIProtocol
     {
@@ -128,6 +129,23 @@ namespace LANNOTRA
         public static short Set7016DualChannel(CIO io, ref CmdDebug cmd)
         {
             return SetSetting(io, ref cmd, "X", 0x21, 2);
+        }
+
+        /// <summary>
+        /// Strain gauge bridges: bit 0 CH0, bit 1 CH1, each 0 full and 1 half bridge.
+        /// </summary>
+        public static short GetAI_Bridge(CIO io, ref CmdDebug cmd, ref short bridges)
+        {
+            byte value = 0;
+            short ret = GetSetting(io, ref cmd, "H", 0x31, ref value);
+            if (ret == 0)
+                bridges = value;
+            return ret;
+        }
+
+        public static short SetAI_Bridge(CIO io, ref CmdDebug cmd, byte bridges)
+        {
+            return SetSetting(io, ref cmd, "H", 0x32, bridges);
         }
 
         /// <summary>

@@ -65,14 +65,23 @@ namespace LANNOTRA
             return 0;
         }
 
+        /// <summary>
+        /// Channel -1 stands for the only output of a module (a strain gauge's excitation
+        /// voltage): channel 0.
+        /// </summary>
+        private static short Out(short ch)
+        {
+            return ch < 0 ? (short)0 : ch;
+        }
+
         private static string Cmd(CIO io, string lead, short ch)
         {
-            return lead[0] + Protocol.AA(io) + lead.Substring(1) + Protocol.Ch(ch);
+            return lead[0] + Protocol.AA(io) + lead.Substring(1) + Protocol.Ch(Out(ch));
         }
 
         public static short Write_AO(CIO io, ref CmdDebug cmd, short ch, short fmt, float value, short hex)
         {
-            return Write(io, ref cmd, "#" + Protocol.AA(io) + Protocol.Ch(ch), (ushort)ch, fmt, value, hex);
+            return Write(io, ref cmd, "#" + Protocol.AA(io) + Protocol.Ch(Out(ch)), (ushort)Out(ch), fmt, value, hex);
         }
 
         /// <summary>
@@ -80,7 +89,7 @@ namespace LANNOTRA
         /// </summary>
         public static short Read_AO(CIO io, ref CmdDebug cmd, short ch, short fmt, ref float value, ref int hex)
         {
-            return Read(io, ref cmd, Cmd(io, "$6", ch), (ushort)ch, fmt, ref value, ref hex);
+            return Read(io, ref cmd, Cmd(io, "$6", ch), (ushort)Out(ch), fmt, ref value, ref hex);
         }
 
         /// <summary>
