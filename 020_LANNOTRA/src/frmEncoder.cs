@@ -3,7 +3,6 @@ using System;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
-using Utility;
 using System.Threading;
 using System.Reflection;
 using System.IO.Ports;

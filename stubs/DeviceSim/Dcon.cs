@@ -527,6 +527,36 @@ namespace DeviceSim
             return AoValue(m, a, (ch, v) => m.Analog.WriteAo(ch, v), ">");
         }
 
+        /// <summary>Commands of encoder modules (cf= in the data file), our own choice.</summary>
+        public static readonly DconCommandTable EncoderTable = Common.Extend()
+            // #AAN: count of channel N -> >(8 hex digits); #AASN: the count latched by ~AAV
+            .Add('#', "(?<n>[0-2])", (m, a) => Encoder(m, a, n => ">" + m.Encoder.Value(n).ToString("X8")))
+            .Add('#', "S(?<n>[0-2])", (m, a) => Encoder(m, a, n => ">" + m.Encoder.Latched[n].ToString("X8")))
+            .Add('~', "V", (m, a) => { m.Encoder.Latch(); return "!" + m.AddrHex; })
+            // ~AAEN: mode of channel N -> !AA(2 hex digits); ~AAENMM: sets it
+            .Add('~', "E(?<n>[0-2])", (m, a) => Encoder(m, a, n => "!" + m.AddrHex + m.Encoder.Mode[n].ToString("X2")))
+            .Add('~', "E(?<n>[0-2])(?<v>[0-9A-Fa-f]{2})", (m, a) => Encoder(m, a, n =>
+            {
+                m.Encoder.SetMode(n, (byte)Hex(a.Groups["v"].Value));
+                return "!" + m.AddrHex;
+            }))
+            // ~AAI: Z index flags -> !AA(hex digit), cleared by the read
+            .Add('~', "I", (m, a) => "!" + m.AddrHex + m.Encoder.TakeIndexFlags().ToString("X"))
+            // ~AAPN: preset of channel N -> !AA(8 hex digits); ~AAPN(8 hex digits): sets it and the count
+            .Add('~', "P(?<n>[0-2])", (m, a) => Encoder(m, a, n => "!" + m.AddrHex + m.Encoder.Preset[n].ToString("X8")))
+            .Add('~', "P(?<n>[0-2])(?<v>[0-9A-Fa-f]{8})", (m, a) => Encoder(m, a, n =>
+            {
+                m.Encoder.SetPreset(n, uint.Parse(a.Groups["v"].Value, NumberStyles.HexNumber, CultureInfo.InvariantCulture));
+                return "!" + m.AddrHex;
+            }));
+
+        /// <summary>Applies f to encoder channel n of the match, or refuses a channel the module lacks.</summary>
+        private static string Encoder(Module m, Match a, Func<int, string> f)
+        {
+            int n = Hex(a.Groups["n"].Value);
+            return n < m.Encoder.Count ? f(n) : "?" + m.AddrHex;
+        }
+
         /// <summary>Changing baud rate, framing or the checksum needs the INIT* terminal
         /// shorted (state key init=1); the address, type and other format bits do not.</summary>
         private static string SetConfig(Module m, Match a)
@@ -597,6 +627,7 @@ namespace DeviceSim
         /// analog modules the analog ones.</summary>
         public static DconCommandTable TableFor(Module m)
         {
+            if (m.Encoder != null) return EncoderTable;
             if (m.Analog != null) return m.Dio != null ? AnalogDioTable : AnalogTable;
             return m.Dio != null ? DioTable : Common;
         }

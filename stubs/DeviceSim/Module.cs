@@ -34,6 +34,8 @@ namespace DeviceSim
         public DioState Dio;
         /// <summary>AI/AO channels, alarms and LED; null for a module without ai= or ao=.</summary>
         public AnalogState Analog;
+        /// <summary>Encoder counters; null for a module without cf=.</summary>
+        public EncoderState Encoder;
 
         /// <summary>Status bits; 0x04 = the host watchdog timed out.</summary>
         public byte Status;
@@ -143,6 +145,11 @@ namespace DeviceSim
                 throw new FormatException("line " + line + ": at most ai=16 (32 single-ended) and ao=32");
             if (ai > 0 || ao > 0)
                 m.Analog = new AnalogState(m, ai, ao);
+            int cf = kv.TryGetValue("cf", out v) ? ParseDec(v, "cf", line) : 0;
+            if (cf > 3)
+                throw new FormatException("line " + line + ": at most cf=3");
+            if (cf > 0)
+                m.Encoder = new EncoderState(m, cf);
             return m;
         }
 

@@ -112,8 +112,8 @@ namespace DCON.Tests
             Assert.Equal(0, Ui.Get<ProgressBar>(main, "pBar").Value);
 
             // A range without modules ends with an empty list.
-            Ui.Get<TextBox>(main, "txtStart").Text = "14";
-            Ui.Get<TextBox>(main, "txtEnd").Text = "16";
+            Ui.Get<TextBox>(main, "txtStart").Text = "30";
+            Ui.Get<TextBox>(main, "txtEnd").Text = "32";
             Search();
             Assert.Empty(Rows());
         }

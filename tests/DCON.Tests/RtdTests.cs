@@ -198,7 +198,7 @@ namespace DCON.Tests
                         delegate
                         {
                             Ui.Get<Button>(f, "btnSaveEvent").PerformClick();
-                            seen.Add((File.ReadAllLines(log).Length == events.Items.Count && events.Items.Count > 0).ToString());
+                            seen.Add(((File.Exists(log) ? File.ReadAllLines(log).Length : -1) == events.Items.Count && events.Items.Count > 0).ToString());
                             Ui.Get<Button>(f, "btnClear").PerformClick();
                             seen.Add(events.Items.Count.ToString());
                         } };

@@ -200,7 +200,7 @@ namespace DCON.Tests
                             Tab(f, "Event Log");
                             Ui.Get<CheckBox>(f, "ckLogOption").Checked = false;
                             Ui.Get<Button>(f, "btnSaveEvent").PerformClick();
-                            seen.Add((File.ReadAllLines(log).Length == events.Items.Count && events.Items.Count > 0).ToString());
+                            seen.Add(((File.Exists(log) ? File.ReadAllLines(log).Length : -1) == events.Items.Count && events.Items.Count > 0).ToString());
                             Ui.Get<Button>(f, "btnClear").PerformClick();
                             seen.Add(events.Items.Count.ToString());
                         } };

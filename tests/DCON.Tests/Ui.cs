@@ -47,6 +47,14 @@ namespace DCON.Tests
         }
 
         /// <summary>
+        /// A mouse click on a control (a check box also changes its state, as a click does).
+        /// </summary>
+        public static void ClickOn(Control c)
+        {
+            c.GetType().GetMethod("OnClick", Any).Invoke(c, new object[] { EventArgs.Empty });
+        }
+
+        /// <summary>
         /// Clicks the toolbar button with the given tag.
         /// </summary>
         public static void Click(ToolBar bar, string tag)
