@@ -2,9 +2,6 @@ using System;
 using System.Windows.Forms;
 
 
-using IOModule;
-using ConfigCtrl;
-using WDTCtrl;
 
 namespace LANNOTRA
 {

@@ -19,6 +19,8 @@
 // Linear mapping of each AI channel (our own commands, see Dcon.cs ~AAMCi and ModbusRtu.cs
 // 0x46 33/34): an enable flag and four floats inLow, inHigh, outLow, outHigh, disabled and
 // zero at start; the module only stores them, its readings are not changed.
+// Type code 0E (stand-in only): the DL-30x channels, -9999..9999 in their own units.
+// A module whose ID starts with DL and has ai=6 or more is a DL-30x data logger (DL30x.cs).
 using System;
 using System.Globalization;
 
@@ -66,6 +68,8 @@ namespace DeviceSim
         public readonly uint Wire;
         /// <summary>AO battery backup mask.</summary>
         public uint Battery;
+        /// <summary>DL-30x settings; null for other modules.</summary>
+        public readonly Dl30xState Dl;
 
         public AnalogState(Module m, int ai, int ao)
         {
@@ -120,6 +124,8 @@ namespace DeviceSim
                     throw new FormatException("line " + m.Line + ": ao" + n + " is outside the range of its type code");
             }
             Wire = HexKey("wire", 0);
+            if (m.Id.StartsWith("DL", StringComparison.OrdinalIgnoreCase) && ai >= 6)
+                Dl = new Dl30xState(m, this);
             Evaluate();
         }
 
@@ -231,6 +237,7 @@ namespace DeviceSim
                 case 0x1B: return 150;
                 case 0x1C: return 50;
                 case 0x1D: return 2.5;
+                case 0x0E: return 9999;   // DL-30x channels (stand-in only)
             }
             return 0;
         }

@@ -229,6 +229,51 @@ namespace DeviceSim
             // ~AAXN: sets it
             .Add('~', "X(?<n>[012])", IfAi((m, a) => { m.Analog.ChannelSelect = Hex(a.Groups["n"].Value); return "!" + m.AddrHex; }))
 
+            // Power-on and safe DO of modules with AI and DO (state keys pon and safe, hex; our own
+            // choice): ~AAJ -> !AA + PP + SS; ~AAJPPSS: sets them
+            .Add('~', "J", IfAlarm((m, a) => "!" + m.AddrHex + (Hex(m.Get("pon", "0")) & 0xFF).ToString("X2")
+                + (Hex(m.Get("safe", "0")) & 0xFF).ToString("X2")))
+            .Add('~', "J(?<p>[0-9A-Fa-f]{2})(?<s>[0-9A-Fa-f]{2})", IfAlarm((m, a) =>
+            {
+                m.State["pon"] = (Hex(a.Groups["p"].Value) & m.Dio.DoMask).ToString("X2");
+                m.State["safe"] = (Hex(a.Groups["s"].Value) & m.Dio.DoMask).ToString("X2");
+                return "!" + m.AddrHex;
+            }))
+            // DL-30x data loggers (DL30x.cs; our own choice): ~AAN -> !AAVV buzzer seconds
+            // (00..FB); ~AAQ -> !AAV auto baseline; ~AAL -> !AAVV backlight; ~AAG / ~AAF ->
+            // !AA(+|-)dd.dd humidity / temperature offset; ~AAA -> !AAYYMMDDhhmmss clock; each
+            // letter + value sets it
+            .Add('~', "N", IfDl((m, a) => "!" + m.AddrHex + m.Analog.Dl.Buzzer.ToString("X2")))
+            .Add('~', "N(?<vv>[0-9A-Fa-f]{2})", IfDl((m, a) =>
+            {
+                int v = Hex(a.Groups["vv"].Value);
+                if (v > 251) return "?" + m.AddrHex;
+                m.Analog.Dl.Buzzer = v;
+                return "!" + m.AddrHex;
+            }))
+            .Add('~', "Q", IfDl((m, a) => "!" + m.AddrHex + m.Analog.Dl.AutoBaseline))
+            .Add('~', "Q(?<v>[01])", IfDl((m, a) => { m.Analog.Dl.AutoBaseline = Hex(a.Groups["v"].Value); return "!" + m.AddrHex; }))
+            .Add('~', "L", IfDl((m, a) => "!" + m.AddrHex + m.Analog.Dl.BackLight.ToString("X2")))
+            .Add('~', "L(?<vv>[0-9A-Fa-f]{2})", IfDl((m, a) => { m.Analog.Dl.BackLight = Hex(a.Groups["vv"].Value); return "!" + m.AddrHex; }))
+            .Add('~', "G", IfDl((m, a) => "!" + m.AddrHex + Signed(m.Analog.Dl.HumidityOffset, 2, 2)))
+            .Add('~', "G(?<d>[+-][0-9]{2}\\.[0-9]{2})", IfDl((m, a) => { m.Analog.Dl.SetHumidityOffset(Number(a.Groups["d"].Value)); return "!" + m.AddrHex; }))
+            .Add('~', "F", IfDl((m, a) => "!" + m.AddrHex + Signed(m.Analog.Dl.TemperatureOffset, 2, 2)))
+            .Add('~', "F(?<d>[+-][0-9]{2}\\.[0-9]{2})", IfDl((m, a) => { m.Analog.Dl.SetTemperatureOffset(Number(a.Groups["d"].Value)); return "!" + m.AddrHex; }))
+            .Add('~', "A", IfDl((m, a) =>
+            {
+                var text = new StringBuilder("!" + m.AddrHex);
+                foreach (int v in m.Analog.Dl.ClockFields())
+                    text.Append(v.ToString("D2", CultureInfo.InvariantCulture));
+                return text.ToString();
+            }))
+            .Add('~', "A(?<t>[0-9]{12})", IfDl((m, a) =>
+            {
+                int[] v = new int[6];
+                for (int i = 0; i < 6; i++)
+                    v[i] = int.Parse(a.Groups["t"].Value.Substring(2 * i, 2), CultureInfo.InvariantCulture);
+                return m.Analog.Dl.SetClock(v) ? "!" + m.AddrHex : "?" + m.AddrHex;
+            }))
+
             // Alarms (modules with AI and DO); without Ci: every channel (reads: channel 0).
             // @AACiEAT: enables the alarm, T = M momentary, L latch
             .Add('@', OptCh + "EA(?<t>[ML])", IfAlarm((m, a) => EachAiChannel(m, a, ch =>
@@ -318,6 +363,17 @@ namespace DeviceSim
         private static DconHandler IfAlarm(DconHandler h)
         {
             return (m, a) => HasAi(m) && m.Dio != null && m.Dio.DoCount > 0 ? h(m, a) : "?" + m.AddrHex;
+        }
+
+        /// <summary>DL-30x commands: data loggers (DL30x.cs).</summary>
+        private static DconHandler IfDl(DconHandler h)
+        {
+            return (m, a) => m.Analog != null && m.Analog.Dl != null ? h(m, a) : "?" + m.AddrHex;
+        }
+
+        private static double Number(string d)
+        {
+            return double.Parse(d, NumberStyles.Float, CultureInfo.InvariantCulture);
         }
 
         private static DconHandler IfAiDi(DconHandler h)

@@ -135,6 +135,31 @@ namespace DeviceSim
             { 0x29, Led((m, a, f) => f.Length == 4 && f[3] > 1 ? Exception(f, 0x03) : Set46(f, 1, v => a.LedMode = v[0])) },
             // 2A + text in ASCII: the host's text (up to 5 digits/signs, points not counted)
             { 0x2A, Led(SetLedText) },
+            // Power-on and safe DO of modules with AI and DO (state keys pon and safe):
+            // 40 -> PV SV; 41 PV SV: sets them
+            { 0x40, Alarm((m, a, f) => Reply46(f, (byte)Dcon.Hex(m.Get("pon", "0")), (byte)Dcon.Hex(m.Get("safe", "0")))) },
+            { 0x41, Alarm((m, a, f) => Set46(f, 2, v =>
+            {
+                m.State["pon"] = (v[0] & m.Dio.DoMask).ToString("X2");
+                m.State["safe"] = (v[1] & m.Dio.DoMask).ToString("X2");
+            })) },
+            // DL-30x data loggers (DL30x.cs): 42 -> buzzer seconds, 43 V: sets it (0..251);
+            // 44 / 45 auto baseline (0/1); 46 / 47 backlight; 48 / 49 humidity offset and
+            // 4A / 4B temperature offset (float, low byte first); 4C -> Y MO D H MI S (year
+            // from 2000), 4D Y MO D H MI S: sets the clock
+            { 0x42, Dl((m, d, f) => Reply46(f, (byte)d.Buzzer)) },
+            { 0x43, Dl((m, d, f) => f.Length == 4 && f[3] > 251 ? Exception(f, 0x03) : Set46(f, 1, v => d.Buzzer = v[0])) },
+            { 0x44, Dl((m, d, f) => Reply46(f, (byte)d.AutoBaseline)) },
+            { 0x45, Dl((m, d, f) => f.Length == 4 && f[3] > 1 ? Exception(f, 0x03) : Set46(f, 1, v => d.AutoBaseline = v[0])) },
+            { 0x46, Dl((m, d, f) => Reply46(f, (byte)d.BackLight)) },
+            { 0x47, Dl((m, d, f) => Set46(f, 1, v => d.BackLight = v[0])) },
+            { 0x48, Dl((m, d, f) => Reply46(f, FloatBytes((float)d.HumidityOffset))) },
+            { 0x49, Dl((m, d, f) => Set46(f, 4, v => d.SetHumidityOffset(Math.Round(Float32(v, 0), 2)))) },
+            { 0x4A, Dl((m, d, f) => Reply46(f, FloatBytes((float)d.TemperatureOffset))) },
+            { 0x4B, Dl((m, d, f) => Set46(f, 4, v => d.SetTemperatureOffset(Math.Round(Float32(v, 0), 2)))) },
+            { 0x4C, Dl((m, d, f) => Reply46(f, Array.ConvertAll(d.ClockFields(), x => (byte)x))) },
+            { 0x4D, Dl((m, d, f) => f.Length != 9 || !d.SetClock(Array.ConvertAll(new[] { f[3], f[4], f[5], f[6], f[7], f[8] }, x => (int)x))
+                ? Exception(f, 0x03) : Set46(f, 6, v => { })) },
         };
 
         // ---- Analog sub-functions
@@ -151,6 +176,14 @@ namespace DeviceSim
         private static RtuHandler Alarm(AnalogHandler h)
         {
             return Ai((m, a, f) => m.Dio != null && m.Dio.DoCount > 0 ? h(m, a, f) : Exception(f, 0x01));
+        }
+
+        private delegate byte[] DlHandler(Module m, Dl30xState d, byte[] frame);
+
+        /// <summary>DL-30x data loggers; exception 01 for others.</summary>
+        private static RtuHandler Dl(DlHandler h)
+        {
+            return (m, f) => m.Analog != null && m.Analog.Dl != null ? h(m, m.Analog.Dl, f) : Exception(f, 0x01);
         }
 
         private static RtuHandler Led(AnalogHandler h)
@@ -211,7 +244,8 @@ namespace DeviceSim
 
         // ---- Analog values as registers: signed 16-bit counts by the Modbus data format
         // (0x46 07/08): 1 = engineering count (value * EnginSize), else two's complement
-        // (value / full scale * 32767); an AO with a range from 0 or 4 up uses 0..65535 for it.
+        // (value / full scale * 32767), or with the data key x100=1 channel 0 as is and the
+        // others x 100 (DL-30x); an AO with a range from 0 or 4 up uses 0..65535 for it.
 
         private static bool EngineeringFormat(Module m)
         {
@@ -228,6 +262,8 @@ namespace DeviceSim
             int range = AnalogState.AiRangeState(tt, v);
             if (range != 0) return (ushort)(range > 0 ? 32767 : -32768);
             v = m.Analog.Shown(ch);
+            if (m.GetInt("x100", 0) == 1)   // data key x100=1: channel 0 as is, the others x 100 (DL-30x)
+                return (ushort)Dcon.AnalogCount(ch == 0 ? v : v * 100);
             return (ushort)Dcon.AnalogCount(EngineeringFormat(m) ? v * AnalogState.EnginSize(tt) : v / fs * 32767);
         }
 
