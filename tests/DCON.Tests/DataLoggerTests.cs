@@ -24,9 +24,9 @@ namespace DCON.Tests
                 main.Dispose();
         }
 
-        private void Open(Func<Form, Action[]> steps)
+        private void Open(Func<Form, Action[]> steps, string extra = "")
         {
-            main = Ui.OpenModule(new[] { "Port=1", "StartAddress=15", "EndAddress=15", "Timeout=50", "BaudRate=6", "N82=0", "E81=0", "O81=0" },
+            main = Ui.OpenModule(new[] { "Port=1", "StartAddress=15", "EndAddress=15", "Timeout=50", "BaudRate=6", "N82=0", "E81=0", "O81=0", extra },
                 0, f => f.GetType().FullName == "LANNOTRA.frmLC302", steps);
         }
 
@@ -101,6 +101,99 @@ namespace DCON.Tests
                 delegate { },
                 delegate { seen.Add(Text(f, "txtTemperatureOffset") + " " + Text(f, "txtAI2")); } });
             Assert.Equal(new[] { "001.00 024.25", "000.00 023.25" }, seen);
+        }
+
+        [Fact]
+        public void OutputAndItsPowerOnAndSafeValuesAreWritten()
+        {
+            Open(f =>
+            {
+                CIO io = Ui.Get<CIO>(f, "gIO");
+                CheckBox output = Ui.Get<CheckBox>(f, "cKDO");
+                Action<string> read = text =>
+                {
+                    short mode = 0, outputs = -1, inputs = 0;
+                    ushort pv = 9, sv = 9;
+                    AIProtocol.GetSimpleAI_AlarmStatus_DIO(io, ref cmd, ref mode, ref outputs, ref inputs);
+                    AIProtocol.GetPower_Safe_AI(io, ref cmd, ref pv, ref sv);
+                    seen.Add(text + " " + outputs + " " + pv + " " + sv);
+                };
+                return new Action[] {
+                    delegate
+                    {
+                        Ui.Get<TabControl>(f, "tabAI").SelectedIndex = 2;
+                        output.CheckState = CheckState.Checked;
+                        Ui.ClickOn(Ui.Get<Button>(f, "btnPowerOn"));
+                        Ui.ClickOn(Ui.Get<Button>(f, "btnSafeValue"));
+                    },
+                    delegate
+                    {
+                        read("on");
+                        output.CheckState = CheckState.Unchecked;
+                        Ui.ClickOn(Ui.Get<Button>(f, "btnPowerOn"));
+                        Ui.ClickOn(Ui.Get<Button>(f, "btnSafeValue"));
+                    },
+                    delegate { read("off"); } };
+            });
+            Assert.Equal(new[] { "on 1 1 1", "off 0 0 0" }, seen);
+        }
+
+        [Fact]
+        public void SystemSettingsAndClockAreAppliedAndReadBack()
+        {
+            Open(f =>
+            {
+                CIO io = Ui.Get<CIO>(f, "gIO");
+                return new Action[] {
+                    delegate
+                    {
+                        Ui.Get<TabControl>(f, "tabAI").SelectedIndex = 4;
+                        Ui.ClickOn(Ui.Get<Button>(f, "btnEdit"));
+                        Ui.Get<CheckBox>(f, "ckBaseLine").Checked = true;
+                        Ui.Get<TrackBar>(f, "trkBackLight").Value = 200;
+                        Ui.Get<ComboBox>(f, "cboY").SelectedIndex = 30;
+                        Ui.Get<ComboBox>(f, "cboM").SelectedIndex = 5;
+                        Ui.Get<ComboBox>(f, "cboD").SelectedIndex = 14;
+                        Ui.ClickOn(Ui.Get<Button>(f, "btnEdit"));
+                    },
+                    delegate
+                    {
+                        short baseline = -1, backlight = -1, y = 0, mo = 0, d = 0, h = 0, mi = 0, sec = 0;
+                        AIProtocol.GetDL30xAutoBaseline(io, ref cmd, ref baseline);
+                        AIProtocol.GetDL30xBackLight(io, ref cmd, ref backlight);
+                        AIProtocol.GetDL30xRTC(io, ref cmd, ref y, ref mo, ref d, ref h, ref mi, ref sec);
+                        seen.Add(baseline + " " + backlight + " " + y + "-" + mo + "-" + d + " " + Ui.Get<TextBox>(f, "txtYear").Text);
+                        Ui.ClickOn(Ui.Get<Button>(f, "btnEdit"));
+                        Ui.Get<CheckBox>(f, "ckBaseLine").Checked = false;
+                        Ui.ClickOn(Ui.Get<Button>(f, "btnEdit"));
+                    } };
+            });
+            Assert.Equal(new[] { "1 200 30-6-15 2030" }, seen);
+        }
+
+        [Fact]
+        public void LoggerEventLogIsSavedAndCleared()
+        {
+            string log = Document.logPath + "DL302_" + DateTime.Now.ToString("yyyyMMdd") + ".log";
+            if (System.IO.File.Exists(log))
+                System.IO.File.Delete(log);
+            Open(f =>
+            {
+                ListBox events = Ui.Get<ListBox>(f, "lstEvent");
+                TabControl tabs = Ui.Get<TabControl>(f, "tabAI");
+                return new Action[] {
+                    delegate { Ui.Get<CheckBox>(f, "ckLogOption").Checked = true; },
+                    delegate
+                    {
+                        tabs.SelectedIndex = tabs.TabPages.Count - 2;
+                        Ui.Get<CheckBox>(f, "ckLogOption").Checked = false;
+                        Ui.ClickOn(Ui.Get<Button>(f, "btnSaveEvent"));
+                        seen.Add((System.IO.File.Exists(log) && System.IO.File.ReadAllLines(log).Length == events.Items.Count && events.Items.Count > 0).ToString());
+                        Ui.ClickOn(Ui.Get<Button>(f, "btnClear"));
+                        seen.Add(events.Items.Count.ToString());
+                    } };
+            }, "Debug=1");
+            Assert.Equal(new[] { "True", "0" }, seen);
         }
     }
 }
