@@ -108,7 +108,7 @@ namespace LANNOTRA
         /// <summary>
         /// Lamp i red when bit i is set, grey when not.
         /// </summary>
-        internal static void ShowBits(Label[] lamps, uint bits)
+        internal static void ShowBits(Control[] lamps, uint bits)
         {
             for (int i = 0; i < lamps.Length; i++)
                 lamps[i].BackColor = ((bits >> i) & 1) != 0 ? Color.Red : Color.DimGray;

@@ -72,8 +72,7 @@ namespace LANNOTRA
             CmdDebug cmd = new CmdDebug("ReadDO");
             if (DIOProtocol.ReadDO(gIO, ref cmd, ref outputs) == 0)
             {
-                for (int i = 0; i < btnCh.Length; i++)
-                    btnCh[i].BackColor = ((outputs >> i) & 1) != 0 ? Color.Red : Color.DimGray;
+                DICtrl.ShowBits(btnCh, outputs);
                 lbDO.Text = "DO Status";
             }
             else

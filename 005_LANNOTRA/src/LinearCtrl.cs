@@ -117,7 +117,7 @@ namespace LANNOTRA
             {
                 int y = top + i * 28;
                 maps[i] = new float[4];
-                lbCh[i] = RowLabel("lbCh" + i.ToString(), "CH" + i.ToString(), 10, y, 34);
+                lbCh[i] = aiAlarmCtrl.RowLabel(this, "lbCh" + i.ToString(), "CH" + i.ToString(), 10, y, 34);
                 ckEnable[i] = new CheckBox();
                 ckEnable[i].Name = "ckEnable" + i.ToString();
                 ckEnable[i].Text = "Enable";
@@ -125,7 +125,7 @@ namespace LANNOTRA
                 ckEnable[i].Size = new Size(64, 22);
                 txtInLow[i] = RowBox("txtInLow" + i.ToString(), 112, y);
                 txtInHigh[i] = RowBox("txtInHigh" + i.ToString(), 186, y);
-                lbUnit[i] = RowLabel("lbUnit" + i.ToString(), string.Empty, 260, y, 34);
+                lbUnit[i] = aiAlarmCtrl.RowLabel(this, "lbUnit" + i.ToString(), string.Empty, 260, y, 34);
                 txtOutLow[i] = RowBox("txtOutLow" + i.ToString(), 296, y);
                 txtOutHigh[i] = RowBox("txtOutHigh" + i.ToString(), 370, y);
                 btnSet[i] = new Button();
@@ -135,24 +135,13 @@ namespace LANNOTRA
                 btnSet[i].Location = new Point(446, y);
                 btnSet[i].Size = new Size(44, 24);
                 btnSet[i].Click += new EventHandler(this.btnSet_Click);
-                lbMapped[i] = RowLabel("lbMapped" + i.ToString(), string.Empty, 496, y, 100);
+                lbMapped[i] = aiAlarmCtrl.RowLabel(this, "lbMapped" + i.ToString(), string.Empty, 496, y, 100);
                 lbMapped[i].BorderStyle = BorderStyle.FixedSingle;
                 lbMapped[i].TextAlign = ContentAlignment.MiddleRight;
                 Controls.Add(ckEnable[i]);
                 Controls.Add(btnSet[i]);
             }
             Height = btnSet[rows - 1].Bottom + 8;
-        }
-
-        private Label RowLabel(string name, string text, int left, int top, int width)
-        {
-            Label label = new Label();
-            label.Name = name;
-            label.Text = text;
-            label.Location = new Point(left, top + 2);
-            label.Size = new Size(width, 20);
-            Controls.Add(label);
-            return label;
         }
 
         private TextBox RowBox(string name, int left, int top)

@@ -118,7 +118,7 @@ namespace LANNOTRA
             for (int i = 0; i < rows; i++)
             {
                 int y = top + i * 27;
-                lbCh[i] = RowLabel("lbCh" + i.ToString(), "CH" + i.ToString(), 10, y, 45);
+                lbCh[i] = aiAlarmCtrl.RowLabel(this, "lbCh" + i.ToString(), "CH" + i.ToString(), 10, y, 45);
                 cboMode[i] = new ComboBox();
                 cboMode[i].Name = "cboMode" + i.ToString();
                 cboMode[i].DropDownStyle = ComboBoxStyle.DropDownList;
@@ -134,10 +134,10 @@ namespace LANNOTRA
                 txtLow[i].Name = "txtLow" + i.ToString();
                 txtLow[i].Location = new Point(260, y);
                 txtLow[i].Size = new Size(80, 22);
-                lbUnit[i] = RowLabel("lbUnit" + i.ToString(), string.Empty, 350, y, 40);
-                lbHighCh[i] = RowLabel("lbHighCh" + i.ToString(), string.Empty, 404, y, 22);
+                lbUnit[i] = aiAlarmCtrl.RowLabel(this, "lbUnit" + i.ToString(), string.Empty, 350, y, 40);
+                lbHighCh[i] = aiAlarmCtrl.RowLabel(this, "lbHighCh" + i.ToString(), string.Empty, 404, y, 22);
                 lbHighCh[i].BackColor = Color.DimGray;
-                lbLowCh[i] = RowLabel("lbLowCh" + i.ToString(), string.Empty, 434, y, 22);
+                lbLowCh[i] = aiAlarmCtrl.RowLabel(this, "lbLowCh" + i.ToString(), string.Empty, 434, y, 22);
                 lbLowCh[i].BackColor = Color.DimGray;
                 btnSet[i] = new Button();
                 btnSet[i].Name = "btnSet" + i.ToString();
@@ -154,17 +154,6 @@ namespace LANNOTRA
             // Clear Latch beside the rows, so that 8 rows fit a tab page 275 pixels high.
             btnClearLatch.Location = new Point(540, top);
             Height = Math.Max(btnSet[rows - 1].Bottom, btnClearLatch.Bottom) + 5;
-        }
-
-        private Label RowLabel(string name, string text, int left, int top, int width)
-        {
-            Label label = new Label();
-            label.Name = name;
-            label.Text = text;
-            label.Location = new Point(left, top + 2);
-            label.Size = new Size(width, 20);
-            Controls.Add(label);
-            return label;
         }
 
         /// <summary>
@@ -204,11 +193,8 @@ namespace LANNOTRA
             CmdDebug cmd = new CmdDebug("GetAIAlarmON_HiLo");
             if (AIProtocol.GetAIAlarmON_HiLo(gIO, ref cmd, -1, ref hi, ref lo, hiBits, loBits) == 0)
             {
-                for (int i = 0; i < hiBits.Length; i++)
-                {
-                    lbHighCh[i].BackColor = hiBits[i] != 0 ? Color.Red : Color.DimGray;
-                    lbLowCh[i].BackColor = loBits[i] != 0 ? Color.Red : Color.DimGray;
-                }
+                DICtrl.ShowBits(lbHighCh, aiAlarmCtrl.Mask(hiBits));
+                DICtrl.ShowBits(lbLowCh, aiAlarmCtrl.Mask(loBits));
                 lbAlarm.Text = settingsOk ? "AI Alarm" : "AI Alarm: Error";
             }
             else
@@ -235,18 +221,7 @@ namespace LANNOTRA
             short ch = (short)row;
             short mode = 0;
             float high = 0, low = 0;
-            CmdDebug cmd = new CmdDebug("GetAI_ChAlarmMode");
-            short ret = AIProtocol.GetAI_ChAlarmMode(gIO, ref cmd, ch, ref mode);
-            if (ret == 0)
-            {
-                cmd = new CmdDebug("GetSimpleAI_AlarmLimit");
-                ret = AIProtocol.GetSimpleAI_AlarmLimit(gIO, ref cmd, ch, 1, ref high);
-            }
-            if (ret == 0)
-            {
-                cmd = new CmdDebug("GetSimpleAI_AlarmLimit");
-                ret = AIProtocol.GetSimpleAI_AlarmLimit(gIO, ref cmd, ch, 0, ref low);
-            }
+            short ret = aiAlarmCtrl.ReadAlarm(gIO, ch, ref mode, ref high, ref low);
             if (ret == 0)
             {
                 cboMode[row].SelectedIndex = mode;
@@ -276,28 +251,7 @@ namespace LANNOTRA
                 lbAlarm.Text = "AI Alarm: Invalid limit";
                 return;
             }
-            // a = 2 as aiAlarmCtrl passes it; it is not part of the command.
-            CmdDebug cmd = new CmdDebug("SetSimpleAI_AlarmLimit");
-            short ret = AIProtocol.SetSimpleAI_AlarmLimit(gIO, ref cmd, ch, 2, 1, high);
-            if (ret == 0)
-            {
-                cmd = new CmdDebug("SetSimpleAI_AlarmLimit");
-                ret = AIProtocol.SetSimpleAI_AlarmLimit(gIO, ref cmd, ch, 2, 0, low);
-            }
-            if (ret == 0)
-            {
-                int mode = cboMode[row].SelectedIndex;
-                if (mode <= 0)
-                {
-                    cmd = new CmdDebug("DisableAI_ChAlarm");
-                    ret = AIProtocol.DisableAI_ChAlarm(gIO, ref cmd, ch);
-                }
-                else
-                {
-                    cmd = new CmdDebug("EnableAI_ChAlarmMode");
-                    ret = AIProtocol.EnableAI_ChAlarmMode(gIO, ref cmd, ch, mode == 1 ? "M" : "L");
-                }
-            }
+            short ret = aiAlarmCtrl.WriteAlarm(gIO, ch, cboMode[row].SelectedIndex, high, low);
             short read = ReadRow(row);
             lbAlarm.Text = ret == 0 && read == 0 ? "AI Alarm" : "AI Alarm: Error";
         }

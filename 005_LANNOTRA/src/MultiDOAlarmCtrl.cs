@@ -135,8 +135,7 @@ namespace LANNOTRA
             CmdDebug cmd = new CmdDebug("GetSimpleAI_AlarmStatus_DIO");
             short ret = AIProtocol.GetSimpleAI_AlarmStatus_DIO(gIO, ref cmd, ref mode, ref outputs, ref inputs);
             if (ret == 0)
-                for (int i = 0; i < btnCh.Length; i++)
-                    btnCh[i].BackColor = ((outputs >> i) & 1) != 0 ? Color.Red : Color.DimGray;
+                DICtrl.ShowBits(btnCh, (ushort)outputs);
             return ret;
         }
 

@@ -114,7 +114,7 @@ namespace LANNOTRA
             for (int i = 0; i < rows; i++)
             {
                 int y = top + i * 26;
-                lbCh[i] = RowLabel("lbCh" + i.ToString(), rows == 1 ? "AI" : "CH" + i.ToString(), 10, y, 26);
+                lbCh[i] = RowLabel(this, "lbCh" + i.ToString(), rows == 1 ? "AI" : "CH" + i.ToString(), 10, y, 26);
                 cboMode[i] = new ComboBox();
                 cboMode[i].Name = "cboMode" + i.ToString();
                 cboMode[i].DropDownStyle = ComboBoxStyle.DropDownList;
@@ -130,10 +130,10 @@ namespace LANNOTRA
                 txtLow[i].Name = "txtLow" + i.ToString();
                 txtLow[i].Location = new Point(168, y);
                 txtLow[i].Size = new Size(50, 22);
-                lbUnit[i] = RowLabel("lbUnit" + i.ToString(), string.Empty, 220, y, 26);
-                lbHighCh[i] = RowLabel("HI" + i.ToString(), string.Empty, 248, y, 18);
+                lbUnit[i] = RowLabel(this, "lbUnit" + i.ToString(), string.Empty, 220, y, 26);
+                lbHighCh[i] = RowLabel(this, "HI" + i.ToString(), string.Empty, 248, y, 18);
                 lbHighCh[i].BackColor = Color.DimGray;
-                lbLowCh[i] = RowLabel("LO" + i.ToString(), string.Empty, 268, y, 18);
+                lbLowCh[i] = RowLabel(this, "LO" + i.ToString(), string.Empty, 268, y, 18);
                 lbLowCh[i].BackColor = Color.DimGray;
                 btnSet[i] = new Button();
                 btnSet[i].Name = "btnSet" + i.ToString();
@@ -152,14 +152,17 @@ namespace LANNOTRA
             Height = Math.Max(btnClearLatch.Bottom + 5, 170);
         }
 
-        private Label RowLabel(string name, string text, int left, int top, int width)
+        /// <summary>
+        /// A label of a row of parent's channel rows, added to parent.
+        /// </summary>
+        internal static Label RowLabel(Control parent, string name, string text, int left, int top, int width)
         {
             Label label = new Label();
             label.Name = name;
             label.Text = text;
             label.Location = new Point(left, top + 2);
             label.Size = new Size(width, 20);
-            Controls.Add(label);
+            parent.Controls.Add(label);
             return label;
         }
 
@@ -217,7 +220,10 @@ namespace LANNOTRA
             return alarmDO;
         }
 
-        private static uint Mask(byte[] bits)
+        /// <summary>
+        /// One 0/1 byte per channel as a bit mask, channel 0 in bit 0.
+        /// </summary>
+        internal static uint Mask(byte[] bits)
         {
             uint mask = 0;
             for (int i = 0; i < bits.Length; i++)
@@ -246,24 +252,63 @@ namespace LANNOTRA
             short ch = RowCh(row);
             short mode = 0;
             float high = 0, low = 0;
-            CmdDebug cmd = new CmdDebug("GetAI_ChAlarmMode");
-            short ret = AIProtocol.GetAI_ChAlarmMode(gIO, ref cmd, ch, ref mode);
-            if (ret == 0)
-            {
-                cmd = new CmdDebug("GetSimpleAI_AlarmLimit");
-                ret = AIProtocol.GetSimpleAI_AlarmLimit(gIO, ref cmd, ch, 1, ref high);
-            }
-            if (ret == 0)
-            {
-                cmd = new CmdDebug("GetSimpleAI_AlarmLimit");
-                ret = AIProtocol.GetSimpleAI_AlarmLimit(gIO, ref cmd, ch, 0, ref low);
-            }
+            short ret = aiAlarmCtrl.ReadAlarm(gIO, ch, ref mode, ref high, ref low);
             if (ret == 0)
             {
                 modes[row] = mode;
                 cboMode[row].SelectedIndex = mode;
                 txtHigh[row].Text = Utility.Float2Str(high, 1, 3);
                 txtLow[row].Text = Utility.Float2Str(low, 1, 3);
+            }
+            return ret;
+        }
+
+        /// <summary>
+        /// Reads the alarm mode (0 off, 1 momentary, 2 latch) and the high and low limits of
+        /// channel ch.
+        /// </summary>
+        internal static short ReadAlarm(CIO io, short ch, ref short mode, ref float high, ref float low)
+        {
+            CmdDebug cmd = new CmdDebug("GetAI_ChAlarmMode");
+            short ret = AIProtocol.GetAI_ChAlarmMode(io, ref cmd, ch, ref mode);
+            if (ret == 0)
+            {
+                cmd = new CmdDebug("GetSimpleAI_AlarmLimit");
+                ret = AIProtocol.GetSimpleAI_AlarmLimit(io, ref cmd, ch, 1, ref high);
+            }
+            if (ret == 0)
+            {
+                cmd = new CmdDebug("GetSimpleAI_AlarmLimit");
+                ret = AIProtocol.GetSimpleAI_AlarmLimit(io, ref cmd, ch, 0, ref low);
+            }
+            return ret;
+        }
+
+        /// <summary>
+        /// Writes the high and low limits of channel ch, then its mode (0 or less disables).
+        /// </summary>
+        internal static short WriteAlarm(CIO io, short ch, int mode, float high, float low)
+        {
+            // a = 2 as pirCtrl passes it; it is not part of the command.
+            CmdDebug cmd = new CmdDebug("SetSimpleAI_AlarmLimit");
+            short ret = AIProtocol.SetSimpleAI_AlarmLimit(io, ref cmd, ch, 2, 1, high);
+            if (ret == 0)
+            {
+                cmd = new CmdDebug("SetSimpleAI_AlarmLimit");
+                ret = AIProtocol.SetSimpleAI_AlarmLimit(io, ref cmd, ch, 2, 0, low);
+            }
+            if (ret == 0)
+            {
+                if (mode <= 0)
+                {
+                    cmd = new CmdDebug("DisableAI_ChAlarm");
+                    ret = AIProtocol.DisableAI_ChAlarm(io, ref cmd, ch);
+                }
+                else
+                {
+                    cmd = new CmdDebug("EnableAI_ChAlarmMode");
+                    ret = AIProtocol.EnableAI_ChAlarmMode(io, ref cmd, ch, mode == 1 ? "M" : "L");
+                }
             }
             return ret;
         }
@@ -288,28 +333,7 @@ namespace LANNOTRA
                 lbAlarm.Text = "AI Alarm: Invalid limit";
                 return;
             }
-            // a = 2 as pirCtrl passes it; it is not part of the command.
-            CmdDebug cmd = new CmdDebug("SetSimpleAI_AlarmLimit");
-            short ret = AIProtocol.SetSimpleAI_AlarmLimit(gIO, ref cmd, ch, 2, 1, high);
-            if (ret == 0)
-            {
-                cmd = new CmdDebug("SetSimpleAI_AlarmLimit");
-                ret = AIProtocol.SetSimpleAI_AlarmLimit(gIO, ref cmd, ch, 2, 0, low);
-            }
-            if (ret == 0)
-            {
-                int mode = cboMode[row].SelectedIndex;
-                if (mode <= 0)
-                {
-                    cmd = new CmdDebug("DisableAI_ChAlarm");
-                    ret = AIProtocol.DisableAI_ChAlarm(gIO, ref cmd, ch);
-                }
-                else
-                {
-                    cmd = new CmdDebug("EnableAI_ChAlarmMode");
-                    ret = AIProtocol.EnableAI_ChAlarmMode(gIO, ref cmd, ch, mode == 1 ? "M" : "L");
-                }
-            }
+            short ret = aiAlarmCtrl.WriteAlarm(gIO, ch, cboMode[row].SelectedIndex, high, low);
             short read = ReadRow(row);
             lbAlarm.Text = ret == 0 && read == 0 ? "AI Alarm" : "AI Alarm: Error";
         }
