@@ -51,12 +51,7 @@ namespace DCON.Tests
         /// </summary>
         private static void Tab(Form f, string text)
         {
-            TabControl tabs = Ui.Get<TabControl>(f, "tabDIO");
-            foreach (TabPage p in tabs.TabPages)
-            {
-                if (p.Text == text)
-                    tabs.SelectedTab = p;
-            }
+            Ui.Tab(Ui.Get<TabControl>(f, "tabDIO"), text);
         }
 
         private static string Lamps(Control parent, string prefix, int count)

@@ -33,12 +33,7 @@ namespace DCON.Tests
 
         private static void Tab(Form f, string text)
         {
-            TabControl tabs = Ui.Get<TabControl>(f, "tabAIRTD");
-            foreach (TabPage p in tabs.TabPages)
-            {
-                if (p.Text == text)
-                    tabs.SelectedTab = p;
-            }
+            Ui.Tab(Ui.Get<TabControl>(f, "tabAIRTD"), text);
         }
 
         private static Label[] Values(Form f)

@@ -39,12 +39,7 @@ namespace DCON.Tests
 
         private static void Tab(Form f, string text)
         {
-            TabControl tabs = Ui.Get<TabControl>(f, "tabAI");
-            foreach (TabPage p in tabs.TabPages)
-            {
-                if (p.Text == text)
-                    tabs.SelectedTab = p;
-            }
+            Ui.Tab(Ui.Get<TabControl>(f, "tabAI"), text);
         }
 
         private static bool Red(Control c)

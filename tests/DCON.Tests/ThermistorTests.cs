@@ -31,15 +31,6 @@ namespace DCON.Tests
                 0, f => f.GetType().FullName == "LANNOTRA.UI_Thermistor", steps);
         }
 
-        private static void Tab(TabControl tabs, string text)
-        {
-            foreach (TabPage p in tabs.TabPages)
-            {
-                if (p.Text == text)
-                    tabs.SelectedTab = p;
-            }
-        }
-
         private static Label[] Values(Form f)
         {
             return Ui.Get<Label[]>(Ui.Get<Control>(f, "ai"), "lbAI");
@@ -90,7 +81,7 @@ namespace DCON.Tests
                 return new Action[] {
                     delegate
                     {
-                        Tab(Ui.Get<TabControl>(f, "tabAI"), "User Defined Type");
+                        Ui.Tab(Ui.Get<TabControl>(f, "tabAI"), "User Defined Type");
                         Ui.Get<ComboBox>(f, "cboUserTypeCode").SelectedIndex = 1;
                         seen.Add(box("txtAHex").Text);
                         how.SelectedIndex = 0;
@@ -136,7 +127,7 @@ namespace DCON.Tests
                 ListBox events = Ui.Get<ListBox>(f, "lstEvent");
                 Action<int> mode = m =>
                 {
-                    Tab(tabs, "AI Alarm ");
+                    Ui.Tab(tabs, "AI Alarm ");
                     Ui.Get<ComboBox[]>(alarm, "cboMode")[1].SelectedIndex = m;
                     Ui.Get<Button[]>(alarm, "btnSet")[1].PerformClick();
                 };
@@ -162,7 +153,7 @@ namespace DCON.Tests
                     seen.Add(Ui.Get<TextBox[]>(temper, "txtOffset")[0].Text + " " + Values(f)[0].Text);
                     mode(0);
                     offset("btnDown");
-                    Tab(tabs, "Event Log");
+                    Ui.Tab(tabs, "Event Log");
                     Ui.Get<CheckBox>(f, "ckLogOption").Checked = false;
                     Ui.Get<Button>(f, "btnSaveEvent").PerformClick();
                     seen.Add(((File.Exists(log) ? File.ReadAllLines(log).Length : -1) == events.Items.Count && events.Items.Count > 0).ToString());

@@ -47,6 +47,18 @@ namespace DCON.Tests
         }
 
         /// <summary>
+        /// Shows the tab with the given text, as a click on it does.
+        /// </summary>
+        public static void Tab(TabControl tabs, string text)
+        {
+            foreach (TabPage p in tabs.TabPages)
+            {
+                if (p.Text == text)
+                    tabs.SelectedTab = p;
+            }
+        }
+
+        /// <summary>
         /// A mouse click on a control (a check box also changes its state, as a click does).
         /// </summary>
         public static void ClickOn(Control c)
