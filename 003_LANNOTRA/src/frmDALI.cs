@@ -132,10 +132,6 @@ namespace LANNOTRA
 
         #endregion
        
-        [System.Runtime.InteropServices.DllImport("kernel32.dll")]
-        static extern Int16 QueryPerformanceCounter(ref long x);
-        [System.Runtime.InteropServices.DllImport("kernel32.dll")]
-        static extern Int16 QueryPerformanceFrequency(ref long x);
         protected override void Dispose(bool disposing)
         {
             if (disposing)
@@ -171,7 +167,7 @@ namespace LANNOTRA
 
                 OfflineFlag=ifOffline;
                 ConfigID();
-                QueryPerformanceFrequency(ref freq);
+                Platform.QueryPerformanceFrequency(ref freq);
                 
             }
             catch (Exception ex)
@@ -1004,12 +1000,14 @@ namespace LANNOTRA
             this.btnSaveEvent.Size = new System.Drawing.Size(177, 23);
             this.btnSaveEvent.TabIndex = 108;
             this.btnSaveEvent.Text = "Save to path\\log_report\\";
+            this.btnSaveEvent.Click += new System.EventHandler(this.btnSaveEvent_Click);
 
             this.btnClear.Location = new System.Drawing.Point(198, 329);
             this.btnClear.Name = "btnClear";
             this.btnClear.Size = new System.Drawing.Size(102, 23);
             this.btnClear.TabIndex = 107;
             this.btnClear.Text = "Clear";
+            this.btnClear.Click += new System.EventHandler(this.btnClear_Click);
 
             this.tbAbout.Controls.Add(this.lstAbout);
             this.tbAbout.Location = new System.Drawing.Point(4, 25);
@@ -1079,6 +1077,25 @@ namespace LANNOTRA
         {
             runFlag = false;
             this.Close();
+        }
+        private void btnSaveEvent_Click(object sender, System.EventArgs e)
+        {
+            try
+            {
+                for (int i = 0; i < lstEvent.Items.Count; i++)
+                {
+                    Document.TLog(ID, lstEvent.Items[i].ToString());
+                }
+                statusBar.Text = "Save Event Log OK";
+            }
+            catch (Exception ex)
+            {
+                EventCenter.Raise(ex.Message, "Exception at SaveEventMessage");
+            }
+        }
+        private void btnClear_Click(object sender, System.EventArgs e)
+        {
+            lstEvent.Items.Clear();
         }
         private void UpdateResponseStatus()
         {
@@ -1700,6 +1717,7 @@ namespace LANNOTRA
             // 0xA3 is the DALI special command that loads the data transfer register (DTR). The
             // "Store DTR as ..." commands then use that value. The result is polled through
             // waitOption 1.
+            startT = getticks();
             ret = DALIProtocol.SendDaliCmd(gIO,ref dwordcmd, 0xA3, cmdbuf, 0);
             if (ret == 0)
             {
@@ -2090,7 +2108,7 @@ namespace LANNOTRA
         private Int64 getticks()
         {
             long time = 0;
-            QueryPerformanceCounter(ref time);
+            Platform.QueryPerformanceCounter(ref time);
             return time;
         }
 

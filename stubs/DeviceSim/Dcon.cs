@@ -606,6 +606,31 @@ namespace DeviceSim
                 return "!" + m.AddrHex;
             }));
 
+        /// <summary>Commands of a DALI master module (gears= in the data file).</summary>
+        public static readonly DconCommandTable DaliTable = Common.Extend()
+            // ~AALS: starts a bus search; ~AALT: search status, 1 searching, 0 done
+            .Add('~', "LS", (m, a) => { m.Dali.StartSearch(); return "!" + m.AddrHex; })
+            .Add('~', "LT", (m, a) => "!" + m.AddrHex + m.Dali.SearchStatus())
+            // ~AALM: short addresses on the bus, 16 hex digits, bit A for address A
+            .Add('~', "LM", (m, a) => "!" + m.AddrHex + m.Dali.Map().ToString("X16"))
+            // ~AALAMM: allocates short addresses; ~AALB: status digit + count (2 hex digits)
+            .Add('~', "LA(?<v>[0-9A-Fa-f]{2})", (m, a) => { m.Dali.Allocate(Hex(a.Groups["v"].Value)); return "!" + m.AddrHex; })
+            .Add('~', "LB", (m, a) => "!" + m.AddrHex + m.Dali.AllocateStatus())
+            // ~AALCOONN: moves short address OO to NN (FF removes it); ~AALD: status digit
+            .Add('~', "LC(?<o>[0-9A-Fa-f]{2})(?<n>[0-9A-Fa-f]{2})", (m, a) =>
+            {
+                m.Dali.Change(Hex(a.Groups["o"].Value), Hex(a.Groups["n"].Value));
+                return "!" + m.AddrHex;
+            })
+            .Add('~', "LD", (m, a) => "!" + m.AddrHex + m.Dali.ChangeStatus())
+            // ~AALWBYYDD: sends frame YY DD through buffer B; ~AALRB: its status digit + answer
+            .Add('~', "LW(?<b>[0-9A-Fa-f])(?<y>[0-9A-Fa-f]{2})(?<d>[0-9A-Fa-f]{2})", (m, a) =>
+            {
+                m.Dali.Send(Hex(a.Groups["b"].Value), Hex(a.Groups["y"].Value), Hex(a.Groups["d"].Value));
+                return "!" + m.AddrHex;
+            })
+            .Add('~', "LR(?<b>[0-9A-Fa-f])", (m, a) => "!" + m.AddrHex + m.Dali.Response(Hex(a.Groups["b"].Value)));
+
         /// <summary>Applies f to encoder channel n of the match, or refuses a channel the module lacks.</summary>
         private static string Encoder(Module m, Match a, Func<int, string> f)
         {
@@ -684,6 +709,7 @@ namespace DeviceSim
         public static DconCommandTable TableFor(Module m)
         {
             if (m.Encoder != null) return EncoderTable;
+            if (m.Dali != null) return DaliTable;
             if (m.Analog != null) return m.Dio != null ? AnalogDioTable : AnalogTable;
             return m.Dio != null ? DioTable : Common;
         }

@@ -36,6 +36,8 @@ namespace DeviceSim
         public AnalogState Analog;
         /// <summary>Encoder counters; null for a module without cf=.</summary>
         public EncoderState Encoder;
+        /// <summary>DALI bus of a DALI master; null for a module without gears=.</summary>
+        public DaliBus Dali;
 
         /// <summary>Status bits; 0x04 = the host watchdog timed out.</summary>
         public byte Status;
@@ -150,6 +152,8 @@ namespace DeviceSim
                 throw new FormatException("line " + line + ": at most cf=3");
             if (cf > 0)
                 m.Encoder = new EncoderState(m, cf);
+            if (kv.TryGetValue("gears", out v))
+                m.Dali = new DaliBus(v);
             return m;
         }
 

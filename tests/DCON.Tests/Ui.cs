@@ -118,10 +118,12 @@ namespace DCON.Tests
         /// <summary>
         /// Runs the steps one after the other, pause ms apart, from the message loop that is
         /// running then (a module screen's polling loop, say), so the screen updates between them.
+        /// With ready given, a step waits until ready has held on two ticks in a row.
         /// </summary>
-        public static void Steps(int pause, params Action[] steps)
+        public static void Steps(int pause, Func<bool> ready, params Action[] steps)
         {
             int next = 0;
+            bool wasReady = false;
             Timer t = new Timer();
             t.Interval = pause;
             t.Tick += delegate
@@ -132,16 +134,27 @@ namespace DCON.Tests
                     t.Dispose();
                     return;
                 }
+                bool now = ready == null || ready();
+                bool go = now && (ready == null || wasReady);
+                wasReady = now;
+                if (!go)
+                    return;
+                // A step that pumps messages (a screen's commands do) would run the next ones
+                // inside it: the timer waits until it has returned.
+                t.Stop();
                 steps[next++]();
+                wasReady = false;
+                t.Start();
             };
             t.Start();
         }
 
         /// <summary>
         /// Searches with the given options, opens the module in the given row of the list and
-        /// runs the steps on its screen while the screen polls, then leaves the screen.
+        /// runs the steps on its screen while the screen polls (each once ready holds, when it is
+        /// given), then leaves the screen.
         /// </summary>
-        public static DCON_Utility.frmMain OpenModule(string[] options, int row, Func<Form, bool> isScreen, Func<Form, Action[]> steps)
+        public static DCON_Utility.frmMain OpenModule(string[] options, int row, Func<Form, bool> isScreen, Func<Form, Action[]> steps, Func<Form, bool> ready = null)
         {
             Reset(options);
             DCON_Utility.frmMain main = new DCON_Utility.frmMain();
@@ -151,7 +164,7 @@ namespace DCON.Tests
             {
                 List<Action> all = new List<Action>(steps(f));
                 all.Add(delegate { Get<Button>(f, "btnExit").PerformClick(); });
-                Steps(300, all.ToArray());
+                Steps(300, ready == null ? null : (Func<bool>)(() => ready(f)), all.ToArray());
                 Activate(f);
             });
             Get<ListView>(main, "lstV").Items[row].Selected = true;

@@ -183,6 +183,15 @@ namespace LANNOTRA
         }
 
         /// <summary>
+        /// True when s is a whole decimal number.
+        /// </summary>
+        public static bool IsNumeric(string s)
+        {
+            long value;
+            return long.TryParse(s, out value);
+        }
+
+        /// <summary>
         /// Upper end of the range of an input type code in its unit (mV, V, mA or degrees C);
         /// 0 when the code has no range.
         /// </summary>
