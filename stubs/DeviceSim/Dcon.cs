@@ -105,9 +105,16 @@ namespace DeviceSim
                 m.State["rfpower"] = Hex(a.Groups["vv"].Value).ToString(CultureInfo.InvariantCulture);
                 return "!" + m.AddrHex;
             })
-            // $AAS: 16 DIP switch bits (4 hex digits) + rotary switch << 4 (2 hex digits) (our own choice)
+            // $AAS: 16 DIP switch bits (4 hex digits) + rotary switch << 4 (2 hex digits); lighting,
+            // sensor and PIR modules give the rotary value as it is (our own choice)
             .Add('$', "S", (m, a) => "!" + m.AddrHex + (Hex(m.Get("dip", "0")) & 0xFFFF).ToString("X4")
-                + ((m.GetInt("rotary", 0) & 0x0F) << 4).ToString("X2"));
+                + (IsLighting(m) ? m.GetInt("rotary", 0) & 0xFF : (m.GetInt("rotary", 0) & 0x0F) << 4).ToString("X2"));
+
+        /// <summary>Lighting controllers (LC), sensor controllers (SC) and PIR sensors.</summary>
+        private static bool IsLighting(Module m)
+        {
+            return m.Id.StartsWith("LC") || m.Id.StartsWith("SC") || m.Id.StartsWith("PIR");
+        }
 
         /// <summary>Commands of digital I/O modules (di= or do= in the data file).</summary>
         public static readonly DconCommandTable DioTable = Common.Extend()
@@ -606,6 +613,20 @@ namespace DeviceSim
                 return "!" + m.AddrHex;
             }));
 
+        /// <summary>Commands of a PIR sensor (ID starting with PIR): an analog module with DI and
+        /// DO and the PIR settings ~AAPn -> !AA(2 hex digits) / ~AAPnVV, n = S sensitivity 0..9,
+        /// L luminance 0..4, D relay on-time 0..15, B buzzer 0..1 (state keys pirS ...).</summary>
+        public static readonly DconCommandTable PirTable = AnalogDioTable.Extend()
+            .Add('~', "P(?<n>[SLDB])", (m, a) => "!" + m.AddrHex + m.GetInt("pir" + a.Groups["n"].Value, 0).ToString("X2"))
+            .Add('~', "P(?<n>[SLDB])(?<v>[0-9A-Fa-f]{2})", (m, a) =>
+            {
+                int v = Hex(a.Groups["v"].Value);
+                if (v > new[] { 9, 4, 15, 1 }["SLDB".IndexOf(a.Groups["n"].Value)])
+                    return "?" + m.AddrHex;
+                m.State["pir" + a.Groups["n"].Value] = v.ToString(CultureInfo.InvariantCulture);
+                return "!" + m.AddrHex;
+            });
+
         /// <summary>Commands of a DALI master module (gears= in the data file).</summary>
         public static readonly DconCommandTable DaliTable = Common.Extend()
             // ~AALS: starts a bus search; ~AALT: search status, 1 searching, 0 done
@@ -710,6 +731,7 @@ namespace DeviceSim
         {
             if (m.Encoder != null) return EncoderTable;
             if (m.Dali != null) return DaliTable;
+            if (m.Id.StartsWith("PIR")) return PirTable;
             if (m.Analog != null) return m.Dio != null ? AnalogDioTable : AnalogTable;
             return m.Dio != null ? DioTable : Common;
         }

@@ -152,6 +152,23 @@ namespace LANNOTRA
         }
 
         /// <summary>
+        /// Enables the alarm of every channel; mode "L" latches, any other momentary.
+        /// </summary>
+        public static short EnableSimpleAI_Alarm(CIO io, ref CmdDebug cmd, string mode)
+        {
+            return EnableAI_ChAlarmMode(io, ref cmd, -1, mode);
+        }
+
+        /// <summary>
+        /// Disables the alarm of channel ch (-1: every channel). a is not part of the command (the
+        /// caller passes -1; our own choice).
+        /// </summary>
+        public static short DisableAI_Alarm(CIO io, ref CmdDebug cmd, short a, short ch)
+        {
+            return DisableAI_ChAlarm(io, ref cmd, ch);
+        }
+
+        /// <summary>
         /// Alarm mode of channel ch (-1: channel 0): 0 off, 1 momentary, 2 latch.
         /// </summary>
         public static short GetAI_ChAlarmMode(CIO io, ref CmdDebug cmd, short ch, ref short mode)
@@ -269,6 +286,15 @@ namespace LANNOTRA
                 lo = (short)((loMask >> ch) & 1);
             }
             return 0;
+        }
+
+        /// <summary>
+        /// 1 while an analog input is in high alarm (the PIR sensor's light level), else 0.
+        /// </summary>
+        public static short GetPIR_High_AlarmON(CIO io, ref CmdDebug cmd, ref short state)
+        {
+            short lo = 0;
+            return GetAIAlarmON_HiLo(io, ref cmd, -1, ref state, ref lo, new byte[8], new byte[8]);
         }
 
         /// <summary>

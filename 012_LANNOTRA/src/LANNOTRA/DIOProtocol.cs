@@ -232,5 +232,67 @@ namespace LANNOTRA
             string rec = string.Empty;
             return Protocol.Dcon(io, ref cmd, Var.CmdType._SR_SET_, "~" + Protocol.AA(io) + "C" + (enable != 0 ? "1" : "0"), ref rec);
         }
+
+        /// <summary>
+        /// A PIR sensor setting (our own choice): DCON ~AAPn -&gt; !AA + value (2 hex digits) and
+        /// ~AAPn + value, n = S sensitivity (0..9), L luminance (0..4), D relay on-time (0..15),
+        /// B buzzer (0 off, 1 on); the values are the indexes of the PIR control's lists.
+        /// </summary>
+        private static short GetPIR(CIO io, ref CmdDebug cmd, char n, ref short value)
+        {
+            string data = string.Empty;
+            short ret = Protocol.DconData(io, ref cmd, Var.CmdType._SR_GET_, "~" + Protocol.AA(io) + "P" + n, ref data);
+            if (ret == 0 && data.Length < 2)
+                ret = (short)Var.ErrorCode.ERR_CommResponseLengthError;
+            if (ret == 0)
+                value = Convert.ToInt16(data.Substring(0, 2), 16);
+            return ret;
+        }
+
+        private static short SetPIR(CIO io, ref CmdDebug cmd, char n, short value)
+        {
+            string rec = string.Empty;
+            return Protocol.Dcon(io, ref cmd, Var.CmdType._SR_QUERY_, "~" + Protocol.AA(io) + "P" + n + ((byte)value).ToString("X2"), ref rec);
+        }
+
+        public static short Get_PIR_Sensitivity(CIO io, ref CmdDebug cmd, ref short value)
+        {
+            return GetPIR(io, ref cmd, 'S', ref value);
+        }
+
+        public static short Set_PIR_Sensitivity(CIO io, ref CmdDebug cmd, short value)
+        {
+            return SetPIR(io, ref cmd, 'S', value);
+        }
+
+        public static short GetPIR_Luminance(CIO io, ref CmdDebug cmd, ref short value)
+        {
+            return GetPIR(io, ref cmd, 'L', ref value);
+        }
+
+        public static short SetPIR_Luminance(CIO io, ref CmdDebug cmd, short value)
+        {
+            return SetPIR(io, ref cmd, 'L', value);
+        }
+
+        public static short GetPIR_ONDelayTime(CIO io, ref CmdDebug cmd, ref short value)
+        {
+            return GetPIR(io, ref cmd, 'D', ref value);
+        }
+
+        public static short SetPIR_ONDelayTime(CIO io, ref CmdDebug cmd, short value)
+        {
+            return SetPIR(io, ref cmd, 'D', value);
+        }
+
+        public static short GetPIR_BuzzerMode(CIO io, ref CmdDebug cmd, ref short value)
+        {
+            return GetPIR(io, ref cmd, 'B', ref value);
+        }
+
+        public static short SetPIR_BuzzerMode(CIO io, ref CmdDebug cmd, short value)
+        {
+            return SetPIR(io, ref cmd, 'B', value);
+        }
     }
 }
