@@ -1,5 +1,4 @@
 using System;
-using IOModule;
 using System.Runtime.CompilerServices;
 using System.Resources;
 using System.Windows.Forms;

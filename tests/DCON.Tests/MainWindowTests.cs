@@ -159,7 +159,8 @@ namespace DCON.Tests
                 "8041|Slot1|-|-|-||[8KIO]32 DO",
                 "87054|Slot2|115200|Disabled|N81||[DCON]8 DI, 8 DO",
                 "87017Z|Slot3|115200|Disabled|N81||[DCON]10 differential / 20 single-ended AI",
-                "87016|Slot4|115200|Disabled|N81||[DCON]2 strain gauge input, excitation output, 1 DI, 2 DO, alarms" }, Rows());
+                "87016|Slot4|115200|Disabled|N81||[DCON]2 strain gauge input, excitation output, 1 DI, 2 DO, alarms",
+                "8093|Slot5|-|-|-||[8KIO]3 encoder counters (I-8093W card)" }, Rows());
 
             // Basic I/O without a configuration screen.
             List<string> shown = new List<string>();

@@ -163,7 +163,14 @@ namespace DCON.Tests
             When(isScreen, f =>
             {
                 List<Action> all = new List<Action>(steps(f));
-                all.Add(delegate { Get<Button>(f, "btnExit").PerformClick(); });
+                // A screen without an Exit button is closed from its title bar.
+                all.Add(delegate
+                {
+                    if (f.GetType().GetField("btnExit", Any) != null)
+                        Get<Button>(f, "btnExit").PerformClick();
+                    else
+                        f.Close();
+                });
                 Steps(300, ready == null ? null : (Func<bool>)(() => ready(f)), all.ToArray());
                 Activate(f);
             });
