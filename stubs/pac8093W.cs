@@ -4,7 +4,7 @@
 // counts per second, default 100); each channel then counts from its last reset or preset at its
 // rate. Passing a multiple of 1000 is an index pulse: ReadIndex tells whether one came since the
 // last read, and with the index latch on the first one is latched until it is cleared. The
-// frequency is the rate. Mode and XOR are kept and read back.
+// frequency is the rate. XOR is kept and read back; every mode counts the same way.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -18,8 +18,7 @@ namespace pac8093WNet
         private class Channel
         {
             public long Base, Since;
-            public int Rate = 100, Preset, Xor, LatchOn, Latched, LatchStatus;
-            public short Mode = 1;
+            public int Rate = 100, Xor, LatchOn, Latched, LatchStatus;
             public long LastIndex;
 
             public long Count
@@ -99,15 +98,12 @@ namespace pac8093WNet
 
         public static void SetChannelMode(short slot, int ch, short mode)
         {
-            Ch(slot, ch).Mode = mode;
         }
 
         /// <summary>The count starts again from the preset.</summary>
         public static void SetPreset(short slot, short ch, int value)
         {
-            Channel c = Ch(slot, ch);
-            c.Preset = value;
-            c.Restart(value);
+            Ch(slot, ch).Restart(value);
         }
 
         public static void ResetEncoder(short slot, int ch)
