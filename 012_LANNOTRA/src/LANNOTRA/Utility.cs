@@ -297,11 +297,12 @@ namespace LANNOTRA
 
         /// <summary>
         /// Loads a module screen: the IPlugin class moduleNameSpace.moduleClass of the DLL at
-        /// dllPath is created and run on io. Exceptions reach the caller.
+        /// dllPath is created and run on io. Exceptions reach the caller. The path is loaded with the
+        /// system's separator, so the plug-in's folder is where its native libraries are found.
         /// </summary>
         public static void LoadIO(string dllPath, CIO io, bool ifOffline)
         {
-            Assembly dll = Assembly.LoadFrom(dllPath);
+            Assembly dll = Assembly.LoadFrom(dllPath.Replace('\\', System.IO.Path.DirectorySeparatorChar));
             Type type = dll.GetType(io.module.moduleNameSpace + "." + io.module.moduleClass, true);
             IPlugin plugin = (IPlugin)Activator.CreateInstance(type);
             plugin.Execute(io, ifOffline);
