@@ -161,7 +161,8 @@ namespace DCON.Tests
                 "87017Z|Slot3|115200|Disabled|N81||[DCON]10 differential / 20 single-ended AI",
                 "87016|Slot4|115200|Disabled|N81||[DCON]2 strain gauge input, excitation output, 1 DI, 2 DO, alarms",
                 "8093|Slot5|-|-|-||[8KIO]3 encoder counters (I-8093W card)",
-                "8014|Slot6|-|-|-||[8KIO]16/8 channel analog input (I-8014W card)" }, Rows());
+                "8014|Slot6|-|-|-||[8KIO]16/8 channel analog input (I-8014W card)",
+                "9028|Slot7|-|-|-||[DCON]8 channel analog output (I-9028W card)" }, Rows());
 
             // Basic I/O without a configuration screen.
             List<string> shown = new List<string>();
