@@ -296,13 +296,21 @@ namespace LANNOTRA
         #endregion Searching
 
         /// <summary>
+        /// Loads the DLL at dllPath by a path with the system's separator, so the DLL's folder is
+        /// where its native libraries are found.
+        /// </summary>
+        private static Assembly LoadFrom(string dllPath)
+        {
+            return Assembly.LoadFrom(dllPath.Replace('\\', System.IO.Path.DirectorySeparatorChar));
+        }
+
+        /// <summary>
         /// Loads a module screen: the IPlugin class moduleNameSpace.moduleClass of the DLL at
-        /// dllPath is created and run on io. Exceptions reach the caller. The path is loaded with the
-        /// system's separator, so the plug-in's folder is where its native libraries are found.
+        /// dllPath is created and run on io. Exceptions reach the caller.
         /// </summary>
         public static void LoadIO(string dllPath, CIO io, bool ifOffline)
         {
-            Assembly dll = Assembly.LoadFrom(dllPath.Replace('\\', System.IO.Path.DirectorySeparatorChar));
+            Assembly dll = LoadFrom(dllPath);
             Type type = dll.GetType(io.module.moduleNameSpace + "." + io.module.moduleClass, true);
             IPlugin plugin = (IPlugin)Activator.CreateInstance(type);
             plugin.Execute(io, ifOffline);
@@ -314,7 +322,7 @@ namespace LANNOTRA
         /// </summary>
         public static void LoadDLL(string dllPath, string ns, string className)
         {
-            Assembly dll = Assembly.LoadFrom(dllPath);
+            Assembly dll = LoadFrom(dllPath);
             Type type = dll.GetType(ns + "." + className, true);
             Form form = (Form)Activator.CreateInstance(type);
             form.ShowDialog();
