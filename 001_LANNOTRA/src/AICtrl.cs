@@ -327,7 +327,7 @@ namespace LANNOTRA
                             rdoCh[i].Width = 60;
                             rdoCh[i].Height = 20;
                             rdoCh[i].Name = "RDO_" + i.ToString();
-                            rdoCh[i].Text = string.Format("CH:{0:D2}", 1);
+                            rdoCh[i].Text = string.Format("CH:{0:D2}", i);
                             rdoCh[i].CheckedChanged += new EventHandler(this.OnCHSelectChanged);
                             rdoCh[i].Location = new Point(10,  50 + (i % everyCol) * HeightSpace);
                             this.Controls.Add(rdoCh[i]);

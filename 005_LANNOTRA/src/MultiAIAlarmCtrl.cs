@@ -18,6 +18,7 @@ namespace LANNOTRA
         private bool settingsRead = false;
         private bool settingsOk = false;
         private byte[] useTypeCodes = new byte[0];
+        private bool limitRefused = false;
         private Label lbAlarm;
         private Label lbMode;
         private Label lbHigh;
@@ -195,7 +196,7 @@ namespace LANNOTRA
             {
                 DICtrl.ShowBits(lbHighCh, aiAlarmCtrl.Mask(hiBits));
                 DICtrl.ShowBits(lbLowCh, aiAlarmCtrl.Mask(loBits));
-                lbAlarm.Text = settingsOk ? "AI Alarm" : "AI Alarm: Error";
+                lbAlarm.Text = !settingsOk ? "AI Alarm: Error" : limitRefused ? "AI Alarm: Invalid limit" : "AI Alarm";
             }
             else
                 lbAlarm.Text = "AI Alarm: Error";
@@ -239,6 +240,7 @@ namespace LANNOTRA
             if (OffLineFlag)
                 return;
             int row = (int)((Button)sender).Tag;
+            limitRefused = false;
             short ch = (short)row;
             float high, low;
             try
@@ -248,6 +250,7 @@ namespace LANNOTRA
             }
             catch (Exception)
             {
+                limitRefused = true;
                 lbAlarm.Text = "AI Alarm: Invalid limit";
                 return;
             }
@@ -263,6 +266,7 @@ namespace LANNOTRA
         {
             if (OffLineFlag)
                 return;
+            limitRefused = false;
             CmdDebug cmd = new CmdDebug("ClearAI_AlarmLatch");
             if (AIProtocol.ClearAI_AlarmLatch(gIO, ref cmd, 1, -1) != 0)
                 lbAlarm.Text = "AI Alarm: Error";

@@ -18,6 +18,7 @@ namespace LANNOTRA
         private bool settingsRead = false;
         private byte[] useTypeCodes;
         private short[] modes;
+        private bool limitRefused = false;
         private Label lbAlarm;
         private Label lbMode;
         private Label lbHigh;
@@ -211,7 +212,7 @@ namespace LANNOTRA
             {
                 DICtrl.ShowBits(lbHighCh, Mask(hiBits));
                 DICtrl.ShowBits(lbLowCh, Mask(loBits));
-                lbAlarm.Text = settingsRead ? "AI Alarm" : "AI Alarm: Error";
+                lbAlarm.Text = !settingsRead ? "AI Alarm: Error" : limitRefused ? "AI Alarm: Invalid limit" : "AI Alarm";
             }
             else
                 lbAlarm.Text = "AI Alarm: Error";
@@ -321,6 +322,7 @@ namespace LANNOTRA
             if (OffLineFlag)
                 return;
             int row = (int)((Button)sender).Tag;
+            limitRefused = false;
             short ch = RowCh(row);
             float high, low;
             try
@@ -330,6 +332,7 @@ namespace LANNOTRA
             }
             catch (Exception)
             {
+                limitRefused = true;
                 lbAlarm.Text = "AI Alarm: Invalid limit";
                 return;
             }
@@ -345,6 +348,7 @@ namespace LANNOTRA
         {
             if (OffLineFlag)
                 return;
+            limitRefused = false;
             CmdDebug cmd = new CmdDebug("ClearAI_AlarmLatch");
             if (AIProtocol.ClearAI_AlarmLatch(gIO, ref cmd, 1, -1) != 0)
                 lbAlarm.Text = "AI Alarm: Error";

@@ -1871,6 +1871,7 @@ namespace LANNOTRA {
             this.txtBackLight.Size = new System.Drawing.Size(75, 23);
             this.txtBackLight.TabIndex = 123;
             this.txtBackLight.Text = "255";
+            this.txtBackLight.TextChanged += new System.EventHandler(this.txtBackLight_TextChanged);
             // 
             // trkBackLight
             // 

@@ -562,6 +562,13 @@ namespace LANNOTRA
             CmdDebug debugCmd = new CmdDebug("SetChPreset_" + ch.ToString());
 			CFProtocol.SetPresetCounterValue_CF(gIO, ref debugCmd, ch, Convert.ToUInt32(ctrPreset[ch].Text));
 		}
+		/// <summary> Reset Counter to 0 </summary>
+		private void ResetCh(object sender, System.EventArgs e)
+		{
+			short ch = short.Parse(((Button)sender).Tag.ToString ());
+            CmdDebug debugCmd = new CmdDebug("ResetCh_" + ch.ToString());
+			CFProtocol.ResetCounter_CF(gIO, ref debugCmd, ch);
+		}
 		/// <summary> Latch Sync </summary>
 		private void btnLatchSyncVal_Click(object sender, System.EventArgs e)
 		{
@@ -851,6 +858,7 @@ namespace LANNOTRA
 			this.btnReset2.TabIndex = 44;
 			this.btnReset2.Tag = "2";
 			this.btnReset2.Text = "Reset";
+			this.btnReset2.Click += new System.EventHandler(this.ResetCh);
 			// 
 			// lbZCh2
 			// 
@@ -939,6 +947,7 @@ namespace LANNOTRA
 			this.btnReset1.TabIndex = 28;
 			this.btnReset1.Tag = "1";
 			this.btnReset1.Text = "Reset";
+			this.btnReset1.Click += new System.EventHandler(this.ResetCh);
 			// 
 			// lbZCh1
 			// 
@@ -1027,6 +1036,7 @@ namespace LANNOTRA
 			this.btnReset0.TabIndex = 11;
 			this.btnReset0.Tag = "0";
 			this.btnReset0.Text = "Reset";
+			this.btnReset0.Click += new System.EventHandler(this.ResetCh);
 			// 
 			// lbZCh0
 			// 

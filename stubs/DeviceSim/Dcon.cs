@@ -596,6 +596,8 @@ namespace DeviceSim
             .Add('#', "(?<n>[0-2])", (m, a) => Encoder(m, a, n => ">" + m.Encoder.Value(n).ToString("X8")))
             .Add('#', "S(?<n>[0-2])", (m, a) => Encoder(m, a, n => ">" + m.Encoder.Latched[n].ToString("X8")))
             .Add('~', "V", (m, a) => { m.Encoder.Latch(); return "!" + m.AddrHex; })
+            // $AACN: resets the count of channel N to 0
+            .Add('$', "C(?<n>[0-2])", (m, a) => Encoder(m, a, n => { m.Encoder.Reset(n); return "!" + m.AddrHex; }))
             // ~AAEN: mode of channel N -> !AA(2 hex digits); ~AAENMM: sets it
             .Add('~', "E(?<n>[0-2])", (m, a) => Encoder(m, a, n => "!" + m.AddrHex + m.Encoder.Mode[n].ToString("X2")))
             .Add('~', "E(?<n>[0-2])(?<v>[0-9A-Fa-f]{2})", (m, a) => Encoder(m, a, n =>

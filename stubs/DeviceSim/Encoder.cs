@@ -3,7 +3,7 @@
 //
 // Data file keys: cf (channel count), enc<N> (starting count of channel N, decimal; default 0),
 // rate<N> (counts per second of channel N while its mode is not Stop; default 100).
-// A channel counts from its last preset (or its start) at its rate while its mode counts;
+// A channel counts from its last preset or reset (or its start) at its rate while its mode counts;
 // Stop holds the count. Passing a multiple of 1000 raises the channel's Z index flag,
 // which the next flag read clears. Latching copies every channel's count.
 using System;
@@ -72,6 +72,12 @@ namespace DeviceSim
             Preset[n] = value;
             Restart(n, value);
             lastIndex[n] = value / 1000;
+        }
+
+        public void Reset(int n)
+        {
+            Restart(n, 0);
+            lastIndex[n] = 0;
         }
 
         public void Latch()

@@ -178,9 +178,16 @@ namespace DCON.Tests
                         set[2].PerformClick();
                     },
                     delegate { },
-                    delegate { seen.Add(Red(outputs) + " " + outputs[2].Enabled); } };
+                    delegate
+                    {
+                        seen.Add(Red(outputs) + " " + outputs[2].Enabled);
+                        // An empty limit is refused, and the refusal outlasts the polls.
+                        Ui.Get<TextBox[]>(alarm, "txtHigh")[2].Text = "";
+                        set[2].PerformClick();
+                    },
+                    delegate { seen.Add(Ui.Get<Label>(alarm, "lbAlarm").Text); } };
             });
-            Assert.Equal(new[] { "00100000 00000000", "0010 False", "0000 True" }, seen);
+            Assert.Equal(new[] { "00100000 00000000", "0010 False", "0000 True", "AI Alarm: Invalid limit" }, seen);
         }
 
         [Fact]

@@ -150,7 +150,7 @@ namespace DCON.Tests
                         Ui.Get<TabControl>(f, "tabAI").SelectedIndex = 4;
                         Ui.ClickOn(Ui.Get<Button>(f, "btnEdit"));
                         Ui.Get<CheckBox>(f, "ckBaseLine").Checked = true;
-                        Ui.Get<TrackBar>(f, "trkBackLight").Value = 200;
+                        Ui.Get<TextBox>(f, "txtBackLight").Text = "200";
                         Ui.Get<ComboBox>(f, "cboY").SelectedIndex = 30;
                         Ui.Get<ComboBox>(f, "cboM").SelectedIndex = 5;
                         Ui.Get<ComboBox>(f, "cboD").SelectedIndex = 14;

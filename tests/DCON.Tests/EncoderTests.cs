@@ -116,6 +116,25 @@ namespace DCON.Tests
         }
 
         [Fact]
+        public void ResetStartsTheChannelCountAgainFromZero()
+        {
+            Open("", f => new Action[] {
+                delegate
+                {
+                    Encoder(f);
+                    Ui.ClickOn(Ui.Get<Button>(f, "btnReset1"));
+                },
+                delegate
+                {
+                    int count = -1;
+                    CFProtocol.GetCounter_Freq_CF(Ui.Get<CIO>(f, "gIO"), ref cmd, 1, 2, ref count);
+                    // 50 counts a second, read well under a second after the reset.
+                    seen.Add((count < 50).ToString());
+                } });
+            Assert.Equal(new[] { "True" }, seen);
+        }
+
+        [Fact]
         public void EncoderEventLogIsSavedAndCleared()
         {
             string log = Document.logPath + "7083_" + DateTime.Now.ToString("yyyyMMdd") + ".log";

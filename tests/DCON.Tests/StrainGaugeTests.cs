@@ -53,7 +53,8 @@ namespace DCON.Tests
             Open7016("", f => new Action[] { delegate
             {
                 Label[] values = Ui.Get<Label[]>(Ui.Get<Control>(f, "ai"), "lbAI");
-                seen.Add(f.Text + " " + values[0].Text);
+                RadioButton[] selectors = Ui.Get<RadioButton[]>(Ui.Get<Control>(f, "ai"), "rdoCh");
+                seen.Add(f.Text + " " + values[0].Text + " " + selectors[0].Text + " " + selectors[1].Text);
             } });
             Open(new[] { "Port=0", "Timeout=40" }, 4, f =>
             {
@@ -78,7 +79,7 @@ namespace DCON.Tests
                         bridge[0].SelectedIndex = 0;
                     } };
             });
-            Assert.Equal(new[] { "7016D Firmware[B200] +012.500", "Full Bridge 0", "Half Bridge 1" }, seen);
+            Assert.Equal(new[] { "7016D Firmware[B200] +012.500 CH:00 CH:01", "Full Bridge 0", "Half Bridge 1" }, seen);
         }
 
         [Fact]

@@ -159,10 +159,14 @@ namespace DCON.Tests
                     seen.Add(((File.Exists(log) ? File.ReadAllLines(log).Length : -1) == events.Items.Count && events.Items.Count > 0).ToString());
                     Ui.Get<Button>(f, "btnClear").PerformClick();
                     seen.Add(events.Items.Count.ToString());
+                    Ui.Tab(tabs, "AI Alarm ");
+                    Ui.Get<TextBox[]>(alarm, "txtLow")[1].Text = "";
+                    Ui.Get<Button[]>(alarm, "btnSet")[1].PerformClick();
                 });
+                steps.Add(delegate { seen.Add(Ui.Get<Label>(alarm, "lbAlarm").Text); });
                 return steps.ToArray();
             });
-            Assert.Equal(new[] { "True True False", "+01.00 +024.500", "True", "0" }, seen);
+            Assert.Equal(new[] { "True True False", "+01.00 +024.500", "True", "0", "AI Alarm: Invalid limit" }, seen);
         }
     }
 }

@@ -9,10 +9,11 @@ namespace LANNOTRA
     /// #AASN -> &gt; + the count latched by ~AAV (latch every channel, !AA), ~AAEN -> !AA + mode
     /// (2 hex digits: bits 0-1 stop, CW/CCW, pulse/direction, A/B phase, bit 2 XOR, bit 3
     /// battery backup) and ~AAEN + mode, ~AAI -> !AA + the Z index flags (hex digit, bit N,
-    /// cleared by the read), ~AAPN -> !AA + preset (8 hex digits) and ~AAPN + preset. Modbus:
+    /// cleared by the read), ~AAPN -> !AA + preset (8 hex digits) and ~AAPN + preset, $AACN
+    /// resets the count to 0 (!AA) as DIO counters. Modbus:
     /// input registers 2N/2N+1 the count and 16+2N/17+2N the latched count (low word first),
     /// input register 32 the Z flags, holding register 48+N the mode and 64+2N/65+2N the preset,
-    /// coil 768 latches.
+    /// coil 768 latches, coil 256+N resets the count.
     /// </summary>
     public static class CFProtocol
     {
@@ -134,6 +135,21 @@ namespace LANNOTRA
             }
             string rec = string.Empty;
             return Protocol.Dcon(io, ref cmd, Var.CmdType._SR_SET_, "~" + Protocol.AA(io) + "P" + ch.ToString("X") + value.ToString("X8"), ref rec);
+        }
+
+        /// <summary>
+        /// Resets the count of channel ch to 0.
+        /// </summary>
+        public static short ResetCounter_CF(CIO io, ref CmdDebug cmd, short ch)
+        {
+            if (IsDcon(io))
+            {
+                string rec = string.Empty;
+                return Protocol.Dcon(io, ref cmd, Var.CmdType._CR_CLEAR_, "$" + Protocol.AA(io) + "C" + ch.ToString("X"), ref rec);
+            }
+            byte[] reply = null;
+            byte[] request = { (byte)io.netAddress, 0x05, 0x01, (byte)ch, 0xFF, 0 };
+            return Protocol.Modbus(io, ref cmd, Var.CmdType._CR_CLEAR_, request, ref reply);
         }
 
         public static short EnableBatteryBackup_CF(CIO io, ref CmdDebug cmd, short mask)
