@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using System.Reflection;
 using System.Windows.Forms;
 
 namespace LANNOTRA
@@ -11,39 +10,20 @@ namespace LANNOTRA
     /// channel's range, a high and a low alarm lamp and a Set button per channel that writes the
     /// limits and the mode and reads them back, and one Clear Latch for every channel.
     /// </summary>
-    public class MultiAIAlarmCtrl : UserControl
+    public class MultiAIAlarmCtrl : AIAlarmRowsCtrl
     {
-        private CIO gIO;
-        private bool OffLineFlag;
         private bool settingsRead = false;
         private bool settingsOk = false;
-        private byte[] useTypeCodes = new byte[0];
-        private bool limitRefused = false;
-        private Label lbAlarm;
         private Label lbMode;
         private Label lbHigh;
         private Label lbLow;
         private Label lbUnitTitle;
         private Label lbAlarmOn;
         private Label[] lbCh;
-        private ComboBox[] cboMode;
-        private TextBox[] txtHigh;
-        private TextBox[] txtLow;
-        private Label[] lbUnit;
-        private Label[] lbHighCh;
-        private Label[] lbLowCh;
-        private Button[] btnSet;
-        private Button btnClearLatch;
-        public string assemName = string.Empty;
-        public string assemVer = string.Empty;
 
         public MultiAIAlarmCtrl(CIO io, bool ifOffline)
+            : base(io, ifOffline, new byte[0])
         {
-            AssemblyName name = Assembly.GetExecutingAssembly().GetName();
-            assemName = name.Name;
-            assemVer = name.Version.ToString();
-            gIO = io;
-            OffLineFlag = ifOffline;
             InitializeComponent();
             InitRows(Math.Max(0, Math.Min((int)gIO.module.aiCh, 8)));
         }
@@ -107,14 +87,8 @@ namespace LANNOTRA
         /// </summary>
         private void InitRows(int rows)
         {
+            NewRows(rows);
             lbCh = new Label[rows];
-            cboMode = new ComboBox[rows];
-            txtHigh = new TextBox[rows];
-            txtLow = new TextBox[rows];
-            lbUnit = new Label[rows];
-            lbHighCh = new Label[rows];
-            lbLowCh = new Label[rows];
-            btnSet = new Button[rows];
             int top = lbMode.Bottom + 4;
             for (int i = 0; i < rows; i++)
             {
@@ -158,18 +132,6 @@ namespace LANNOTRA
         }
 
         /// <summary>
-        /// The unit of each channel's type code (last word of its range) beside its limits.
-        /// </summary>
-        private void ShowUnits()
-        {
-            for (int i = 0; i < lbUnit.Length && i < useTypeCodes.Length; i++)
-            {
-                string range = Var.gsRangeCode[useTypeCodes[i]];
-                lbUnit[i].Text = range.Substring(range.LastIndexOf(' ') + 1);
-            }
-        }
-
-        /// <summary>
         /// Called on every poll with the channel type codes: shows their units, reads the modes
         /// and limits the first time and lights the alarm lamps.
         /// </summary>
@@ -188,88 +150,7 @@ namespace LANNOTRA
                 settingsRead = true;
                 settingsOk = ReadSettings() == 0;
             }
-            short hi = 0, lo = 0;
-            byte[] hiBits = new byte[lbHighCh.Length];
-            byte[] loBits = new byte[lbLowCh.Length];
-            CmdDebug cmd = new CmdDebug("GetAIAlarmON_HiLo");
-            if (AIProtocol.GetAIAlarmON_HiLo(gIO, ref cmd, -1, ref hi, ref lo, hiBits, loBits) == 0)
-            {
-                DICtrl.ShowBits(lbHighCh, aiAlarmCtrl.Mask(hiBits));
-                DICtrl.ShowBits(lbLowCh, aiAlarmCtrl.Mask(loBits));
-                lbAlarm.Text = !settingsOk ? "AI Alarm: Error" : limitRefused ? "AI Alarm: Invalid limit" : "AI Alarm";
-            }
-            else
-                lbAlarm.Text = "AI Alarm: Error";
-        }
-
-        private short ReadSettings()
-        {
-            short ret = 0;
-            for (int i = 0; i < cboMode.Length; i++)
-            {
-                short r = ReadRow(i);
-                if (ret == 0)
-                    ret = r;
-            }
-            return ret;
-        }
-
-        /// <summary>
-        /// Reads the mode and the limits of channel row.
-        /// </summary>
-        private short ReadRow(int row)
-        {
-            short ch = (short)row;
-            short mode = 0;
-            float high = 0, low = 0;
-            short ret = aiAlarmCtrl.ReadAlarm(gIO, ch, ref mode, ref high, ref low);
-            if (ret == 0)
-            {
-                cboMode[row].SelectedIndex = mode;
-                txtHigh[row].Text = Utility.Float2Str(high, 1, 3);
-                txtLow[row].Text = Utility.Float2Str(low, 1, 3);
-            }
-            return ret;
-        }
-
-        /// <summary>
-        /// Writes the channel's high and low limits, then its mode, then reads them back.
-        /// </summary>
-        private void btnSet_Click(object sender, EventArgs e)
-        {
-            if (OffLineFlag)
-                return;
-            int row = (int)((Button)sender).Tag;
-            limitRefused = false;
-            short ch = (short)row;
-            float high, low;
-            try
-            {
-                high = Utility.Str2Float(txtHigh[row].Text);
-                low = Utility.Str2Float(txtLow[row].Text);
-            }
-            catch (Exception)
-            {
-                limitRefused = true;
-                lbAlarm.Text = "AI Alarm: Invalid limit";
-                return;
-            }
-            short ret = aiAlarmCtrl.WriteAlarm(gIO, ch, cboMode[row].SelectedIndex, high, low);
-            short read = ReadRow(row);
-            lbAlarm.Text = ret == 0 && read == 0 ? "AI Alarm" : "AI Alarm: Error";
-        }
-
-        /// <summary>
-        /// Clears the latched alarms of every channel.
-        /// </summary>
-        private void btnClearLatch_Click(object sender, EventArgs e)
-        {
-            if (OffLineFlag)
-                return;
-            limitRefused = false;
-            CmdDebug cmd = new CmdDebug("ClearAI_AlarmLatch");
-            if (AIProtocol.ClearAI_AlarmLatch(gIO, ref cmd, 1, -1) != 0)
-                lbAlarm.Text = "AI Alarm: Error";
+            ShowAlarms(settingsOk);
         }
     }
 }
