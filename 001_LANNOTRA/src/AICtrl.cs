@@ -18,7 +18,7 @@ namespace LANNOTRA
         /// <summary>
         /// Enable/Disable Channel Maximum =16
         /// </summary>
-         private static uint channelStatus = 0;
+         private uint channelStatus = 0;
 
         public byte[] channelTypeCode;                  //channel type code setting
         private short[] hArray;

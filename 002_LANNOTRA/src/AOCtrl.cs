@@ -62,9 +62,9 @@ namespace LANNOTRA
                 preChTypeCode[0] = (byte)gIO.TT;
             }
 
-            // Only 24U/28U modules create ckBatterybackup in InitAO, so the battery read is
-            // limited to those IDs.
-            if (ID.IndexOf("24U") >= 0 || ID.IndexOf("28U") >= 0) GetBatteryBackup();
+            // Only 24U/28U modules of the W type create the ckBatterybackup boxes in InitAO, so
+            // the battery read is limited to those.
+            if ((ID.IndexOf("24U") >= 0 || ID.IndexOf("28U") >= 0) && gIO.module.moduleType == -1) GetBatteryBackup();
 
             // Offline, the panel starts from power-on values (action 1); online it starts from the
             // current or last output (action 0).
@@ -1363,7 +1363,7 @@ namespace LANNOTRA
                         if (ckAsEngineer.Checked == true)
                         {
                             lbUnit[chIndex].Text = Var.gsRangeCode[TT];
-                            lbAOVal[chIndex].Text = Utility.Float2Str(PercentToAO(tt, aoFVal), 2, 3);
+                            lbAOVal[chIndex].Text = Utility.Float2Str(EngineeringToAOFloat(tt, aoFVal), 2, 3);
                         }
                         else
                         {
@@ -1570,7 +1570,7 @@ namespace LANNOTRA
                     // These modules skip the per-channel power-on read. 7021A reads channel -1
                     // instead, so every row shows that single value. For the other skipped IDs,
                     // aoVal/hexVal keep their previous values.
-                    if (ID != "7021" && ID != "7021P" && ID != "7022" 
+                    if (ID != "7021" && ID != "7021P" && ID != "7021A" && ID != "7022" 
                         && ID != "87022" && ID != "87026") //Though 87026 support, not use once
                         ret = GetPowerOnValue(i, ref aoVal, ref hexVal);
                     else 

@@ -1729,8 +1729,11 @@ namespace LANNOTRA
 
         private void cboDALICmdList_SelectedIndexChanged(object sender, System.EventArgs e)
         {
-            if (cboGroup.SelectedIndex > 40)
+            // Commands 41 and up take their group or scene number from cboGroup, which then lists
+            // 0..15; a number already chosen there stays chosen.
+            if (cboDALICmdList.SelectedIndex > 40)
             {
+                Int32 chosen = cboGroup.SelectedIndex;
                 lbGroup.Visible = true;
                 cboGroup.Visible = true;
                 cboGroup.Items.Clear();
@@ -1739,6 +1742,8 @@ namespace LANNOTRA
                 {
                     cboGroup.Items.Add(I.ToString());
                 }
+                if (chosen < 16)
+                    cboGroup.SelectedIndex = chosen;
             }
             Int16 cmdidx = 0;
             switch (cboDALICmdList.SelectedIndex)
@@ -2581,11 +2586,14 @@ namespace LANNOTRA
             if (sceneIndex != -1)
             {
                 CmdDebug dwordcmd = new CmdDebug("Go To Secene " + sceneIndex);
-                Int16 level = Convert.ToInt16(txtCurrentLevel.Text);
+                Int16 level;
+                Int16.TryParse(txtCurrentLevel.Text, out level);
                 DALIProtocol.DALI_ClearSecene(gIO, ref dwordcmd, daliaddr, sceneIndex);
-                // Waits one second after the clear before reading the configuration back.
+                // Waits one second after the clear before reading the configuration and the
+                // scene list back.
                 System.Threading.Thread.Sleep(1000);
                 LoadDALIConfig(daliaddr);
+                UpdateScene(daliaddr);
             }
         }
 

@@ -249,12 +249,21 @@ namespace DCON.Tests
                     },
                     delegate { },
                     delegate { },
-                    delegate { seen.Add(value[0].Text); } };
+                    delegate
+                    {
+                        seen.Add(value[0].Text);
+                        Ui.Get<CheckBox>(ao, "ckAsEngineer").Checked = true;
+                    },
+                    delegate { },
+                    delegate { },
+                    delegate { seen.Add(value[0].Text); seen.Add(Ui.Get<Label[]>(ao, "lbAOReadBack")[0].Text); } };
             });
             watch.Dispose();
             // A write is a Modbus SET command, answered without a report.
             Assert.Empty(shown);
-            Assert.Equal(new[] { "2000", "1000", "2000" }, seen);
+            Assert.Equal(new[] { "2000", "1000", "2000" }, seen.GetRange(0, 3));
+            // In engineering units the output shows what its readback shows.
+            Assert.Equal(seen[4], seen[3]);
         }
 
         [Fact]

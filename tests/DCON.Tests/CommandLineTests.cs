@@ -58,6 +58,17 @@ namespace DCON.Tests
             List<string> replies = new List<string>();
             OnCommandLine(t =>
             {
+                // Back from the backplane port to a serial one; letters typed are upper case
+                // where they are typed.
+                Ui.Activate(t);
+                ComboBox ports = Ui.Get<ComboBox>(t, "cboComport");
+                ports.SelectedIndex = ports.Items.IndexOf("COM0[Backplane]");
+                ports.SelectedIndex = ports.Items.IndexOf("COM1");
+                TextBox cmd = Ui.Get<TextBox>(t, "txtCmd");
+                cmd.SelectionStart = 1;
+                cmd.SelectedText = "a";
+                cmd.SelectedText = "b";
+                replies.Add(cmd.Text);
                 replies.Add(Send(t, "$01M"));
                 replies.Add(Send(t, "$01X"));
                 replies.Add(Send(t, "$09M"));
@@ -66,7 +77,7 @@ namespace DCON.Tests
                 Ui.Get<ComboBox>(t, "cboProtocol").SelectedIndex = 1;
                 replies.Add(Send(t, "04 46 00"));
             });
-            Assert.Equal(new[] { "!017050", "?01", "Response Timeout", "!027017", "04 46 00 37 30 36 30 49 A9 " }, replies);
+            Assert.Equal(new[] { "$AB01M", "!017050", "?01", "Response Timeout", "!027017", "04 46 00 37 30 36 30 49 A9 " }, replies);
         }
 
         [Fact]

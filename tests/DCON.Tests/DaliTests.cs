@@ -210,7 +210,9 @@ namespace DCON.Tests
                     scenes.SelectedIndex = -1;
                     scenes.SelectedIndex = 2;
                     seen.Add(Text(f, "txtCurrentLevel"));
+                    Ui.Get<TextBox>(f, "txtCurrentLevel").Text = "";
                     Click(f, "btnRemoveScene");
+                    seen.Add(scenes.Items[2].ToString());
                     short level = 0;
                     DALIProtocol.DALI_GetSceneLevel(Ui.Get<CIO>(f, "gIO"), ref cmd, 11, 2, ref level);
                     seen.Add(level.ToString());
@@ -218,7 +220,7 @@ namespace DCON.Tests
                     Click(f, "btnLampControl");
                 } };
             });
-            Assert.Equal(new[] { "Scene 2, 120", "0", "120", "255" }, seen);
+            Assert.Equal(new[] { "Scene 2, 120", "0", "120", "Scene 2, 255 [Not Defined]", "255" }, seen);
         }
 
         [Fact]
@@ -238,6 +240,12 @@ namespace DCON.Tests
                     {
                         Ui.Tab(Ui.Get<TabControl>(f, "tabDALI"), "DALI");
                         Ui.Tab(Ui.Get<TabControl>(f, "tbDali"), "DALI Command");
+                        // A group command shows the group and scene numbers and keeps the one chosen.
+                        ComboBox group = Ui.Get<ComboBox>(f, "cboGroup");
+                        Ui.Get<ComboBox>(f, "cboDALICmdList").SelectedIndex = 43;
+                        group.SelectedIndex = 3;
+                        Ui.Get<ComboBox>(f, "cboDALICmdList").SelectedIndex = 41;
+                        seen.Add(group.Visible + " " + group.Items.Count + " " + Ui.Get<TextBox>(f, "txtDALICmd").Text);
                         Ui.Get<ComboBox>(f, "cboDALICmdOption").SelectedIndex = 2;
                         Select(f, "cboGroup", "1");
                         send(31);
@@ -247,6 +255,7 @@ namespace DCON.Tests
                     delegate { seen.Add(Regex.Replace(status.Text, "[0-9]+ms", "Nms")); send(26); } };
             });
             Assert.Equal(new[] {
+                "True 16 99",
                 "161 wT= Nms command finished and answer got data reponse data [254,FE]",
                 "wT= Nms command finished and answer not available",
                 "152 wT= Nms command finished and answer got data reponse data [77,4D]" }, seen);

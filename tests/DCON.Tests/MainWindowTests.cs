@@ -116,6 +116,15 @@ namespace DCON.Tests
             Ui.Get<TextBox>(main, "txtEnd").Text = "32";
             Search();
             Assert.Empty(Rows());
+
+            // An address that is not a number is reported and searches nothing.
+            List<string> shown = new List<string>();
+            Ui.OnMessageBox(shown);
+            Ui.Activate(main);
+            Ui.Get<TextBox>(main, "txtStart").Text = "";
+            Search();
+            Assert.Single(shown);
+            Assert.StartsWith("Address Format Error: ", shown[0]);
         }
 
         [Fact]

@@ -537,7 +537,7 @@ namespace DCON_Utility
 				k++;
 			}
 			// Falls back to the first listed port when the saved port is no longer present.
-			if( cboComport.SelectedIndex == -1 )
+			if( cboComport.SelectedIndex == -1 && cboComport.Items.Count > 0 )
 				cboComport.SelectedIndex = 0;
 
 			// Initial Setting
@@ -580,7 +580,8 @@ namespace DCON_Utility
 			int i;
 
 			//**************			
-			ss = (string) cboComport.Items[cboComport.SelectedIndex];
+			// With no port listed, the saved port is kept.
+			ss = cboComport.SelectedIndex == -1 ? "COM" + LANNOTRA.Utility.sOption.portNumber : (string) cboComport.Items[cboComport.SelectedIndex];
             m = -1;
             // A tagged item such as "COM1[Backplane]" keeps one digit after "COM". An untagged
             // "COM12" parses everything after "COM" to 12.

@@ -677,7 +677,16 @@ namespace DCON_Utility
                     break;
 
                 case "startsearch":
-                    StartSearch();
+                    try
+                    {
+                        StartSearch();
+                    }
+                    catch ( System.FormatException ex )
+                    {
+                        // An address box that is empty or not a number stops the search before it
+                        // starts.
+                        LANNOTRA.EventCenter.Raise(ex.Message, "Address Format Error");
+                    }
                     break;
                 case "stopsearch":
                     StopSearch();
@@ -990,6 +999,7 @@ namespace DCON_Utility
                         if ( io.module.moduleDLL == "0" || io.module.moduleDLL == "" || io.module.moduleDLL == null )
                         {
                             System.Windows.Forms.MessageBox.Show("Does not support " + io.module.ID + " Configuration function", "Notication");
+                            LANNOTRA.IOAPI.uart_Close(io.usePort);
                             return;
                         }
 
@@ -1082,6 +1092,7 @@ namespace DCON_Utility
                         if ( io.module.moduleDLL == "0" || io.module.moduleDLL == "" || io.module.moduleDLL == null )
                         {
                             System.Windows.Forms.MessageBox.Show("Does not support " + io.module.ID + " Configuration function", "Notication");
+                            LANNOTRA.IOAPI.uart_Close(io.usePort);
                             return;
                         }
 

@@ -336,6 +336,8 @@ namespace DCON_Utility
             // Clearing activated first stops config and exception events from touching this form
             // while it closes.
             activated = false;
+            EventCenter.doConfigEvent -= new EventCenter.ConfigEventHandler(OnConfigEvent);
+            EventCenter.ExceptionEvent -= new EventCenter.ExceptionHandler(OnExceptionMessage);
             IOAPI.uart_Close(port);        
         }
 
@@ -440,6 +442,9 @@ namespace DCON_Utility
                 cboModel.Items.Add("tM Series");
                 cboModel.Items.Add("Others");
                 io.netAddress = 1;
+                // Cleared before the slot box changes, so its change events take the list index
+                // as an address and switch no slot.
+                needChangeToSlot = false;
                 lbSlot.Text = "Address";
                 cboSlot.Items.Clear();
                 // Addresses 0 to 255 are listed so that list index equals address.
@@ -458,7 +463,6 @@ namespace DCON_Utility
                 // sent address is read from the command text instead.
                 cboSlot.SelectedIndex = -1;
                 cboSlot.Enabled = false;
-                needChangeToSlot = false;
                 txtCmd.Text = "$01M";
             }
         }
@@ -934,8 +938,10 @@ namespace DCON_Utility
         private void txtCmd_TextChanged(object sender, EventArgs e)
         {
             // Setting Text here raises TextChanged again; the second pass finds the text already
-            // upper case.
+            // upper case. The caret is put back where the user was typing.
+            int caret = txtCmd.SelectionStart;
             txtCmd.Text = txtCmd.Text.ToUpper();
+            txtCmd.SelectionStart = caret;
         }
 
         private void cboModel_SelectedIndexChanged(object sender, EventArgs e)
