@@ -152,6 +152,12 @@ namespace LANNOTRA
                 EventCenter.Raise("Exception to open Comport " + port.ToString() + "(" + baudrate.ToString() + "," + databit.ToString() + "," + parity.ToString() + "," + stopbit.ToString() + ") Error\n" + "  " + e.Message, "Open Comport Failed ");
                 return (short)Var.ErrorCode.Comport_Open_Failed;
             }
+            catch (UnauthorizedAccessException e)
+            {
+                // A port held by another program is refused with this exception.
+                EventCenter.Raise("Open COM Port " + port.ToString() + " Error", e.Message);
+                return (short)Var.ErrorCode.Comport_Open_Failed;
+            }
             
             return (short)Var.ErrorCode.OK;
 		}
@@ -160,8 +166,9 @@ namespace LANNOTRA
 
         #region uart_Open
         /// <summary>
-        /// Opens the port with 115200 8N1 when it is not yet registered. An open failure is only
-        /// raised as an event, and OK is still returned.
+        /// Opens the port with 115200 8N1 when it is not yet registered. An I/O failure opening a
+        /// new port is only raised as an event, and OK is still returned; a port held by another
+        /// program returns Comport_Open_Failed.
         /// </summary>
         public static short uart_Open(short port)
         {
@@ -213,6 +220,11 @@ namespace LANNOTRA
             {
                 EventCenter.Raise("Exception to get client interface" + e.Message, "Get Client Interface failed");
                 return (short)Var.ErrorCode.Comport_Open_Failed;                
+            }
+            catch (UnauthorizedAccessException e)
+            {
+                EventCenter.Raise("Exception to open Comport " + port.ToString() + "  " + e.Message, "Open Comport Failed ");
+                return (short)Var.ErrorCode.Comport_Open_Failed;
             }
             return (short)Var.ErrorCode.OK;
         }
@@ -696,9 +708,8 @@ namespace LANNOTRA
                                                 }
                                                 else
                                                 {
-                                                    // On a checksum mismatch the retry count drops, but
-                                                    // control still reaches the OK return further down,
-                                                    // so the loop does not resend.
+                                                    // On a checksum mismatch the retry count drops and
+                                                    // the command is sent again.
                                                     retry--;
                                                     rec = x;
 
@@ -707,6 +718,7 @@ namespace LANNOTRA
                                                             + "Cmd [" + cmd + "]" + "Rec [" + x + "]");
 
                                                     errorCode = (short)Var.ErrorCode.ERR_CommDataChecksumError;
+                                                    continue;
                                                 }
                                             }
                                             #endregion
@@ -777,10 +789,10 @@ namespace LANNOTRA
                                             }
                                             #endregion
                                         }
-                                        // Every path that received a non-'?' frame returns OK
-                                        // here, even when errorCode was set to a checksum or
-                                        // length error above.
-                                        return (short)Var.ErrorCode.OK;
+                                        // Every path that received a non-'?' frame with a good
+                                        // checksum returns here: OK, or the length error of a
+                                        // short GET reply.
+                                        return errorCode;
                                     }
                                     else if (p.cmdType == (int)Var.CmdType._CR_RESET_)
                                     {
@@ -992,9 +1004,9 @@ namespace LANNOTRA
                                 cmdStr += string.Format("{0:X2}", cmdByte[i]);
                                 _rBuf[i] = cmdByte[i];
                             }
-                            // The LRC is appended after a space, and the text ends with CR LF as
+                            // The LRC follows the data directly, and the text ends with CR LF as
                             // the Modbus ASCII frame terminator.
-                            string tempCmd = cmdStr + " " + string.Format("{0:X2}", Modbus.CalculateLrc(_rBuf));
+                            string tempCmd = cmdStr + string.Format("{0:X2}", Modbus.CalculateLrc(_rBuf));
 
                             p.cmd = tempCmd;
                             tempCmd = tempCmd + (char)(0x0D) + (char)(0x0A);
@@ -1064,8 +1076,9 @@ namespace LANNOTRA
                         #endregion
 
                         #region Response OK
-                        // Reply bytes are processed whenever any arrived, even after an error
-                        // above. A good frame can therefore still return OK from this block.
+                        // Reply bytes are copied whenever any arrived, even after an error above,
+                        // so the caller can show them; only a frame read without an error returns
+                        // from this block.
                         if (readCnt != 0)
                         {
                             p.rec = string.Empty;
@@ -1085,6 +1098,11 @@ namespace LANNOTRA
                                     io.AddServiceCmd(p);
                                 }
 
+                                // A bad CRC, an exception frame or a frame of the wrong length
+                                // is not accepted: the command is sent again.
+                                if (errorCode != (short)Var.ErrorCode.OK)
+                                    continue;
+
                                 #region Do nothing
                                 if (p.cmdType == (int)Var.CmdType._SR_SET_)
                                 {                                    
@@ -1095,9 +1113,7 @@ namespace LANNOTRA
                                 {                                    
                                     if (p.cmdType == (int)Var.CmdType._SR_GET_)
                                     {
-                                        // _recBuf is always 1024 bytes long, so this length test
-                                        // never takes the error branch.
-                                        if (_recBuf.Length < 4)
+                                        if (readCnt < 4)
                                         {
                                             errorCode = (short)Var.ErrorCode.ERR_CommResponseLengthError;
                                             if (Utility.Debug)
@@ -1139,7 +1155,7 @@ namespace LANNOTRA
                                     }
                                 }
                                 #endregion
-                                return (short)Var.ErrorCode.OK;
+                                return errorCode;
                             }
 
                             else if (io.useProtocol == (byte)Var.Protocol._ModbusASCII)

@@ -104,10 +104,15 @@ namespace DCON.Tests
                 Send(t, "09 46 00");
                 events.AddRange(ToStrings(Ui.Get<ListBox>(t, "lstEvent").Items));
                 Ui.Get<Button>(t, "btnSaveEvent").PerformClick();
+                // A Modbus ASCII frame: ':', the bytes in hex and their LRC, then CR LF.
+                Ui.Get<ComboBox>(t, "cboProtocol").SelectedIndex = 2;
+                Send(t, ":010300000001");
+                events.Add(Ui.Get<ListBox>(t, "lstEvent").Items[1].ToString());
             });
-            Assert.Single(events);
+            Assert.Equal(2, events.Count);
             Assert.EndsWith("==> (Response Timeout)", events[0]);
             Assert.EndsWith(" " + events[0], File.ReadAllLines(log)[0]);
+            Assert.Contains("[ :010300000001FB ]", events[1]);
         }
 
         private static List<string> ToStrings(System.Collections.IEnumerable items)
