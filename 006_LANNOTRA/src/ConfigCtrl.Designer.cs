@@ -649,7 +649,9 @@ namespace LANNOTRA
             #region Update Response Delay Time
             if (SupportDelayTime == true)
             {
-                SetDelayTime(Convert.ToInt16(txtDelayTime.Text));
+                short delayT;
+                if (Int16.TryParse(txtDelayTime.Text, out delayT))
+                    SetDelayTime(delayT);
             }
             #endregion
 
@@ -996,7 +998,7 @@ namespace LANNOTRA
             {
                 EventCenter.Raise(e.Message, "Exception at UpdateModuleConfig");
             }
-            return (short)ErrorCode.NO_ERROR;
+            return (short)ErrorCode.FunctionError;
         }
 
         private void Get32BitConfig()
@@ -1517,6 +1519,7 @@ namespace LANNOTRA
         public new void Dispose()
         {
             DeleteObject(hBitmap);
+            base.Dispose();
         }
 
         protected override void Dispose(bool disposing)

@@ -74,9 +74,13 @@ namespace DCON.Tests
                     seen.Add(ms.ToString());
                     delay.Text = "0";
                     Ui.Get<Button>(f, "btnSetting").PerformClick();
+                    // An empty delay is not sent; the box shows the module's delay again.
+                    delay.Text = "";
+                    Ui.Get<Button>(f, "btnSetting").PerformClick();
+                    seen.Add(delay.Text);
                 } };
             });
-            Assert.Equal(new[] { "LC101 Firmware[A100] Configuration,DI,DO,About", "0101", "Red", "1", "7" }, seen);
+            Assert.Equal(new[] { "LC101 Firmware[A100] Configuration,DI,DO,About", "0101", "Red", "1", "7", "0" }, seen);
         }
 
         [Fact]
