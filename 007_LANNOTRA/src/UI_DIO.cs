@@ -361,47 +361,47 @@ namespace LANNOTRA
                         {
                             if ((ID.Substring(0, 4) == "7041") && (Firmware >= 0x113))
                             {
-                                supportParity = true;
+                                supportDelay = true;
                             }
                             else if ((ID.Substring(0, 4) == "7045") && (Firmware >= 0x110))
                             {
-                                supportParity = true;
+                                supportDelay = true;
                             }
                             else if ((ID.Substring(0, 4) == "7050") && (Firmware >= 0x170))
                             {
-                                supportParity = true;
+                                supportDelay = true;
                             }
                             else if ((ID.Substring(0, 4) == "7051") && (Firmware >= 0x110))
                             {
-                                supportParity = true;
+                                supportDelay = true;
                             }
                             else if ((ID.Substring(0, 4) == "7052") && (Firmware >= 0x170))
                             {
-                                supportParity = true;
+                                supportDelay = true;
                             }
                             else if ((ID.Substring(0, 4) == "7055") && (Firmware >= 0x134))
                             {
-                                supportParity = true;
+                                supportDelay = true;
                             }
                             else if ((ID.Substring(0, 4) == "7060") && (Firmware >= 0x170))
                             {
-                                supportParity = true;
+                                supportDelay = true;
                             }
                             else if ((ID.Substring(0, 4) == "7065") && (Firmware >= 0x220))
                             {
-                                supportParity = true;
+                                supportDelay = true;
                             }
                             else if ((ID.Substring(0, 4) == "7067") && (Firmware >= 0x170))
                             {
-                                supportParity = true;
+                                supportDelay = true;
                             }
                             else if (Firmware >= 512)   // newer 0x2XX firmware
                             {
-                                supportParity = true;
+                                supportDelay = true;
                             }
                             else
                             {
-                                supportParity = false;
+                                supportDelay = false;
                             }
                         }
                     }
@@ -648,7 +648,8 @@ namespace LANNOTRA
 
                 // Remote or slot-mounted modules that are not ru87K get the INI comment panel
                 // above the settings button. In that case the button writes the configuration to
-                // the module. btnSetting_Click and LoadVer use iniCtrl whenever isRemote is true.
+                // the module. btnSetting_Click and LoadVer use iniCtrl when isRemote is true and
+                // the unit is not ru87K.
                 if ((gIO.isRemote || (gIO.slotLocate >= 0)) && !gIO.module.ru87K)
                 {
                     iniCtrl = new iniComment(gIO);
@@ -1386,7 +1387,7 @@ namespace LANNOTRA
                 runFlag = false;
                 Close();
             }
-            if (gIO.isRemote) iniCtrl.ToRemote();
+            if (gIO.isRemote && !gIO.module.ru87K) iniCtrl.ToRemote();
 		}
 		/// <summary>
 		/// Firmware is normalised by Utility.ToFirmware, and the capability tables compare against
@@ -1445,7 +1446,7 @@ namespace LANNOTRA
 			}
             lstAbout.Items.Add(ioConfig.assemName + ".dll Version :" + ioConfig.assemVer);
             if (hasDipSW) lstAbout.Items.Add(dipSW.assemName + ".dll Version :" + dipSW.assemVer);
-            if (gIO.isRemote) lstAbout.Items.Add(iniCtrl.assemName + ".dll Version :" + iniCtrl.assemVer);
+            if (gIO.isRemote && !gIO.module.ru87K) lstAbout.Items.Add(iniCtrl.assemName + ".dll Version :" + iniCtrl.assemVer);
 		}
 
 		#region "Stock Properties"

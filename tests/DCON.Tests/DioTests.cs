@@ -71,9 +71,13 @@ namespace DCON.Tests
                 seen.Add(f.Text);
                 seen.Add(string.Join(",", Tabs(f)));
                 seen.Add(string.Join(",", ToStrings(Ui.Get<ListBox>(f, "lstAbout").Items)));
+                // The 7050's firmware has the response delay, which the configuration shows.
+                TextBox delay = Ui.Get<TextBox>(Ui.Get<Control>(f, "ioConfig"), "txtDelayTime");
+                seen.Add(delay.Visible + " " + delay.Text);
             } });
             Assert.Equal("7050 Firmware[B109]", seen[0]);
             Assert.Equal("Configuration,DO,Host WDT,DI,DI Latch,DI Counter,About", seen[1]);
+            Assert.Equal("True 0", seen[3]);
             string v = typeof(Utility).Assembly.GetName().Version.ToString();
             Assert.Contains("UI_DIO.dll Version :" + v, seen[2]);
             Assert.Contains("LANNOTRA.dll Version :" + v, seen[2]);
