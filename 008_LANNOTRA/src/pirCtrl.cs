@@ -124,9 +124,10 @@ namespace LANNOTRA {
             err = -1;
             LANNOTRA.CmdDebug cmd = new LANNOTRA.CmdDebug("");
 
-            // SelectedIndex is -1 when nothing is chosen; -1 falls into the enable branch, and
-            // amode[-1] throws.
+            // SelectedIndex is -1 when nothing is chosen (the mode could not be read); then
+            // nothing is sent.
             m = (short)this.cboAlarmMode.SelectedIndex;
+            if (m < 0) return;
             if (m == 0){
                 cmd = new LANNOTRA.CmdDebug("DisableAI_Alarm");
                 err = LANNOTRA.AIProtocol.DisableAI_Alarm(this.gIO, ref cmd, -1, -1);
@@ -202,13 +203,15 @@ namespace LANNOTRA {
 
                     cmd = new LANNOTRA.CmdDebug("PIR_High_AlarmON");
                     short state = 0;
-                    // err1 is not checked; if the call fails, state stays 0 and the indicators
-                    // treat it as no temperature alarm.
                     short err1 = LANNOTRA.AIProtocol.GetPIR_High_AlarmON(this.gIO, ref cmd, ref state);
 
                     // aStatus 0 means the relay is off, so the alarm banner is cleared whatever
                     // state reports.
-                    if (aStatus == 0) {
+                    if (err1 != 0) {
+                        // The temperature alarm state is unknown: the relay and alarm
+                        // indicators keep what they show.
+                    }
+                    else if (aStatus == 0) {
                         this.ckPirRelay.Checked = false;
                         this.ckPirRelay.Text = "Relay OFF";
                         this.lbAlarmStatus.BackColor = System.Drawing.Color.Transparent;
@@ -292,7 +295,7 @@ namespace LANNOTRA {
         
 		/// <summary>
 		/// Sends combo indexes, not the displayed numbers. On-time index 4 sends 4, not 16 seconds.
-		/// An empty combo sends -1.
+		/// An empty combo (its setting could not be read) is not sent.
 		/// </summary>
 		private void UpdatePIRConfig() {
 
@@ -301,19 +304,19 @@ namespace LANNOTRA {
 			short state = 0;
 			LANNOTRA.CmdDebug cmd = new LANNOTRA.CmdDebug("Set");
 			state = (short)this.cboSensitivity.SelectedIndex;
-			err = LANNOTRA.DIOProtocol.Set_PIR_Sensitivity(this.gIO, ref cmd, state);
+			if (state >= 0) err = LANNOTRA.DIOProtocol.Set_PIR_Sensitivity(this.gIO, ref cmd, state);
 			
 			state = (short)this.cboLux.SelectedIndex;
 			cmd = new LANNOTRA.CmdDebug("Set");
-			err = LANNOTRA.DIOProtocol.SetPIR_Luminance(this.gIO, ref cmd, state);
+			if (state >= 0) err = LANNOTRA.DIOProtocol.SetPIR_Luminance(this.gIO, ref cmd, state);
 			
 			state = (short)this.cboRelayON.SelectedIndex;
 			cmd = new LANNOTRA.CmdDebug("Set");
-			err = LANNOTRA.DIOProtocol.SetPIR_ONDelayTime(this.gIO, ref cmd, state);
+			if (state >= 0) err = LANNOTRA.DIOProtocol.SetPIR_ONDelayTime(this.gIO, ref cmd, state);
 			
 			state = (short)this.cboBuzzer.SelectedIndex;
 			cmd = new LANNOTRA.CmdDebug("Set");
-			err = LANNOTRA.DIOProtocol.SetPIR_BuzzerMode(this.gIO, ref cmd, state);
+			if (state >= 0) err = LANNOTRA.DIOProtocol.SetPIR_BuzzerMode(this.gIO, ref cmd, state);
 			
             // Reads the settings back so the combos show what the device accepted.
             LoadPIRConfig();
@@ -607,13 +610,13 @@ namespace LANNOTRA {
             // 
             // lbAlarmStatus
             // 
-            this.lbAlarmStatus.BackColor = System.Drawing.Color.Red;
+            this.lbAlarmStatus.BackColor = System.Drawing.Color.Transparent;
             this.lbAlarmStatus.Font = new System.Drawing.Font("Arial", 12F, System.Drawing.FontStyle.Regular);
             this.lbAlarmStatus.ForeColor = System.Drawing.Color.White;
             this.lbAlarmStatus.Location = new System.Drawing.Point(316, 56);
             this.lbAlarmStatus.Name = "lbAlarmStatus";
             this.lbAlarmStatus.Size = new System.Drawing.Size(179, 22);
-            this.lbAlarmStatus.Text = "ddd";
+            this.lbAlarmStatus.Text = "";
             this.lbAlarmStatus.TextAlign = System.Drawing.ContentAlignment.TopCenter;
             // 
             // pirCtrl
