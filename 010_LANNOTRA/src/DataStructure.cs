@@ -25,8 +25,9 @@ namespace LANNOTRA
   public enum RegType
   {
     /// <summary>
-    /// Values follow Modbus table numbers, so _HOLD is 3 and _INPUT is 4 despite the declaration
-    /// order; _DISCRET becomes 1 by following _COIL.
+    /// Values are ServiceCmd's register types (0 coil, 3 holding, 4 input register: the read
+    /// function codes of the two register kinds), not the Modbus table numbers, so _HOLD is 3 and
+    /// _INPUT is 4 despite the declaration order; _DISCRET becomes 1 by following _COIL.
     /// </summary>
     _COIL = 0,
     _DISCRET,

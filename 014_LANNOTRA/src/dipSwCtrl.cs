@@ -178,8 +178,10 @@ namespace LANNOTRA
                 gIO.module.ID == "PIR130")
             {
                 // On this path needUpdate, dataformat, typeCode and the stored previous values are
-                // never written.
+                // never written. On a failed read nothing changes, as on the other path.
                 iRet = Protocol.ReadLCDipSW(gIO, ref LogCmd, ref tmpVal2, ref tmpVal3, dipArr);
+                if (iRet != 0)
+                    return;
                 if (gIO.module.ID == "LC101")
                 {
                     tmpVal = (byte)tmpVal2;
