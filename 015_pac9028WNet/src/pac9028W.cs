@@ -156,7 +156,7 @@ namespace pac9028WNet
 				System.Text.Encoding.Convert(
 						System.Text.Encoding.ASCII,
 						System.Text.Encoding.Unicode,
-						b),0,b.Length);
+						b),0,b.Length * 2);
 		}
 		/// <summary>
 		/// The buffer is decoded as UTF-16 little-endian, two bytes per character, unlike the ASCII

@@ -296,7 +296,7 @@ namespace LANNOTRA
             // ASCII bytes map one to one onto UTF-16 code units, so b.Length bytes become b.Length
             // characters; for example, 32 bytes give a 64-byte UTF-16 buffer and a 32-character
             // string.
-            return Encoding.Unicode.GetString(Encoding.Convert(Encoding.ASCII, Encoding.Unicode, b), 0, b.Length);
+            return Encoding.Unicode.GetString(Encoding.Convert(Encoding.ASCII, Encoding.Unicode, b), 0, b.Length * 2);
         }
 
         /// <summary>
