@@ -18,12 +18,11 @@ namespace LANNOTRA
         private string libVer = string.Empty;
         private string firVer = string.Empty;
         /// <summary>
-        /// These three are static, so every open instance of this form shares the same slot,
-        /// activated and run flags.
+        /// Each open instance of this form has its own slot, activated and run flags.
         /// </summary>
-        private static short slotIndex;
-        private static bool activated;
-        private static bool runFlag;
+        private short slotIndex;
+        private bool activated;
+        private bool runFlag;
         private CIO gIO;
 
         public frmI8093W(CIO io)
@@ -69,10 +68,10 @@ namespace LANNOTRA
                                     txtPreset1, 
                                     txtPreset2 };
 
-            // Convert.ToInt32 reads the text as a decimal integer and throws FormatException on
-            // anything else. The index must be 0..2.
+            // Convert.ToInt32 reads the text as a hexadecimal integer, as the label asks, and
+            // throws FormatException on anything else. The index must be 0..2.
             pac8093W.SetPreset(slotIndex, index,
-                                Convert.ToInt32(refPreset[index].Text));
+                                Convert.ToInt32(refPreset[index].Text, 16));
         }
 
         void SetLatchIndex(short index)
@@ -305,13 +304,17 @@ namespace LANNOTRA
         /// <summary>
         /// Activated starts the monitor loop on the UI thread, so this handler does not return
         /// until runFlag goes false. Buttons, the mode box and closing are still serviced through
-        /// Application.DoEvents inside the loop.
+        /// Application.DoEvents inside the loop; the activated latch keeps a later Activated from
+        /// starting a second, nested loop.
         /// </summary>
         private void frmI8093W_Activated(System.Object sender, System.EventArgs e)
         {
-            activated = true;
-            runFlag = true;
-            runMonitor();
+            if (!activated)
+            {
+                activated = true;
+                runFlag = true;
+                runMonitor();
+            }
         }
 
         private void timer1_Tick(System.Object sender, System.EventArgs e)

@@ -44,8 +44,14 @@ namespace DCON.Tests
                     seen.Add(f.Text);
                     first = long.Parse(Text(f, "txtCH00"));
                 },
-                delegate { seen.Add((long.Parse(Text(f, "txtCH00")) > first) + " " + Text(f, "txtFreq0") + " " + Text(f, "txtFreq1")); } });
-            Assert.Equal(new[] { "I-8093 at slot 5, Lib Version [0100], Firmware [0102]", "True 200 50" }, seen);
+                delegate
+                {
+                    seen.Add((long.Parse(Text(f, "txtCH00")) > first) + " " + Text(f, "txtFreq0") + " " + Text(f, "txtFreq1"));
+                    // The window gets the focus again while it polls.
+                    Ui.When(g => g == f, Ui.Activate);
+                },
+                delegate { seen.Add(new System.Diagnostics.StackTrace().ToString().Split(new[] { "runMonitor" }, StringSplitOptions.None).Length - 1 + " polling"); } });
+            Assert.Equal(new[] { "I-8093 at slot 5, Lib Version [0100], Firmware [0102]", "True 200 50", "1 polling" }, seen);
         }
 
         [Fact]
@@ -54,8 +60,8 @@ namespace DCON.Tests
             Open(f => new Action[] {
                 delegate
                 {
-                    // Channel 0 passes its index at 2000, half a second after this preset.
-                    Ui.Get<TextBox>(f, "txtPreset0").Text = "1900";
+                    // Channel 0 passes its index at 2000, half a second after this preset (hex 76C = 1900).
+                    Ui.Get<TextBox>(f, "txtPreset0").Text = "76C";
                     Ui.Get<CheckBox>(f, "ckLatch0").Checked = true;
                     Ui.Get<CheckBox>(f, "ckXOR0").Checked = true;
                     Ui.Get<Button>(f, "cmdPreset0").PerformClick();
