@@ -12,10 +12,8 @@ namespace LANNOTRA
             try
             {
                 frmLC302 frm = new frmLC302(io, ifOffline);
-                if (System.Windows.Forms.DialogResult.OK == frm.ShowDialog())
-                {
-                    frm.Text = io.module.ID + "====[" + io.module.Firmware + "]";
-                }
+                frm.Text = io.module.ID + "====[" + io.module.Firmware + "]";
+                frm.ShowDialog();
                 // ShowDialog forms are only hidden on close, so the form must be disposed here; an
                 // exception before this line skips disposal.
                 frm.Dispose();

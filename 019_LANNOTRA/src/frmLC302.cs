@@ -655,6 +655,7 @@ namespace LANNOTRA {
             // no month selected, month is 0 and days[month - 1] would throw.
             if (year != -1 && month != -1)
             {
+                int day = cboD.SelectedIndex;
                 this.cboD.Items.Clear();
                 if (year % 4 == 0)
                 {
@@ -666,6 +667,8 @@ namespace LANNOTRA {
                     for (int i = 1; i <= days[month - 1]; i++)
                         cboD.Items.Add(i.ToString());
                 }
+                // The picked day stays, moved back to the month's last day where it has fewer.
+                cboD.SelectedIndex = Math.Min(day, cboD.Items.Count - 1);
             }
         }
 
@@ -971,7 +974,9 @@ namespace LANNOTRA {
 
         private void btnHumidityUp_Click(object sender, System.EventArgs e)
         {
-            double value = Convert.ToDouble(txtHumidityOffset.Text);
+            double value;
+            if (!double.TryParse(txtHumidityOffset.Text, out value))
+                return;
             if (rdo1.Checked)
                 value += 1;
             else
@@ -1000,7 +1005,9 @@ namespace LANNOTRA {
 
         private void btnHumidityDown_Click(object sender, System.EventArgs e)
         {
-            double value = Convert.ToDouble(txtHumidityOffset.Text);
+            double value;
+            if (!double.TryParse(txtHumidityOffset.Text, out value))
+                return;
             if (rdo1.Checked)
                 value -= 1;
             else
@@ -1019,7 +1026,9 @@ namespace LANNOTRA {
 
         private void btnTemperatureUp_Click(object sender, System.EventArgs e)
         {
-            double value = Convert.ToDouble(txtTemperatureOffset.Text);
+            double value;
+            if (!double.TryParse(txtTemperatureOffset.Text, out value))
+                return;
             if (rdo1.Checked)
                 value += 1;
             else
@@ -1048,7 +1057,9 @@ namespace LANNOTRA {
 
         private void btnTemperatureDown_Click(object sender, System.EventArgs e)
         {
-            double value = Convert.ToDouble(txtTemperatureOffset.Text);
+            double value;
+            if (!double.TryParse(txtTemperatureOffset.Text, out value))
+                return;
             if (rdo1.Checked)
                 value -= 1;
             else

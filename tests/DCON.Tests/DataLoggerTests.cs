@@ -99,8 +99,22 @@ namespace DCON.Tests
                     Ui.ClickOn(Ui.Get<Button>(f, "btnTemperatureDown"));
                 },
                 delegate { },
-                delegate { seen.Add(Text(f, "txtTemperatureOffset") + " " + Text(f, "txtAI2")); } });
-            Assert.Equal(new[] { "001.00 024.25", "000.00 023.25" }, seen);
+                delegate
+                {
+                    seen.Add(Text(f, "txtTemperatureOffset") + " " + Text(f, "txtAI2"));
+                    // An empty box steps nothing.
+                    Ui.Get<TextBox>(f, "txtTemperatureOffset").Text = "";
+                    try
+                    {
+                        Ui.ClickOn(Ui.Get<Button>(f, "btnTemperatureUp"));
+                    }
+                    catch (Exception e)
+                    {
+                        seen.Add(e.GetBaseException().GetType().Name);
+                    }
+                },
+                delegate { seen.Add(Text(f, "txtAI2")); } });
+            Assert.Equal(new[] { "001.00 024.25", "000.00 023.25", "023.25" }, seen);
         }
 
         [Fact]
@@ -141,6 +155,7 @@ namespace DCON.Tests
         [Fact]
         public void SystemSettingsAndClockAreAppliedAndReadBack()
         {
+            Timer errors = null;
             Open(f =>
             {
                 CIO io = Ui.Get<CIO>(f, "gIO");
@@ -165,10 +180,20 @@ namespace DCON.Tests
                         seen.Add(baseline + " " + backlight + " " + y + "-" + mo + "-" + d + " " + Ui.Get<TextBox>(f, "txtYear").Text);
                         Ui.ClickOn(Ui.Get<Button>(f, "btnEdit"));
                         Ui.Get<CheckBox>(f, "ckBaseLine").Checked = false;
+                        // A new month keeps the day picked.
+                        Ui.Get<ComboBox>(f, "cboM").SelectedIndex = 1;
+                        errors = Ui.OnMessageBox(seen);
                         Ui.ClickOn(Ui.Get<Button>(f, "btnEdit"));
+                    },
+                    delegate
+                    {
+                        errors.Dispose();
+                        short y = 0, mo = 0, d = 0, h = 0, mi = 0, sec = 0;
+                        AIProtocol.GetDL30xRTC(io, ref cmd, ref y, ref mo, ref d, ref h, ref mi, ref sec);
+                        seen.Add(y + "-" + mo + "-" + d);
                     } };
             });
-            Assert.Equal(new[] { "1 200 30-6-15 2030" }, seen);
+            Assert.Equal(new[] { "1 200 30-6-15 2030", "30-2-15" }, seen);
         }
 
         [Fact]
