@@ -8,10 +8,11 @@ namespace LANNOTRA
         {
             try 
             {
-                frmEncoder fEncoder = new frmEncoder(io, ifOffline);
-                fEncoder.ShowDialog();
-                // Dispose is skipped if ShowDialog throws, because control jumps to the catch.
-                fEncoder.Dispose();
+                // The form is disposed also when ShowDialog throws.
+                using (frmEncoder fEncoder = new frmEncoder(io, ifOffline))
+                {
+                    fEncoder.ShowDialog();
+                }
             }
             catch (Exception ex) 
             {

@@ -239,7 +239,7 @@ namespace LANNOTRA
                     runFlag = false;
                     this.Close();
                 }
-                if (gIO.isRemote)
+                else if (gIO.isRemote && !gIO.module.ru87K)
                 {
                     iniCtrl.ToRemote();
                 }
@@ -560,7 +560,14 @@ namespace LANNOTRA
 
 			short ch = short.Parse(((Button)sender).Tag.ToString ());
             CmdDebug debugCmd = new CmdDebug("SetChPreset_" + ch.ToString());
-			CFProtocol.SetPresetCounterValue_CF(gIO, ref debugCmd, ch, Convert.ToUInt32(ctrPreset[ch].Text));
+			try
+			{
+				CFProtocol.SetPresetCounterValue_CF(gIO, ref debugCmd, ch, Convert.ToUInt32(ctrPreset[ch].Text));
+			}
+			catch(Exception er)
+			{
+				EventCenter.Raise(er.Message,"Exception at SetChPreset");
+			}
 		}
 		/// <summary> Reset Counter to 0 </summary>
 		private void ResetCh(object sender, System.EventArgs e)

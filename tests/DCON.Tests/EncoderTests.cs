@@ -81,12 +81,24 @@ namespace DCON.Tests
                         Ui.Get<ComboBox>(f, "cboEncoderMode1").SelectedIndex = 1;
                         Ui.ClickOn(Ui.Get<CheckBox>(f, "ckXOR1"));
                         Ui.ClickOn(Ui.Get<CheckBox>(f, "ckEnBBackup1"));
+                        // A negative preset is refused with a message, from the screen and from the main window.
+                        Func<Form, bool> box = g => g.GetType().Name == "MessageBoxForm";
+                        Ui.When(box, g => { seen.Add(g.Text); g.Close(); Ui.When(box, h => { seen.Add(h.Text); h.Close(); }); });
+                        Ui.Get<TextBox>(f, "txtPreset1").Text = "-5";
+                        try
+                        {
+                            Ui.ClickOn(Ui.Get<Button>(f, "btnSetPreset1"));
+                        }
+                        catch (Exception e)
+                        {
+                            seen.Add(e.GetBaseException().GetType().Name);
+                        }
                     },
                     read };
             });
             // The preset is read when the screen opens.
             Open("", f => new Action[] { delegate { seen.Add(Ui.Get<TextBox>(f, "txtPreset1").Text); } });
-            Assert.Equal(new[] { "1111 A/B Phase True", "1000 CW/CCW False", "777" }, seen);
+            Assert.Equal(new[] { "1111 A/B Phase True", "Exception at SetChPreset", "Exception at SetChPreset", "1000 CW/CCW False", "777" }, seen);
         }
 
         [Fact]
