@@ -15,10 +15,9 @@ namespace LANNOTRA
 
         #region private parameters
         /// <summary>
-        /// Static, so every UI_RTD instance uses the CIO most recently passed to a constructor or
-        /// LoadConfig.
+        /// The CIO passed to the constructor or LoadConfig of this instance.
         /// </summary>
-        private static  CIO gIO;
+        private CIO gIO;
         private bool endFlag;
       
         private ConfigCtrl ioConfig;
@@ -101,8 +100,8 @@ namespace LANNOTRA
 
         /// <summary>
         /// Reads this assembly's name and version for the About page, then builds the
-        /// model-specific controls. The EventCenter handlers attached here are detached only after
-        /// the monitor loop ends.
+        /// model-specific controls. The EventCenter handlers attached here are detached when the
+        /// dialog closes.
         /// </summary>
         public UI_RTD(CIO io, bool ifOffline)
         {
@@ -498,6 +497,10 @@ namespace LANNOTRA
                             cboDataFormat.Items.Add(Var.formatString[i]);
                         }
                     }
+                    else
+                    {
+                        cboDataFormat.Items.Add(Var.formatString[2]);
+                    }
                     supportModbusEngineer = false; 
                     if (firmware >= 0xB109)
                     {
@@ -828,7 +831,7 @@ namespace LANNOTRA
                 {
                     cboDataFormat.Enabled = false;
                     cboTypeCode.Enabled = false;
-                    cboDataFormat.Enabled = false;
+                    cboInputFilter.Enabled = false;
                     btnSetting.Enabled = false;
                 }
             }
@@ -1109,8 +1112,8 @@ namespace LANNOTRA
 
         /// <summary>
         /// Multi-type-code models send TT 0. Other models take the code from the selected "[XX]
-        /// text" item. A nonzero result from UpdateModuleConfig closes the dialog; otherwise the
-        /// combos are reloaded from gIO.
+        /// text" item, and nothing is written while no item is selected. A nonzero result from
+        /// UpdateModuleConfig closes the dialog; otherwise the combos are reloaded from gIO.
         /// </summary>
         private void btnSetting_Click(object sender, EventArgs e)
         {
@@ -1119,6 +1122,11 @@ namespace LANNOTRA
 
             if (multiTypeCode == false)
             {
+                if (cboTypeCode.SelectedIndex < 0)
+                {
+                    MessageBox.Show("Please select a type code", "Error");
+                    return;
+                }
                 string text = (String)cboTypeCode.Items[cboTypeCode.SelectedIndex];
                 string aKey = text.Substring(1, 2);
                 byte y = Convert.ToByte(aKey, 16);//16進位字串->byte
@@ -1148,7 +1156,7 @@ namespace LANNOTRA
                 
             }
             
-            if (gIO.isRemote == true)
+            if (gIO.isRemote == true && gIO.module.ru87K == false)
             {
                 iniCtrl.ToRemote();
             }
@@ -1191,13 +1199,6 @@ namespace LANNOTRA
                 try
                 {
                     RunMonitor();
-                    // This is reached only after the loop has ended, so the three EventCenter
-                    // subscriptions made in the constructor stay live while the dialog is
-                    // monitoring. Removing with a newly built delegate works because delegates
-                    // compare equal by target and method.
-                    EventCenter.doConfigEvent -= new EventCenter.ConfigEventHandler(OnConfigEvent);
-                    EventCenter.ExceptionEvent -= new EventCenter.ExceptionHandler(OnExceptionMessage);
-                    EventCenter.ProtocolChangedEvent -= new EventCenter.ProtocolChangedHandler(OnProtocolChanged);
 
 
                 }
@@ -1220,6 +1221,12 @@ namespace LANNOTRA
             runFlag = false;
             activated = false;
             frmActivated = false;
+            // The three EventCenter subscriptions made in the constructor are removed here, also
+            // when the monitor loop has ended on an exception. Removing with a newly built
+            // delegate works because delegates compare equal by target and method.
+            EventCenter.doConfigEvent -= new EventCenter.ConfigEventHandler(OnConfigEvent);
+            EventCenter.ExceptionEvent -= new EventCenter.ExceptionHandler(OnExceptionMessage);
+            EventCenter.ProtocolChangedEvent -= new EventCenter.ProtocolChangedHandler(OnProtocolChanged);
             if (Utility.LogProtocol)
             {
                 // The file name joins the ID and four hex digits of the firmware, for example
@@ -1374,7 +1381,7 @@ namespace LANNOTRA
             {
                 lstAbout.Items.Add(led.assemName + ".dll Version :" + led.assemVer);
             }
-            if (gIO.isRemote)
+            if (gIO.isRemote && gIO.module.ru87K == false)
             {
                 lstAbout.Items.Add(iniCtrl.assemName + ".dll Version :" + iniCtrl.assemVer);
             }

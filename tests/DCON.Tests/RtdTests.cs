@@ -9,8 +9,9 @@ using Xunit;
 namespace DCON.Tests
 {
     /// <summary>
-    /// The RTD screen (UI_RTD.dll) on the stand-in's 7015 (COM1 address 3, 38400) and 7013PD
-    /// (address 10). Settings a test changes in a module are set back at its end.
+    /// The RTD screen (UI_RTD.dll) on the stand-in's 7015 (COM1 address 3, 38400), 7013PD
+    /// (address 10) and 7013 (address 21, Modbus RTU). Settings a test changes in a module are set
+    /// back at its end.
     /// </summary>
     [Collection("Line")]
     public class RtdTests : IDisposable
@@ -159,6 +160,23 @@ namespace DCON.Tests
                     delegate { seen.Add((output.BackColor == System.Drawing.Color.Red).ToString()); } };
             });
             Assert.Equal(new[] { "True True True 1", "False" }, seen);
+        }
+
+        [Fact]
+        public void A7013UnderModbusShowsItsFormatAndAsksForATypeCodeItDoesNotList()
+        {
+            List<string> shown = new List<string>();
+            Ui.OnMessageBox(shown);
+            main = Ui.OpenModule(new[] { "Port=1", "StartAddress=21", "EndAddress=21", "Timeout=50", "BaudRate=6", "DCON=0", "ModbusRTU=1", "N82=0", "E81=0", "O81=0" },
+                0, f => f.GetType().FullName == "LANNOTRA.UI_RTD", f => new Action[] { delegate
+                {
+                    seen.Add(Ui.Get<ComboBox>(f, "cboDataFormat").Text);
+                    Ui.OnMessageBox(shown);
+                    Ui.Get<Button>(f, "btnSetting").PerformClick();
+                } });
+            Assert.Equal(new[] { "2's Complement HEX" }, seen);
+            // Type code 2B (Cu100) is not in the 7013's list: nothing is selected and nothing written.
+            Assert.Equal(new[] { "Error: 7013has not type 2Bh", "Error: Please select a type code" }, shown);
         }
 
         [Fact]
