@@ -154,8 +154,8 @@ namespace LANNOTRA
             // Set before ConfigID, which reads isOffline for the auto-config check.
             gIO.isOffline = ifOffline;
             InitializeComponent();
-            // These static subscriptions are removed in UI_Thermistor_Activated once the monitor
-            // loop ends.
+            // These static subscriptions are removed in UI_Thermistor_Closing, also when the
+            // monitor loop has ended on an exception.
             EventCenter.doConfigEvent += new EventCenter.ConfigEventHandler(this.OnConfigEvent);
             EventCenter.ExceptionEvent += new EventCenter.ExceptionHandler(this.OnExceptionMessage);
             EventCenter.ProtocolChangedEvent += new EventCenter.ProtocolChangedHandler(this.OnProtocolChanged);
@@ -226,7 +226,7 @@ namespace LANNOTRA
                     LoadConfig(this.gIO);                    
                     GetDisplayFormat();
                 }
-                if (gIO.isRemote)
+                if (gIO.isRemote && gIO.module.ru87K == false)
                     iniCtrl.ToRemote();
             }
             catch (Exception ex)
@@ -530,7 +530,7 @@ namespace LANNOTRA
                 lstAbout.Items.Add(this.alarmDO.assemName + ".dll Version :" + this.alarmDO.assemVer);
                 lstAbout.Items.Add(this.wdt.assemName + ".dll Version :" + this.wdt.assemVer);
             }
-            if (gIO.isRemote)
+            if (gIO.isRemote && gIO.module.ru87K == false)
                 lstAbout.Items.Add(this.iniCtrl.assemName + ".dll Version :" + this.iniCtrl.assemVer);
         }
         private void btnExit_Click(object sender, EventArgs e)
@@ -601,10 +601,10 @@ namespace LANNOTRA
         /// <summary>
         /// Gauss elimination with partial pivoting for an n-by-n system. n is at most 3 because
         /// diagtemp and lowtemp are sized 3. aarr and barr are overwritten and the solution goes
-        /// into xarr. On a singular matrix it returns after the message, and xarr keeps whatever it
-        /// held.
+        /// into xarr, and it returns true. On a singular matrix it returns false after the message,
+        /// and xarr keeps whatever it held.
         /// </summary>
-        private void lineq(double[,] aarr, double[] barr, double[] xarr, Int32 n)
+        private bool lineq(double[,] aarr, double[] barr, double[] xarr, Int32 n)
         {
             Int32 i, j, k;
 
@@ -618,7 +618,7 @@ namespace LANNOTRA
                 if (SingularTest(aarr, i, n) == false)
                 {
                     MessageBox.Show("A is singular.");
-                    return;
+                    return false;
                 }
 
                 // Swaps in the row with the largest magnitude in this column to limit rounding
@@ -660,7 +660,7 @@ namespace LANNOTRA
                 }
                 xarr[j] = (barr[j] - temp) / aarr[j, j];
             }
-
+            return true;
         }
         #endregion
         private void btnCalcuate_Click(object sender, EventArgs e)
@@ -670,62 +670,71 @@ namespace LANNOTRA
             double[] coefarr = new double[3];
             double[,] aarr = new double[3, 3];
             double[] xkarr = new double[3];
-            // Tab 0 takes typed coefficients and only refreshes their hex form. Tab 1 solves for
-            // them from three resistance/temperature pairs.
-            if (tabUserDefine.SelectedIndex == 0)//input Coefficients
+            try
             {
-                if ((txtAFloat.Text != "") && (txtBFloat.Text != "") && (txtCFloat.Text != ""))
+                // Tab 0 takes typed coefficients and only refreshes their hex form. Tab 1 solves for
+                // them from three resistance/temperature pairs.
+                if (tabUserDefine.SelectedIndex == 0)//input Coefficients
                 {
-                    // The hex boxes are what btnSerUserType_Click writes, so edits to the float
-                    // boxes reach the module only after Calculate.
-                    txtAHex.Text = string.Format("{0:X8}", Utility.FloatToHex(Utility.Str2Float(txtAFloat.Text)));
-                    txtBHex.Text = string.Format("{0:X8}", Utility.FloatToHex(Utility.Str2Float(txtBFloat.Text)));
-                    txtCHex.Text = string.Format("{0:X8}", Utility.FloatToHex(Utility.Str2Float(txtCFloat.Text)));
+                    if ((txtAFloat.Text != "") && (txtBFloat.Text != "") && (txtCFloat.Text != ""))
+                    {
+                        // The hex boxes are what btnSerUserType_Click writes, so edits to the float
+                        // boxes reach the module only after Calculate.
+                        txtAHex.Text = string.Format("{0:X8}", Utility.FloatToHex(Utility.Str2Float(txtAFloat.Text)));
+                        txtBHex.Text = string.Format("{0:X8}", Utility.FloatToHex(Utility.Str2Float(txtBFloat.Text)));
+                        txtCHex.Text = string.Format("{0:X8}", Utility.FloatToHex(Utility.Str2Float(txtCFloat.Text)));
+                    }
+                }
+                else if (tabUserDefine.SelectedIndex == 1) //set by resitor and temperature
+                {
+                    if ((txtT1.Text != "") && (txtT2.Text != "") && (txtT3.Text != "") &&
+                        (txtR1.Text != "") && (txtR2.Text != "") && (txtR3.Text != ""))
+                    {
+                        // Steinhart-Hart form 1/T = A + B ln R + C (ln R)^3 with T in kelvin. The
+                        // entered temperatures are taken as Celsius and shifted by 273.15. Example: 25
+                        // gives 1/298.15 ≈ 0.0033540.
+                        xkarr[0] = 1 / (273.15 + Convert.ToDouble(txtT1.Text));
+                        xkarr[1] = 1 / (273.15 + Convert.ToDouble(txtT2.Text));
+                        xkarr[2] = 1 / (273.15 + Convert.ToDouble(txtT3.Text));
+                        // Each row is [1, ln R, (ln R)^3] for one pair. Example: R = 10000 ohms gives
+                        // ln R ≈ 9.2103 and a cube of ≈ 781.3. R must be positive, because Math.Log
+                        // returns negative infinity for 0 and NaN for negatives.
+                        for (i = 0; i < 3; i++)
+                        {
+                            aarr[i, 0] = 1;
+                            if (i == 0)
+                                rfvalue = Math.Log(Convert.ToDouble(txtR1.Text));
+                            else if (i == 1)
+                                rfvalue = Math.Log(Convert.ToDouble(txtR2.Text));
+                            else if (i == 2)
+                                rfvalue = Math.Log(Convert.ToDouble(txtR3.Text));
+                            else
+                                rfvalue = 0;
+                            aarr[i, 1] = rfvalue;
+                            aarr[i, 2] = rfvalue * rfvalue * rfvalue;
+                        }
+                        // lineq overwrites aarr and xkarr. coefarr receives A, B and C in that order;
+                        // a singular system leaves the boxes as they were.
+                        if (!lineq(aarr, xkarr, coefarr, 3))
+                            return;
+                    
+                        txtAFloat.Text = coefarr[0].ToString();
+                        txtBFloat.Text = coefarr[1].ToString();
+                        txtCFloat.Text = coefarr[2].ToString();
+
+                        // Coefficients are narrowed to single precision before conversion. The hex
+                        // boxes therefore hold 32-bit values while the float boxes show the full
+                        // double.
+                        txtAHex.Text = string.Format("{0:X8}", Utility.FloatToHex((float)coefarr[0]));
+                        txtBHex.Text = string.Format("{0:X8}", Utility.FloatToHex((float)coefarr[1]));
+                        txtCHex.Text = string.Format("{0:X8}", Utility.FloatToHex((float)coefarr[2]));
+                        this.tabUserDefine.SelectedIndex = 0;
+                    }
                 }
             }
-            else if (tabUserDefine.SelectedIndex == 1) //set by resitor and temperature
+            catch (Exception)
             {
-                if ((txtT1.Text != "") && (txtT2.Text != "") && (txtT3.Text != "") &&
-                    (txtR1.Text != "") && (txtR2.Text != "") && (txtR3.Text != ""))
-                {
-                    // Steinhart-Hart form 1/T = A + B ln R + C (ln R)^3 with T in kelvin. The
-                    // entered temperatures are taken as Celsius and shifted by 273.15. Example: 25
-                    // gives 1/298.15 ≈ 0.0033540.
-                    xkarr[0] = 1 / (273.15 + Convert.ToDouble(txtT1.Text));
-                    xkarr[1] = 1 / (273.15 + Convert.ToDouble(txtT2.Text));
-                    xkarr[2] = 1 / (273.15 + Convert.ToDouble(txtT3.Text));
-                    // Each row is [1, ln R, (ln R)^3] for one pair. Example: R = 10000 ohms gives
-                    // ln R ≈ 9.2103 and a cube of ≈ 781.3. R must be positive, because Math.Log
-                    // returns negative infinity for 0 and NaN for negatives.
-                    for (i = 0; i < 3; i++)
-                    {
-                        aarr[i, 0] = 1;
-                        if (i == 0)
-                            rfvalue = Math.Log(Convert.ToDouble(txtR1.Text));
-                        else if (i == 1)
-                            rfvalue = Math.Log(Convert.ToDouble(txtR2.Text));
-                        else if (i == 2)
-                            rfvalue = Math.Log(Convert.ToDouble(txtR3.Text));
-                        else
-                            rfvalue = 0;
-                        aarr[i, 1] = rfvalue;
-                        aarr[i, 2] = rfvalue * rfvalue * rfvalue;
-                    }
-                    // lineq overwrites aarr and xkarr. coefarr receives A, B and C in that order.
-                    lineq(aarr, xkarr, coefarr, 3);
-                    
-                    txtAFloat.Text = coefarr[0].ToString();
-                    txtBFloat.Text = coefarr[1].ToString();
-                    txtCFloat.Text = coefarr[2].ToString();
-
-                    // Coefficients are narrowed to single precision before conversion. The hex
-                    // boxes therefore hold 32-bit values while the float boxes show the full
-                    // double.
-                    txtAHex.Text = string.Format("{0:X8}", Utility.FloatToHex((float)coefarr[0]));
-                    txtBHex.Text = string.Format("{0:X8}", Utility.FloatToHex((float)coefarr[1]));
-                    txtCHex.Text = string.Format("{0:X8}", Utility.FloatToHex((float)coefarr[2]));
-                    this.tabUserDefine.SelectedIndex = 0;
-                }
+                System.Windows.Forms.MessageBox.Show("Calculate failure.\nThere are invalid data formats !");
             }
         }
 
@@ -883,6 +892,9 @@ namespace LANNOTRA
             runFlag = false;
             activated = false;
             frmActivated = false;
+            EventCenter.doConfigEvent -= new EventCenter.ConfigEventHandler(this.OnConfigEvent);
+            EventCenter.ExceptionEvent -= new EventCenter.ExceptionHandler(this.OnExceptionMessage);
+            EventCenter.ProtocolChangedEvent -= new EventCenter.ProtocolChangedHandler(this.OnProtocolChanged);
             // The service command log is saved only for protocol values above 0. It is named
             // ID_FIRMWARE.csv with the firmware in four hex digits.
             if (Utility.LogProtocol)
@@ -907,12 +919,8 @@ namespace LANNOTRA
                 try
                 {
                     // RunMonitor blocks here on the UI thread until runFlag is cleared by Exit,
-                    // Closing or a grade 2 config event. The unsubscriptions below therefore run
-                    // only once the window is shutting down.
+                    // Closing or a grade 2 config event.
                     RunMonitor();
-                    EventCenter.doConfigEvent -= new EventCenter.ConfigEventHandler(this.OnConfigEvent);
-                    EventCenter.ExceptionEvent -= new EventCenter.ExceptionHandler(this.OnExceptionMessage);
-                    EventCenter.ProtocolChangedEvent -= new EventCenter.ProtocolChangedHandler(this.OnProtocolChanged);
                 }
                 catch (Exception)
                 {

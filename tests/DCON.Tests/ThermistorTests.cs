@@ -104,12 +104,20 @@ namespace DCON.Tests
                         string a = "", b = "", c = "";
                         AIProtocol.GetUserDefineTypeCode(io, ref cmd, 0x71, ref a, ref b, ref c);
                         seen.Add((a + b + c == box("txtAHex").Text + box("txtBHex").Text + box("txtCHex").Text) + " " + a);
+                        // A temperature that is no number is reported and changes nothing.
+                        how.SelectedIndex = 1;
+                        box("txtT1").Text = "zero";
+                        List<string> shown = new List<string>();
+                        Ui.OnMessageBox(shown);
+                        Ui.Get<Button>(f, "btnCalcuate").PerformClick();
+                        seen.Add(string.Join("|", shown) + " " + (a == box("txtAHex").Text));
                     } };
             });
             Assert.Equal("00000000", seen[0]);
             Assert.Equal("3A83126F 3951B717 33D6BF95", seen[1]);
             Assert.Equal("0.00112 0.00023", seen[2]);
             Assert.StartsWith("True 3A9", seen[3]);
+            Assert.Equal(": Calculate failure.\nThere are invalid data formats ! True", seen[4]);
         }
 
         [Fact]
