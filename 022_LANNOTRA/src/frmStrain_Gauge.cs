@@ -48,10 +48,9 @@ namespace LANNOTRA
         private bool supportModbusEngineer = false;
         private bool supportModuleTypeCode = false;
         /// <summary>
-        /// Static, so every instance of this form shares one I/O object and the last one
-        /// constructed replaces it for all of them.
+        /// The I/O object of this instance's module.
         /// </summary>
-        private static CIO gIO;
+        private CIO gIO;
         /// <summary>
         /// Required designer variable.
         /// </summary>
@@ -174,7 +173,7 @@ namespace LANNOTRA
                 // Under DCON the formats are listed in code order so the item index is the code.
                 if (protocol < 1)
                 {
-                    for (int i = 0; i < 4;i++ )
+                    for (int i = 0; i < 3;i++ )
                     {
                         cboDataFormat.Items.Add(Var.formatString[i]);
                     }
@@ -382,7 +381,7 @@ namespace LANNOTRA
                 {
                     cboDataFormat.Enabled = false;
                     cboTypeCode.Enabled = false;
-                    cboDataFormat.Enabled = false;
+                    cboInputFilter.Enabled = false;
                     btnSetting.Enabled = false;
                     btnAOPowerOn.Enabled = false;
                 }
@@ -721,7 +720,7 @@ namespace LANNOTRA
             {
                 LoadConfig(gIO);
             }
-            if (gIO.isRemote)
+            if (gIO.isRemote && !gIO.module.ru87K)
             {
                 iniCtrl.ToRemote();
             }
@@ -925,9 +924,9 @@ namespace LANNOTRA
             {
                 lstAbout.Items.Add((led.assemName + ".dll Version :" + led.assemVer));
             }
-            if (gIO.isRemote)
+            if (gIO.isRemote && !gIO.module.ru87K)
             {
-                lstAbout.Items.Add((iniCtrl.assemName + ".dll Version :" + iniCtrl.assemName));
+                lstAbout.Items.Add((iniCtrl.assemName + ".dll Version :" + iniCtrl.assemVer));
             }
         }
 

@@ -92,6 +92,12 @@ namespace DCON.Tests
                 return new Action[] {
                     delegate
                     {
+                        // A second screen of the kind, on another module, leaves this one on its own.
+                        CIO other = new CIO();
+                        other.module.ID = "87016";
+                        IOList.LoadModule(other);
+                        other.useBaudrate = 10;
+                        ((Form)Activator.CreateInstance(f.GetType(), other, true)).Dispose();
                         Tab(f, "Excitation");
                         volts.Text = "3";
                         Ui.Get<Button>(f, "btnWriteAO").PerformClick();
