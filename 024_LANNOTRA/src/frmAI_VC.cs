@@ -9,7 +9,7 @@ namespace LANNOTRA
 {
 	public class frmAI_VC : System.Windows.Forms.Form
 	{
-		private static CIO gIO;
+		private CIO gIO;
 
 		private ConfigCtrl ioConfig;
 		private AICtrl ai;
@@ -1244,9 +1244,10 @@ namespace LANNOTRA
 				if(hasDILatch) lstAbout.Items.Add(diLatch.assemName+".dll Version :"+diLatch.assemVer);
 			}
 
-			// Only modules whose ID ends in "D" have an LED panel listed here.
-			if(gIO.module.ID.Substring(ID.Length-1,1)=="D") lstAbout.Items.Add(led.assemName+".dll Version :"+led.assemVer);
-            if (gIO.isRemote) 
+			// Only modules whose ID ends in "D" and that have an LED panel (the 7012 models) have it
+			// listed here.
+			if(gIO.module.ID.Substring(ID.Length-1,1)=="D" && led!=null) lstAbout.Items.Add(led.assemName+".dll Version :"+led.assemVer);
+            if (gIO.isRemote && gIO.module.ru87K==false) 
                 lstAbout.Items.Add(iniCtrl.assemName + ".dll Version :" + iniCtrl.assemVer);
 		}
 
@@ -1687,7 +1688,7 @@ namespace LANNOTRA
 				LoadConfig(gIO);
 			}
 			// In remote mode the written configuration is also pushed to the remote copy.
-			if(gIO.isRemote) iniCtrl.ToRemote();
+			if(gIO.isRemote && gIO.module.ru87K==false) iniCtrl.ToRemote();
 		}
 
 		private void btnExit_Click(object sender, System.EventArgs e)

@@ -214,6 +214,31 @@ namespace DCON.Tests
         }
 
         [Fact]
+        public void OfflineScreenOfARemote87017DLoadsWhole()
+        {
+            Ui.Reset();
+            main = new frmMain();
+            main.Show();
+            EventCenter.ExceptionEvent += (source, title) => seen.Add(title + ": " + source);
+            Ui.When<frm87Pn>(d =>
+            {
+                ComboBox slot = Ui.Get<ComboBox[]>(d, "cboSlot")[0];
+                slot.SelectedIndex = slot.Items.IndexOf("87017D");
+                Ui.When(f => f.GetType().FullName == "LANNOTRA.frmAI_VC", f =>
+                {
+                    // The screen's parts down to the remote unit's comment control, all in LANNOTRA.dll.
+                    ListBox about = Ui.Get<ListBox>(f, "lstAbout");
+                    seen.Add(about.Items.Count + " " + about.Items[about.Items.Count - 1]);
+                    f.Close();
+                });
+                Ui.Get<Button[]>(d, "btnConfig")[0].PerformClick();
+                d.Close();
+            });
+            Ui.Click(Ui.Get<ToolBar>(main, "searchBar"), "ru_offline");
+            Assert.Equal(new[] { "7 LANNOTRA.dll Version :1.0.0.0" }, seen);
+        }
+
+        [Fact]
         public void AnalogOutputIsWrittenAndReadBackWithItsPowerOnValue()
         {
             List<string> shown = new List<string>();
