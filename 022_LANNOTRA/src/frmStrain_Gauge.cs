@@ -704,6 +704,11 @@ namespace LANNOTRA
             // With per-channel type codes tt stays 0 and the codes are set on the AI page.
             if (!multiTypeCode) //Only one type code
             {
+                if (cboTypeCode.SelectedIndex < 0)
+                {
+                    MessageBox.Show("Please select a type code", "Error");
+                    return;
+                }
                 string[] keepData = ((string)cboTypeCode.Items[cboTypeCode.SelectedIndex]).Split();
                 tt = Convert.ToByte(keepData[0].Substring(1, 2), 16);
                 useChannelTypeCode[0] = tt;

@@ -1659,6 +1659,11 @@ namespace LANNOTRA
 			// per-channel codes.
 			if(!((multiTypeCode) && (ID!="7017R")&&(ID!="7017RM")))
 			{
+				if(cboTypeCode.SelectedIndex<0)
+				{
+					MessageBox.Show("Please select a type code","Error");
+					return;
+				}
 				string s=(string)cboTypeCode.Items[cboTypeCode.SelectedIndex];
 				ttValue=Convert.ToByte(s.Substring(1,2),16);
 			}
