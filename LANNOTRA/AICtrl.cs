@@ -479,7 +479,7 @@ namespace LANNOTRA
                         downCJC[i].Tag = i;
                         downCJC[i].Location = new Point(currentLeft + 20, lbAI[i].Top ); 
                         this.Controls.Add(downCJC[i]);
-                        downCJC[i].Click += new EventHandler(dwonEvent);
+                        downCJC[i].Click += new EventHandler(downEvent);
                         if (gIO.module.ru87K && gIO.module.autoConfig && !gIO.isOffline)
                         {  // 87K supports Protocol V2.1
                             downCJC[i].Enabled = false;
@@ -524,7 +524,7 @@ namespace LANNOTRA
                         downCJC[i].Tag = i;
                         downCJC[i].Location = new Point(currentLeft + 20,  lbAI[i].Top ); 
                         this.Controls.Add(downCJC[i]);
-                        downCJC[i].Click += new EventHandler(dwonEvent);
+                        downCJC[i].Click += new EventHandler(downEvent);
                         if (gIO.module.ru87K && gIO.module.autoConfig && !gIO.isOffline)
                         {  // 87K supports Protocol V2.1
                             downCJC[i].Enabled = false;
@@ -679,17 +679,17 @@ namespace LANNOTRA
         private void OnCHStatusChanged(object sender, System.EventArgs e)
         {
             short err = 0;
-            uint flag = 0;
+            uint statusMask = 0;
 
             if (actived)
             {
                 for (int i = 0; i < gIO.module.aiCh; i++)
                 {
                     // Mask the relevant channel as per selected enabled   
-                    if (chSelected[i].Checked) flag += (uint)(1 << i);
+                    if (chSelected[i].Checked) statusMask += (uint)(1 << i);
                 }
 
-                err = SetChannelStatus(flag);
+                err = SetChannelStatus(statusMask);
                 // The read-back overwrites the check boxes and channelEnableBit with the module's
                 // own status, which may differ from the mask that was sent.
                 GetChannelStatus();
@@ -819,32 +819,32 @@ namespace LANNOTRA
         public void UpdateUI(bool isSingleEnded, byte[] supportTypeCode)
         {
             short channel = 10;
-            short i = 10;
+            short slotCount = 10;
 
             if (ifMultiTypeCode) InitChTypeCode(supportTypeCode);
             channel = 10;
-            i = 10;
+            slotCount = 10;
             // 17Z modules get 20 slots and all others 16. hArray and fArray are rebuilt to that
             // size whatever aiCh is.
-            if (gIO.module.ID.IndexOf("17Z") >= 0) i = 20;
-            else i = 16;
-            hArray = new short[i];
-            fArray = new float[i];
+            if (gIO.module.ID.IndexOf("17Z") >= 0) slotCount = 20;
+            else slotCount = 16;
+            hArray = new short[slotCount];
+            fArray = new float[slotCount];
 
             if (isSingleEnded)
             {
-                uint flag = channelStatus;
-                // In single-ended mode the upper half is forced on. With i = 16, channel = 8, and
+                uint statusMask = channelStatus;
+                // In single-ended mode the upper half is forced on. With slotCount = 16, channel = 8, and
                 // bits 8 up to aiCh - 1 are ORed into the current status.
-                channel = (short)(i / 2);
-                for (short j = channel; j < gIO.module.aiCh; j++) flag = flag | (uint)(1 << j);
-                SetChannelStatus(flag);
+                channel = (short)(slotCount / 2);
+                for (short j = channel; j < gIO.module.aiCh; j++) statusMask = statusMask | (uint)(1 << j);
+                SetChannelStatus(statusMask);
             }
             else channel = gIO.module.aiCh;
             GetChannelStatus(); 
             // GET Individual Channel Type Code
 
-            for (short j = 0; j < i; j++)
+            for (short j = 0; j < slotCount; j++)
             {
                 if (j < channel)
                 {
@@ -945,19 +945,19 @@ namespace LANNOTRA
         private short GetChSelectMode()
         {
             short err = 0;
-            short no = 0;
+            short mode = 0;
 
             CmdDebug _cmd = new CmdDebug("Get7016ChannelSelect");
 
-            err = AIProtocol.Get7016ChannelSelect(gIO,ref _cmd,ref no);
+            err = AIProtocol.Get7016ChannelSelect(gIO,ref _cmd,ref mode);
 
             if (err == 0)
             {
-                this.chMode = no;
+                this.chMode = mode;
 
                 // Mode 0 reads CH0 only, mode 1 reads CH1 only, and mode 2 reads both. Any other
                 // value leaves channelEnableBit unchanged.
-                switch (no)
+                switch (mode)
                 {
                     case 0:
                         channelEnableBit[0] = 1;
@@ -1234,7 +1234,7 @@ namespace LANNOTRA
             if (err == 0) err = GetChCJCOffset(Chindex);
         }
 
-        private void dwonEvent(object sender, System.EventArgs e)
+        private void downEvent(object sender, System.EventArgs e)
         {
             float cjcf = 0;
             short err = 0;
