@@ -1097,7 +1097,7 @@ namespace LANNOTRA
                 {
                     // A non-87016 7016 in a single-channel mode on the default protocol is read
                     // with channel -1. The module then returns its currently selected channel.
-                    if ((this.ID.IndexOf("7016") >= 0) && (ID != "87016") && (chMode != 2) && this.gIO.useProtocol == 0)
+                    if ((this.ID.IndexOf("7016") >= 0) && (ID != "87016") && (chMode != 2) && this.gIO.useProtocol == COMM_PROTOCOL.Traditional_DCON)
                     {  // 7016 used the default protocol
                         err = AIProtocol.ReadAI(gIO, ref _cmd, -1, FF, TT, ref fv, ref hx);
                     }
@@ -1139,9 +1139,9 @@ namespace LANNOTRA
                                 if (gIO.useProtocol >= 1)
                                 {
                                     if ((TT == 4) || (TT == 5) || (TT == 9) || (TT == 10))
-                                        lbAI[i].Text = string.Format("{0:00000} [+{1}]", fv, Utility.Float2Str((float)(fv / Var.gMEnginSize[TT]), 2, 4));
+                                        lbAI[i].Text = string.Format("{0:00000} [+{1}]", fv, Utility.Float2Str(fv / Var.gMEnginSize[TT], 2, 4));
                                     else
-                                        lbAI[i].Text = string.Format("{0:00000} [+{1}]", fv, Utility.Float2Str((float)(fv / Var.gMEnginSize[TT]), 3, 3));
+                                        lbAI[i].Text = string.Format("{0:00000} [+{1}]", fv, Utility.Float2Str(fv / Var.gMEnginSize[TT], 3, 3));
                                 }
                                 else
                                 {
@@ -1156,9 +1156,9 @@ namespace LANNOTRA
                                 if (gIO.useProtocol >= 1)
                                 {
                                     if ((TT == 4) || (TT == 5) || (TT == 9) || (TT == 10))
-                                        lbAI[i].Text = string.Format("{0:00000} [{1}]", fv, Utility.Float2Str((float)(fv / Var.gMEnginSize[TT]), 2, 4));
+                                        lbAI[i].Text = string.Format("{0:00000} [{1}]", fv, Utility.Float2Str(fv / Var.gMEnginSize[TT], 2, 4));
                                     else
-                                        lbAI[i].Text = string.Format("{0:00000} [{1}]", fv, Utility.Float2Str((float)(fv / Var.gMEnginSize[TT]), 3, 3));
+                                        lbAI[i].Text = string.Format("{0:00000} [{1}]", fv, Utility.Float2Str(fv / Var.gMEnginSize[TT], 3, 3));
                                 }
                                 else
                                 {
@@ -1174,7 +1174,7 @@ namespace LANNOTRA
                     {
                         // Error 19 is shown as under range and 20 as exceed range. Any other error
                         // leaves the previous text on the label.
-                        if (err == 19)
+                        if (err == (short)ErrorCode.UnderInputRange)
                         {
                             if (FF == 2)
                             {       // UnderRange
@@ -1186,7 +1186,7 @@ namespace LANNOTRA
                                 lbAI[i].Text = Utility.Float2Str(fv, 3, 2) + " [UnderRange]";
                             }
                         }
-                        else if (err == 20)
+                        else if (err == (short)ErrorCode.ExceedInputRange)
                         {
                             if (FF == 2)
                             {       // ExceedRange
