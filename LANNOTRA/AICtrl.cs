@@ -678,7 +678,6 @@ namespace LANNOTRA
         /// </summary>
         private void OnCHStatusChanged(object sender, System.EventArgs e)
         {
-            short err = 0;
             uint statusMask = 0;
 
             if (actived)
@@ -689,7 +688,7 @@ namespace LANNOTRA
                     if (chSelected[i].Checked) statusMask += (uint)(1 << i);
                 }
 
-                err = SetChannelStatus(statusMask);
+                SetChannelStatus(statusMask);
                 // The read-back overwrites the check boxes and channelEnableBit with the module's
                 // own status, which may differ from the mask that was sent.
                 GetChannelStatus();
