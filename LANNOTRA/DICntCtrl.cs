@@ -32,12 +32,12 @@ namespace LANNOTRA
 
         private void ClrCntButtonHandler(object sender, EventArgs e)
         {
-            short pgroup = 0;
+            short chIndex = 0;
             // The channel index comes from the button name "Clr" plus the index set in InitDI, so
             // renaming the buttons breaks this parse. The label is not refreshed here; the new
             // count shows only after UpdateCnt reads it again.
-            pgroup = Convert.ToInt16(((Button) sender).Name.Substring(3));
-            this.ClearDICnt(pgroup);
+            chIndex = Convert.ToInt16(((Button) sender).Name.Substring(3));
+            this.ClearDICnt(chIndex);
         }
 
         protected override void Dispose(bool disposing)
@@ -53,19 +53,19 @@ namespace LANNOTRA
         {
             try
             {
-                int x = 50;
-                int y = 15;
+                int ctrlWidth = 50;
+                int colSpacing = 15;
                 int ctrlHeight = 0x12;
                 int rowSpacing = 50;
                 this.lbDICnt = new Label[diCh];
                 this.btnClr = new Button[diCh];
-                // From here x is the width of each label and button, and y is the horizontal gap
-                // between them.
-                x = 60;
+                // From here ctrlWidth is the width of each label and button, and colSpacing is the
+                // horizontal gap between them.
+                ctrlWidth = 60;
                 for (int i = 0; i < diCh; i++)
                 {
                     this.lbDICnt[i] = new Label();
-                    this.lbDICnt[i].Width = x;
+                    this.lbDICnt[i].Width = ctrlWidth;
                     this.lbDICnt[i].Height = ctrlHeight;
                     this.lbDICnt[i].BackColor = Color.Aqua;
                     this.lbDICnt[i].Name = "DICnt" + i.ToString();
@@ -80,18 +80,18 @@ namespace LANNOTRA
                     {
                         // With 2 to 4 channels, all counters sit on one row to the right of the
                         // heading, so i % 8 is just i.
-                        this.lbDICnt[i].Location = new Point((this.lbCnt.Left + this.lbCnt.Width) + (((i % 8) * (this.lbDICnt[i].Width + y))), this.lbCnt.Top);
+                        this.lbDICnt[i].Location = new Point((this.lbCnt.Left + this.lbCnt.Width) + (((i % 8) * (this.lbDICnt[i].Width + colSpacing))), this.lbCnt.Top);
                     }
                     else
                     {
                         // With 5 or more channels, counters wrap 8 per row below the heading. For
                         // example, i = 9 gives column 1 and row 1: left = 20 + 1 * (60 + 15) = 95,
                         // top = lbCnt.Top + 30 + 50.
-                        this.lbDICnt[i].Location = new Point(20 + ((i % 8) * (this.lbDICnt[i].Width + y)), (this.lbCnt.Top + 30) + ((i / 8) * rowSpacing));
+                        this.lbDICnt[i].Location = new Point(20 + ((i % 8) * (this.lbDICnt[i].Width + colSpacing)), (this.lbCnt.Top + 30) + ((i / 8) * rowSpacing));
                     }
                     base.Controls.Add(this.lbDICnt[i]);
                     this.btnClr[i] = new Button();
-                    this.btnClr[i].Width = x;
+                    this.btnClr[i].Width = ctrlWidth;
                     this.btnClr[i].Height = ctrlHeight + 3;
                     this.btnClr[i].Name = "Clr" + i.ToString();
                     this.btnClr[i].Text = "Clear";
@@ -102,11 +102,11 @@ namespace LANNOTRA
                     else if ((diCh > 1) && (diCh <= 4))
                     {
                         // Each button sits 30 px below its label's row.
-                        this.btnClr[i].Location = new Point((this.lbCnt.Left + this.lbCnt.Width) + (((i % 8) * (this.btnClr[i].Width + y))), this.lbDICnt[0].Top + 30);
+                        this.btnClr[i].Location = new Point((this.lbCnt.Left + this.lbCnt.Width) + (((i % 8) * (this.btnClr[i].Width + colSpacing))), this.lbDICnt[0].Top + 30);
                     }
                     else
                     {
-                        this.btnClr[i].Location = new Point(20 + ((i % 8) * (this.btnClr[i].Width + y)), (this.lbDICnt[0].Top + 30) + ((i / 8) * rowSpacing));
+                        this.btnClr[i].Location = new Point(20 + ((i % 8) * (this.btnClr[i].Width + colSpacing)), (this.lbDICnt[0].Top + 30) + ((i / 8) * rowSpacing));
                     }
                     base.Controls.Add(this.btnClr[i]);
                     this.btnClr[i].Click += new EventHandler(this.ClrCntButtonHandler);
