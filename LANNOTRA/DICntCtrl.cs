@@ -26,7 +26,7 @@ namespace LANNOTRA
             this.if32Bit = hex32;
             this.OffLineFlag = ifOffline;
             this.InitializeComponent();
-            this.InitDI((int) this.gIO.module.diCh);
+            this.InitDI(this.gIO.module.diCh);
             this.activated = true;
         }
 
@@ -55,7 +55,7 @@ namespace LANNOTRA
             {
                 int ctrlWidth = 50;
                 int colSpacing = 15;
-                int ctrlHeight = 0x12;
+                int ctrlHeight = 18;
                 int rowSpacing = 50;
                 this.lbDICnt = new Label[diCh];
                 this.btnClr = new Button[diCh];
@@ -136,13 +136,13 @@ namespace LANNOTRA
             this.lbCnt.Font = new Font("Tahoma", 11f, FontStyle.Regular);
             this.lbCnt.Location = new Point(20, 10);
             this.lbCnt.Name = "lbCnt";
-            this.lbCnt.Size = new Size(0x5e, 20);
+            this.lbCnt.Size = new Size(94, 20);
             this.lbCnt.Text = "DI Counter";
             base.AutoScaleDimensions = new SizeF(96f, 96f);
             base.AutoScaleMode = AutoScaleMode.Dpi;
             base.Controls.Add(this.lbCnt);
             base.Name = "DICntCtrl";
-            base.Size = new Size(0x1f7, 0x11c);
+            base.Size = new Size(503, 284);
             base.ResumeLayout(false);
         }
 

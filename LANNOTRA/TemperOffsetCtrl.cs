@@ -121,7 +121,7 @@ namespace LANNOTRA
         /// </summary>
         private static string OffsetText(float value)
         {
-            float rounded = (float)Math.Round((double)value, 2);
+            float rounded = (float)Math.Round(value, 2);
             if (rounded == 0)
                 rounded = 0;    // no "-00.00"
             return (rounded < 0 ? string.Empty : "+") + Utility.Float2Str(rounded, 2, 2);
