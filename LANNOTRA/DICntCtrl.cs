@@ -26,18 +26,18 @@ namespace LANNOTRA
             this.if32Bit = hex32;
             this.OffLineFlag = ifOffline;
             this.InitializeComponent();
-            this.InitDI((int) this.gIO.module.diCh);
+            this.InitDI(this.gIO.module.diCh);
             this.activated = true;
         }
 
         private void ClrCntButtonHandler(object sender, EventArgs e)
         {
-            short pgroup = 0;
+            short chIndex = 0;
             // The channel index comes from the button name "Clr" plus the index set in InitDI, so
             // renaming the buttons breaks this parse. The label is not refreshed here; the new
             // count shows only after UpdateCnt reads it again.
-            pgroup = Convert.ToInt16(((Button) sender).Name.Substring(3));
-            this.ClearDICnt(pgroup);
+            chIndex = Convert.ToInt16(((Button) sender).Name.Substring(3));
+            this.ClearDICnt(chIndex);
         }
 
         protected override void Dispose(bool disposing)
@@ -53,19 +53,19 @@ namespace LANNOTRA
         {
             try
             {
-                int x = 50;
-                int y = 15;
-                int ctrlHeight = 0x12;
+                int ctrlWidth = 50;
+                int colSpacing = 15;
+                int ctrlHeight = 18;
                 int rowSpacing = 50;
                 this.lbDICnt = new Label[diCh];
                 this.btnClr = new Button[diCh];
-                // From here x is the width of each label and button, and y is the horizontal gap
-                // between them.
-                x = 60;
+                // From here ctrlWidth is the width of each label and button, and colSpacing is the
+                // horizontal gap between them.
+                ctrlWidth = 60;
                 for (int i = 0; i < diCh; i++)
                 {
                     this.lbDICnt[i] = new Label();
-                    this.lbDICnt[i].Width = x;
+                    this.lbDICnt[i].Width = ctrlWidth;
                     this.lbDICnt[i].Height = ctrlHeight;
                     this.lbDICnt[i].BackColor = Color.Aqua;
                     this.lbDICnt[i].Name = "DICnt" + i.ToString();
@@ -80,18 +80,18 @@ namespace LANNOTRA
                     {
                         // With 2 to 4 channels, all counters sit on one row to the right of the
                         // heading, so i % 8 is just i.
-                        this.lbDICnt[i].Location = new Point((this.lbCnt.Left + this.lbCnt.Width) + (((i % 8) * (this.lbDICnt[i].Width + y))), this.lbCnt.Top);
+                        this.lbDICnt[i].Location = new Point((this.lbCnt.Left + this.lbCnt.Width) + (((i % 8) * (this.lbDICnt[i].Width + colSpacing))), this.lbCnt.Top);
                     }
                     else
                     {
                         // With 5 or more channels, counters wrap 8 per row below the heading. For
                         // example, i = 9 gives column 1 and row 1: left = 20 + 1 * (60 + 15) = 95,
                         // top = lbCnt.Top + 30 + 50.
-                        this.lbDICnt[i].Location = new Point(20 + ((i % 8) * (this.lbDICnt[i].Width + y)), (this.lbCnt.Top + 30) + ((i / 8) * rowSpacing));
+                        this.lbDICnt[i].Location = new Point(20 + ((i % 8) * (this.lbDICnt[i].Width + colSpacing)), (this.lbCnt.Top + 30) + ((i / 8) * rowSpacing));
                     }
                     base.Controls.Add(this.lbDICnt[i]);
                     this.btnClr[i] = new Button();
-                    this.btnClr[i].Width = x;
+                    this.btnClr[i].Width = ctrlWidth;
                     this.btnClr[i].Height = ctrlHeight + 3;
                     this.btnClr[i].Name = "Clr" + i.ToString();
                     this.btnClr[i].Text = "Clear";
@@ -102,11 +102,11 @@ namespace LANNOTRA
                     else if ((diCh > 1) && (diCh <= 4))
                     {
                         // Each button sits 30 px below its label's row.
-                        this.btnClr[i].Location = new Point((this.lbCnt.Left + this.lbCnt.Width) + (((i % 8) * (this.btnClr[i].Width + y))), this.lbDICnt[0].Top + 30);
+                        this.btnClr[i].Location = new Point((this.lbCnt.Left + this.lbCnt.Width) + (((i % 8) * (this.btnClr[i].Width + colSpacing))), this.lbDICnt[0].Top + 30);
                     }
                     else
                     {
-                        this.btnClr[i].Location = new Point(20 + ((i % 8) * (this.btnClr[i].Width + y)), (this.lbDICnt[0].Top + 30) + ((i / 8) * rowSpacing));
+                        this.btnClr[i].Location = new Point(20 + ((i % 8) * (this.btnClr[i].Width + colSpacing)), (this.lbDICnt[0].Top + 30) + ((i / 8) * rowSpacing));
                     }
                     base.Controls.Add(this.btnClr[i]);
                     this.btnClr[i].Click += new EventHandler(this.ClrCntButtonHandler);
@@ -136,13 +136,13 @@ namespace LANNOTRA
             this.lbCnt.Font = new Font("Tahoma", 11f, FontStyle.Regular);
             this.lbCnt.Location = new Point(20, 10);
             this.lbCnt.Name = "lbCnt";
-            this.lbCnt.Size = new Size(0x5e, 20);
+            this.lbCnt.Size = new Size(94, 20);
             this.lbCnt.Text = "DI Counter";
             base.AutoScaleDimensions = new SizeF(96f, 96f);
             base.AutoScaleMode = AutoScaleMode.Dpi;
             base.Controls.Add(this.lbCnt);
             base.Name = "DICntCtrl";
-            base.Size = new Size(0x1f7, 0x11c);
+            base.Size = new Size(503, 284);
             base.ResumeLayout(false);
         }
 
