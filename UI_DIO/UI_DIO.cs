@@ -49,7 +49,7 @@ namespace LANNOTRA
 		private bool hasCnt = false;
 
 		private ConfigCtrl ioConfig;
-		private DOCtrl dotrl;
+		private DOCtrl doCtrl;
 		private WDTCtrl wdt;
 		private DICtrl di;
 		private DILatchCtrl diLatch;
@@ -984,9 +984,9 @@ namespace LANNOTRA
 			try 
 			{
 				hasDO = true;
-				dotrl = new DOCtrl(gIO,OfflineFlag);
-				dotrl.Width = tbDO.Width;
-				tbDO.Controls.Add(dotrl);
+				doCtrl = new DOCtrl(gIO,OfflineFlag);
+				doCtrl.Width = tbDO.Width;
+				tbDO.Controls.Add(doCtrl);
 
 				if (hasWDT) 
 				{
@@ -1329,7 +1329,7 @@ namespace LANNOTRA
 					if (hasDO) 
 					{
                         tStep = 8;
-						dotrl.UpdateDO();
+						doCtrl.UpdateDO();
 					}
                     System.Threading.Thread.Sleep(2); 
 
@@ -1435,7 +1435,7 @@ namespace LANNOTRA
 
 			if (gIO.module.doCh > 0) 
 			{
-				lstAbout.Items.Add(dotrl.assemName + ".dll Version :" + dotrl.assemVer);
+				lstAbout.Items.Add(doCtrl.assemName + ".dll Version :" + doCtrl.assemVer);
 				if (hasWDT) lstAbout.Items.Add(wdt.assemName + ".dll Version :" + wdt.assemVer);
 			}
 			if (gIO.module.diCh > 0) 

@@ -95,7 +95,7 @@ namespace DCON.Tests
             OnModule(Com1(1, ""), f =>
             {
                 CIO io = Ui.Get<CIO>(f, "gIO");
-                Control doCtrl = Ui.Get<Control>(f, "dotrl");
+                Control doCtrl = Ui.Get<Control>(f, "doCtrl");
                 Control latch = Ui.Get<Control>(f, "diLatch");
                 CmdDebug cmd = new CmdDebug("");
                 return new Action[] {
