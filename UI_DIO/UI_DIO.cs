@@ -713,9 +713,9 @@ namespace LANNOTRA
                     btnSetting.Enabled = false;
                 }
 			}
-			catch(Exception xxx) 
+			catch(Exception ex) 
 			{
-                EventCenter.Raise(xxx.Message, "Init UI failed ");
+                EventCenter.Raise(ex.Message, "Init UI failed ");
 			}
 		}
 
@@ -973,9 +973,9 @@ namespace LANNOTRA
 				diCnt.Left = tbDICnt.Left;
 				diCnt.Width = tbDICnt.Width;
 			}
-			catch(Exception xxx) 
+			catch(Exception ex) 
 			{
-                EventCenter.Raise(xxx.Message, "InitDI failed ");
+                EventCenter.Raise(ex.Message, "InitDI failed ");
 			}
 		}
 
@@ -995,9 +995,9 @@ namespace LANNOTRA
 					tbWDT.Controls.Add(wdt);
 				}
 			}
-			catch(Exception xxx) 
+			catch(Exception ex) 
 			{
-                EventCenter.Raise(xxx.Message, "InitDO failed ");
+                EventCenter.Raise(ex.Message, "InitDO failed ");
 			}
 		}
 
@@ -1089,14 +1089,14 @@ namespace LANNOTRA
 					}
 					if (thisControl is TabControl) 
 					{
-						TabControl cb = (TabControl)thisControl;
-						for (int i=0; i<cb.TabPages.Count; i++)
+						TabControl tabControl = (TabControl)thisControl;
+						for (int i=0; i<tabControl.TabPages.Count; i++)
 						{
-							tName = cb.TabPages[i].Name;
-							tContent = cb.TabPages[i].Text;
+							tName = tabControl.TabPages[i].Name;
+							tContent = tabControl.TabPages[i].Text;
 							arrayName.Add(tName);
 							arrayContent.Add(tContent);
-							foreach (Control thatControl in cb.TabPages[i].Controls)
+							foreach (Control thatControl in tabControl.TabPages[i].Controls)
 							{
 								if( thatControl is ComboBox )
 								{
@@ -1136,9 +1136,9 @@ namespace LANNOTRA
 				langType = "English";
 				Document.SaveUILanguage(ID,langType,arrayName,arrayContent,false);
 			}
-			catch(Exception xxx) 
+			catch(Exception ex) 
 			{
-                EventCenter.Raise(xxx.Message, "Exception at SaveUILanguage");
+                EventCenter.Raise(ex.Message, "Exception at SaveUILanguage");
 			}
 		}
 
@@ -1163,18 +1163,18 @@ namespace LANNOTRA
 						}
 						if (thisControl is TabControl) 
 						{
-							TabControl cb = (TabControl)thisControl;
-							for (int i=0; i<cb.TabPages.Count; i++) 
+							TabControl tabControl = (TabControl)thisControl;
+							for (int i=0; i<tabControl.TabPages.Count; i++) 
 							{
 								for (int j=0; j<arrayName.Count;j++) 
 								{
-									if( cb.TabPages[i].Name == (string)arrayName[j] )
+									if( tabControl.TabPages[i].Name == (string)arrayName[j] )
 									{
-										cb.TabPages[i].Text = (string)arrayContent[j];
+										tabControl.TabPages[i].Text = (string)arrayContent[j];
 										break;
 									}
 								}
-								foreach (Control thatControl in cb.TabPages[i].Controls)
+								foreach (Control thatControl in tabControl.TabPages[i].Controls)
 								{
 									if( thatControl is ComboBox )
 									{
@@ -1211,9 +1211,9 @@ namespace LANNOTRA
 					}
 				}
 			}
-			catch(Exception xxx) 
+			catch(Exception ex) 
 			{
-                EventCenter.Raise(xxx.Message, "Exception at LoadUILanguage");
+                EventCenter.Raise(ex.Message, "Exception at LoadUILanguage");
 			}
 		}
 
@@ -1223,9 +1223,9 @@ namespace LANNOTRA
 			{
 				LoadVer();
 			}
-			catch(Exception xxx)
+			catch(Exception ex)
 			{
-                EventCenter.Raise(xxx.Message, "Exception at Form Load");
+                EventCenter.Raise(ex.Message, "Exception at Form Load");
 			}
 			// Remote modules show firmware plus the offline marker. Offline local modules show no
 			// firmware because none was read.
@@ -1341,9 +1341,9 @@ namespace LANNOTRA
                     System.Threading.Thread.Sleep(2); 
 					Application.DoEvents();                    
 				}
-				catch(Exception xxx) 
+				catch(Exception ex) 
 				{
-                    MessageBox.Show(xxx.Message,"Exception happened at Step " + tStep.ToString());
+                    MessageBox.Show(ex.Message,"Exception happened at Step " + tStep.ToString());
 				}
 			}
 		}
@@ -1412,9 +1412,9 @@ namespace LANNOTRA
 				}
 				statusBar.Text = "Save Event Log OK";
 			}
-			catch(Exception xxx) 
+			catch(Exception ex) 
 			{
-                EventCenter.Raise(xxx.Message, "Exception at SaveEventMessage");
+                EventCenter.Raise(ex.Message, "Exception at SaveEventMessage");
 			}
 		}
 
