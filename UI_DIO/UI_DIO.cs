@@ -1150,7 +1150,6 @@ namespace LANNOTRA
 		{
 			ArrayList arrayName = new ArrayList();
 			ArrayList arrayContent = new ArrayList();
-			string langType = String.Empty;
 			try
 			{
 				if( Document.LoadLanguage(ID,Utility.UseLanguage,ref arrayName,ref arrayContent) )
@@ -1269,8 +1268,6 @@ namespace LANNOTRA
 		{
 			int tStep = 0;
 			bool hardwareChange = false;
-            byte pGloablID = 0;
-            byte pNewGlobalID = 0;
 			// Every control this loop touches exists only if its has* flag is set. InitDI and
 			// InitDO set those flags after creating the controls, so the flags and the controls
 			// stay in step.
