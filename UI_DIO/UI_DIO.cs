@@ -1012,24 +1012,24 @@ namespace LANNOTRA
 			{
 				switch(grade)
 				{
-					case 0:
-					case 4:
+					case (int)ConfigGrade.normalConfigOK:
+					case (int)ConfigGrade.pollingError:
                         {
                             if (ckLogOption.Checked)
                             {
-                                if (grade == 0)
+                                if (grade == (int)ConfigGrade.normalConfigOK)
                                     lstEvent.Items.Add(title + "==>" + message);
                             }
 							statusBar.Text = title + "==>" + message;
 						}
 						break;
-					case 1:
+					case (int)ConfigGrade.normalConfigError:
 					{
 						MessageBox.Show(message,title);
 						lstEvent.Items.Add(title + "==>" + message);
 					}
 						break;
-					case 2:
+					case (int)ConfigGrade.communicationConfigOK:
 					{						
                         if (ckLogOption.Checked)
                             lstEvent.Items.Add(title + "==>" + message);
@@ -1038,19 +1038,19 @@ namespace LANNOTRA
 						Close();
 					}
 						break;
-					case 3:
+					case (int)ConfigGrade.communicationConfigError:
 					{
                         lstEvent.Items.Add(title + "==>" + message);
 						MessageBox.Show(Var.communicationConfigError,message);
 					}
 						break;
-                    case 5: //configEvent
+                    case (int)ConfigGrade.possibleInitConfig: //configEvent
                         {
                             MessageBox.Show(Var.possibleInitConfigInfo,title);
                             lstEvent.Items.Add(title + "==>" + message);
                         }
                         break;
-                    case 6: //configEvent
+                    case (int)ConfigGrade.zbConfig: //configEvent
                         {
                             MessageBox.Show(Var.ZTConfigInfo, title);
                             lstEvent.Items.Add(title + "==>" + message);
