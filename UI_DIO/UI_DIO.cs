@@ -1375,11 +1375,9 @@ namespace LANNOTRA
 
 		private void btnSetting_Click(object sender, System.EventArgs e)
 		{
-            short rtCode = 0;
             // A nonzero return from the configuration write closes the dialog. The remote upload
             // below still runs before the form actually closes.
-            rtCode = ioConfig.UpdateModuleConfig(0x40);
-            if (rtCode != 0)
+            if (ioConfig.UpdateModuleConfig(0x40) != (short)ErrorCode.NO_ERROR)
             {
                 runFlag = false;
                 Close();
