@@ -49,7 +49,7 @@ namespace LANNOTRA
 		private bool hasCnt = false;
 
 		private ConfigCtrl ioConfig;
-		private DOCtrl dotrl;
+		private DOCtrl doCtrl;
 		private WDTCtrl wdt;
 		private DICtrl di;
 		private DILatchCtrl diLatch;
@@ -713,9 +713,9 @@ namespace LANNOTRA
                     btnSetting.Enabled = false;
                 }
 			}
-			catch(Exception xxx) 
+			catch(Exception ex) 
 			{
-                EventCenter.Raise(xxx.Message, "Init UI failed ");
+                EventCenter.Raise(ex.Message, "Init UI failed ");
 			}
 		}
 
@@ -973,9 +973,9 @@ namespace LANNOTRA
 				diCnt.Left = tbDICnt.Left;
 				diCnt.Width = tbDICnt.Width;
 			}
-			catch(Exception xxx) 
+			catch(Exception ex) 
 			{
-                EventCenter.Raise(xxx.Message, "InitDI failed ");
+                EventCenter.Raise(ex.Message, "InitDI failed ");
 			}
 		}
 
@@ -984,9 +984,9 @@ namespace LANNOTRA
 			try 
 			{
 				hasDO = true;
-				dotrl = new DOCtrl(gIO,OfflineFlag);
-				dotrl.Width = tbDO.Width;
-				tbDO.Controls.Add(dotrl);
+				doCtrl = new DOCtrl(gIO,OfflineFlag);
+				doCtrl.Width = tbDO.Width;
+				tbDO.Controls.Add(doCtrl);
 
 				if (hasWDT) 
 				{
@@ -995,9 +995,9 @@ namespace LANNOTRA
 					tbWDT.Controls.Add(wdt);
 				}
 			}
-			catch(Exception xxx) 
+			catch(Exception ex) 
 			{
-                EventCenter.Raise(xxx.Message, "InitDO failed ");
+                EventCenter.Raise(ex.Message, "InitDO failed ");
 			}
 		}
 
@@ -1012,24 +1012,24 @@ namespace LANNOTRA
 			{
 				switch(grade)
 				{
-					case 0:
-					case 4:
+					case (int)ConfigGrade.normalConfigOK:
+					case (int)ConfigGrade.pollingError:
                         {
                             if (ckLogOption.Checked)
                             {
-                                if (grade == 0)
+                                if (grade == (int)ConfigGrade.normalConfigOK)
                                     lstEvent.Items.Add(title + "==>" + message);
                             }
 							statusBar.Text = title + "==>" + message;
 						}
 						break;
-					case 1:
+					case (int)ConfigGrade.normalConfigError:
 					{
 						MessageBox.Show(message,title);
 						lstEvent.Items.Add(title + "==>" + message);
 					}
 						break;
-					case 2:
+					case (int)ConfigGrade.communicationConfigOK:
 					{						
                         if (ckLogOption.Checked)
                             lstEvent.Items.Add(title + "==>" + message);
@@ -1038,19 +1038,19 @@ namespace LANNOTRA
 						Close();
 					}
 						break;
-					case 3:
+					case (int)ConfigGrade.communicationConfigError:
 					{
                         lstEvent.Items.Add(title + "==>" + message);
 						MessageBox.Show(Var.communicationConfigError,message);
 					}
 						break;
-                    case 5: //configEvent
+                    case (int)ConfigGrade.possibleInitConfig: //configEvent
                         {
                             MessageBox.Show(Var.possibleInitConfigInfo,title);
                             lstEvent.Items.Add(title + "==>" + message);
                         }
                         break;
-                    case 6: //configEvent
+                    case (int)ConfigGrade.zbConfig: //configEvent
                         {
                             MessageBox.Show(Var.ZTConfigInfo, title);
                             lstEvent.Items.Add(title + "==>" + message);
@@ -1089,14 +1089,14 @@ namespace LANNOTRA
 					}
 					if (thisControl is TabControl) 
 					{
-						TabControl cb = (TabControl)thisControl;
-						for (int i=0; i<cb.TabPages.Count; i++)
+						TabControl tabControl = (TabControl)thisControl;
+						for (int i=0; i<tabControl.TabPages.Count; i++)
 						{
-							tName = cb.TabPages[i].Name;
-							tContent = cb.TabPages[i].Text;
+							tName = tabControl.TabPages[i].Name;
+							tContent = tabControl.TabPages[i].Text;
 							arrayName.Add(tName);
 							arrayContent.Add(tContent);
-							foreach (Control thatControl in cb.TabPages[i].Controls)
+							foreach (Control thatControl in tabControl.TabPages[i].Controls)
 							{
 								if( thatControl is ComboBox )
 								{
@@ -1136,9 +1136,9 @@ namespace LANNOTRA
 				langType = "English";
 				Document.SaveUILanguage(ID,langType,arrayName,arrayContent,false);
 			}
-			catch(Exception xxx) 
+			catch(Exception ex) 
 			{
-                EventCenter.Raise(xxx.Message, "Exception at SaveUILanguage");
+                EventCenter.Raise(ex.Message, "Exception at SaveUILanguage");
 			}
 		}
 
@@ -1150,7 +1150,6 @@ namespace LANNOTRA
 		{
 			ArrayList arrayName = new ArrayList();
 			ArrayList arrayContent = new ArrayList();
-			string langType = String.Empty;
 			try
 			{
 				if( Document.LoadLanguage(ID,Utility.UseLanguage,ref arrayName,ref arrayContent) )
@@ -1163,18 +1162,18 @@ namespace LANNOTRA
 						}
 						if (thisControl is TabControl) 
 						{
-							TabControl cb = (TabControl)thisControl;
-							for (int i=0; i<cb.TabPages.Count; i++) 
+							TabControl tabControl = (TabControl)thisControl;
+							for (int i=0; i<tabControl.TabPages.Count; i++) 
 							{
 								for (int j=0; j<arrayName.Count;j++) 
 								{
-									if( cb.TabPages[i].Name == (string)arrayName[j] )
+									if( tabControl.TabPages[i].Name == (string)arrayName[j] )
 									{
-										cb.TabPages[i].Text = (string)arrayContent[j];
+										tabControl.TabPages[i].Text = (string)arrayContent[j];
 										break;
 									}
 								}
-								foreach (Control thatControl in cb.TabPages[i].Controls)
+								foreach (Control thatControl in tabControl.TabPages[i].Controls)
 								{
 									if( thatControl is ComboBox )
 									{
@@ -1211,9 +1210,9 @@ namespace LANNOTRA
 					}
 				}
 			}
-			catch(Exception xxx) 
+			catch(Exception ex) 
 			{
-                EventCenter.Raise(xxx.Message, "Exception at LoadUILanguage");
+                EventCenter.Raise(ex.Message, "Exception at LoadUILanguage");
 			}
 		}
 
@@ -1223,9 +1222,9 @@ namespace LANNOTRA
 			{
 				LoadVer();
 			}
-			catch(Exception xxx)
+			catch(Exception ex)
 			{
-                EventCenter.Raise(xxx.Message, "Exception at Form Load");
+                EventCenter.Raise(ex.Message, "Exception at Form Load");
 			}
 			// Remote modules show firmware plus the offline marker. Offline local modules show no
 			// firmware because none was read.
@@ -1269,8 +1268,6 @@ namespace LANNOTRA
 		{
 			int tStep = 0;
 			bool hardwareChange = false;
-            byte pGloablID = 0;
-            byte pNewGlobalID = 0;
 			// Every control this loop touches exists only if its has* flag is set. InitDI and
 			// InitDO set those flags after creating the controls, so the flags and the controls
 			// stay in step.
@@ -1329,7 +1326,7 @@ namespace LANNOTRA
 					if (hasDO) 
 					{
                         tStep = 8;
-						dotrl.UpdateDO();
+						doCtrl.UpdateDO();
 					}
                     System.Threading.Thread.Sleep(2); 
 
@@ -1341,9 +1338,9 @@ namespace LANNOTRA
                     System.Threading.Thread.Sleep(2); 
 					Application.DoEvents();                    
 				}
-				catch(Exception xxx) 
+				catch(Exception ex) 
 				{
-                    MessageBox.Show(xxx.Message,"Exception happened at Step " + tStep.ToString());
+                    MessageBox.Show(ex.Message,"Exception happened at Step " + tStep.ToString());
 				}
 			}
 		}
@@ -1378,11 +1375,9 @@ namespace LANNOTRA
 
 		private void btnSetting_Click(object sender, System.EventArgs e)
 		{
-            short rtCode = 0;
             // A nonzero return from the configuration write closes the dialog. The remote upload
             // below still runs before the form actually closes.
-            rtCode = ioConfig.UpdateModuleConfig(0x40);
-            if (rtCode != 0)
+            if (ioConfig.UpdateModuleConfig(0x40) != (short)ErrorCode.NO_ERROR)
             {
                 runFlag = false;
                 Close();
@@ -1412,9 +1407,9 @@ namespace LANNOTRA
 				}
 				statusBar.Text = "Save Event Log OK";
 			}
-			catch(Exception xxx) 
+			catch(Exception ex) 
 			{
-                EventCenter.Raise(xxx.Message, "Exception at SaveEventMessage");
+                EventCenter.Raise(ex.Message, "Exception at SaveEventMessage");
 			}
 		}
 
@@ -1435,7 +1430,7 @@ namespace LANNOTRA
 
 			if (gIO.module.doCh > 0) 
 			{
-				lstAbout.Items.Add(dotrl.assemName + ".dll Version :" + dotrl.assemVer);
+				lstAbout.Items.Add(doCtrl.assemName + ".dll Version :" + doCtrl.assemVer);
 				if (hasWDT) lstAbout.Items.Add(wdt.assemName + ".dll Version :" + wdt.assemVer);
 			}
 			if (gIO.module.diCh > 0) 
