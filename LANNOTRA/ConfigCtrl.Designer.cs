@@ -598,7 +598,7 @@ namespace LANNOTRA
         public short UpdateModuleConfig(byte tt)
         {
             #region Var
-            bool ifSuccess = false;
+            bool mustClose = false;
             bool UpdateValue = false;
             bool hardConfgFlag = false;
             bool baudFlag = false;
@@ -763,7 +763,7 @@ namespace LANNOTRA
                             {
                                 if ((((gIO.netAddress == 0) && (newAddress != 0)) == true))
                                 {
-                                    ifSuccess = true;
+                                    mustClose = true;
                                 }
                                 if (gIO.module.ID.Substring(0, 1) == "Z")
                                 {
@@ -771,7 +771,7 @@ namespace LANNOTRA
                                     {
                                         eepAddress = newAddress;
                                         EventCenter.ConfigEvent((int)DebugState.NORMAL, System.DateTime.Now.ToString() + " :: " + Cmd.cmdName + "Cmd=" + Cmd.cmd + "; Rec=" + Cmd.rec, "Error Code=" + rtnCode.ToString() + " (" + Var.ZTConfigInfo + ")");
-                                        ifSuccess = false;
+                                        mustClose = false;
                                     }
 
                                 }
@@ -780,10 +780,10 @@ namespace LANNOTRA
                                 if (nameRtnCode == (short)ErrorCode.NO_ERROR)
                                 {
                                     gIO.module.ID = moduleName;
-                                    ifSuccess = false;
+                                    mustClose = false;
                                 }
                                 else
-                                    ifSuccess = true;
+                                    mustClose = true;
                             }
                             gIO.TT = tt;
                             gIO.FF = ff;
@@ -797,7 +797,7 @@ namespace LANNOTRA
                                 gIO.FF = useFF;
                             }
                             else
-                                ifSuccess = true;
+                                mustClose = true;
                         }
                     }
                     #endregion
@@ -815,7 +815,7 @@ namespace LANNOTRA
                             rtnCode = Protocol.SetModuleProtocol(gIO, ref Cmd,protocolChange);
                             if ((rtnCode != (short)ErrorCode.NO_ERROR))
                             {
-                                ifSuccess = true;
+                                mustClose = true;
                             }
                             else
                             {
@@ -837,7 +837,7 @@ namespace LANNOTRA
 
                     }
                     #endregion
-                    if (ifSuccess)
+                    if (mustClose)
                     {
                         EventCenter.ConfigEvent((int)DebugState.ERROR, System.DateTime.Now.ToString() + " :: " + Cmd.cmdName + "Cmd=" + Cmd.cmd + "; Rec=" + Cmd.rec, "Error Code=" + rtnCode.ToString() + " (" + Var.ErrorCodeStr[rtnCode] + ")");
                         return 1;
@@ -853,7 +853,7 @@ namespace LANNOTRA
                         rtnCode = AIProtocol.SetSoftWDT(gIO, ref Cmd, (short)ffBit[4]);
                         if (rtnCode == (short)ErrorCode.NO_ERROR)
                         {
-                            ifSuccess = false;
+                            mustClose = false;
                         }
                     }
                     if (SupportTypeCode == true)
@@ -865,7 +865,7 @@ namespace LANNOTRA
                             if (rtnCode == (short)ErrorCode.NO_ERROR)
                             {
                                 gIO.TT = tt;
-                                ifSuccess = false;
+                                mustClose = false;
                             }
                         }
                     }
@@ -881,7 +881,7 @@ namespace LANNOTRA
                             rtnCode = Protocol.SetModuleFF(gIO, ref Cmd, filterVal);
                             if (rtnCode == (short)ErrorCode.NO_ERROR)
                             {
-                                ifSuccess = false;
+                                mustClose = false;
                             }
                         }
                     }
@@ -897,7 +897,7 @@ namespace LANNOTRA
                         rtnCode = Protocol.SetModuleSlewRate(gIO, ref Cmd, slewRateVal);
                         if (rtnCode == (short)ErrorCode.NO_ERROR)
                         {
-                            ifSuccess = false;
+                            mustClose = false;
                         }
                     }
                     #endregion
@@ -912,7 +912,7 @@ namespace LANNOTRA
                             rtnCode = DIOProtocol.SetDIReverseFlag(gIO, ref Cmd, 0);
                         if (rtnCode == (short)ErrorCode.NO_ERROR)
                         {
-                            ifSuccess = false;
+                            mustClose = false;
                         }
                     }
                     #endregion
@@ -926,7 +926,7 @@ namespace LANNOTRA
                             if (ffBit[1] == 1) rtnCode = Protocol.SetModbusDataFormat(gIO, ref Cmd, 0);
                             if (rtnCode == (short)ErrorCode.NO_ERROR)
                             {
-                                ifSuccess = false;
+                                mustClose = false;
                             }
                         }
                     }
@@ -941,7 +941,7 @@ namespace LANNOTRA
                             if (rtnCode == (short)ErrorCode.NO_ERROR)
                             {
                                 gIO.netAddress = newAddress;
-                                ifSuccess = false;
+                                mustClose = false;
                             }
                         }
                     }
@@ -954,13 +954,13 @@ namespace LANNOTRA
                         rtnCode = Protocol.SetCommunicationPara(gIO, ref Cmd, (byte)Baudrate, Parity, (byte)protocolChange);
                         if (rtnCode == (short)ErrorCode.NO_ERROR)
                         {
-                            ifSuccess = true;
+                            mustClose = true;
                         }
                         else
                         {
                             EventCenter.UpdateAddress((byte)0);
                             EventCenter.ConfigEvent((int)DebugState.ERROR, System.DateTime.Now.ToString() + " :: " + Cmd.cmdName + "Cmd=" + Cmd.cmd + "; Rec=" + Cmd.rec, "Error Code=" + rtnCode.ToString() + " (" + Var.ErrorCodeStr[rtnCode] + ")");
-                            ifSuccess = true;
+                            mustClose = true;
                         }
                         #endregion
                     }
@@ -978,7 +978,7 @@ namespace LANNOTRA
                                     gIO.netAddress = newAddress;
 
                                     EventCenter.ConfigEvent((int)DebugState.NORMAL, System.DateTime.Now.ToString() + " :: " + Cmd.cmdName + "Cmd=" + Cmd.cmd + "; Rec=" + Cmd.rec, "Error Code=" + rtnCode.ToString() + " (" + Var.ZTConfigInfo + ")");
-                                    ifSuccess = true;
+                                    mustClose = true;
                                 }
 
                             }
@@ -986,7 +986,7 @@ namespace LANNOTRA
                         }
                     }
                 }
-                if (ifSuccess)
+                if (mustClose)
                 {
                     EventCenter.ConfigEvent((int)DebugState.ERROR, System.DateTime.Now.ToString() + " :: " + Cmd.cmdName + "Cmd=" + Cmd.cmd + "; Rec=" + Cmd.rec, "Error Code=" + rtnCode.ToString() + " (" + Var.ErrorCodeStr[rtnCode] + ")");
                     return 1;
@@ -1004,13 +1004,13 @@ namespace LANNOTRA
         private void Get32BitConfig()
         {
             short rtnCode = 0;
-            short Enable32BitDICnt = 0;
+            short enable32BitVal = 0;
             CmdDebug Cmd = new CmdDebug("");
-            rtnCode = DIOProtocol.Get32BitEnVal(this.gIO, ref Cmd, ref Enable32BitDICnt);
+            rtnCode = DIOProtocol.Get32BitEnVal(this.gIO, ref Cmd, ref enable32BitVal);
             if (rtnCode == (short)ErrorCode.NO_ERROR)
             {
-                gIO.module.dioConfig[2] = (byte)Enable32BitDICnt;
-                this.cboEnable32BitDICnt.SelectedIndex = (int)Enable32BitDICnt;
+                gIO.module.dioConfig[2] = (byte)enable32BitVal;
+                this.cboEnable32BitDICnt.SelectedIndex = (int)enable32BitVal;
             }
         }
         private void Enable32BitDICnt()
@@ -1429,7 +1429,7 @@ namespace LANNOTRA
         private void cboParity_SelectedIndexChanged(object sender, EventArgs e)
         {
             byte Parity = 0;
-            byte Baudrate = 0;
+            byte baudParity = 0;
             int index = -1;
             string offlineString = String.Empty;
             string sendcmd = String.Empty;
@@ -1466,13 +1466,13 @@ namespace LANNOTRA
                         Parity = 0x02;
                 }
 
-                int Baudrate2 = 10 - this.cboBaudrate.SelectedIndex;
-                Baudrate =(byte) (Baudrate2 +(Parity << 6));
+                int Baudrate = 10 - this.cboBaudrate.SelectedIndex;
+                baudParity =(byte) (Baudrate +(Parity << 6));
                 offlineString = OffLineIO.GetCmd(gIO.slotLocate, "MODULE_CONFIG", ref index);
                 if (index != -1)
                 {
                     String tempStr = offlineString.Substring(2, 8);//後六位
-                    tempStr = tempStr.Substring(0, 4) + Baudrate.ToString("X2") + tempStr.Substring(6, 2);
+                    tempStr = tempStr.Substring(0, 4) + baudParity.ToString("X2") + tempStr.Substring(6, 2);
                     sendcmd = OffLineIO.SetCmd(gIO, gIO.netAddress, gIO.slotLocate, ref index, "25", "MODULE_CONFIG", tempStr);
                 }
             }
