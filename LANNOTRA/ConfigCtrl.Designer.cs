@@ -165,7 +165,7 @@ namespace LANNOTRA
             rtnCode = Protocol.GetRFPower(this.gIO, ref Cmd,ref rfPower);
             if (rtnCode == (short)ErrorCode.NO_ERROR)
             {
-                this.txtRFPower.Value = (Decimal)rfPower;
+                this.txtRFPower.Value = rfPower;
             }
         }
 
@@ -197,7 +197,6 @@ namespace LANNOTRA
             short rtnCode = 0;
             short DIReverse = 0;
             byte useBuad = 0;
-            string startString = String.Empty;
             short softWDT = 0;
             #endregion
             try
@@ -231,7 +230,7 @@ namespace LANNOTRA
                         useTypeCode = tt;
                         useBaudrate = (byte)(useBuad & 0x3F);
                         Parity = (byte)((useBuad & 0xC0) >> 6);
-                        Protocol.toBinary((uint)ff, 8, ffBit);
+                        Protocol.toBinary(ff, 8, ffBit);
                         useFF = ff;
                         if (this.gIO.module.ID.IndexOf("LC") >= 0 || this.gIO.module.ID.IndexOf("DL") >= 0 ||this.gIO.module.ID.IndexOf("SC") >= 0)
                         {
@@ -454,7 +453,7 @@ namespace LANNOTRA
                     this.cboParity.Items.Add(Var.parityS[i] + "-" + Var.parityString[i]);
                 #endregion
                 #region Is remote or local module
-                if (((gIO.isRemote == false) && (gIO.slotLocate != -1)) || !(bool)(gIO.module.ID.IndexOf("LC") < 0 && gIO.module.ID.IndexOf("SC") < 0 && gIO.module.ID.Substring(0, 1) != "Z" && gIO.module.ID.Substring(0, 2) != "20" && gIO.module.ID.Substring(0, 2) != "XV") || gIO.module.ru87K)
+                if (((gIO.isRemote == false) && (gIO.slotLocate != -1)) || !(gIO.module.ID.IndexOf("LC") < 0 && gIO.module.ID.IndexOf("SC") < 0 && gIO.module.ID.Substring(0, 1) != "Z" && gIO.module.ID.Substring(0, 2) != "20" && gIO.module.ID.Substring(0, 2) != "XV") || gIO.module.ru87K)
                 {
                     this.cboProtocol.Enabled = false;
                     this.cboBaudrate.Enabled = false;
@@ -754,7 +753,7 @@ namespace LANNOTRA
                     }
                     if (UpdateValue == true)
                     {
-                        rtnCode = Protocol.SetModuleConfig(gIO, ref Cmd, newAddress, (byte)tt, (byte)(Baudrate + (Parity << 6)), ff);
+                        rtnCode = Protocol.SetModuleConfig(gIO, ref Cmd, newAddress, tt, (byte)(Baudrate + (Parity << 6)), ff);
                         if (rtnCode != (short)ErrorCode.NO_ERROR) return 13;
                         if (Cmd.cmdType == CmdType.SAVE_INIT)
                         {
@@ -850,7 +849,7 @@ namespace LANNOTRA
                     if (gIO.module.ID == "7017" && Utility.ToFirmware(gIO.module.Firmware) >= 0xC104)
                     {
                         Cmd = new CmdDebug("SetSoftwareWDT");
-                        rtnCode = AIProtocol.SetSoftWDT(gIO, ref Cmd, (short)ffBit[4]);
+                        rtnCode = AIProtocol.SetSoftWDT(gIO, ref Cmd, ffBit[4]);
                         if (rtnCode == (short)ErrorCode.NO_ERROR)
                         {
                             mustClose = false;
@@ -951,14 +950,14 @@ namespace LANNOTRA
                     {
                         #region Update Baud/Parity/Checksum/Protocol
                         Cmd = new CmdDebug("SetCommunicationPara");
-                        rtnCode = Protocol.SetCommunicationPara(gIO, ref Cmd, (byte)Baudrate, Parity, (byte)protocolChange);
+                        rtnCode = Protocol.SetCommunicationPara(gIO, ref Cmd, Baudrate, Parity, protocolChange);
                         if (rtnCode == (short)ErrorCode.NO_ERROR)
                         {
                             mustClose = true;
                         }
                         else
                         {
-                            EventCenter.UpdateAddress((byte)0);
+                            EventCenter.UpdateAddress(0);
                             EventCenter.ConfigEvent((int)DebugState.ERROR, System.DateTime.Now.ToString() + " :: " + Cmd.cmdName + "Cmd=" + Cmd.cmd + "; Rec=" + Cmd.rec, "Error Code=" + rtnCode.ToString() + " (" + Var.ErrorCodeStr[rtnCode] + ")");
                             mustClose = true;
                         }
@@ -1010,7 +1009,7 @@ namespace LANNOTRA
             if (rtnCode == (short)ErrorCode.NO_ERROR)
             {
                 gIO.module.dioConfig[2] = (byte)enable32BitVal;
-                this.cboEnable32BitDICnt.SelectedIndex = (int)enable32BitVal;
+                this.cboEnable32BitDICnt.SelectedIndex = enable32BitVal;
             }
         }
         private void Enable32BitDICnt()
@@ -1178,7 +1177,6 @@ namespace LANNOTRA
             string text = String.Empty;
             ArrayList nameArray = new ArrayList();
             ArrayList textArray = new ArrayList();
-            string querryString = String.Empty;
             try
             {
                 for (int i = 0; i < parentControls.Count; i++)
@@ -1263,7 +1261,6 @@ namespace LANNOTRA
         {
             ArrayList nameArray = new ArrayList();
             ArrayList textArray = new ArrayList();
-            string querryString = string.Empty;
             try
             {
                 #region
