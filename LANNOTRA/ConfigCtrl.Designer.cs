@@ -220,7 +220,7 @@ namespace LANNOTRA
                 #endregion
 
                 #region DCON
-                if (this.useProtocol == 0)
+                if (this.useProtocol == (byte)Var.Protocol._DCON)
                 {
                     CmdDebug Cmd = new CmdDebug("GetModuleConfig");
                     rtnCode = Protocol.GetModuleConfig(gIO, ref Cmd, ref tt, ref useBuad, ref ff);
@@ -524,14 +524,14 @@ namespace LANNOTRA
 
                 if ((gIO.isRemote == true))
                 {
-                    if (gIO.remoteProtocol == 3)
+                    if (gIO.remoteProtocol == (short)Var.Protocol._ModbusASCII)
                         cboProtocol.SelectedIndex = 2;
                     else
                         cboProtocol.SelectedIndex = gIO.remoteProtocol;
                 }
                 else
                 {
-                    if (gIO.useProtocol == 3)
+                    if (gIO.useProtocol == (short)Var.Protocol._ModbusASCII)
                         cboProtocol.SelectedIndex = 2;
                     else
                         cboProtocol.SelectedIndex = gIO.useProtocol;
@@ -691,7 +691,7 @@ namespace LANNOTRA
             if (protocolFlag == true)
             {
                 if (this.cboProtocol.SelectedIndex == 2)
-                    protocolChange = 0x03;
+                    protocolChange = (byte)Var.Protocol._ModbusASCII;
                 else
                     protocolChange =(byte) this.cboProtocol.SelectedIndex;
             }
@@ -701,7 +701,7 @@ namespace LANNOTRA
 
             try
             {
-                if (useProtocol == 0)
+                if (useProtocol == (byte)Var.Protocol._DCON)
                 {
                     #region ASCII
                     if (this.gIO.isRemote == true)
@@ -820,13 +820,13 @@ namespace LANNOTRA
                             {
                                 switch (gIO.useProtocol)
                                 {
-                                    case 0:
+                                    case (short)Var.Protocol._DCON:
                                         cboProtocol.SelectedIndex = 0;
                                         break;
-                                    case 1:
+                                    case (short)Var.Protocol._ModbusRTU:
                                         cboProtocol.SelectedIndex = 1;
                                         break;
-                                    case 3:
+                                    case (short)Var.Protocol._ModbusASCII:
                                         cboProtocol.SelectedIndex = 2;		//dcon 2.0
                                         break;
                                 }
