@@ -754,7 +754,7 @@ namespace LANNOTRA
                     if (UpdateValue == true)
                     {
                         rtnCode = Protocol.SetModuleConfig(gIO, ref Cmd, newAddress, tt, (byte)(Baudrate + (Parity << 6)), ff);
-                        if (rtnCode != (short)ErrorCode.NO_ERROR) return 13;
+                        if (rtnCode != (short)ErrorCode.NO_ERROR) return (short)ErrorCode.CmdError;
                         if (Cmd.cmdType == CmdType.SAVE_INIT)
                         {
                             GetConfig(ref useTypeCode, ref useFF);
@@ -839,7 +839,7 @@ namespace LANNOTRA
                     if (mustClose)
                     {
                         EventCenter.ConfigEvent((int)DebugState.ERROR, System.DateTime.Now.ToString() + " :: " + Cmd.cmdName + "Cmd=" + Cmd.cmd + "; Rec=" + Cmd.rec, "Error Code=" + rtnCode.ToString() + " (" + Var.ErrorCodeStr[rtnCode] + ")");
-                        return 1;
+                        return (short)ErrorCode.FunctionError;
                     }
                     GetConfig(ref tt, ref ff);
                     #endregion
@@ -988,7 +988,7 @@ namespace LANNOTRA
                 if (mustClose)
                 {
                     EventCenter.ConfigEvent((int)DebugState.ERROR, System.DateTime.Now.ToString() + " :: " + Cmd.cmdName + "Cmd=" + Cmd.cmd + "; Rec=" + Cmd.rec, "Error Code=" + rtnCode.ToString() + " (" + Var.ErrorCodeStr[rtnCode] + ")");
-                    return 1;
+                    return (short)ErrorCode.FunctionError;
                 }
                 GetConfig(ref tt, ref ff);
                 return (short)ErrorCode.NO_ERROR;
