@@ -165,7 +165,7 @@ namespace LANNOTRA
             rtnCode = Protocol.GetRFPower(this.gIO, ref Cmd,ref rfPower);
             if (rtnCode == (short)ErrorCode.NO_ERROR)
             {
-                this.txtRFPower.Value = (Decimal)rfPower;
+                this.txtRFPower.Value = rfPower;
             }
         }
 
@@ -197,7 +197,6 @@ namespace LANNOTRA
             short rtnCode = 0;
             short DIReverse = 0;
             byte useBuad = 0;
-            string startString = String.Empty;
             short softWDT = 0;
             #endregion
             try
@@ -221,7 +220,7 @@ namespace LANNOTRA
                 #endregion
 
                 #region DCON
-                if (this.useProtocol == 0)
+                if (this.useProtocol == (byte)Var.Protocol._DCON)
                 {
                     CmdDebug Cmd = new CmdDebug("GetModuleConfig");
                     rtnCode = Protocol.GetModuleConfig(gIO, ref Cmd, ref tt, ref useBuad, ref ff);
@@ -231,7 +230,7 @@ namespace LANNOTRA
                         useTypeCode = tt;
                         useBaudrate = (byte)(useBuad & 0x3F);
                         Parity = (byte)((useBuad & 0xC0) >> 6);
-                        Protocol.toBinary((uint)ff, 8, ffBit);
+                        Protocol.toBinary(ff, 8, ffBit);
                         useFF = ff;
                         if (this.gIO.module.ID.IndexOf("LC") >= 0 || this.gIO.module.ID.IndexOf("DL") >= 0 ||this.gIO.module.ID.IndexOf("SC") >= 0)
                         {
@@ -454,7 +453,7 @@ namespace LANNOTRA
                     this.cboParity.Items.Add(Var.parityS[i] + "-" + Var.parityString[i]);
                 #endregion
                 #region Is remote or local module
-                if (((gIO.isRemote == false) && (gIO.slotLocate != -1)) || !(bool)(gIO.module.ID.IndexOf("LC") < 0 && gIO.module.ID.IndexOf("SC") < 0 && gIO.module.ID.Substring(0, 1) != "Z" && gIO.module.ID.Substring(0, 2) != "20" && gIO.module.ID.Substring(0, 2) != "XV") || gIO.module.ru87K)
+                if (((gIO.isRemote == false) && (gIO.slotLocate != -1)) || !(gIO.module.ID.IndexOf("LC") < 0 && gIO.module.ID.IndexOf("SC") < 0 && gIO.module.ID.Substring(0, 1) != "Z" && gIO.module.ID.Substring(0, 2) != "20" && gIO.module.ID.Substring(0, 2) != "XV") || gIO.module.ru87K)
                 {
                     this.cboProtocol.Enabled = false;
                     this.cboBaudrate.Enabled = false;
@@ -525,14 +524,14 @@ namespace LANNOTRA
 
                 if ((gIO.isRemote == true))
                 {
-                    if (gIO.remoteProtocol == 3)
+                    if (gIO.remoteProtocol == (short)Var.Protocol._ModbusASCII)
                         cboProtocol.SelectedIndex = 2;
                     else
                         cboProtocol.SelectedIndex = gIO.remoteProtocol;
                 }
                 else
                 {
-                    if (gIO.useProtocol == 3)
+                    if (gIO.useProtocol == (short)Var.Protocol._ModbusASCII)
                         cboProtocol.SelectedIndex = 2;
                     else
                         cboProtocol.SelectedIndex = gIO.useProtocol;
@@ -598,7 +597,7 @@ namespace LANNOTRA
         public short UpdateModuleConfig(byte tt)
         {
             #region Var
-            bool ifSuccess = false;
+            bool mustClose = false;
             bool UpdateValue = false;
             bool hardConfgFlag = false;
             bool baudFlag = false;
@@ -692,7 +691,7 @@ namespace LANNOTRA
             if (protocolFlag == true)
             {
                 if (this.cboProtocol.SelectedIndex == 2)
-                    protocolChange = 0x03;
+                    protocolChange = (byte)Var.Protocol._ModbusASCII;
                 else
                     protocolChange =(byte) this.cboProtocol.SelectedIndex;
             }
@@ -702,7 +701,7 @@ namespace LANNOTRA
 
             try
             {
-                if (useProtocol == 0)
+                if (useProtocol == (byte)Var.Protocol._DCON)
                 {
                     #region ASCII
                     if (this.gIO.isRemote == true)
@@ -754,8 +753,8 @@ namespace LANNOTRA
                     }
                     if (UpdateValue == true)
                     {
-                        rtnCode = Protocol.SetModuleConfig(gIO, ref Cmd, newAddress, (byte)tt, (byte)(Baudrate + (Parity << 6)), ff);
-                        if (rtnCode != (short)ErrorCode.NO_ERROR) return 13;
+                        rtnCode = Protocol.SetModuleConfig(gIO, ref Cmd, newAddress, tt, (byte)(Baudrate + (Parity << 6)), ff);
+                        if (rtnCode != (short)ErrorCode.NO_ERROR) return (short)ErrorCode.CmdError;
                         if (Cmd.cmdType == CmdType.SAVE_INIT)
                         {
                             GetConfig(ref useTypeCode, ref useFF);
@@ -763,7 +762,7 @@ namespace LANNOTRA
                             {
                                 if ((((gIO.netAddress == 0) && (newAddress != 0)) == true))
                                 {
-                                    ifSuccess = true;
+                                    mustClose = true;
                                 }
                                 if (gIO.module.ID.Substring(0, 1) == "Z")
                                 {
@@ -771,7 +770,7 @@ namespace LANNOTRA
                                     {
                                         eepAddress = newAddress;
                                         EventCenter.ConfigEvent((int)DebugState.NORMAL, System.DateTime.Now.ToString() + " :: " + Cmd.cmdName + "Cmd=" + Cmd.cmd + "; Rec=" + Cmd.rec, "Error Code=" + rtnCode.ToString() + " (" + Var.ZTConfigInfo + ")");
-                                        ifSuccess = false;
+                                        mustClose = false;
                                     }
 
                                 }
@@ -780,10 +779,10 @@ namespace LANNOTRA
                                 if (nameRtnCode == (short)ErrorCode.NO_ERROR)
                                 {
                                     gIO.module.ID = moduleName;
-                                    ifSuccess = false;
+                                    mustClose = false;
                                 }
                                 else
-                                    ifSuccess = true;
+                                    mustClose = true;
                             }
                             gIO.TT = tt;
                             gIO.FF = ff;
@@ -797,7 +796,7 @@ namespace LANNOTRA
                                 gIO.FF = useFF;
                             }
                             else
-                                ifSuccess = true;
+                                mustClose = true;
                         }
                     }
                     #endregion
@@ -815,19 +814,19 @@ namespace LANNOTRA
                             rtnCode = Protocol.SetModuleProtocol(gIO, ref Cmd,protocolChange);
                             if ((rtnCode != (short)ErrorCode.NO_ERROR))
                             {
-                                ifSuccess = true;
+                                mustClose = true;
                             }
                             else
                             {
                                 switch (gIO.useProtocol)
                                 {
-                                    case 0:
+                                    case (short)Var.Protocol._DCON:
                                         cboProtocol.SelectedIndex = 0;
                                         break;
-                                    case 1:
+                                    case (short)Var.Protocol._ModbusRTU:
                                         cboProtocol.SelectedIndex = 1;
                                         break;
-                                    case 3:
+                                    case (short)Var.Protocol._ModbusASCII:
                                         cboProtocol.SelectedIndex = 2;		//dcon 2.0
                                         break;
                                 }
@@ -837,10 +836,10 @@ namespace LANNOTRA
 
                     }
                     #endregion
-                    if (ifSuccess)
+                    if (mustClose)
                     {
                         EventCenter.ConfigEvent((int)DebugState.ERROR, System.DateTime.Now.ToString() + " :: " + Cmd.cmdName + "Cmd=" + Cmd.cmd + "; Rec=" + Cmd.rec, "Error Code=" + rtnCode.ToString() + " (" + Var.ErrorCodeStr[rtnCode] + ")");
-                        return 1;
+                        return (short)ErrorCode.FunctionError;
                     }
                     GetConfig(ref tt, ref ff);
                     #endregion
@@ -850,10 +849,10 @@ namespace LANNOTRA
                     if (gIO.module.ID == "7017" && Utility.ToFirmware(gIO.module.Firmware) >= 0xC104)
                     {
                         Cmd = new CmdDebug("SetSoftwareWDT");
-                        rtnCode = AIProtocol.SetSoftWDT(gIO, ref Cmd, (short)ffBit[4]);
+                        rtnCode = AIProtocol.SetSoftWDT(gIO, ref Cmd, ffBit[4]);
                         if (rtnCode == (short)ErrorCode.NO_ERROR)
                         {
-                            ifSuccess = false;
+                            mustClose = false;
                         }
                     }
                     if (SupportTypeCode == true)
@@ -865,7 +864,7 @@ namespace LANNOTRA
                             if (rtnCode == (short)ErrorCode.NO_ERROR)
                             {
                                 gIO.TT = tt;
-                                ifSuccess = false;
+                                mustClose = false;
                             }
                         }
                     }
@@ -881,7 +880,7 @@ namespace LANNOTRA
                             rtnCode = Protocol.SetModuleFF(gIO, ref Cmd, filterVal);
                             if (rtnCode == (short)ErrorCode.NO_ERROR)
                             {
-                                ifSuccess = false;
+                                mustClose = false;
                             }
                         }
                     }
@@ -897,7 +896,7 @@ namespace LANNOTRA
                         rtnCode = Protocol.SetModuleSlewRate(gIO, ref Cmd, slewRateVal);
                         if (rtnCode == (short)ErrorCode.NO_ERROR)
                         {
-                            ifSuccess = false;
+                            mustClose = false;
                         }
                     }
                     #endregion
@@ -912,7 +911,7 @@ namespace LANNOTRA
                             rtnCode = DIOProtocol.SetDIReverseFlag(gIO, ref Cmd, 0);
                         if (rtnCode == (short)ErrorCode.NO_ERROR)
                         {
-                            ifSuccess = false;
+                            mustClose = false;
                         }
                     }
                     #endregion
@@ -926,7 +925,7 @@ namespace LANNOTRA
                             if (ffBit[1] == 1) rtnCode = Protocol.SetModbusDataFormat(gIO, ref Cmd, 0);
                             if (rtnCode == (short)ErrorCode.NO_ERROR)
                             {
-                                ifSuccess = false;
+                                mustClose = false;
                             }
                         }
                     }
@@ -941,7 +940,7 @@ namespace LANNOTRA
                             if (rtnCode == (short)ErrorCode.NO_ERROR)
                             {
                                 gIO.netAddress = newAddress;
-                                ifSuccess = false;
+                                mustClose = false;
                             }
                         }
                     }
@@ -951,16 +950,16 @@ namespace LANNOTRA
                     {
                         #region Update Baud/Parity/Checksum/Protocol
                         Cmd = new CmdDebug("SetCommunicationPara");
-                        rtnCode = Protocol.SetCommunicationPara(gIO, ref Cmd, (byte)Baudrate, Parity, (byte)protocolChange);
+                        rtnCode = Protocol.SetCommunicationPara(gIO, ref Cmd, Baudrate, Parity, protocolChange);
                         if (rtnCode == (short)ErrorCode.NO_ERROR)
                         {
-                            ifSuccess = true;
+                            mustClose = true;
                         }
                         else
                         {
-                            EventCenter.UpdateAddress((byte)0);
+                            EventCenter.UpdateAddress(0);
                             EventCenter.ConfigEvent((int)DebugState.ERROR, System.DateTime.Now.ToString() + " :: " + Cmd.cmdName + "Cmd=" + Cmd.cmd + "; Rec=" + Cmd.rec, "Error Code=" + rtnCode.ToString() + " (" + Var.ErrorCodeStr[rtnCode] + ")");
-                            ifSuccess = true;
+                            mustClose = true;
                         }
                         #endregion
                     }
@@ -978,7 +977,7 @@ namespace LANNOTRA
                                     gIO.netAddress = newAddress;
 
                                     EventCenter.ConfigEvent((int)DebugState.NORMAL, System.DateTime.Now.ToString() + " :: " + Cmd.cmdName + "Cmd=" + Cmd.cmd + "; Rec=" + Cmd.rec, "Error Code=" + rtnCode.ToString() + " (" + Var.ZTConfigInfo + ")");
-                                    ifSuccess = true;
+                                    mustClose = true;
                                 }
 
                             }
@@ -986,10 +985,10 @@ namespace LANNOTRA
                         }
                     }
                 }
-                if (ifSuccess)
+                if (mustClose)
                 {
                     EventCenter.ConfigEvent((int)DebugState.ERROR, System.DateTime.Now.ToString() + " :: " + Cmd.cmdName + "Cmd=" + Cmd.cmd + "; Rec=" + Cmd.rec, "Error Code=" + rtnCode.ToString() + " (" + Var.ErrorCodeStr[rtnCode] + ")");
-                    return 1;
+                    return (short)ErrorCode.FunctionError;
                 }
                 GetConfig(ref tt, ref ff);
                 return (short)ErrorCode.NO_ERROR;
@@ -1004,13 +1003,13 @@ namespace LANNOTRA
         private void Get32BitConfig()
         {
             short rtnCode = 0;
-            short Enable32BitDICnt = 0;
+            short enable32BitVal = 0;
             CmdDebug Cmd = new CmdDebug("");
-            rtnCode = DIOProtocol.Get32BitEnVal(this.gIO, ref Cmd, ref Enable32BitDICnt);
+            rtnCode = DIOProtocol.Get32BitEnVal(this.gIO, ref Cmd, ref enable32BitVal);
             if (rtnCode == (short)ErrorCode.NO_ERROR)
             {
-                gIO.module.dioConfig[2] = (byte)Enable32BitDICnt;
-                this.cboEnable32BitDICnt.SelectedIndex = (int)Enable32BitDICnt;
+                gIO.module.dioConfig[2] = (byte)enable32BitVal;
+                this.cboEnable32BitDICnt.SelectedIndex = enable32BitVal;
             }
         }
         private void Enable32BitDICnt()
@@ -1178,7 +1177,6 @@ namespace LANNOTRA
             string text = String.Empty;
             ArrayList nameArray = new ArrayList();
             ArrayList textArray = new ArrayList();
-            string querryString = String.Empty;
             try
             {
                 for (int i = 0; i < parentControls.Count; i++)
@@ -1263,7 +1261,6 @@ namespace LANNOTRA
         {
             ArrayList nameArray = new ArrayList();
             ArrayList textArray = new ArrayList();
-            string querryString = string.Empty;
             try
             {
                 #region
@@ -1429,7 +1426,7 @@ namespace LANNOTRA
         private void cboParity_SelectedIndexChanged(object sender, EventArgs e)
         {
             byte Parity = 0;
-            byte Baudrate = 0;
+            byte baudParity = 0;
             int index = -1;
             string offlineString = String.Empty;
             string sendcmd = String.Empty;
@@ -1466,13 +1463,13 @@ namespace LANNOTRA
                         Parity = 0x02;
                 }
 
-                int Baudrate2 = 10 - this.cboBaudrate.SelectedIndex;
-                Baudrate =(byte) (Baudrate2 +(Parity << 6));
+                int Baudrate = 10 - this.cboBaudrate.SelectedIndex;
+                baudParity =(byte) (Baudrate +(Parity << 6));
                 offlineString = OffLineIO.GetCmd(gIO.slotLocate, "MODULE_CONFIG", ref index);
                 if (index != -1)
                 {
                     String tempStr = offlineString.Substring(2, 8);//後六位
-                    tempStr = tempStr.Substring(0, 4) + Baudrate.ToString("X2") + tempStr.Substring(6, 2);
+                    tempStr = tempStr.Substring(0, 4) + baudParity.ToString("X2") + tempStr.Substring(6, 2);
                     sendcmd = OffLineIO.SetCmd(gIO, gIO.netAddress, gIO.slotLocate, ref index, "25", "MODULE_CONFIG", tempStr);
                 }
             }
