@@ -53,7 +53,7 @@ namespace LANNOTRA
                 useChTypeCode = new byte[AOCh];
                 preChTypeCode = new byte[AOCh];
                 InitChTypeCode(supportChTypeCode);
-                for (short i = 0; i < gIO.module.aoCh; i++) GetTypeSlew((short)i);
+                for (short i = 0; i < gIO.module.aoCh; i++) GetTypeSlew(i);
             }
             else
             {
@@ -555,7 +555,7 @@ namespace LANNOTRA
 
                 short setValue = 0;
                 for (int i = 0; i < AOCh; i++)
-                    setValue = (short)((short)setValue + (BatteryBackup[i] << i));
+                    setValue = (short)(setValue + (BatteryBackup[i] << i));
 
                 short ret = 0;
                 CmdDebug d = new CmdDebug("EnableBatteryBackup");
@@ -661,7 +661,7 @@ namespace LANNOTRA
                             {
                                 // On 7022, combo index 3 is sent as type 4 instead.
                                 if (ID == "7022" && (byte)cboChType[0].SelectedIndex == 3)//7022 ch1 +/-10V not support
-                                    ret = SetChTypeSlew(idx, (byte)4, (byte)cboChSlew[0].SelectedIndex);
+                                    ret = SetChTypeSlew(idx, 4, (byte)cboChSlew[0].SelectedIndex);
                                 else
                                     ret = SetChTypeSlew(idx, (byte)cboChType[0].SelectedIndex, (byte)cboChSlew[0].SelectedIndex);
                             }
@@ -696,7 +696,7 @@ namespace LANNOTRA
                         if (ID.IndexOf("22") >= 0)
                         {
                             if (ID == "7022" && (byte)cboChType[idx].SelectedIndex == 3)//7022 ch1 +/-10V not support
-                                ret = SetChTypeSlew(idx, (byte)4, (byte)cboChSlew[idx].SelectedIndex);
+                                ret = SetChTypeSlew(idx, 4, (byte)cboChSlew[idx].SelectedIndex);
                             else
                                 ret = SetChTypeSlew(idx, (byte)cboChType[idx].SelectedIndex, (byte)cboChSlew[idx].SelectedIndex);
                         }
@@ -740,7 +740,7 @@ namespace LANNOTRA
             CmdDebug d = new CmdDebug("WriteAO_" + chIndex.ToString());
 
             if (!gIO.isOffline)
-                errVal = AOProtocol.Write_AO(gIO, ref d, chIndex, (short)useDataFormat, aoFVal, aoHex);
+                errVal = AOProtocol.Write_AO(gIO, ref d, chIndex, useDataFormat, aoFVal, aoHex);
             offlineAO[chIndex] = aoFVal;
             offlineAOHex[chIndex] = aoHex;
             if (errVal == 0)
@@ -888,13 +888,13 @@ namespace LANNOTRA
                             {
                                 realAO[i] = offlineAO[i] = 4.0f;
                                 realAOHex[i] = offlineAOHex[i] = 0x4;
-                                WriteAO((short)i, 4.0f, 4);
+                                WriteAO(i, 4.0f, 4);
                             }
                             else
                             {
                                 realAO[i] = offlineAO[i] = 0;
                                 realAOHex[i] = offlineAOHex[i] = 0;
-                                WriteAO((short)i, 0, 0);
+                                WriteAO(i, 0, 0);
                             }
                             SetPowerOnValue(i);
                             SetSafeValue(i);
@@ -911,10 +911,10 @@ namespace LANNOTRA
 
             // The text boxes are re-seeded from the displayed values only when the engineering
             // option or the read mode changes, so user edits are not overwritten on each refresh.
-            if (showAsEngineer != (bool)ckAsEngineer.Checked || selectUpdateIndex != actionIndex)
+            if (showAsEngineer != ckAsEngineer.Checked || selectUpdateIndex != actionIndex)
             {
                 for (int i = 0; i < AOCh; i++) txtOutput[i].Text = lbAOVal[i].Text;
-                showAsEngineer = (bool)ckAsEngineer.Checked;
+                showAsEngineer = ckAsEngineer.Checked;
                 selectUpdateIndex = actionIndex;
             }
 
@@ -1178,7 +1178,7 @@ namespace LANNOTRA
                             // Codes of 48 and above are selected by position (code - 48), not by
                             // the matched item. This assumes the list is ordered from 48.
                             if (typeCode >= 48)//2016/06/01
-                                cboChType[chIndex].SelectedIndex = (int)(typeCode - 48);
+                                cboChType[chIndex].SelectedIndex = typeCode - 48;
                             else
                                 cboChType[chIndex].SelectedIndex = i;
                             found = true;
@@ -1217,7 +1217,7 @@ namespace LANNOTRA
             }
             else//engineering data format
             {
-                ret = AOProtocol.Read_AO(gIO, ref d, chIndex, (short)useDataFormat, ref aoFVal, ref aoHVal);
+                ret = AOProtocol.Read_AO(gIO, ref d, chIndex, useDataFormat, ref aoFVal, ref aoHVal);
             }
 
             if (ret == 0)
@@ -1247,7 +1247,7 @@ namespace LANNOTRA
             else
             {
                 //engineering data format
-                ret = AOProtocol.Read_LastAO(gIO, ref d, chIndex, (short)useDataFormat, ref aoFVal, ref aoHVal);
+                ret = AOProtocol.Read_LastAO(gIO, ref d, chIndex, useDataFormat, ref aoFVal, ref aoHVal);
                 // Keep the readed last AO value
                 realAO[chIndex] = aoFVal;
                 realAOHex[chIndex] = (short)aoHVal;
@@ -1295,9 +1295,9 @@ namespace LANNOTRA
                         // 12-bit modules show three hex digits, masked so that a sign-extended
                         // value does not print extra digits.
                         if ((ID.IndexOf("7022") >= 0) || (ID.IndexOf("7021") >= 0) || (ID == "87028C"))
-                            lbAOVal[chIndex].Text = string.Format("{0:X3}", (int)(aoHVal & 0x0FFF));
+                            lbAOVal[chIndex].Text = string.Format("{0:X3}", aoHVal & 0x0FFF);
                         else
-                            lbAOVal[chIndex].Text = string.Format("{0:X4}", (int)(aoHVal & 0xFFFF));
+                            lbAOVal[chIndex].Text = string.Format("{0:X4}", aoHVal & 0xFFFF);
 
                         switch (ID)
                         {
@@ -1421,9 +1421,9 @@ namespace LANNOTRA
                     else
                     {
                         if ((ID.IndexOf("7022") >= 0) || (ID.IndexOf("7021") >= 0) || (ID == "87028C"))
-                            lbAOReadBack[chIndex].Text = string.Format("{0:X3}", (int)(aoHVal & 0x0FFF));
+                            lbAOReadBack[chIndex].Text = string.Format("{0:X3}", aoHVal & 0x0FFF);
                         else
-                            lbAOReadBack[chIndex].Text = string.Format("{0:X4}", (int)(aoHVal & 0xFFFF));
+                            lbAOReadBack[chIndex].Text = string.Format("{0:X4}", aoHVal & 0xFFFF);
                     }
                 }
                 else if (useDataFormat == 1)   //Percentage
@@ -1647,7 +1647,7 @@ namespace LANNOTRA
             short ret = 0;
             CmdDebug d = new CmdDebug("SetAOPowerOnValue_" + chIndex.ToString());
             //Set storage value (Engineering data type value)
-            ret = AOProtocol.SetPowerOn_AO(gIO, ref d, (short)useDataFormat, chIndex, realAOHex[chIndex], realAO[chIndex]);
+            ret = AOProtocol.SetPowerOn_AO(gIO, ref d, useDataFormat, chIndex, realAOHex[chIndex], realAO[chIndex]);
 
             return ret;
         }
@@ -1658,7 +1658,7 @@ namespace LANNOTRA
             CmdDebug d = new CmdDebug("GetAOPowerOnValue_" + chIndex.ToString());
             try
             {
-                ret = AOProtocol.GetPowerOn_AO(gIO, ref d, (short)useDataFormat, chIndex, ref powerOnFVal, ref powerOnLVal);
+                ret = AOProtocol.GetPowerOn_AO(gIO, ref d, useDataFormat, chIndex, ref powerOnFVal, ref powerOnLVal);
             }
             catch (Exception)
             {
@@ -1675,7 +1675,7 @@ namespace LANNOTRA
             short ret = 0;
             CmdDebug d = new CmdDebug("SetAOSafeValue_" + chIndex.ToString());
             //Set storage value (Engineering data type value)
-            ret = AOProtocol.SetSafeValue_AO(gIO, ref d, (short)useDataFormat, chIndex, realAOHex[chIndex], realAO[chIndex]);
+            ret = AOProtocol.SetSafeValue_AO(gIO, ref d, useDataFormat, chIndex, realAOHex[chIndex], realAO[chIndex]);
             return ret;
         }
         private short GetSafeValue(short chIndex, ref float safeFVal, ref int safeLVal)
@@ -1683,7 +1683,7 @@ namespace LANNOTRA
             short ret = 0;
             safeLVal = 0;
             CmdDebug d = new CmdDebug("GetAOSafeValue_" + chIndex.ToString());
-            ret = AOProtocol.GetSafeValue_AO(gIO, ref d, (short)useDataFormat, chIndex, ref safeFVal, ref safeLVal);
+            ret = AOProtocol.GetSafeValue_AO(gIO, ref d, useDataFormat, chIndex, ref safeFVal, ref safeLVal);
             return ret;
         }
 
@@ -1823,7 +1823,7 @@ namespace LANNOTRA
                         // and 0x7FF to +10 V.
                         if(rawData > 0x7FF)
                             rawData = -1 * (0xFFF + 1 - rawData);
-                            aoHexToFloat(rawData, (short)-2048, (short)0x7FF, -10, 10, out fVal);
+                            aoHexToFloat(rawData, -2048, 0x7FF, -10, 10, out fVal);
                     }
                     else
                     {
@@ -1831,7 +1831,7 @@ namespace LANNOTRA
                         // the map spans -32768..0x7FFF onto -10..10 V.
                         if(rawData > 0x7FFF)
                             rawData = -1*(0xFFFF + 1 - rawData);
-                        aoHexToFloat(rawData, (short)-32768, (short)0x7FFF, -10, 10, out fVal);
+                        aoHexToFloat(rawData, -32768, 0x7FFF, -10, 10, out fVal);
                     }
 
                     break;
@@ -1855,7 +1855,7 @@ namespace LANNOTRA
                         if (rawData > 0x7FF)
                             rawData = -1 * (0xFFF + 1 - rawData);
 
-                        aoHexToFloat(rawData, (short)-2048, (short)0x7FF, -5, 5, out fVal);
+                        aoHexToFloat(rawData, -2048, 0x7FF, -5, 5, out fVal);
                     }
                     else
                     {
@@ -1863,7 +1863,7 @@ namespace LANNOTRA
                         if (rawData > 0x7FFF)
                             rawData = -1*(0xFFFF + 1 - rawData);
                        
-                        aoHexToFloat(rawData, (short)-32768, (short)0x7FFF, -5, 5, out fVal);
+                        aoHexToFloat(rawData, -32768, 0x7FFF, -5, 5, out fVal);
                     }
                     break;
             }
@@ -1913,7 +1913,7 @@ namespace LANNOTRA
                         aoFloatToHex(rawData, -10, 10, -16384, 0x3FFF, out aoHex);
                     else if (ID == "87028C"|| ID == "7021A")
                     {
-                        aoFloatToHex(rawData, -10f, 10f, (short)-0x800, (short)0x7FF, out aoHex);
+                        aoFloatToHex(rawData, -10f, 10f, -0x800, 0x7FF, out aoHex);
                         // Re-encode a negative 12-bit result as unsigned. Example: -1 becomes
                         // 0xFFF + 1 - 1 = 0xFFF, so the value fits the 0..0xFFF field the module
                         // expects.
@@ -1921,7 +1921,7 @@ namespace LANNOTRA
                             aoHex = 0xFFF + 1 + aoHex;
                     }
                     else
-                        aoFloatToHex(rawData, -10f, 10f, (short)-0x8000, (short)0x7FFF, out aoHex);
+                        aoFloatToHex(rawData, -10f, 10f, -0x8000, 0x7FFF, out aoHex);
 
                     break;
                 case 4: //0~5V	
@@ -1937,13 +1937,13 @@ namespace LANNOTRA
                         aoFloatToHex(rawData, -5, 5, -16384, 0x3FFF, out aoHex);
                     else if (ID == "87028C" || ID == "7021A")
                     {
-                        aoFloatToHex(rawData, -5, 5, (short)-0x800, (short)0x7FF, out aoHex);
+                        aoFloatToHex(rawData, -5, 5, -0x800, 0x7FF, out aoHex);
                         // Same 12-bit re-encoding of negative results as the +/-10V case.
                         if (aoHex < 0)
                             aoHex = 0xFFF + 1 + aoHex;
                     }
                     else
-                        aoFloatToHex(rawData, -5, 5, (short)-0x8000, (short)0x7FFF, out aoHex);
+                        aoFloatToHex(rawData, -5, 5, -0x8000, 0x7FFF, out aoHex);
                     break;
             }
             return aoHex;
@@ -2039,9 +2039,9 @@ namespace LANNOTRA
                     // Bipolar ranges carry engineering data as an unsigned 16-bit count of
                     // millivolts. Example: -2.5 V gives -2500 + 65536 = 63036; +2.5 V gives 2500.
                     if (rawData < 0)
-                        fData = (float)(rawData * 1000 + 65536);
+                        fData = rawData * 1000 + 65536;
                     else
-                        fData = (float)(rawData * 1000);
+                        fData = rawData * 1000;
                     break;
             }
 
