@@ -756,8 +756,6 @@ namespace LANNOTRA
         /// </summary>
         public byte[] UpdateAO()
         {
-            short ret = 0;
-            CmdDebug d = new CmdDebug("ReadAO");
             float aoFVal = 0.0f;
             float aoFVal1 = 0.0f;
             int aoHval = 0, aoHex1 = 0;//for engineering data && percentage data
@@ -814,7 +812,6 @@ namespace LANNOTRA
                     btnSetPowerOn.Enabled = true;
                     btnSetSafeValue.Enabled = true;
                 }
-                d = new CmdDebug("ReadAO");
                 for (short i = 0; i < AOCh; i++)
                 {
                     ReadAO(i, ref aoFVal, ref aoHval);
@@ -953,12 +950,6 @@ namespace LANNOTRA
 
                         if (ret == 0)
                         {
-                            int index = 0;
-                            if (typeCode < 5)
-                                index = typeCode + 48;
-                            else
-                                index = typeCode;
-
                             // The slew list holds 16 current or 16 voltage entries depending on
                             // the type. The device slew rate is then used directly as the index.
                             cboChSlew[chIndex].Items.Clear();
