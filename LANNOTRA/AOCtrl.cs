@@ -255,14 +255,14 @@ namespace LANNOTRA
         /// <summary>
         /// Builds one row of controls per channel. Each widget is placed only if the module ID
         /// calls for it, so array slots for unused widgets stay null and later code must use the
-        /// same ID tests. x is the row pitch and y the running left edge.
+        /// same ID tests. rowPitch is the row spacing and left the running left edge.
         /// </summary>
         private void InitAO(short aoCh)
         {
             try
             {
-                int x = 40;
-                int y = 20;
+                int rowPitch = 40;
+                int left = 20;
 
                 // Every array is sized to aoCh, so channel indices must stay in 0..aoCh-1.
                 lbCH = new Label[aoCh];
@@ -287,11 +287,11 @@ namespace LANNOTRA
                 if (ID.IndexOf("28") >= 0 || ID.IndexOf("22") >= 0 || ID.IndexOf("26") >= 0 || ID.IndexOf("24C") >= 0
                     || ID.IndexOf("24U") >= 0 || ID.IndexOf("XV") >= 0)
                 {
-                    x = 25;
+                    rowPitch = 25;
                 }
                 else
                 {
-                    x = 40;
+                    rowPitch = 40;
                 }
 
                 realAO = new float[aoCh];
@@ -301,18 +301,17 @@ namespace LANNOTRA
 
                 for (int i = 0; i < aoCh; i++)
                 {
-                    y = 5;
+                    left = 5;
                     //channel label --CH
                     lbCH[i] = new Label();
                     lbCH[i].Width = 35;
                     lbCH[i].Height = 18;
                     lbCH[i].Name = "CH" + i.ToString();
                     lbCH[i].Text = "CH:" + i.ToString();
-                    // Point takes (left, top): y is used as the horizontal offset and the row top
-                    // is 30 + i*x.
-                    lbCH[i].Location = new Point(y, 30 + i * x);
+                    // Point takes (left, top); the row top is 30 + i*rowPitch.
+                    lbCH[i].Location = new Point(left, 30 + i * rowPitch);
                     this.Controls.Add(lbCH[i]);
-                    y = y + lbCH[i].Width + 2;
+                    left = left + lbCH[i].Width + 2;
 
                     //AO range
                     if (ID.IndexOf("28") >= 0 || ID.IndexOf("22") >= 0 || ID.IndexOf("26") >= 0 || ID.IndexOf("24C") >= 0
@@ -326,9 +325,9 @@ namespace LANNOTRA
                         cboChType[i].Height = 20;
                         cboChType[i].Name = "CT" + i.ToString();
                         cboChType[i].Tag = i;
-                        cboChType[i].Location = new Point(y, 30 + i * x);
+                        cboChType[i].Location = new Point(left, 30 + i * rowPitch);
                         this.Controls.Add(cboChType[i]);
-                        y = y + cboChType[i].Width + 2;
+                        left = left + cboChType[i].Width + 2;
 
                         //channel slew rate --CS
                         if (ID == "8024" || ID == "8022" || ID == "8026" || ID == "8028C" || ID == "8028U" || ID == "8028V" || ID == "8028V2")
@@ -341,18 +340,18 @@ namespace LANNOTRA
                             cboChSlew[i].Width = 95;
                             cboChSlew[i].Height = 20;
                             cboChSlew[i].Name = "CS" + i.ToString();
-                            cboChSlew[i].Location = new Point(y, 30 + i * x);
+                            cboChSlew[i].Location = new Point(left, 30 + i * rowPitch);
                             this.Controls.Add(cboChSlew[i]);
-                            y = y + cboChSlew[i].Width + 2;
+                            left = left + cboChSlew[i].Width + 2;
 
                             btnTypeSlew[i] = new Button();
                             btnTypeSlew[i].Width = 40;
                             btnTypeSlew[i].Height = 20;
                             btnTypeSlew[i].Name = "TS" + i.ToString();
                             btnTypeSlew[i].Text = "Set";
-                            btnTypeSlew[i].Location = new Point(y, 30 + i * x);
+                            btnTypeSlew[i].Location = new Point(left, 30 + i * rowPitch);
                             this.Controls.Add(btnTypeSlew[i]);
-                            y = y + btnTypeSlew[i].Width + 5;
+                            left = left + btnTypeSlew[i].Width + 5;
                             // The TS prefix of the button name tells AOButtonHandler to apply type
                             // and slew.
                             btnTypeSlew[i].Click += new EventHandler(AOButtonHandler);
@@ -370,40 +369,40 @@ namespace LANNOTRA
                     // this only works for channels 0..9.
                     btnAO[i].Name = "AO" + i.ToString();
                     btnAO[i].Text = "Output";
-                    btnAO[i].Location = new Point(y, 30 + i * x);
+                    btnAO[i].Location = new Point(left, 30 + i * rowPitch);
                     this.Controls.Add(btnAO[i]);
-                    y += btnAO[i].Width;
+                    left += btnAO[i].Width;
 
                     txtOutput[i] = new TextBox();
                     txtOutput[i].Width = 50;
                     txtOutput[i].Height = 20;
                     txtOutput[i].Name = "txtAO" + i.ToString();
                     txtOutput[i].Text = "0";
-                    txtOutput[i].Location = new Point(y, 30 + i * x);
+                    txtOutput[i].Location = new Point(left, 30 + i * rowPitch);
                     this.Controls.Add(txtOutput[i]);
-                    y = y + txtOutput[i].Width + 5;
+                    left = left + txtOutput[i].Width + 5;
                     
                     if (ID.IndexOf("28") >= 0 || ID.IndexOf("24C") >= 0 || ID.IndexOf("24U") >= 0)
                     {
                         // Header labels follow the row's running x position, so they move to the
                         // column start of the last row built.
-                        lbWireStatus.Left = y - 5;
+                        lbWireStatus.Left = left - 5;
                         lbWire[i] = new System.Windows.Forms.Label();
                         lbWire[i].Width = 40;
                         lbWire[i].Height = 18;
                         lbWire[i].Name = "Wire" + i.ToString();
                         lbWire[i].Text = "Open";
                         lbWire[i].BackColor = Color.White;
-                        lbWire[i].Location = new Point(y, 30 + i * x);
+                        lbWire[i].Location = new Point(left, 30 + i * rowPitch);
                         this.Controls.Add(lbWire[i]);
-                        y = y + lbWire[i].Width + 5;
+                        left = left + lbWire[i].Width + 5;
                     }
                     else
                     {
                         lbWireStatus.Visible = false;
                     }
 
-                    lbAO.Left =y-5;
+                    lbAO.Left =left-5;
                     // For these IDs lbAOVal[i] stays null. Code that writes lbAOVal must not run
                     // for them.
                     if (ID != "8024" && ID != "8022" && ID != "8026" && ID != "8028C")
@@ -415,9 +414,9 @@ namespace LANNOTRA
                         lbAOVal[i].Name = "AOVal" + i.ToString();
                         lbAOVal[i].Text = "0";
                         lbAOVal[i].BackColor = Color.White;
-                        lbAOVal[i].Location = new Point(y, 30 + i * x);
+                        lbAOVal[i].Location = new Point(left, 30 + i * rowPitch);
                         this.Controls.Add(lbAOVal[i]);
-                        y = y + lbAOVal[i].Width + 5;
+                        left = left + lbAOVal[i].Width + 5;
                     }
                     else
                     {
@@ -425,7 +424,7 @@ namespace LANNOTRA
                     }
 
 
-                    lbReadBack.Left = y;
+                    lbReadBack.Left = left;
                     lbReadBack.Width = 72;
                     lbReadBack.Text = "ReadBack";
 
@@ -438,20 +437,20 @@ namespace LANNOTRA
                     lbAOReadBack[i].Name = "AOVal" + i.ToString();
                     lbAOReadBack[i].Text = "0";
                     lbAOReadBack[i].BackColor = Color.Yellow;
-                    lbAOReadBack[i].Location = new Point(y, 30 + i * x);
+                    lbAOReadBack[i].Location = new Point(left, 30 + i * rowPitch);
                     this.Controls.Add(lbAOReadBack[i]);
 
                     // For these IDs lbUnit[i] stays null.
                     if (ID != "8024" && ID != "8022" && ID != "8026" && ID != "8028C"&& ID != "8028U" && ID != "8028V1" && ID != "8028V2")
                     {
-                        y = y + lbAOReadBack[i].Width + 5;
+                        left = left + lbAOReadBack[i].Width + 5;
                         //channel unit --UNT
                         lbUnit[i] = new Label();
                         lbUnit[i].Width = 70;
                         lbUnit[i].Height = 18;
                         lbUnit[i].Name = "Unit" + i.ToString();
                         lbUnit[i].Text = "**";
-                        lbUnit[i].Location = new Point(y, 30 + i * x);
+                        lbUnit[i].Location = new Point(left, 30 + i * rowPitch);
                         this.Controls.Add(lbUnit[i]);
                     }
 
@@ -461,13 +460,13 @@ namespace LANNOTRA
                         {
                             // Uses lbUnit[i].Width, so this needs lbUnit to have been created for
                             // this ID.
-                            y = y + lbUnit[i].Width + 5;
+                            left = left + lbUnit[i].Width + 5;
                             ckBatterybackup[i] = new CheckBox();
                             ckBatterybackup[i].Width = 110;
                             ckBatterybackup[i].Height = 18;
                             ckBatterybackup[i].Name = "BatteryBackup" + i.ToString();
                             ckBatterybackup[i].Text = "Battery Backup";
-                            ckBatterybackup[i].Location = new Point(y, 30 + i * x);
+                            ckBatterybackup[i].Location = new Point(left, 30 + i * rowPitch);
                             // The Tag carries the channel index that EnableBatteryBackup reads
                             // back.
                             ckBatterybackup[i].Tag = i;
