@@ -647,7 +647,7 @@ namespace LANNOTRA
                 }
                 else if (((Button)sender).Name.Substring(0, 2) == "TS")
                 {
-                    int modifyCH = 0;
+                    int typeCode = 0;
                     // With "as CH 0" checked, channel 0's type and slew are applied to every
                     // channel.
                     if (idx == 0 && ckTypeSlew.Checked == true)
@@ -671,15 +671,15 @@ namespace LANNOTRA
                                 else
                                 {
                                     if ((ID == "tDA1P1R1" || ID == "LC221") && cboChType[0].SelectedIndex == 3)
-                                        modifyCH = 4;
+                                        typeCode = 4;
                                     else
                                     {
                                         if (ID == "ZT-2026" || ID == "Z2026")
-                                            modifyCH = cboChType[0].SelectedIndex + 2;
+                                            typeCode = cboChType[0].SelectedIndex + 2;
                                         else
-                                            modifyCH = cboChType[0].SelectedIndex;
+                                            typeCode = cboChType[0].SelectedIndex;
                                     }
-                                    ret = SetChTypeSlew(idx, (byte)modifyCH, (byte)cboChSlew[0].SelectedIndex);
+                                    ret = SetChTypeSlew(idx, (byte)typeCode, (byte)cboChSlew[0].SelectedIndex);
                                 }
                             }
 
@@ -706,15 +706,15 @@ namespace LANNOTRA
                             else
                             {
                                 if ((ID == "tDA1P1R1" || ID == "LC221") && cboChType[idx].SelectedIndex == 3)
-                                    modifyCH = 4;
+                                    typeCode = 4;
                                 else
                                 {
                                     if (ID == "ZT-2026" || ID == "Z2026")
-                                        modifyCH = cboChType[idx].SelectedIndex + 2;
+                                        typeCode = cboChType[idx].SelectedIndex + 2;
                                     else
-                                        modifyCH = cboChType[idx].SelectedIndex;
+                                        typeCode = cboChType[idx].SelectedIndex;
                                 }
-                                ret = SetChTypeSlew(idx, (byte)modifyCH, (byte)cboChSlew[idx].SelectedIndex);
+                                ret = SetChTypeSlew(idx, (byte)typeCode, (byte)cboChSlew[idx].SelectedIndex);
                             }
                         }
                         if (ret == 0)
@@ -1256,14 +1256,14 @@ namespace LANNOTRA
         /// </summary>
         private void ShowData(short chIndex, int type, byte tt, float aoFVal, int aoHVal)
         {
-            byte TT = 0;
+            byte rangeIndex = 0;
 
-            // TT is the code normalised to 48 or more for indexing Var.gsRangeCode. The raw tt,
+            // rangeIndex is the code normalised to 48 or more for indexing Var.gsRangeCode. The raw tt,
             // taken modulo 48, is what selects the range and conversion.
             if (tt >= 48)
-                TT = tt;
+                rangeIndex = tt;
             else
-                TT = (byte)(tt + 48);
+                rangeIndex = (byte)(tt + 48);
             if (type == 0)
             {
                 if (useDataFormat == 2)//hex data type
@@ -1277,7 +1277,7 @@ namespace LANNOTRA
 
                     if (ckAsEngineer.Checked == true)
                     {
-                        lbUnit[chIndex].Text = Var.gsRangeCode[TT];
+                        lbUnit[chIndex].Text = Var.gsRangeCode[rangeIndex];
                         lbAOVal[chIndex].Text = string.Format("{0}", Utility.Float2Str(aoFVal, 2, 3));
                     }
                     else
@@ -1332,7 +1332,7 @@ namespace LANNOTRA
                     if (ckAsEngineer.Checked == true)
                     {
                         lbAOVal[chIndex].Text = Utility.Float2Str(PercentToAO(tt, aoFVal), 2, 3);
-                        lbUnit[chIndex].Text = Var.gsRangeCode[TT];
+                        lbUnit[chIndex].Text = Var.gsRangeCode[rangeIndex];
                     }
                     else
                     {
@@ -1344,7 +1344,7 @@ namespace LANNOTRA
                 {
                     if (gIO.useProtocol < 1)
                     {
-                        lbUnit[chIndex].Text = Var.gsRangeCode[TT];
+                        lbUnit[chIndex].Text = Var.gsRangeCode[rangeIndex];
                         lbAOVal[chIndex].Text = Utility.Float2Str(aoFVal, 2, 3);
                     }
                     else
@@ -1352,7 +1352,7 @@ namespace LANNOTRA
                         //87K is hidden when aoCh=0
                         if (ckAsEngineer.Checked == true)
                         {
-                            lbUnit[chIndex].Text = Var.gsRangeCode[TT];
+                            lbUnit[chIndex].Text = Var.gsRangeCode[rangeIndex];
                             lbAOVal[chIndex].Text = Utility.Float2Str(EngineeringToAOFloat(tt, aoFVal), 2, 3);
                         }
                         else
