@@ -218,10 +218,6 @@ namespace LANNOTRA
         private byte useDataFormat = 0x00;    //0-->Engineer 1-->Percent 2-->Hex
         private byte preDataFormat = 0x00;    //0-->Engineer 1-->Percent 2-->Hex
         private bool showAsEngineer = false;
-        /// <summary>
-        /// realAO/realAOHex hold the last value confirmed on the device; SetPowerOnValue and
-        /// SetSafeValue store these.
-        /// </summary>
         private bool changeFlag = false;
         private int selectUpdateIndex = 0x00;
         /// <summary>
@@ -2144,6 +2140,10 @@ namespace LANNOTRA
         private System.Windows.Forms.TextBox[] txtOutput = null;
         private System.Windows.Forms.Button[] btnAO = null;
         private CIO gIO;
+        /// <summary>
+        /// realAO/realAOHex hold the last value confirmed on the device; SetPowerOnValue and
+        /// SetSafeValue store these.
+        /// </summary>
         private float[] realAO;
         private short[] realAOHex;
         private float[] offlineAO;
