@@ -53,7 +53,7 @@ namespace LANNOTRA
                 useChTypeCode = new byte[AOCh];
                 preChTypeCode = new byte[AOCh];
                 InitChTypeCode(supportChTypeCode);
-                for (short i = 0; i < gIO.module.aoCh; i++) GetTypeSlew((short)i);
+                for (short i = 0; i < gIO.module.aoCh; i++) GetTypeSlew(i);
             }
             else
             {
@@ -218,10 +218,6 @@ namespace LANNOTRA
         private byte useDataFormat = 0x00;    //0-->Engineer 1-->Percent 2-->Hex
         private byte preDataFormat = 0x00;    //0-->Engineer 1-->Percent 2-->Hex
         private bool showAsEngineer = false;
-        /// <summary>
-        /// realAO/realAOHex hold the last value confirmed on the device; SetPowerOnValue and
-        /// SetSafeValue store these.
-        /// </summary>
         private bool changeFlag = false;
         private int selectUpdateIndex = 0x00;
         /// <summary>
@@ -255,14 +251,14 @@ namespace LANNOTRA
         /// <summary>
         /// Builds one row of controls per channel. Each widget is placed only if the module ID
         /// calls for it, so array slots for unused widgets stay null and later code must use the
-        /// same ID tests. x is the row pitch and y the running left edge.
+        /// same ID tests. rowPitch is the row spacing and left the running left edge.
         /// </summary>
         private void InitAO(short aoCh)
         {
             try
             {
-                int x = 40;
-                int y = 20;
+                int rowPitch = 40;
+                int left = 20;
 
                 // Every array is sized to aoCh, so channel indices must stay in 0..aoCh-1.
                 lbCH = new Label[aoCh];
@@ -287,11 +283,11 @@ namespace LANNOTRA
                 if (ID.IndexOf("28") >= 0 || ID.IndexOf("22") >= 0 || ID.IndexOf("26") >= 0 || ID.IndexOf("24C") >= 0
                     || ID.IndexOf("24U") >= 0 || ID.IndexOf("XV") >= 0)
                 {
-                    x = 25;
+                    rowPitch = 25;
                 }
                 else
                 {
-                    x = 40;
+                    rowPitch = 40;
                 }
 
                 realAO = new float[aoCh];
@@ -301,18 +297,17 @@ namespace LANNOTRA
 
                 for (int i = 0; i < aoCh; i++)
                 {
-                    y = 5;
+                    left = 5;
                     //channel label --CH
                     lbCH[i] = new Label();
                     lbCH[i].Width = 35;
                     lbCH[i].Height = 18;
                     lbCH[i].Name = "CH" + i.ToString();
                     lbCH[i].Text = "CH:" + i.ToString();
-                    // Point takes (left, top): y is used as the horizontal offset and the row top
-                    // is 30 + i*x.
-                    lbCH[i].Location = new Point(y, 30 + i * x);
+                    // Point takes (left, top); the row top is 30 + i*rowPitch.
+                    lbCH[i].Location = new Point(left, 30 + i * rowPitch);
                     this.Controls.Add(lbCH[i]);
-                    y = y + lbCH[i].Width + 2;
+                    left = left + lbCH[i].Width + 2;
 
                     //AO range
                     if (ID.IndexOf("28") >= 0 || ID.IndexOf("22") >= 0 || ID.IndexOf("26") >= 0 || ID.IndexOf("24C") >= 0
@@ -326,9 +321,9 @@ namespace LANNOTRA
                         cboChType[i].Height = 20;
                         cboChType[i].Name = "CT" + i.ToString();
                         cboChType[i].Tag = i;
-                        cboChType[i].Location = new Point(y, 30 + i * x);
+                        cboChType[i].Location = new Point(left, 30 + i * rowPitch);
                         this.Controls.Add(cboChType[i]);
-                        y = y + cboChType[i].Width + 2;
+                        left = left + cboChType[i].Width + 2;
 
                         //channel slew rate --CS
                         if (ID == "8024" || ID == "8022" || ID == "8026" || ID == "8028C" || ID == "8028U" || ID == "8028V" || ID == "8028V2")
@@ -341,18 +336,18 @@ namespace LANNOTRA
                             cboChSlew[i].Width = 95;
                             cboChSlew[i].Height = 20;
                             cboChSlew[i].Name = "CS" + i.ToString();
-                            cboChSlew[i].Location = new Point(y, 30 + i * x);
+                            cboChSlew[i].Location = new Point(left, 30 + i * rowPitch);
                             this.Controls.Add(cboChSlew[i]);
-                            y = y + cboChSlew[i].Width + 2;
+                            left = left + cboChSlew[i].Width + 2;
 
                             btnTypeSlew[i] = new Button();
                             btnTypeSlew[i].Width = 40;
                             btnTypeSlew[i].Height = 20;
                             btnTypeSlew[i].Name = "TS" + i.ToString();
                             btnTypeSlew[i].Text = "Set";
-                            btnTypeSlew[i].Location = new Point(y, 30 + i * x);
+                            btnTypeSlew[i].Location = new Point(left, 30 + i * rowPitch);
                             this.Controls.Add(btnTypeSlew[i]);
-                            y = y + btnTypeSlew[i].Width + 5;
+                            left = left + btnTypeSlew[i].Width + 5;
                             // The TS prefix of the button name tells AOButtonHandler to apply type
                             // and slew.
                             btnTypeSlew[i].Click += new EventHandler(AOButtonHandler);
@@ -370,40 +365,40 @@ namespace LANNOTRA
                     // this only works for channels 0..9.
                     btnAO[i].Name = "AO" + i.ToString();
                     btnAO[i].Text = "Output";
-                    btnAO[i].Location = new Point(y, 30 + i * x);
+                    btnAO[i].Location = new Point(left, 30 + i * rowPitch);
                     this.Controls.Add(btnAO[i]);
-                    y += btnAO[i].Width;
+                    left += btnAO[i].Width;
 
                     txtOutput[i] = new TextBox();
                     txtOutput[i].Width = 50;
                     txtOutput[i].Height = 20;
                     txtOutput[i].Name = "txtAO" + i.ToString();
                     txtOutput[i].Text = "0";
-                    txtOutput[i].Location = new Point(y, 30 + i * x);
+                    txtOutput[i].Location = new Point(left, 30 + i * rowPitch);
                     this.Controls.Add(txtOutput[i]);
-                    y = y + txtOutput[i].Width + 5;
+                    left = left + txtOutput[i].Width + 5;
                     
                     if (ID.IndexOf("28") >= 0 || ID.IndexOf("24C") >= 0 || ID.IndexOf("24U") >= 0)
                     {
                         // Header labels follow the row's running x position, so they move to the
                         // column start of the last row built.
-                        lbWireStatus.Left = y - 5;
+                        lbWireStatus.Left = left - 5;
                         lbWire[i] = new System.Windows.Forms.Label();
                         lbWire[i].Width = 40;
                         lbWire[i].Height = 18;
                         lbWire[i].Name = "Wire" + i.ToString();
                         lbWire[i].Text = "Open";
                         lbWire[i].BackColor = Color.White;
-                        lbWire[i].Location = new Point(y, 30 + i * x);
+                        lbWire[i].Location = new Point(left, 30 + i * rowPitch);
                         this.Controls.Add(lbWire[i]);
-                        y = y + lbWire[i].Width + 5;
+                        left = left + lbWire[i].Width + 5;
                     }
                     else
                     {
                         lbWireStatus.Visible = false;
                     }
 
-                    lbAO.Left =y-5;
+                    lbAO.Left =left-5;
                     // For these IDs lbAOVal[i] stays null. Code that writes lbAOVal must not run
                     // for them.
                     if (ID != "8024" && ID != "8022" && ID != "8026" && ID != "8028C")
@@ -415,9 +410,9 @@ namespace LANNOTRA
                         lbAOVal[i].Name = "AOVal" + i.ToString();
                         lbAOVal[i].Text = "0";
                         lbAOVal[i].BackColor = Color.White;
-                        lbAOVal[i].Location = new Point(y, 30 + i * x);
+                        lbAOVal[i].Location = new Point(left, 30 + i * rowPitch);
                         this.Controls.Add(lbAOVal[i]);
-                        y = y + lbAOVal[i].Width + 5;
+                        left = left + lbAOVal[i].Width + 5;
                     }
                     else
                     {
@@ -425,7 +420,7 @@ namespace LANNOTRA
                     }
 
 
-                    lbReadBack.Left = y;
+                    lbReadBack.Left = left;
                     lbReadBack.Width = 72;
                     lbReadBack.Text = "ReadBack";
 
@@ -438,20 +433,20 @@ namespace LANNOTRA
                     lbAOReadBack[i].Name = "AOVal" + i.ToString();
                     lbAOReadBack[i].Text = "0";
                     lbAOReadBack[i].BackColor = Color.Yellow;
-                    lbAOReadBack[i].Location = new Point(y, 30 + i * x);
+                    lbAOReadBack[i].Location = new Point(left, 30 + i * rowPitch);
                     this.Controls.Add(lbAOReadBack[i]);
 
                     // For these IDs lbUnit[i] stays null.
                     if (ID != "8024" && ID != "8022" && ID != "8026" && ID != "8028C"&& ID != "8028U" && ID != "8028V1" && ID != "8028V2")
                     {
-                        y = y + lbAOReadBack[i].Width + 5;
+                        left = left + lbAOReadBack[i].Width + 5;
                         //channel unit --UNT
                         lbUnit[i] = new Label();
                         lbUnit[i].Width = 70;
                         lbUnit[i].Height = 18;
                         lbUnit[i].Name = "Unit" + i.ToString();
                         lbUnit[i].Text = "**";
-                        lbUnit[i].Location = new Point(y, 30 + i * x);
+                        lbUnit[i].Location = new Point(left, 30 + i * rowPitch);
                         this.Controls.Add(lbUnit[i]);
                     }
 
@@ -461,13 +456,13 @@ namespace LANNOTRA
                         {
                             // Uses lbUnit[i].Width, so this needs lbUnit to have been created for
                             // this ID.
-                            y = y + lbUnit[i].Width + 5;
+                            left = left + lbUnit[i].Width + 5;
                             ckBatterybackup[i] = new CheckBox();
                             ckBatterybackup[i].Width = 110;
                             ckBatterybackup[i].Height = 18;
                             ckBatterybackup[i].Name = "BatteryBackup" + i.ToString();
                             ckBatterybackup[i].Text = "Battery Backup";
-                            ckBatterybackup[i].Location = new Point(y, 30 + i * x);
+                            ckBatterybackup[i].Location = new Point(left, 30 + i * rowPitch);
                             // The Tag carries the channel index that EnableBatteryBackup reads
                             // back.
                             ckBatterybackup[i].Tag = i;
@@ -555,7 +550,7 @@ namespace LANNOTRA
 
                 short setValue = 0;
                 for (int i = 0; i < AOCh; i++)
-                    setValue = (short)((short)setValue + (BatteryBackup[i] << i));
+                    setValue = (short)(setValue + (BatteryBackup[i] << i));
 
                 short ret = 0;
                 CmdDebug d = new CmdDebug("EnableBatteryBackup");
@@ -648,7 +643,7 @@ namespace LANNOTRA
                 }
                 else if (((Button)sender).Name.Substring(0, 2) == "TS")
                 {
-                    int modifyCH = 0;
+                    int typeCode = 0;
                     // With "as CH 0" checked, channel 0's type and slew are applied to every
                     // channel.
                     if (idx == 0 && ckTypeSlew.Checked == true)
@@ -661,7 +656,7 @@ namespace LANNOTRA
                             {
                                 // On 7022, combo index 3 is sent as type 4 instead.
                                 if (ID == "7022" && (byte)cboChType[0].SelectedIndex == 3)//7022 ch1 +/-10V not support
-                                    ret = SetChTypeSlew(idx, (byte)4, (byte)cboChSlew[0].SelectedIndex);
+                                    ret = SetChTypeSlew(idx, 4, (byte)cboChSlew[0].SelectedIndex);
                                 else
                                     ret = SetChTypeSlew(idx, (byte)cboChType[0].SelectedIndex, (byte)cboChSlew[0].SelectedIndex);
                             }
@@ -672,15 +667,15 @@ namespace LANNOTRA
                                 else
                                 {
                                     if ((ID == "tDA1P1R1" || ID == "LC221") && cboChType[0].SelectedIndex == 3)
-                                        modifyCH = 4;
+                                        typeCode = 4;
                                     else
                                     {
                                         if (ID == "ZT-2026" || ID == "Z2026")
-                                            modifyCH = cboChType[0].SelectedIndex + 2;
+                                            typeCode = cboChType[0].SelectedIndex + 2;
                                         else
-                                            modifyCH = cboChType[0].SelectedIndex;
+                                            typeCode = cboChType[0].SelectedIndex;
                                     }
-                                    ret = SetChTypeSlew(idx, (byte)modifyCH, (byte)cboChSlew[0].SelectedIndex);
+                                    ret = SetChTypeSlew(idx, (byte)typeCode, (byte)cboChSlew[0].SelectedIndex);
                                 }
                             }
 
@@ -696,7 +691,7 @@ namespace LANNOTRA
                         if (ID.IndexOf("22") >= 0)
                         {
                             if (ID == "7022" && (byte)cboChType[idx].SelectedIndex == 3)//7022 ch1 +/-10V not support
-                                ret = SetChTypeSlew(idx, (byte)4, (byte)cboChSlew[idx].SelectedIndex);
+                                ret = SetChTypeSlew(idx, 4, (byte)cboChSlew[idx].SelectedIndex);
                             else
                                 ret = SetChTypeSlew(idx, (byte)cboChType[idx].SelectedIndex, (byte)cboChSlew[idx].SelectedIndex);
                         }
@@ -707,15 +702,15 @@ namespace LANNOTRA
                             else
                             {
                                 if ((ID == "tDA1P1R1" || ID == "LC221") && cboChType[idx].SelectedIndex == 3)
-                                    modifyCH = 4;
+                                    typeCode = 4;
                                 else
                                 {
                                     if (ID == "ZT-2026" || ID == "Z2026")
-                                        modifyCH = cboChType[idx].SelectedIndex + 2;
+                                        typeCode = cboChType[idx].SelectedIndex + 2;
                                     else
-                                        modifyCH = cboChType[idx].SelectedIndex;
+                                        typeCode = cboChType[idx].SelectedIndex;
                                 }
-                                ret = SetChTypeSlew(idx, (byte)modifyCH, (byte)cboChSlew[idx].SelectedIndex);
+                                ret = SetChTypeSlew(idx, (byte)typeCode, (byte)cboChSlew[idx].SelectedIndex);
                             }
                         }
                         if (ret == 0)
@@ -740,7 +735,7 @@ namespace LANNOTRA
             CmdDebug d = new CmdDebug("WriteAO_" + chIndex.ToString());
 
             if (!gIO.isOffline)
-                errVal = AOProtocol.Write_AO(gIO, ref d, chIndex, (short)useDataFormat, aoFVal, aoHex);
+                errVal = AOProtocol.Write_AO(gIO, ref d, chIndex, useDataFormat, aoFVal, aoHex);
             offlineAO[chIndex] = aoFVal;
             offlineAOHex[chIndex] = aoHex;
             if (errVal == 0)
@@ -756,8 +751,6 @@ namespace LANNOTRA
         /// </summary>
         public byte[] UpdateAO()
         {
-            short ret = 0;
-            CmdDebug d = new CmdDebug("ReadAO");
             float aoFVal = 0.0f;
             float aoFVal1 = 0.0f;
             int aoHval = 0, aoHex1 = 0;//for engineering data && percentage data
@@ -814,7 +807,6 @@ namespace LANNOTRA
                     btnSetPowerOn.Enabled = true;
                     btnSetSafeValue.Enabled = true;
                 }
-                d = new CmdDebug("ReadAO");
                 for (short i = 0; i < AOCh; i++)
                 {
                     ReadAO(i, ref aoFVal, ref aoHval);
@@ -888,13 +880,13 @@ namespace LANNOTRA
                             {
                                 realAO[i] = offlineAO[i] = 4.0f;
                                 realAOHex[i] = offlineAOHex[i] = 0x4;
-                                WriteAO((short)i, 4.0f, 4);
+                                WriteAO(i, 4.0f, 4);
                             }
                             else
                             {
                                 realAO[i] = offlineAO[i] = 0;
                                 realAOHex[i] = offlineAOHex[i] = 0;
-                                WriteAO((short)i, 0, 0);
+                                WriteAO(i, 0, 0);
                             }
                             SetPowerOnValue(i);
                             SetSafeValue(i);
@@ -911,10 +903,10 @@ namespace LANNOTRA
 
             // The text boxes are re-seeded from the displayed values only when the engineering
             // option or the read mode changes, so user edits are not overwritten on each refresh.
-            if (showAsEngineer != (bool)ckAsEngineer.Checked || selectUpdateIndex != actionIndex)
+            if (showAsEngineer != ckAsEngineer.Checked || selectUpdateIndex != actionIndex)
             {
                 for (int i = 0; i < AOCh; i++) txtOutput[i].Text = lbAOVal[i].Text;
-                showAsEngineer = (bool)ckAsEngineer.Checked;
+                showAsEngineer = ckAsEngineer.Checked;
                 selectUpdateIndex = actionIndex;
             }
 
@@ -953,12 +945,6 @@ namespace LANNOTRA
 
                         if (ret == 0)
                         {
-                            int index = 0;
-                            if (typeCode < 5)
-                                index = typeCode + 48;
-                            else
-                                index = typeCode;
-
                             // The slew list holds 16 current or 16 voltage entries depending on
                             // the type. The device slew rate is then used directly as the index.
                             cboChSlew[chIndex].Items.Clear();
@@ -1178,7 +1164,7 @@ namespace LANNOTRA
                             // Codes of 48 and above are selected by position (code - 48), not by
                             // the matched item. This assumes the list is ordered from 48.
                             if (typeCode >= 48)//2016/06/01
-                                cboChType[chIndex].SelectedIndex = (int)(typeCode - 48);
+                                cboChType[chIndex].SelectedIndex = typeCode - 48;
                             else
                                 cboChType[chIndex].SelectedIndex = i;
                             found = true;
@@ -1217,7 +1203,7 @@ namespace LANNOTRA
             }
             else//engineering data format
             {
-                ret = AOProtocol.Read_AO(gIO, ref d, chIndex, (short)useDataFormat, ref aoFVal, ref aoHVal);
+                ret = AOProtocol.Read_AO(gIO, ref d, chIndex, useDataFormat, ref aoFVal, ref aoHVal);
             }
 
             if (ret == 0)
@@ -1247,7 +1233,7 @@ namespace LANNOTRA
             else
             {
                 //engineering data format
-                ret = AOProtocol.Read_LastAO(gIO, ref d, chIndex, (short)useDataFormat, ref aoFVal, ref aoHVal);
+                ret = AOProtocol.Read_LastAO(gIO, ref d, chIndex, useDataFormat, ref aoFVal, ref aoHVal);
                 // Keep the readed last AO value
                 realAO[chIndex] = aoFVal;
                 realAOHex[chIndex] = (short)aoHVal;
@@ -1266,14 +1252,14 @@ namespace LANNOTRA
         /// </summary>
         private void ShowData(short chIndex, int type, byte tt, float aoFVal, int aoHVal)
         {
-            byte TT = 0;
+            byte rangeIndex = 0;
 
-            // TT is the code normalised to 48 or more for indexing Var.gsRangeCode. The raw tt,
+            // rangeIndex is the code normalised to 48 or more for indexing Var.gsRangeCode. The raw tt,
             // taken modulo 48, is what selects the range and conversion.
             if (tt >= 48)
-                TT = tt;
+                rangeIndex = tt;
             else
-                TT = (byte)(tt + 48);
+                rangeIndex = (byte)(tt + 48);
             if (type == 0)
             {
                 if (useDataFormat == 2)//hex data type
@@ -1287,7 +1273,7 @@ namespace LANNOTRA
 
                     if (ckAsEngineer.Checked == true)
                     {
-                        lbUnit[chIndex].Text = Var.gsRangeCode[TT];
+                        lbUnit[chIndex].Text = Var.gsRangeCode[rangeIndex];
                         lbAOVal[chIndex].Text = string.Format("{0}", Utility.Float2Str(aoFVal, 2, 3));
                     }
                     else
@@ -1295,9 +1281,9 @@ namespace LANNOTRA
                         // 12-bit modules show three hex digits, masked so that a sign-extended
                         // value does not print extra digits.
                         if ((ID.IndexOf("7022") >= 0) || (ID.IndexOf("7021") >= 0) || (ID == "87028C"))
-                            lbAOVal[chIndex].Text = string.Format("{0:X3}", (int)(aoHVal & 0x0FFF));
+                            lbAOVal[chIndex].Text = string.Format("{0:X3}", aoHVal & 0x0FFF);
                         else
-                            lbAOVal[chIndex].Text = string.Format("{0:X4}", (int)(aoHVal & 0xFFFF));
+                            lbAOVal[chIndex].Text = string.Format("{0:X4}", aoHVal & 0xFFFF);
 
                         switch (ID)
                         {
@@ -1342,7 +1328,7 @@ namespace LANNOTRA
                     if (ckAsEngineer.Checked == true)
                     {
                         lbAOVal[chIndex].Text = Utility.Float2Str(PercentToAO(tt, aoFVal), 2, 3);
-                        lbUnit[chIndex].Text = Var.gsRangeCode[TT];
+                        lbUnit[chIndex].Text = Var.gsRangeCode[rangeIndex];
                     }
                     else
                     {
@@ -1354,7 +1340,7 @@ namespace LANNOTRA
                 {
                     if (gIO.useProtocol < 1)
                     {
-                        lbUnit[chIndex].Text = Var.gsRangeCode[TT];
+                        lbUnit[chIndex].Text = Var.gsRangeCode[rangeIndex];
                         lbAOVal[chIndex].Text = Utility.Float2Str(aoFVal, 2, 3);
                     }
                     else
@@ -1362,7 +1348,7 @@ namespace LANNOTRA
                         //87K is hidden when aoCh=0
                         if (ckAsEngineer.Checked == true)
                         {
-                            lbUnit[chIndex].Text = Var.gsRangeCode[TT];
+                            lbUnit[chIndex].Text = Var.gsRangeCode[rangeIndex];
                             lbAOVal[chIndex].Text = Utility.Float2Str(EngineeringToAOFloat(tt, aoFVal), 2, 3);
                         }
                         else
@@ -1421,9 +1407,9 @@ namespace LANNOTRA
                     else
                     {
                         if ((ID.IndexOf("7022") >= 0) || (ID.IndexOf("7021") >= 0) || (ID == "87028C"))
-                            lbAOReadBack[chIndex].Text = string.Format("{0:X3}", (int)(aoHVal & 0x0FFF));
+                            lbAOReadBack[chIndex].Text = string.Format("{0:X3}", aoHVal & 0x0FFF);
                         else
-                            lbAOReadBack[chIndex].Text = string.Format("{0:X4}", (int)(aoHVal & 0xFFFF));
+                            lbAOReadBack[chIndex].Text = string.Format("{0:X4}", aoHVal & 0xFFFF);
                     }
                 }
                 else if (useDataFormat == 1)   //Percentage
@@ -1647,7 +1633,7 @@ namespace LANNOTRA
             short ret = 0;
             CmdDebug d = new CmdDebug("SetAOPowerOnValue_" + chIndex.ToString());
             //Set storage value (Engineering data type value)
-            ret = AOProtocol.SetPowerOn_AO(gIO, ref d, (short)useDataFormat, chIndex, realAOHex[chIndex], realAO[chIndex]);
+            ret = AOProtocol.SetPowerOn_AO(gIO, ref d, useDataFormat, chIndex, realAOHex[chIndex], realAO[chIndex]);
 
             return ret;
         }
@@ -1658,7 +1644,7 @@ namespace LANNOTRA
             CmdDebug d = new CmdDebug("GetAOPowerOnValue_" + chIndex.ToString());
             try
             {
-                ret = AOProtocol.GetPowerOn_AO(gIO, ref d, (short)useDataFormat, chIndex, ref powerOnFVal, ref powerOnLVal);
+                ret = AOProtocol.GetPowerOn_AO(gIO, ref d, useDataFormat, chIndex, ref powerOnFVal, ref powerOnLVal);
             }
             catch (Exception)
             {
@@ -1675,7 +1661,7 @@ namespace LANNOTRA
             short ret = 0;
             CmdDebug d = new CmdDebug("SetAOSafeValue_" + chIndex.ToString());
             //Set storage value (Engineering data type value)
-            ret = AOProtocol.SetSafeValue_AO(gIO, ref d, (short)useDataFormat, chIndex, realAOHex[chIndex], realAO[chIndex]);
+            ret = AOProtocol.SetSafeValue_AO(gIO, ref d, useDataFormat, chIndex, realAOHex[chIndex], realAO[chIndex]);
             return ret;
         }
         private short GetSafeValue(short chIndex, ref float safeFVal, ref int safeLVal)
@@ -1683,7 +1669,7 @@ namespace LANNOTRA
             short ret = 0;
             safeLVal = 0;
             CmdDebug d = new CmdDebug("GetAOSafeValue_" + chIndex.ToString());
-            ret = AOProtocol.GetSafeValue_AO(gIO, ref d, (short)useDataFormat, chIndex, ref safeFVal, ref safeLVal);
+            ret = AOProtocol.GetSafeValue_AO(gIO, ref d, useDataFormat, chIndex, ref safeFVal, ref safeLVal);
             return ret;
         }
 
@@ -1823,7 +1809,7 @@ namespace LANNOTRA
                         // and 0x7FF to +10 V.
                         if(rawData > 0x7FF)
                             rawData = -1 * (0xFFF + 1 - rawData);
-                            aoHexToFloat(rawData, (short)-2048, (short)0x7FF, -10, 10, out fVal);
+                            aoHexToFloat(rawData, -2048, 0x7FF, -10, 10, out fVal);
                     }
                     else
                     {
@@ -1831,7 +1817,7 @@ namespace LANNOTRA
                         // the map spans -32768..0x7FFF onto -10..10 V.
                         if(rawData > 0x7FFF)
                             rawData = -1*(0xFFFF + 1 - rawData);
-                        aoHexToFloat(rawData, (short)-32768, (short)0x7FFF, -10, 10, out fVal);
+                        aoHexToFloat(rawData, -32768, 0x7FFF, -10, 10, out fVal);
                     }
 
                     break;
@@ -1855,7 +1841,7 @@ namespace LANNOTRA
                         if (rawData > 0x7FF)
                             rawData = -1 * (0xFFF + 1 - rawData);
 
-                        aoHexToFloat(rawData, (short)-2048, (short)0x7FF, -5, 5, out fVal);
+                        aoHexToFloat(rawData, -2048, 0x7FF, -5, 5, out fVal);
                     }
                     else
                     {
@@ -1863,7 +1849,7 @@ namespace LANNOTRA
                         if (rawData > 0x7FFF)
                             rawData = -1*(0xFFFF + 1 - rawData);
                        
-                        aoHexToFloat(rawData, (short)-32768, (short)0x7FFF, -5, 5, out fVal);
+                        aoHexToFloat(rawData, -32768, 0x7FFF, -5, 5, out fVal);
                     }
                     break;
             }
@@ -1913,7 +1899,7 @@ namespace LANNOTRA
                         aoFloatToHex(rawData, -10, 10, -16384, 0x3FFF, out aoHex);
                     else if (ID == "87028C"|| ID == "7021A")
                     {
-                        aoFloatToHex(rawData, -10f, 10f, (short)-0x800, (short)0x7FF, out aoHex);
+                        aoFloatToHex(rawData, -10f, 10f, -0x800, 0x7FF, out aoHex);
                         // Re-encode a negative 12-bit result as unsigned. Example: -1 becomes
                         // 0xFFF + 1 - 1 = 0xFFF, so the value fits the 0..0xFFF field the module
                         // expects.
@@ -1921,7 +1907,7 @@ namespace LANNOTRA
                             aoHex = 0xFFF + 1 + aoHex;
                     }
                     else
-                        aoFloatToHex(rawData, -10f, 10f, (short)-0x8000, (short)0x7FFF, out aoHex);
+                        aoFloatToHex(rawData, -10f, 10f, -0x8000, 0x7FFF, out aoHex);
 
                     break;
                 case 4: //0~5V	
@@ -1937,13 +1923,13 @@ namespace LANNOTRA
                         aoFloatToHex(rawData, -5, 5, -16384, 0x3FFF, out aoHex);
                     else if (ID == "87028C" || ID == "7021A")
                     {
-                        aoFloatToHex(rawData, -5, 5, (short)-0x800, (short)0x7FF, out aoHex);
+                        aoFloatToHex(rawData, -5, 5, -0x800, 0x7FF, out aoHex);
                         // Same 12-bit re-encoding of negative results as the +/-10V case.
                         if (aoHex < 0)
                             aoHex = 0xFFF + 1 + aoHex;
                     }
                     else
-                        aoFloatToHex(rawData, -5, 5, (short)-0x8000, (short)0x7FFF, out aoHex);
+                        aoFloatToHex(rawData, -5, 5, -0x8000, 0x7FFF, out aoHex);
                     break;
             }
             return aoHex;
@@ -2039,9 +2025,9 @@ namespace LANNOTRA
                     // Bipolar ranges carry engineering data as an unsigned 16-bit count of
                     // millivolts. Example: -2.5 V gives -2500 + 65536 = 63036; +2.5 V gives 2500.
                     if (rawData < 0)
-                        fData = (float)(rawData * 1000 + 65536);
+                        fData = rawData * 1000 + 65536;
                     else
-                        fData = (float)(rawData * 1000);
+                        fData = rawData * 1000;
                     break;
             }
 
@@ -2154,6 +2140,10 @@ namespace LANNOTRA
         private System.Windows.Forms.TextBox[] txtOutput = null;
         private System.Windows.Forms.Button[] btnAO = null;
         private CIO gIO;
+        /// <summary>
+        /// realAO/realAOHex hold the last value confirmed on the device; SetPowerOnValue and
+        /// SetSafeValue store these.
+        /// </summary>
         private float[] realAO;
         private short[] realAOHex;
         private float[] offlineAO;
