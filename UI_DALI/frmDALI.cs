@@ -1113,8 +1113,8 @@ namespace LANNOTRA
             Int16 CurrentBuf = -1;
             if (waitStatus)
             {
-                CmdDebug dwordcmd = new CmdDebug("Get DALI Command Response Status");
-                ret = DALIProtocol.GetDaliRespAndStatus(gIO, ref dwordcmd, 0, ref CurrentBuf, ref status);
+                CmdDebug cmd = new CmdDebug("Get DALI Command Response Status");
+                ret = DALIProtocol.GetDaliRespAndStatus(gIO, ref cmd, 0, ref CurrentBuf, ref status);
                 if (ret == 0)
                 {
                     // The bar steps through 0..99 and wraps, staying within the default Maximum of
@@ -1186,9 +1186,9 @@ namespace LANNOTRA
         private void btnAllocate_Click(object sender, EventArgs e)
         {
             Int16 ret = -1;
-            CmdDebug dwordcmd = new CmdDebug("Allocated all DALI address");
+            CmdDebug cmd = new CmdDebug("Allocated all DALI address");
             
-            ret = DALIProtocol.AllocateDaliAddr(gIO, ref dwordcmd,0);
+            ret = DALIProtocol.AllocateDaliAddr(gIO, ref cmd,0);
             if (ret == 0)
             {
                 statusBar.Text = "";
@@ -1206,10 +1206,10 @@ namespace LANNOTRA
         {
             Int16 ret = -1;
             statusBar.Text = "";
-            CmdDebug dwordcmd = new CmdDebug("Allocated DALI without address");
+            CmdDebug cmd = new CmdDebug("Allocated DALI without address");
             // 255 allocates only gears without a short address, while btnAllocate_Click passes 0
             // to allocate every gear. Completion is polled through waitOption 5.
-            ret = DALIProtocol.AllocateDaliAddr(gIO, ref dwordcmd, 255);
+            ret = DALIProtocol.AllocateDaliAddr(gIO, ref cmd, 255);
             if (ret == 0)
             {
                 waitOption = 5;
@@ -1232,8 +1232,8 @@ namespace LANNOTRA
             Int16 AllocateCounter = -1;
             if (waitStatus)
             {
-                CmdDebug dwordcmd = new CmdDebug("Get Changed DALI Address Status");
-                ret = DALIProtocol.GetAllocateAddrStatus(gIO, ref dwordcmd, ref AllocateCounter, ref status);
+                CmdDebug cmd = new CmdDebug("Get Changed DALI Address Status");
+                ret = DALIProtocol.GetAllocateAddrStatus(gIO, ref cmd, ref AllocateCounter, ref status);
                 if (ret == 0)
                 {
                     pBar.Value = (pBar.Value + 1) % 100;
@@ -1345,8 +1345,8 @@ namespace LANNOTRA
         {
             
             byte[] AddMap = new byte[64];
-            CmdDebug dwordcmd = new CmdDebug("Get DALI Gear Map");
-            Int16 ret = DALIProtocol.GetAllDaliMap(gIO, ref dwordcmd, AddMap);
+            CmdDebug cmd = new CmdDebug("Get DALI Gear Map");
+            Int16 ret = DALIProtocol.GetAllDaliMap(gIO, ref cmd, AddMap);
             if (ret == 0)
             {
                 tView.Nodes.Clear();
@@ -1408,9 +1408,9 @@ namespace LANNOTRA
                 newAddress = 255;
             }
 
-            CmdDebug dwordcmd = new CmdDebug("Change DALI Address");
+            CmdDebug cmd = new CmdDebug("Change DALI Address");
             Int16 oldAddress = Convert.ToInt16(cboOldAddr.Text);
-            ret = DALIProtocol.ChangedDaliAddr(gIO, ref dwordcmd, oldAddress, newAddress);
+            ret = DALIProtocol.ChangedDaliAddr(gIO, ref cmd, oldAddress, newAddress);
             if (ret == 0)
             {
                 waitOption = 4;
@@ -1430,9 +1430,9 @@ namespace LANNOTRA
             }
             // A new address of 255 removes the short address from the gear.
             Int16 newAddress = 255;
-            CmdDebug dwordcmd = new CmdDebug("Remove DALI Address");
+            CmdDebug cmd = new CmdDebug("Remove DALI Address");
             Int16 oldAddress = Convert.ToInt16(cboOldAddr.Text);
-            ret = DALIProtocol.ChangedDaliAddr(gIO, ref dwordcmd, oldAddress, newAddress);
+            ret = DALIProtocol.ChangedDaliAddr(gIO, ref cmd, oldAddress, newAddress);
             if (ret == 0)
             {
                 waitOption = 4;
@@ -1456,8 +1456,8 @@ namespace LANNOTRA
             // addresses 0..63 give at most 127, which fits the byte cast.
             Int16 newAddress = Convert.ToInt16((Convert.ToInt16(cboOldAddr.Text) << 1) + 1);
 
-            CmdDebug dwordcmd = new CmdDebug("Allocated new DALI address");
-            ret = DALIProtocol.AllocateDaliAddr(gIO, ref dwordcmd, (byte)(newAddress));
+            CmdDebug cmd = new CmdDebug("Allocated new DALI address");
+            ret = DALIProtocol.AllocateDaliAddr(gIO, ref cmd, (byte)(newAddress));
             if (ret == 0)
             {
                 waitOption = 5;
@@ -1487,8 +1487,8 @@ namespace LANNOTRA
            
             if (waitStatus)
             {
-                CmdDebug dwordcmd = new CmdDebug("Get Changed DALI Address Status");
-                ret = DALIProtocol.GetChangedDaliStatus(gIO, ref dwordcmd, ref status);
+                CmdDebug cmd = new CmdDebug("Get Changed DALI Address Status");
+                ret = DALIProtocol.GetChangedDaliStatus(gIO, ref cmd, ref status);
                 if (ret == 0)
                 {
                     pBar.Value = (pBar.Value + 1) % 100;
@@ -1519,8 +1519,8 @@ namespace LANNOTRA
         }
         private void SearchDALI()
         {
-            CmdDebug dwordcmd = new CmdDebug("Search DALI Bus");
-            DALIProtocol.StartDaliSearching(gIO, ref dwordcmd);
+            CmdDebug cmd = new CmdDebug("Search DALI Bus");
+            DALIProtocol.StartDaliSearching(gIO, ref cmd);
             waitOption = 3;
             waitStatus = true;
         }
@@ -1532,8 +1532,8 @@ namespace LANNOTRA
 
             if (waitStatus)
             {
-                CmdDebug dwordcmd = new CmdDebug("Get Searching Status");
-                ret = DALIProtocol.GetDaliSearchingStatus(gIO, ref dwordcmd, ref Status);
+                CmdDebug cmd = new CmdDebug("Get Searching Status");
+                ret = DALIProtocol.GetDaliSearchingStatus(gIO, ref cmd, ref Status);
                 if (ret == 0)
                 {
                     pBar.Value = (pBar.Value + 1) % 100;
@@ -1688,12 +1688,12 @@ namespace LANNOTRA
                 // ret is reused to hold the command number. The label allows 0..255, which Int16
                 // holds, but the range is not checked here.
                 ret = Convert.ToInt16(txtDALICmd.Text);
-                CmdDebug dwordcmd = new CmdDebug("Send DALI DALI Command");
+                CmdDebug cmd = new CmdDebug("Send DALI DALI Command");
                 Int16 response = 0;
                 Int64 wT = 0;
                 Int16 status = -1;
                 String Desc = String.Empty;
-                daliindex = DALIProtocol.DALI_SendRec(gIO, ref dwordcmd, daliaddr, ret, ref response,ref status, ref wT,ref Desc);
+                daliindex = DALIProtocol.DALI_SendRec(gIO, ref cmd, daliaddr, ret, ref response,ref status, ref wT,ref Desc);
                
                     
                 if (daliindex == 0)
@@ -1710,7 +1710,7 @@ namespace LANNOTRA
         {
             Int16 ret = -1;
             lbDALIStatus.Text = "";
-            CmdDebug dwordcmd = new CmdDebug("Send DALI DTR");
+            CmdDebug cmd = new CmdDebug("Send DALI DTR");
             // Only the low byte is kept, so 300 becomes 44. Empty or non-numeric text makes
             // Convert throw FormatException here.
             Int16 cmdbuf = Convert.ToInt16(Convert.ToInt16(txtDTR.Text) & 0xFF);
@@ -1718,7 +1718,7 @@ namespace LANNOTRA
             // "Store DTR as ..." commands then use that value. The result is polled through
             // waitOption 1.
             startT = getticks();
-            ret = DALIProtocol.SendDaliCmd(gIO,ref dwordcmd, 0xA3, cmdbuf, 0);
+            ret = DALIProtocol.SendDaliCmd(gIO,ref cmd, 0xA3, cmdbuf, 0);
             if (ret == 0)
             {
                 waitOption = 1;
@@ -2119,7 +2119,7 @@ namespace LANNOTRA
 
         private void btnAddtoGroup_Click(object sender, EventArgs e)
         {// Add into group
-            CmdDebug dwordcmd = new CmdDebug("AddToGroup");
+            CmdDebug cmd = new CmdDebug("AddToGroup");
             if (cboOldAddr.SelectedIndex == -1 || cboAddInGroup.SelectedIndex == -1)
             {
                 MessageBox.Show("Please select an address and added group", "Wrong operation");
@@ -2129,7 +2129,7 @@ namespace LANNOTRA
             Int16 daliAddr = Convert.ToInt16(cboOldAddr.Items[cboOldAddr.SelectedIndex]);
             // The gear is addressed in command form, 2·A + 1, and the group number is the
             // cboAddInGroup index 0..15. On success the whole group view is read again.
-            Int16 ret = DALIProtocol.DALI_AddToGroup(gIO, ref dwordcmd, (Int16)(daliAddr*2+1), (Int16)cboAddInGroup.SelectedIndex);
+            Int16 ret = DALIProtocol.DALI_AddToGroup(gIO, ref cmd, (Int16)(daliAddr*2+1), (Int16)cboAddInGroup.SelectedIndex);
             if (ret == 0)
             {
                 UpdateGroupView(cboAddInGroup.SelectedIndex);
@@ -2152,8 +2152,8 @@ namespace LANNOTRA
 
                 Int16 daliAddr = Convert.ToInt16(cboOldAddr.Items[add]);
 
-                CmdDebug dwordcmd = new CmdDebug("GetGroupsInAddress");
-                DALIProtocol.DALI_ShowAddressInGroups(gIO, ref dwordcmd, (Int16)(daliAddr * 2 + 1),AddMap);
+                CmdDebug cmd = new CmdDebug("GetGroupsInAddress");
+                DALIProtocol.DALI_ShowAddressInGroups(gIO, ref cmd, (Int16)(daliAddr * 2 + 1),AddMap);
                 tView.Nodes[add].Nodes.Clear();
                 for (int I = 0; I < 16; I++)
                 {
@@ -2171,7 +2171,7 @@ namespace LANNOTRA
         private void btnRemoveFromGroup_Click(object sender, EventArgs e)
         { //Remove group mapping from dali address
 
-            CmdDebug dwordcmd = new CmdDebug("RemoveFromGroup");
+            CmdDebug cmd = new CmdDebug("RemoveFromGroup");
             if (cboOldAddr.SelectedIndex == -1 || cboAddInGroup.SelectedIndex == -1)
             {
                 MessageBox.Show("Please select an address and removed group", "Wrong operation");
@@ -2179,7 +2179,7 @@ namespace LANNOTRA
 
             }
             Int16 daliAddr = Convert.ToInt16(cboOldAddr.Items[cboOldAddr.SelectedIndex]);
-            Int16 ret = DALIProtocol.DALI_RemoveFromGroup(gIO, ref dwordcmd, (Int16)(daliAddr * 2 + 1), (Int16)cboAddInGroup.SelectedIndex);
+            Int16 ret = DALIProtocol.DALI_RemoveFromGroup(gIO, ref cmd, (Int16)(daliAddr * 2 + 1), (Int16)cboAddInGroup.SelectedIndex);
             if (ret == 0)
             {
                 UpdateGroupView(cboAddInGroup.SelectedIndex);
@@ -2255,24 +2255,24 @@ namespace LANNOTRA
                     }
             }
 
-            CmdDebug dwordcmd = new CmdDebug("Get DALI Configurations");
+            CmdDebug cmd = new CmdDebug("Get DALI Configurations");
             Int16 data = 0;
             Int16 fadetime = 0;
             Int16 faderate = 0;
             // data is reused by each of the reads below.
-            DALIProtocol.DALI_GetLampLevel(gIO, ref dwordcmd, daliaddr, ref data);
+            DALIProtocol.DALI_GetLampLevel(gIO, ref cmd, daliaddr, ref data);
             txtLampOutput.Text = data.ToString();
             txtCurrentLevel.Text = data.ToString();
 
-            DALIProtocol.DALI_GetMaxLevel(gIO, ref dwordcmd, daliaddr, ref data);
+            DALIProtocol.DALI_GetMaxLevel(gIO, ref cmd, daliaddr, ref data);
             txtMaxLevel.Text = data.ToString();
-            DALIProtocol.DALI_GetMinLevel(gIO, ref dwordcmd, daliaddr, ref data);
+            DALIProtocol.DALI_GetMinLevel(gIO, ref cmd, daliaddr, ref data);
             txtMinLevel.Text = data.ToString();
-            DALIProtocol.DALI_GetPowerONLevel(gIO, ref dwordcmd, daliaddr, ref data);
+            DALIProtocol.DALI_GetPowerONLevel(gIO, ref cmd, daliaddr, ref data);
             txtPowerONLevel.Text = data.ToString();
-            DALIProtocol.DALI_GetSystemFailureLevel(gIO, ref dwordcmd, daliaddr, ref data);
+            DALIProtocol.DALI_GetSystemFailureLevel(gIO, ref cmd, daliaddr, ref data);
             txtFailureLevel.Text = data.ToString();
-            DALIProtocol.DALI_GetFadeParameter(gIO, ref dwordcmd, daliaddr, ref fadetime, ref faderate);
+            DALIProtocol.DALI_GetFadeParameter(gIO, ref cmd, daliaddr, ref fadetime, ref faderate);
             txtFadeTime.Text = fadetime.ToString();
             txtFadeRate.Text = faderate.ToString();
 
@@ -2304,22 +2304,22 @@ namespace LANNOTRA
                         break;
                     }
             }
-            CmdDebug dwordcmd = new CmdDebug("DALI_MAX_LEVEL");
+            CmdDebug cmd = new CmdDebug("DALI_MAX_LEVEL");
             // Each value is parsed just before its write, so a bad field throws after the earlier
             // fields were already sent. LoadDALIConfig then reads every value back, so the boxes
             // show what the gear holds.
-            DALIProtocol.DALI_SetMaxLevel(gIO, ref dwordcmd, daliaddr, Convert.ToInt16(txtMaxLevel.Text));
+            DALIProtocol.DALI_SetMaxLevel(gIO, ref cmd, daliaddr, Convert.ToInt16(txtMaxLevel.Text));
 
-            dwordcmd = new CmdDebug("DALI_MIN_LEVEL");
-            DALIProtocol.DALI_SetMinLevel(gIO, ref dwordcmd, daliaddr, Convert.ToInt16(txtMinLevel.Text));
-            dwordcmd = new CmdDebug("DALI_POWERON_LEVEL");
-            DALIProtocol.DALI_SetPowerONLevel(gIO, ref dwordcmd, daliaddr, Convert.ToInt16(txtPowerONLevel.Text));
-            dwordcmd = new CmdDebug("DALI_FAILURE_LEVEL");
-            DALIProtocol.DALI_SetSystemFailureLevel(gIO, ref dwordcmd, daliaddr, Convert.ToInt16(txtFailureLevel.Text));
-            dwordcmd = new CmdDebug("DALI_FADE_TIME");
-            DALIProtocol.DALI_SetFadeTime(gIO, ref dwordcmd, daliaddr, Convert.ToInt16(txtFadeTime.Text));
-            dwordcmd = new CmdDebug("DALI_FADE_RATE");
-            DALIProtocol.DALI_SetFadeRate(gIO, ref dwordcmd, daliaddr, Convert.ToInt16(txtFadeRate.Text));
+            cmd = new CmdDebug("DALI_MIN_LEVEL");
+            DALIProtocol.DALI_SetMinLevel(gIO, ref cmd, daliaddr, Convert.ToInt16(txtMinLevel.Text));
+            cmd = new CmdDebug("DALI_POWERON_LEVEL");
+            DALIProtocol.DALI_SetPowerONLevel(gIO, ref cmd, daliaddr, Convert.ToInt16(txtPowerONLevel.Text));
+            cmd = new CmdDebug("DALI_FAILURE_LEVEL");
+            DALIProtocol.DALI_SetSystemFailureLevel(gIO, ref cmd, daliaddr, Convert.ToInt16(txtFailureLevel.Text));
+            cmd = new CmdDebug("DALI_FADE_TIME");
+            DALIProtocol.DALI_SetFadeTime(gIO, ref cmd, daliaddr, Convert.ToInt16(txtFadeTime.Text));
+            cmd = new CmdDebug("DALI_FADE_RATE");
+            DALIProtocol.DALI_SetFadeRate(gIO, ref cmd, daliaddr, Convert.ToInt16(txtFadeRate.Text));
             LoadDALIConfig(daliaddr);
 
         }
@@ -2331,8 +2331,8 @@ namespace LANNOTRA
             {
                 Int16 data = 0;
                 string str = string.Empty;
-                CmdDebug dwordcmd = new CmdDebug("UpdateCurrentLevel");
-                DALIProtocol.DALI_GetLampLevel(gIO, ref dwordcmd, daliaddr, ref data);
+                CmdDebug cmd = new CmdDebug("UpdateCurrentLevel");
+                DALIProtocol.DALI_GetLampLevel(gIO, ref cmd, daliaddr, ref data);
                 // Address and level are each printed twice in the same decimal form.
                 str = String.Format("address {0}[{1}], current level {2}[{3}] ", daliaddr, daliaddr, data, data);
                 lbLampStatus.Text = str;
@@ -2343,25 +2343,25 @@ namespace LANNOTRA
         }
         private void LoadDALIConfig(Int16 daliaddr)
         {
-            CmdDebug dwordcmd;
+            CmdDebug cmd;
             Int16 data = 0;
-            dwordcmd = new CmdDebug("UpdateMaxLevel");
-            DALIProtocol.DALI_GetMaxLevel(gIO, ref dwordcmd, daliaddr, ref data);
+            cmd = new CmdDebug("UpdateMaxLevel");
+            DALIProtocol.DALI_GetMaxLevel(gIO, ref cmd, daliaddr, ref data);
             txtMaxLevel.Text = data.ToString(); 
-            dwordcmd = new CmdDebug("UpdateMinLevel");
-            DALIProtocol.DALI_GetMinLevel(gIO, ref dwordcmd, daliaddr, ref data);
+            cmd = new CmdDebug("UpdateMinLevel");
+            DALIProtocol.DALI_GetMinLevel(gIO, ref cmd, daliaddr, ref data);
             txtMinLevel.Text = data.ToString();
-            dwordcmd = new CmdDebug("UpdatePowerONLevel");
-            DALIProtocol.DALI_GetPowerONLevel(gIO, ref dwordcmd, daliaddr, ref data);
+            cmd = new CmdDebug("UpdatePowerONLevel");
+            DALIProtocol.DALI_GetPowerONLevel(gIO, ref cmd, daliaddr, ref data);
             txtPowerONLevel.Text = data.ToString();
-            dwordcmd = new CmdDebug("UpdateFailureLevel");
-            DALIProtocol.DALI_GetSystemFailureLevel(gIO, ref dwordcmd, daliaddr, ref data);
+            cmd = new CmdDebug("UpdateFailureLevel");
+            DALIProtocol.DALI_GetSystemFailureLevel(gIO, ref cmd, daliaddr, ref data);
             txtFailureLevel.Text = data.ToString();
 
             Int16 fadetime = 0;
             Int16 faderate = 0;
-            dwordcmd = new CmdDebug("UpdateFadeParameter");
-            DALIProtocol.DALI_GetFadeParameter(gIO, ref dwordcmd, daliaddr, ref fadetime, ref faderate);
+            cmd = new CmdDebug("UpdateFadeParameter");
+            DALIProtocol.DALI_GetFadeParameter(gIO, ref cmd, daliaddr, ref fadetime, ref faderate);
             txtFadeTime.Text = fadetime.ToString();
             txtFadeRate.Text = faderate.ToString();
         }
@@ -2375,8 +2375,8 @@ namespace LANNOTRA
             // cboScene_SelectedIndexChanged treat the two as equal.
             for (Int16 I = 0; I < 16; I++)
             {
-                CmdDebug dwordcmd = new CmdDebug("Get Scene Level "+I.ToString());
-                ret = DALIProtocol.DALI_GetSceneLevel(gIO, ref dwordcmd, daliaddr, I, ref data);
+                CmdDebug cmd = new CmdDebug("Get Scene Level "+I.ToString());
+                ret = DALIProtocol.DALI_GetSceneLevel(gIO, ref cmd, daliaddr, I, ref data);
                 if (ret == 0)
                 {
                     // A scene level of 255 means the gear has no level stored for that scene.
@@ -2420,8 +2420,8 @@ namespace LANNOTRA
                 // The combo index is sent as the command number. Entries 0..8 match commands 0..8
                 // in InitCmdArray.
                 Int16 command = (Int16)cboLampOperation.SelectedIndex;
-                CmdDebug dwordcmd = new CmdDebug("Lamp Operation");
-                Int16 ret = DALIProtocol.DALI_PowerControl(gIO, ref dwordcmd, daliaddr, command);
+                CmdDebug cmd = new CmdDebug("Lamp Operation");
+                Int16 ret = DALIProtocol.DALI_PowerControl(gIO, ref cmd, daliaddr, command);
                 if (ret == 0)
                 {
                     UpdateCurrentLevel(daliaddr);
@@ -2459,12 +2459,12 @@ namespace LANNOTRA
           
             Int16 daliindex = -1;
             lbLampStatus.Text = "";
-            CmdDebug dwordcmd = new CmdDebug("Direct Lamp Control");
+            CmdDebug cmd = new CmdDebug("Direct Lamp Control");
             Int16 response = 0;
             Int16 status = -1;
             Int64 wT = 0;
             String Desc = String.Empty;
-            daliindex = DALIProtocol.DALI_LampSendRec(gIO, ref dwordcmd, daliaddr, daliarc, ref response,ref status, ref wT, ref Desc);
+            daliindex = DALIProtocol.DALI_LampSendRec(gIO, ref cmd, daliaddr, daliarc, ref response,ref status, ref wT, ref Desc);
             if (daliindex == 0)
             {
                 Desc = String.Format("address {0}[{1}], cmd {2}[{3}] response {4}[{5}]", daliaddr, daliaddr, daliarc, daliarc, response, response);
@@ -2511,11 +2511,11 @@ namespace LANNOTRA
             if(daliscene ==-1){
                 return;
             }
-            CmdDebug dwordcmd = new CmdDebug("Save Level To Secene "+daliscene);
+            CmdDebug cmd = new CmdDebug("Save Level To Secene "+daliscene);
             // This stores the value in the Current Level box, not a fresh read from the gear.
             // Empty text throws FormatException.
             Int16 level = Convert.ToInt16(txtCurrentLevel.Text);
-            DALIProtocol.DALI_StoreSeceneLevel(gIO, ref dwordcmd, daliaddr, daliscene, level);
+            DALIProtocol.DALI_StoreSeceneLevel(gIO, ref cmd, daliaddr, daliscene, level);
             UpdateScene(daliaddr);
         }
 
@@ -2553,8 +2553,8 @@ namespace LANNOTRA
                     }
             }
             
-            CmdDebug dwordcmd = new CmdDebug("Go To Secene "+sceneIndex);
-            DALIProtocol.DALI_GoToSecene(gIO, ref dwordcmd, daliaddr, sceneIndex);
+            CmdDebug cmd = new CmdDebug("Go To Secene "+sceneIndex);
+            DALIProtocol.DALI_GoToSecene(gIO, ref cmd, daliaddr, sceneIndex);
             UpdateCurrentLevel(daliaddr);
 
         }
@@ -2585,10 +2585,10 @@ namespace LANNOTRA
             Int16 sceneIndex = (Int16)cboScene.SelectedIndex;
             if (sceneIndex != -1)
             {
-                CmdDebug dwordcmd = new CmdDebug("Go To Secene " + sceneIndex);
+                CmdDebug cmd = new CmdDebug("Go To Secene " + sceneIndex);
                 Int16 level;
                 Int16.TryParse(txtCurrentLevel.Text, out level);
-                DALIProtocol.DALI_ClearSecene(gIO, ref dwordcmd, daliaddr, sceneIndex);
+                DALIProtocol.DALI_ClearSecene(gIO, ref cmd, daliaddr, sceneIndex);
                 // Waits one second after the clear before reading the configuration and the
                 // scene list back.
                 System.Threading.Thread.Sleep(1000);
