@@ -1099,22 +1099,22 @@ namespace LANNOTRA
         }
         private void UpdateResponseStatus()
         {
-            string[] m_Name = new string[8];
-            m_Name[0] = "no command";
-            m_Name[1] = "command to be executed";
-            m_Name[2] = "executing command";
-            m_Name[3] = "command finished and answer not available";
-            m_Name[4] = "command finished and no answer received";
-            m_Name[5] = "command finished and answer got data";
-            m_Name[6] = "command finished and invalid data in answer";
-            m_Name[7] = "command finished and answer too early";
+            string[] statusText = new string[8];
+            statusText[0] = "no command";
+            statusText[1] = "command to be executed";
+            statusText[2] = "executing command";
+            statusText[3] = "command finished and answer not available";
+            statusText[4] = "command finished and no answer received";
+            statusText[5] = "command finished and answer got data";
+            statusText[6] = "command finished and invalid data in answer";
+            statusText[7] = "command finished and answer too early";
             Int16 ret = -1;
             Int16 status = -1;
-            Int16 CurrentBuf = -1;
+            Int16 response = -1;
             if (waitStatus)
             {
                 CmdDebug cmd = new CmdDebug("Get DALI Command Response Status");
-                ret = DALIProtocol.GetDaliRespAndStatus(gIO, ref cmd, 0, ref CurrentBuf, ref status);
+                ret = DALIProtocol.GetDaliRespAndStatus(gIO, ref cmd, 0, ref response, ref status);
                 if (ret == 0)
                 {
                     // The bar steps through 0..99 and wraps, staying within the default Maximum of
@@ -1131,11 +1131,11 @@ namespace LANNOTRA
                         Int64 wT = (getticks() - startT) * 1000 / freq;
                         if (status >= 5)
                         {
-                            lbDALIStatus.Text = "wT= " + wT.ToString() + "ms " + m_Name[status] + " reponse data " + String.Format("{0:X2}h", CurrentBuf);
+                            lbDALIStatus.Text = "wT= " + wT.ToString() + "ms " + statusText[status] + " reponse data " + String.Format("{0:X2}h", response);
                         }
                         else
                         {
-                            lbDALIStatus.Text = "wT= " + wT.ToString() + "ms " + m_Name[status];
+                            lbDALIStatus.Text = "wT= " + wT.ToString() + "ms " + statusText[status];
                         }
                         waitStatus = false;
                         pBar.Value = 0;
@@ -1219,13 +1219,13 @@ namespace LANNOTRA
         }
         private void UpdateAllocated()
         {
-            string[] m_Name = new string[6];
-            m_Name[0] = "no allocation command";
-            m_Name[1] = "finished";
-            m_Name[2] = "allocating";
-            m_Name[3] = "old address not available";
-            m_Name[4] = "invalid address data";
-            m_Name[5] = "too many addresses to be allocated";
+            string[] statusText = new string[6];
+            statusText[0] = "no allocation command";
+            statusText[1] = "finished";
+            statusText[2] = "allocating";
+            statusText[3] = "old address not available";
+            statusText[4] = "invalid address data";
+            statusText[5] = "too many addresses to be allocated";
 
             Int16 ret = -1;
             Int16 status = -1;
@@ -1239,7 +1239,7 @@ namespace LANNOTRA
                     pBar.Value = (pBar.Value + 1) % 100;
                     if (status == 1)
                     {
-                        statusBar.Text = m_Name[status] + " " + AllocateCounter.ToString() + "gears been allocated";
+                        statusBar.Text = statusText[status] + " " + AllocateCounter.ToString() + "gears been allocated";
                         waitStatus = false;
                         // A finished allocation chains into a bus search (waitOption 3), and the
                         // search in turn reloads the address map. The allocation counter is only
@@ -1254,8 +1254,8 @@ namespace LANNOTRA
                     else
                     {
                         // Any other status ends polling and shows its text. A status outside 0..5
-                        // indexes past m_Name, and RunMonitor's handler shows the exception.
-                        statusBar.Text = m_Name[status];
+                        // indexes past statusText, and RunMonitor's handler shows the exception.
+                        statusBar.Text = statusText[status];
                         waitStatus = false;
                     }
                 }
@@ -1474,12 +1474,12 @@ namespace LANNOTRA
         private void UpdateChangedAddress()
         {
 
-            string[] m_Name = new string[5];
-            m_Name[0] = "no changing of DALI address";
-            m_Name[1] = "changing DALI address OK";
-            m_Name[2] = "in changing DALI address";
-            m_Name[3] = "invalid old address";
-            m_Name[4] = "invalid new address";
+            string[] statusText = new string[5];
+            statusText[0] = "no changing of DALI address";
+            statusText[1] = "changing DALI address OK";
+            statusText[2] = "in changing DALI address";
+            statusText[3] = "invalid old address";
+            statusText[4] = "invalid new address";
 
 
             Int16 ret = -1;
@@ -1494,7 +1494,7 @@ namespace LANNOTRA
                     pBar.Value = (pBar.Value + 1) % 100;
                     if (status == 1)
                     {
-                        lbUpdateAddr.Text = m_Name[status];
+                        lbUpdateAddr.Text = statusText[status];
                         cboOldAddr.SelectedIndex = -1;
                         waitStatus = false;
                         pBar.Value = 0;
@@ -1510,7 +1510,7 @@ namespace LANNOTRA
                     }
                     else
                     {
-                        lbUpdateAddr.Text = m_Name[status];
+                        lbUpdateAddr.Text = statusText[status];
                         waitStatus = false;
                         pBar.Value = 0;
                     }
