@@ -208,12 +208,12 @@ namespace LANNOTRA
             ioConfig = new ConfigCtrl(gIO, OfflineFlag, supportParity, supportDelay, supportModbusEngineer, supportModuleTypeCode);
             tabDALI.TabPages[0].Controls.Add(ioConfig);
             btnSetting.Text = "Write Configurations to I/O Module";
-            // Outside debug mode the Event Log tab is removed. If no tab were named tbEvent, ID
+            // Outside debug mode the Event Log tab is removed. If no tab were named tbEvent, eventTab
             // would equal the tab count, RemoveAt would throw, and the constructor's catch would
             // report it.
             if (gIO.ifDebug == 0)
             {
-                Int16 ID = 0;
+                Int16 eventTab = 0;
 
                 foreach (TabPage tb in tabDALI.TabPages)
                 {
@@ -222,10 +222,10 @@ namespace LANNOTRA
                         break;
                     }
 
-                    ID++;
+                    eventTab++;
                 }
 
-                tabDALI.TabPages.RemoveAt(ID);
+                tabDALI.TabPages.RemoveAt(eventTab);
             }
         }
         /// <summary>
@@ -1657,7 +1657,7 @@ namespace LANNOTRA
          /// <param name="e"></param>
         private void btnSendDaliCmd_Click(object sender, EventArgs e)
         {
-            Int16 ret = 0;
+            Int16 command = 0;
             Int16 daliaddr = 0;
             switch (cboDALICmdOption.SelectedIndex)
             {
@@ -1681,22 +1681,21 @@ namespace LANNOTRA
                         break;
                     }
             }
-            Int16 daliindex = -1;
+            Int16 ret = -1;
             lbDALIStatus.Text = "";
             if (!(txtDALICmd.Text == "") && Var.IsNumeric(txtDALICmd.Text))
             {
-                // ret is reused to hold the command number. The label allows 0..255, which Int16
-                // holds, but the range is not checked here.
-                ret = Convert.ToInt16(txtDALICmd.Text);
+                // The label allows 0..255, which Int16 holds, but the range is not checked here.
+                command = Convert.ToInt16(txtDALICmd.Text);
                 CmdDebug cmd = new CmdDebug("Send DALI DALI Command");
                 Int16 response = 0;
                 Int64 wT = 0;
                 Int16 status = -1;
                 String Desc = String.Empty;
-                daliindex = DALIProtocol.DALI_SendRec(gIO, ref cmd, daliaddr, ret, ref response,ref status, ref wT,ref Desc);
+                ret = DALIProtocol.DALI_SendRec(gIO, ref cmd, daliaddr, command, ref response,ref status, ref wT,ref Desc);
                
                     
-                if (daliindex == 0)
+                if (ret == 0)
                 {
                     lbDALIStatus.Text = "wT= " + wT.ToString() + "ms " 
                         + Desc + " reponse data [" + response.ToString() + "," + response.ToString("X2") + "]" ;
@@ -1713,12 +1712,12 @@ namespace LANNOTRA
             CmdDebug cmd = new CmdDebug("Send DALI DTR");
             // Only the low byte is kept, so 300 becomes 44. Empty or non-numeric text makes
             // Convert throw FormatException here.
-            Int16 cmdbuf = Convert.ToInt16(Convert.ToInt16(txtDTR.Text) & 0xFF);
+            Int16 dtr = Convert.ToInt16(Convert.ToInt16(txtDTR.Text) & 0xFF);
             // 0xA3 is the DALI special command that loads the data transfer register (DTR). The
             // "Store DTR as ..." commands then use that value. The result is polled through
             // waitOption 1.
             startT = getticks();
-            ret = DALIProtocol.SendDaliCmd(gIO,ref cmd, 0xA3, cmdbuf, 0);
+            ret = DALIProtocol.SendDaliCmd(gIO,ref cmd, 0xA3, dtr, 0);
             if (ret == 0)
             {
                 waitOption = 1;
@@ -1745,214 +1744,214 @@ namespace LANNOTRA
                 if (chosen < 16)
                     cboGroup.SelectedIndex = chosen;
             }
-            Int16 cmdidx = 0;
+            Int16 cmdNumber = 0;
             switch (cboDALICmdList.SelectedIndex)
             {
                 case (0):
                     {
-                        cmdidx = 0;
+                        cmdNumber = 0;
                         break;
                     }
                 case (1):
                     {
-                        cmdidx = 1;
+                        cmdNumber = 1;
                         break;
                     }
                 case (2):
                     {
-                        cmdidx = 2;
+                        cmdNumber = 2;
                         break;
                     }
                 case (3):
                     {
-                        cmdidx = 3;
+                        cmdNumber = 3;
                         break;
                     }
                 case (4):
                     {
-                        cmdidx = 4;
+                        cmdNumber = 4;
                         break;
                     }
                 case (5):
                     {
-                        cmdidx = 5;
+                        cmdNumber = 5;
                         break;
                     }
                 case (6):
                     {
-                        cmdidx = 6;
+                        cmdNumber = 6;
                         break;
                     }
                 case (7):
                     {
-                        cmdidx = 7;
+                        cmdNumber = 7;
                         break;
                     }
                 case (8):
                     {
-                        cmdidx = 8;
+                        cmdNumber = 8;
                         break;
                     }
                 case (9):
                     {
                         // From index 9 onward, the list index maps to the command number of the
                         // matching DALICommandString entry, so index 9 (Reset) gives 32.
-                        cmdidx = 32;
+                        cmdNumber = 32;
                         break;
                     }
                 case (10):
                     {
-                        cmdidx = 33;
+                        cmdNumber = 33;
                         break;
                     }
                 case (11):
                     {
-                        cmdidx = 42;
+                        cmdNumber = 42;
                         break;
                     }
                 case (12):
                     {
-                        cmdidx = 43;
+                        cmdNumber = 43;
                         break;
                     }
                 case (13):
                     {
-                        cmdidx = 44;
+                        cmdNumber = 44;
                         break;
                     }
                 case (14):
                     {
-                        cmdidx = 45;
+                        cmdNumber = 45;
                         break;
                     }
                 case (15):
                     {
-                        cmdidx = 46;
+                        cmdNumber = 46;
                         break;
                     }
                 case (16):
                     {
-                        cmdidx = 47;
+                        cmdNumber = 47;
                         break;
                     }
                 case (17):
                     {
-                        cmdidx = 128;
+                        cmdNumber = 128;
                         break;
                     }
                 case (18):
                     {
-                        cmdidx = 144;
+                        cmdNumber = 144;
                         break;
                     }
                 case (19):
                     {
-                        cmdidx = 145;
+                        cmdNumber = 145;
                         break;
                     }
                 case (20):
                     {
-                        cmdidx = 146;
+                        cmdNumber = 146;
                         break;
                     }
                 case (21):
                     {
-                        cmdidx = 147;
+                        cmdNumber = 147;
                         break;
                     }
                 case (22):
                     {
-                        cmdidx = 148;
+                        cmdNumber = 148;
                         break;
                     }
                 case (23):
                     {
-                        cmdidx = 149;
+                        cmdNumber = 149;
                         break;
                     }
                 case (24):
                     {
-                        cmdidx = 150;
+                        cmdNumber = 150;
                         break;
                     }
                 case (25):
                     {
-                        cmdidx = 151;
+                        cmdNumber = 151;
                         break;
                     }
                 case (26):
                     {
-                        cmdidx = 152;
+                        cmdNumber = 152;
                         break;
                     }
                 case (27):
                     {
-                        cmdidx = 153;
+                        cmdNumber = 153;
                         break;
                     }
                 case (28):
                     {
-                        cmdidx = 154;
+                        cmdNumber = 154;
                         break;
                     }
                 case (29):
                     {
-                        cmdidx = 155;
+                        cmdNumber = 155;
                         break;
                     }
                 case (30):
                     {
-                        cmdidx = 160;
+                        cmdNumber = 160;
                         break;
                     }
                 case (31):
                     {
-                        cmdidx = 161;
+                        cmdNumber = 161;
                         break;
                     }
                 case (32):
                     {
-                        cmdidx = 162;
+                        cmdNumber = 162;
                         break;
                     }
                 case (33):
                     {
-                        cmdidx = 163;
+                        cmdNumber = 163;
                         break;
                     }
                 case (34):
                     {
-                        cmdidx = 164;
+                        cmdNumber = 164;
                         break;
                     }
                 case (35):
                     {
-                        cmdidx = 165;
+                        cmdNumber = 165;
                         break;
                     }
                 case (36):
                     {
-                        cmdidx = 192;
+                        cmdNumber = 192;
                         break;
                     }
                 case (37):
                     {
-                        cmdidx = 193;
+                        cmdNumber = 193;
                         break;
                     }
                 case (38):
                     {
-                        cmdidx = 194;
+                        cmdNumber = 194;
                         break;
                     }
                 case (39):
                     {
-                        cmdidx = 195;
+                        cmdNumber = 195;
                         break;
                     }
                 case (40):
                     {
-                        cmdidx = 196;
+                        cmdNumber = 196;
                         break;
                     }
                 case (41):
@@ -1960,37 +1959,37 @@ namespace LANNOTRA
                         // Indexes 41..46 add the chosen cboGroup entry to a base command number:
                         // add to group 3 gives 99, and go to scene 5 gives 21. With nothing
                         // selected, SelectedIndex is -1 and the result is one below the base.
-                        cmdidx = Convert.ToInt16(96 + cboGroup.SelectedIndex);
+                        cmdNumber = Convert.ToInt16(96 + cboGroup.SelectedIndex);
                         break;
                     }
                 case (42):
                     {
-                        cmdidx = Convert.ToInt16(112 + cboGroup.SelectedIndex);
+                        cmdNumber = Convert.ToInt16(112 + cboGroup.SelectedIndex);
                         break;
                     }
                 case (43):
                     {
-                        cmdidx = Convert.ToInt16(16 + cboGroup.SelectedIndex);
+                        cmdNumber = Convert.ToInt16(16 + cboGroup.SelectedIndex);
                         break;
                     }
                 case (44):
                     {
-                        cmdidx = Convert.ToInt16(64 + cboGroup.SelectedIndex);
+                        cmdNumber = Convert.ToInt16(64 + cboGroup.SelectedIndex);
                         break;
                     }
                 case (45):
                     {
-                        cmdidx = Convert.ToInt16(80 + cboGroup.SelectedIndex);
+                        cmdNumber = Convert.ToInt16(80 + cboGroup.SelectedIndex);
                         break;
                     }
                 case (46):
                     {
-                        cmdidx = Convert.ToInt16(176 + cboGroup.SelectedIndex);
+                        cmdNumber = Convert.ToInt16(176 + cboGroup.SelectedIndex);
                         break;
                     }
 
             }
-            txtDALICmd.Text = cmdidx.ToString();
+            txtDALICmd.Text = cmdNumber.ToString();
         }
 
         private void cboDALICmdOption_SelectedIndexChanged(object sender, System.EventArgs e)
@@ -2457,15 +2456,15 @@ namespace LANNOTRA
                     }
             }
           
-            Int16 daliindex = -1;
+            Int16 ret = -1;
             lbLampStatus.Text = "";
             CmdDebug cmd = new CmdDebug("Direct Lamp Control");
             Int16 response = 0;
             Int16 status = -1;
             Int64 wT = 0;
             String Desc = String.Empty;
-            daliindex = DALIProtocol.DALI_LampSendRec(gIO, ref cmd, daliaddr, daliarc, ref response,ref status, ref wT, ref Desc);
-            if (daliindex == 0)
+            ret = DALIProtocol.DALI_LampSendRec(gIO, ref cmd, daliaddr, daliarc, ref response,ref status, ref wT, ref Desc);
+            if (ret == 0)
             {
                 Desc = String.Format("address {0}[{1}], cmd {2}[{3}] response {4}[{5}]", daliaddr, daliaddr, daliarc, daliarc, response, response);
                 lbLampStatus.Text = "wT= " + wT.ToString() + "ms "+ Desc ;
