@@ -18,7 +18,7 @@ namespace LANNOTRA
         private System.Windows.Forms.TabControl tabDALI;
         private System.Windows.Forms.TabPage tbConfiguration;
         private System.Windows.Forms.Button btnSetting;
-        private System.Windows.Forms.TabPage tbAI;
+        private System.Windows.Forms.TabPage tbDALIBus;
         private System.Windows.Forms.TabPage tbEvent;
         private System.Windows.Forms.CheckBox ckLogOption;
         private System.Windows.Forms.ListBox lstEvent;
@@ -40,7 +40,7 @@ namespace LANNOTRA
         private System.Windows.Forms.Label lbOldAddr;
         private System.Windows.Forms.Button btnAllocateNew;
         private System.Windows.Forms.Button btnSendDaliCmd;
-        private System.Windows.Forms.Label label1;
+        private System.Windows.Forms.Label lbDALICmdList;
         private System.Windows.Forms.ComboBox cboDALICmdList;
         private System.Windows.Forms.ProgressBar pBar;
         private System.Windows.Forms.ComboBox cboGroup;
@@ -49,7 +49,7 @@ namespace LANNOTRA
         private System.Windows.Forms.Label lbDALICmdOption;
         private System.Windows.Forms.TabPage tabDali_Lamp;
         private System.Windows.Forms.ComboBox cboLampOption;
-        private System.Windows.Forms.Label label3;
+        private System.Windows.Forms.Label lbLampOption;
         private System.Windows.Forms.ComboBox cboLampGroup;
         private System.Windows.Forms.Label lbLampGroup;
         private System.Windows.Forms.Label lbDALIStatus;
@@ -60,43 +60,43 @@ namespace LANNOTRA
         private System.Windows.Forms.TextBox txtDTR;
         private System.Windows.Forms.Button btnRemoveAddr;
         private System.Windows.Forms.ComboBox cboOldAddr;
-        private System.Windows.Forms.TabControl tabControl2;
-        private System.Windows.Forms.TabPage tabPage4;
-        private System.Windows.Forms.TabPage tabPage5;
+        private System.Windows.Forms.TabControl tabTreeView;
+        private System.Windows.Forms.TabPage tabAddressView;
+        private System.Windows.Forms.TabPage tabGroupView;
         private System.Windows.Forms.TreeView tvGroup;
         private System.Windows.Forms.Button btnRemoveFromGroup;
         private System.Windows.Forms.ComboBox cboAddInGroup;
-        private System.Windows.Forms.Label label2;
+        private System.Windows.Forms.Label lbAddInGroup;
         private System.Windows.Forms.Button btnAddtoGroup;
         private System.Windows.Forms.TextBox txtDALICmd;
-        private System.Windows.Forms.Label label4;
+        private System.Windows.Forms.Label lbDALICmd;
         private TextBox txtFadeRate;
-        private Label label11;
+        private Label lbFadeRate;
         private TextBox txtFadeTime;
-        private Label label10;
+        private Label lbFadeTime;
         private TextBox txtFailureLevel;
-        private Label label9;
+        private Label lbFailureLevel;
         private TextBox txtPowerONLevel;
-        private Label label8;
+        private Label lbPowerONLevel;
         private TextBox txtMinLevel;
-        private Label label7;
+        private Label lbMinLevel;
         private TextBox txtMaxLevel;
-        private Label label6;
+        private Label lbMaxLevel;
         private TextBox txtCurrentLevel;
-        private Label label5;
+        private Label lbCurrentLevel;
         private Button btnUpdateLampConfig;
         private ComboBox cboLampOperation;
-        private Label label12;
+        private Label lbLampOperation;
         private Button btnLampControl;
         private TextBox txtLampOutput;
-        private Label label13;
+        private Label lbLampOutput;
         private Button btnLampOutput;
-        private Label label14;
+        private Label lbGoToScene;
         private Button btnSaveSecene;
         private ListBox lstScene;
         private Button btnRemoveScene;
         private ComboBox cboScene;
-        private Label label15;
+        private Label lbScene;
         /// <summary>
         /// freq, startT, DALIAddList, currentIndex, gIO, waitStatus and waitOption are static.
         /// Every frmDALI instance shares them, so two open windows share one polling state.
@@ -356,19 +356,19 @@ namespace LANNOTRA
             this.tabDALI = new System.Windows.Forms.TabControl();
             this.tbConfiguration = new System.Windows.Forms.TabPage();
             this.btnSetting = new System.Windows.Forms.Button();
-            this.tbAI = new System.Windows.Forms.TabPage();
-            this.tabControl2 = new System.Windows.Forms.TabControl();
-            this.tabPage4 = new System.Windows.Forms.TabPage();
+            this.tbDALIBus = new System.Windows.Forms.TabPage();
+            this.tabTreeView = new System.Windows.Forms.TabControl();
+            this.tabAddressView = new System.Windows.Forms.TabPage();
             this.tView = new System.Windows.Forms.TreeView();
             this.btnAllocate = new System.Windows.Forms.Button();
             this.btnAllocateNoAddress = new System.Windows.Forms.Button();
-            this.tabPage5 = new System.Windows.Forms.TabPage();
+            this.tabGroupView = new System.Windows.Forms.TabPage();
             this.tvGroup = new System.Windows.Forms.TreeView();
             this.tbDali = new System.Windows.Forms.TabControl();
             this.tabDali_Addr = new System.Windows.Forms.TabPage();
             this.btnRemoveFromGroup = new System.Windows.Forms.Button();
             this.cboAddInGroup = new System.Windows.Forms.ComboBox();
-            this.label2 = new System.Windows.Forms.Label();
+            this.lbAddInGroup = new System.Windows.Forms.Label();
             this.btnAddtoGroup = new System.Windows.Forms.Button();
             this.cboOldAddr = new System.Windows.Forms.ComboBox();
             this.btnRemoveAddr = new System.Windows.Forms.Button();
@@ -380,40 +380,40 @@ namespace LANNOTRA
             this.btnChangeAddr = new System.Windows.Forms.Button();
             this.tabDali_Lamp = new System.Windows.Forms.TabPage();
             this.cboScene = new System.Windows.Forms.ComboBox();
-            this.label15 = new System.Windows.Forms.Label();
+            this.lbScene = new System.Windows.Forms.Label();
             this.btnRemoveScene = new System.Windows.Forms.Button();
             this.lstScene = new System.Windows.Forms.ListBox();
             this.btnSaveSecene = new System.Windows.Forms.Button();
-            this.label14 = new System.Windows.Forms.Label();
+            this.lbGoToScene = new System.Windows.Forms.Label();
             this.btnLampOutput = new System.Windows.Forms.Button();
             this.txtLampOutput = new System.Windows.Forms.TextBox();
-            this.label13 = new System.Windows.Forms.Label();
+            this.lbLampOutput = new System.Windows.Forms.Label();
             this.btnLampControl = new System.Windows.Forms.Button();
             this.cboLampOperation = new System.Windows.Forms.ComboBox();
-            this.label12 = new System.Windows.Forms.Label();
+            this.lbLampOperation = new System.Windows.Forms.Label();
             this.btnUpdateLampConfig = new System.Windows.Forms.Button();
             this.txtFadeRate = new System.Windows.Forms.TextBox();
-            this.label11 = new System.Windows.Forms.Label();
+            this.lbFadeRate = new System.Windows.Forms.Label();
             this.txtFadeTime = new System.Windows.Forms.TextBox();
-            this.label10 = new System.Windows.Forms.Label();
+            this.lbFadeTime = new System.Windows.Forms.Label();
             this.lbLampStatus = new System.Windows.Forms.Label();
             this.txtFailureLevel = new System.Windows.Forms.TextBox();
-            this.label9 = new System.Windows.Forms.Label();
+            this.lbFailureLevel = new System.Windows.Forms.Label();
             this.txtPowerONLevel = new System.Windows.Forms.TextBox();
-            this.label8 = new System.Windows.Forms.Label();
+            this.lbPowerONLevel = new System.Windows.Forms.Label();
             this.txtMinLevel = new System.Windows.Forms.TextBox();
-            this.label7 = new System.Windows.Forms.Label();
+            this.lbMinLevel = new System.Windows.Forms.Label();
             this.txtMaxLevel = new System.Windows.Forms.TextBox();
-            this.label6 = new System.Windows.Forms.Label();
+            this.lbMaxLevel = new System.Windows.Forms.Label();
             this.txtCurrentLevel = new System.Windows.Forms.TextBox();
-            this.label5 = new System.Windows.Forms.Label();
+            this.lbCurrentLevel = new System.Windows.Forms.Label();
             this.cboLampOption = new System.Windows.Forms.ComboBox();
-            this.label3 = new System.Windows.Forms.Label();
+            this.lbLampOption = new System.Windows.Forms.Label();
             this.cboLampGroup = new System.Windows.Forms.ComboBox();
             this.lbLampGroup = new System.Windows.Forms.Label();
             this.tab_Dali_Cmd = new System.Windows.Forms.TabPage();
             this.txtDALICmd = new System.Windows.Forms.TextBox();
-            this.label4 = new System.Windows.Forms.Label();
+            this.lbDALICmd = new System.Windows.Forms.Label();
             this.txtDTR = new System.Windows.Forms.TextBox();
             this.lbDTR = new System.Windows.Forms.Label();
             this.btnDTR = new System.Windows.Forms.Button();
@@ -423,7 +423,7 @@ namespace LANNOTRA
             this.cboGroup = new System.Windows.Forms.ComboBox();
             this.lbGroup = new System.Windows.Forms.Label();
             this.btnSendDaliCmd = new System.Windows.Forms.Button();
-            this.label1 = new System.Windows.Forms.Label();
+            this.lbDALICmdList = new System.Windows.Forms.Label();
             this.cboDALICmdList = new System.Windows.Forms.ComboBox();
             this.tbEvent = new System.Windows.Forms.TabPage();
             this.ckLogOption = new System.Windows.Forms.CheckBox();
@@ -437,10 +437,10 @@ namespace LANNOTRA
             this.pBar = new System.Windows.Forms.ProgressBar();
             this.tabDALI.SuspendLayout();
             this.tbConfiguration.SuspendLayout();
-            this.tbAI.SuspendLayout();
-            this.tabControl2.SuspendLayout();
-            this.tabPage4.SuspendLayout();
-            this.tabPage5.SuspendLayout();
+            this.tbDALIBus.SuspendLayout();
+            this.tabTreeView.SuspendLayout();
+            this.tabAddressView.SuspendLayout();
+            this.tabGroupView.SuspendLayout();
             this.tbDali.SuspendLayout();
             this.tabDali_Addr.SuspendLayout();
             this.tabDali_Lamp.SuspendLayout();
@@ -450,7 +450,7 @@ namespace LANNOTRA
             this.SuspendLayout();
 
             this.tabDALI.Controls.Add(this.tbConfiguration);
-            this.tabDALI.Controls.Add(this.tbAI);
+            this.tabDALI.Controls.Add(this.tbDALIBus);
             this.tabDALI.Controls.Add(this.tbEvent);
             this.tabDALI.Controls.Add(this.tbAbout);
             this.tabDALI.Location = new System.Drawing.Point(3, 3);
@@ -473,28 +473,28 @@ namespace LANNOTRA
             this.btnSetting.Text = "Set Module Configurations";
             this.btnSetting.Click += new System.EventHandler(this.btnSetting_Click);
 
-            this.tbAI.Controls.Add(this.tabControl2);
-            this.tbAI.Controls.Add(this.tbDali);
-            this.tbAI.Location = new System.Drawing.Point(4, 25);
-            this.tbAI.Name = "tbAI";
-            this.tbAI.Size = new System.Drawing.Size(956, 353);
-            this.tbAI.Text = "DALI";
+            this.tbDALIBus.Controls.Add(this.tabTreeView);
+            this.tbDALIBus.Controls.Add(this.tbDali);
+            this.tbDALIBus.Location = new System.Drawing.Point(4, 25);
+            this.tbDALIBus.Name = "tbDALIBus";
+            this.tbDALIBus.Size = new System.Drawing.Size(956, 353);
+            this.tbDALIBus.Text = "DALI";
 
-            this.tabControl2.Controls.Add(this.tabPage4);
-            this.tabControl2.Controls.Add(this.tabPage5);
-            this.tabControl2.Location = new System.Drawing.Point(3, 3);
-            this.tabControl2.Name = "tabControl2";
-            this.tabControl2.SelectedIndex = 0;
-            this.tabControl2.Size = new System.Drawing.Size(185, 346);
-            this.tabControl2.TabIndex = 10;
+            this.tabTreeView.Controls.Add(this.tabAddressView);
+            this.tabTreeView.Controls.Add(this.tabGroupView);
+            this.tabTreeView.Location = new System.Drawing.Point(3, 3);
+            this.tabTreeView.Name = "tabTreeView";
+            this.tabTreeView.SelectedIndex = 0;
+            this.tabTreeView.Size = new System.Drawing.Size(185, 346);
+            this.tabTreeView.TabIndex = 10;
 
-            this.tabPage4.Controls.Add(this.tView);
-            this.tabPage4.Controls.Add(this.btnAllocate);
-            this.tabPage4.Controls.Add(this.btnAllocateNoAddress);
-            this.tabPage4.Location = new System.Drawing.Point(4, 25);
-            this.tabPage4.Name = "tabPage4";
-            this.tabPage4.Size = new System.Drawing.Size(177, 317);
-            this.tabPage4.Text = "Address View";
+            this.tabAddressView.Controls.Add(this.tView);
+            this.tabAddressView.Controls.Add(this.btnAllocate);
+            this.tabAddressView.Controls.Add(this.btnAllocateNoAddress);
+            this.tabAddressView.Location = new System.Drawing.Point(4, 25);
+            this.tabAddressView.Name = "tabAddressView";
+            this.tabAddressView.Size = new System.Drawing.Size(177, 317);
+            this.tabAddressView.Text = "Address View";
 
             this.tView.Location = new System.Drawing.Point(3, 3);
             this.tView.Name = "tView";
@@ -516,11 +516,11 @@ namespace LANNOTRA
             this.btnAllocateNoAddress.Text = "Allocate unknown gears";
             this.btnAllocateNoAddress.Click += new System.EventHandler(this.btnAllocateNoAddress_Click);
 
-            this.tabPage5.Controls.Add(this.tvGroup);
-            this.tabPage5.Location = new System.Drawing.Point(4, 25);
-            this.tabPage5.Name = "tabPage5";
-            this.tabPage5.Size = new System.Drawing.Size(177, 317);
-            this.tabPage5.Text = "Group View";
+            this.tabGroupView.Controls.Add(this.tvGroup);
+            this.tabGroupView.Location = new System.Drawing.Point(4, 25);
+            this.tabGroupView.Name = "tabGroupView";
+            this.tabGroupView.Size = new System.Drawing.Size(177, 317);
+            this.tabGroupView.Text = "Group View";
 
             this.tvGroup.Location = new System.Drawing.Point(3, 3);
             this.tvGroup.Name = "tvGroup";
@@ -538,7 +538,7 @@ namespace LANNOTRA
 
             this.tabDali_Addr.Controls.Add(this.btnRemoveFromGroup);
             this.tabDali_Addr.Controls.Add(this.cboAddInGroup);
-            this.tabDali_Addr.Controls.Add(this.label2);
+            this.tabDali_Addr.Controls.Add(this.lbAddInGroup);
             this.tabDali_Addr.Controls.Add(this.btnAddtoGroup);
             this.tabDali_Addr.Controls.Add(this.cboOldAddr);
             this.tabDali_Addr.Controls.Add(this.btnRemoveAddr);
@@ -582,10 +582,10 @@ namespace LANNOTRA
             this.cboAddInGroup.Size = new System.Drawing.Size(78, 23);
             this.cboAddInGroup.TabIndex = 27;
 
-            this.label2.Location = new System.Drawing.Point(10, 39);
-            this.label2.Name = "label2";
-            this.label2.Size = new System.Drawing.Size(98, 21);
-            this.label2.Text = "Select Group";
+            this.lbAddInGroup.Location = new System.Drawing.Point(10, 39);
+            this.lbAddInGroup.Name = "lbAddInGroup";
+            this.lbAddInGroup.Size = new System.Drawing.Size(98, 21);
+            this.lbAddInGroup.Text = "Select Group";
 
             this.btnAddtoGroup.Location = new System.Drawing.Point(216, 38);
             this.btnAddtoGroup.Name = "btnAddtoGroup";
@@ -641,35 +641,35 @@ namespace LANNOTRA
             this.btnChangeAddr.Click += new System.EventHandler(this.btnChangeAddr_Click);
 
             this.tabDali_Lamp.Controls.Add(this.cboScene);
-            this.tabDali_Lamp.Controls.Add(this.label15);
+            this.tabDali_Lamp.Controls.Add(this.lbScene);
             this.tabDali_Lamp.Controls.Add(this.btnRemoveScene);
             this.tabDali_Lamp.Controls.Add(this.lstScene);
             this.tabDali_Lamp.Controls.Add(this.btnSaveSecene);
-            this.tabDali_Lamp.Controls.Add(this.label14);
+            this.tabDali_Lamp.Controls.Add(this.lbGoToScene);
             this.tabDali_Lamp.Controls.Add(this.btnLampOutput);
             this.tabDali_Lamp.Controls.Add(this.txtLampOutput);
-            this.tabDali_Lamp.Controls.Add(this.label13);
+            this.tabDali_Lamp.Controls.Add(this.lbLampOutput);
             this.tabDali_Lamp.Controls.Add(this.btnLampControl);
             this.tabDali_Lamp.Controls.Add(this.cboLampOperation);
-            this.tabDali_Lamp.Controls.Add(this.label12);
+            this.tabDali_Lamp.Controls.Add(this.lbLampOperation);
             this.tabDali_Lamp.Controls.Add(this.btnUpdateLampConfig);
             this.tabDali_Lamp.Controls.Add(this.txtFadeRate);
-            this.tabDali_Lamp.Controls.Add(this.label11);
+            this.tabDali_Lamp.Controls.Add(this.lbFadeRate);
             this.tabDali_Lamp.Controls.Add(this.txtFadeTime);
-            this.tabDali_Lamp.Controls.Add(this.label10);
+            this.tabDali_Lamp.Controls.Add(this.lbFadeTime);
             this.tabDali_Lamp.Controls.Add(this.lbLampStatus);
             this.tabDali_Lamp.Controls.Add(this.txtFailureLevel);
-            this.tabDali_Lamp.Controls.Add(this.label9);
+            this.tabDali_Lamp.Controls.Add(this.lbFailureLevel);
             this.tabDali_Lamp.Controls.Add(this.txtPowerONLevel);
-            this.tabDali_Lamp.Controls.Add(this.label8);
+            this.tabDali_Lamp.Controls.Add(this.lbPowerONLevel);
             this.tabDali_Lamp.Controls.Add(this.txtMinLevel);
-            this.tabDali_Lamp.Controls.Add(this.label7);
+            this.tabDali_Lamp.Controls.Add(this.lbMinLevel);
             this.tabDali_Lamp.Controls.Add(this.txtMaxLevel);
-            this.tabDali_Lamp.Controls.Add(this.label6);
+            this.tabDali_Lamp.Controls.Add(this.lbMaxLevel);
             this.tabDali_Lamp.Controls.Add(this.txtCurrentLevel);
-            this.tabDali_Lamp.Controls.Add(this.label5);
+            this.tabDali_Lamp.Controls.Add(this.lbCurrentLevel);
             this.tabDali_Lamp.Controls.Add(this.cboLampOption);
-            this.tabDali_Lamp.Controls.Add(this.label3);
+            this.tabDali_Lamp.Controls.Add(this.lbLampOption);
             this.tabDali_Lamp.Controls.Add(this.cboLampGroup);
             this.tabDali_Lamp.Controls.Add(this.lbLampGroup);
             this.tabDali_Lamp.Location = new System.Drawing.Point(4, 25);
@@ -700,10 +700,10 @@ namespace LANNOTRA
             this.cboScene.TabIndex = 173;
             this.cboScene.SelectedIndexChanged += new System.EventHandler(this.cboScene_SelectedIndexChanged);
 
-            this.label15.Location = new System.Drawing.Point(248, 101);
-            this.label15.Name = "label15";
-            this.label15.Size = new System.Drawing.Size(110, 21);
-            this.label15.Text = "Select Scene";
+            this.lbScene.Location = new System.Drawing.Point(248, 101);
+            this.lbScene.Name = "lbScene";
+            this.lbScene.Size = new System.Drawing.Size(110, 21);
+            this.lbScene.Text = "Select Scene";
 
             this.btnRemoveScene.Location = new System.Drawing.Point(247, 161);
             this.btnRemoveScene.Name = "btnRemoveScene";
@@ -725,10 +725,10 @@ namespace LANNOTRA
             this.btnSaveSecene.Text = "Save Current Level To Scene ";
             this.btnSaveSecene.Click += new System.EventHandler(this.btnSaveSecene_Click);
 
-            this.label14.Location = new System.Drawing.Point(605, 4);
-            this.label14.Name = "label14";
-            this.label14.Size = new System.Drawing.Size(110, 21);
-            this.label14.Text = "Go To Scene";
+            this.lbGoToScene.Location = new System.Drawing.Point(605, 4);
+            this.lbGoToScene.Name = "lbGoToScene";
+            this.lbGoToScene.Size = new System.Drawing.Size(110, 21);
+            this.lbGoToScene.Text = "Go To Scene";
 
             this.btnLampOutput.Location = new System.Drawing.Point(526, 73);
             this.btnLampOutput.Name = "btnLampOutput";
@@ -742,10 +742,10 @@ namespace LANNOTRA
             this.txtLampOutput.Size = new System.Drawing.Size(141, 23);
             this.txtLampOutput.TabIndex = 104;
 
-            this.label13.Location = new System.Drawing.Point(247, 73);
-            this.label13.Name = "label13";
-            this.label13.Size = new System.Drawing.Size(135, 21);
-            this.label13.Text = "Lamp Level (0~254)";
+            this.lbLampOutput.Location = new System.Drawing.Point(247, 73);
+            this.lbLampOutput.Name = "lbLampOutput";
+            this.lbLampOutput.Size = new System.Drawing.Size(135, 21);
+            this.lbLampOutput.Text = "Lamp Level (0~254)";
 
             this.btnLampControl.Location = new System.Drawing.Point(526, 44);
             this.btnLampControl.Name = "btnLampControl";
@@ -769,10 +769,10 @@ namespace LANNOTRA
             this.cboLampOperation.Size = new System.Drawing.Size(141, 23);
             this.cboLampOperation.TabIndex = 87;
 
-            this.label12.Location = new System.Drawing.Point(247, 44);
-            this.label12.Name = "label12";
-            this.label12.Size = new System.Drawing.Size(110, 21);
-            this.label12.Text = "Lamp Operations";
+            this.lbLampOperation.Location = new System.Drawing.Point(247, 44);
+            this.lbLampOperation.Name = "lbLampOperation";
+            this.lbLampOperation.Size = new System.Drawing.Size(110, 21);
+            this.lbLampOperation.Text = "Lamp Operations";
 
             this.btnUpdateLampConfig.Location = new System.Drawing.Point(13, 188);
             this.btnUpdateLampConfig.Name = "btnUpdateLampConfig";
@@ -786,20 +786,20 @@ namespace LANNOTRA
             this.txtFadeRate.Size = new System.Drawing.Size(92, 23);
             this.txtFadeRate.TabIndex = 65;
 
-            this.label11.Location = new System.Drawing.Point(7, 161);
-            this.label11.Name = "label11";
-            this.label11.Size = new System.Drawing.Size(83, 21);
-            this.label11.Text = "Fade Rate";
+            this.lbFadeRate.Location = new System.Drawing.Point(7, 161);
+            this.lbFadeRate.Name = "lbFadeRate";
+            this.lbFadeRate.Size = new System.Drawing.Size(83, 21);
+            this.lbFadeRate.Text = "Fade Rate";
 
             this.txtFadeTime.Location = new System.Drawing.Point(135, 135);
             this.txtFadeTime.Name = "txtFadeTime";
             this.txtFadeTime.Size = new System.Drawing.Size(92, 23);
             this.txtFadeTime.TabIndex = 64;
 
-            this.label10.Location = new System.Drawing.Point(7, 138);
-            this.label10.Name = "label10";
-            this.label10.Size = new System.Drawing.Size(95, 21);
-            this.label10.Text = "Fade Time";
+            this.lbFadeTime.Location = new System.Drawing.Point(7, 138);
+            this.lbFadeTime.Name = "lbFadeTime";
+            this.lbFadeTime.Size = new System.Drawing.Size(95, 21);
+            this.lbFadeTime.Text = "Fade Time";
 
             this.lbLampStatus.BackColor = System.Drawing.Color.White;
             this.lbLampStatus.Location = new System.Drawing.Point(7, 286);
@@ -811,50 +811,50 @@ namespace LANNOTRA
             this.txtFailureLevel.Size = new System.Drawing.Size(92, 23);
             this.txtFailureLevel.TabIndex = 63;
 
-            this.label9.Location = new System.Drawing.Point(7, 111);
-            this.label9.Name = "label9";
-            this.label9.Size = new System.Drawing.Size(95, 21);
-            this.label9.Text = "Failure Level";
+            this.lbFailureLevel.Location = new System.Drawing.Point(7, 111);
+            this.lbFailureLevel.Name = "lbFailureLevel";
+            this.lbFailureLevel.Size = new System.Drawing.Size(95, 21);
+            this.lbFailureLevel.Text = "Failure Level";
 
             this.txtPowerONLevel.Location = new System.Drawing.Point(135, 87);
             this.txtPowerONLevel.Name = "txtPowerONLevel";
             this.txtPowerONLevel.Size = new System.Drawing.Size(92, 23);
             this.txtPowerONLevel.TabIndex = 62;
 
-            this.label8.Location = new System.Drawing.Point(7, 87);
-            this.label8.Name = "label8";
-            this.label8.Size = new System.Drawing.Size(112, 21);
-            this.label8.Text = "Power ON Level";
+            this.lbPowerONLevel.Location = new System.Drawing.Point(7, 87);
+            this.lbPowerONLevel.Name = "lbPowerONLevel";
+            this.lbPowerONLevel.Size = new System.Drawing.Size(112, 21);
+            this.lbPowerONLevel.Text = "Power ON Level";
 
             this.txtMinLevel.Location = new System.Drawing.Point(135, 63);
             this.txtMinLevel.Name = "txtMinLevel";
             this.txtMinLevel.Size = new System.Drawing.Size(92, 23);
             this.txtMinLevel.TabIndex = 61;
 
-            this.label7.Location = new System.Drawing.Point(7, 65);
-            this.label7.Name = "label7";
-            this.label7.Size = new System.Drawing.Size(112, 21);
-            this.label7.Text = "Minimum Level";
+            this.lbMinLevel.Location = new System.Drawing.Point(7, 65);
+            this.lbMinLevel.Name = "lbMinLevel";
+            this.lbMinLevel.Size = new System.Drawing.Size(112, 21);
+            this.lbMinLevel.Text = "Minimum Level";
 
             this.txtMaxLevel.Location = new System.Drawing.Point(135, 39);
             this.txtMaxLevel.Name = "txtMaxLevel";
             this.txtMaxLevel.Size = new System.Drawing.Size(92, 23);
             this.txtMaxLevel.TabIndex = 60;
 
-            this.label6.Location = new System.Drawing.Point(7, 41);
-            this.label6.Name = "label6";
-            this.label6.Size = new System.Drawing.Size(112, 21);
-            this.label6.Text = "Maximum Level";
+            this.lbMaxLevel.Location = new System.Drawing.Point(7, 41);
+            this.lbMaxLevel.Name = "lbMaxLevel";
+            this.lbMaxLevel.Size = new System.Drawing.Size(112, 21);
+            this.lbMaxLevel.Text = "Maximum Level";
 
             this.txtCurrentLevel.Location = new System.Drawing.Point(480, 11);
             this.txtCurrentLevel.Name = "txtCurrentLevel";
             this.txtCurrentLevel.Size = new System.Drawing.Size(115, 23);
             this.txtCurrentLevel.TabIndex = 59;
 
-            this.label5.Location = new System.Drawing.Point(380, 11);
-            this.label5.Name = "label5";
-            this.label5.Size = new System.Drawing.Size(94, 21);
-            this.label5.Text = "Current Level";
+            this.lbCurrentLevel.Location = new System.Drawing.Point(380, 11);
+            this.lbCurrentLevel.Name = "lbCurrentLevel";
+            this.lbCurrentLevel.Size = new System.Drawing.Size(94, 21);
+            this.lbCurrentLevel.Text = "Current Level";
 
             this.cboLampOption.Items.AddRange(new object[] {
             "Broacast ",
@@ -866,10 +866,10 @@ namespace LANNOTRA
             this.cboLampOption.TabIndex = 21;
             this.cboLampOption.SelectedIndexChanged += new System.EventHandler(this.cboLampOption_SelectedIndexChanged);
 
-            this.label3.Location = new System.Drawing.Point(4, 9);
-            this.label3.Name = "label3";
-            this.label3.Size = new System.Drawing.Size(97, 21);
-            this.label3.Text = "Address Option";
+            this.lbLampOption.Location = new System.Drawing.Point(4, 9);
+            this.lbLampOption.Name = "lbLampOption";
+            this.lbLampOption.Size = new System.Drawing.Size(97, 21);
+            this.lbLampOption.Text = "Address Option";
 
             this.cboLampGroup.Location = new System.Drawing.Point(288, 14);
             this.cboLampGroup.Name = "cboLampGroup";
@@ -883,7 +883,7 @@ namespace LANNOTRA
             this.lbLampGroup.Text = "Group";
 
             this.tab_Dali_Cmd.Controls.Add(this.txtDALICmd);
-            this.tab_Dali_Cmd.Controls.Add(this.label4);
+            this.tab_Dali_Cmd.Controls.Add(this.lbDALICmd);
             this.tab_Dali_Cmd.Controls.Add(this.txtDTR);
             this.tab_Dali_Cmd.Controls.Add(this.lbDTR);
             this.tab_Dali_Cmd.Controls.Add(this.btnDTR);
@@ -893,7 +893,7 @@ namespace LANNOTRA
             this.tab_Dali_Cmd.Controls.Add(this.cboGroup);
             this.tab_Dali_Cmd.Controls.Add(this.lbGroup);
             this.tab_Dali_Cmd.Controls.Add(this.btnSendDaliCmd);
-            this.tab_Dali_Cmd.Controls.Add(this.label1);
+            this.tab_Dali_Cmd.Controls.Add(this.lbDALICmdList);
             this.tab_Dali_Cmd.Controls.Add(this.cboDALICmdList);
             this.tab_Dali_Cmd.Location = new System.Drawing.Point(4, 25);
             this.tab_Dali_Cmd.Name = "tab_Dali_Cmd";
@@ -905,10 +905,10 @@ namespace LANNOTRA
             this.txtDALICmd.Size = new System.Drawing.Size(92, 23);
             this.txtDALICmd.TabIndex = 30;
 
-            this.label4.Location = new System.Drawing.Point(17, 87);
-            this.label4.Name = "label4";
-            this.label4.Size = new System.Drawing.Size(166, 21);
-            this.label4.Text = "DALI Command (0~255)";
+            this.lbDALICmd.Location = new System.Drawing.Point(17, 87);
+            this.lbDALICmd.Name = "lbDALICmd";
+            this.lbDALICmd.Size = new System.Drawing.Size(166, 21);
+            this.lbDALICmd.Text = "DALI Command (0~255)";
 
             this.txtDTR.Location = new System.Drawing.Point(189, 126);
             this.txtDTR.Name = "txtDTR";
@@ -964,10 +964,10 @@ namespace LANNOTRA
             this.btnSendDaliCmd.Text = "Send Command";
             this.btnSendDaliCmd.Click += new System.EventHandler(this.btnSendDaliCmd_Click);
 
-            this.label1.Location = new System.Drawing.Point(15, 52);
-            this.label1.Name = "label1";
-            this.label1.Size = new System.Drawing.Size(127, 22);
-            this.label1.Text = "Command Options";
+            this.lbDALICmdList.Location = new System.Drawing.Point(15, 52);
+            this.lbDALICmdList.Name = "lbDALICmdList";
+            this.lbDALICmdList.Size = new System.Drawing.Size(127, 22);
+            this.lbDALICmdList.Text = "Command Options";
 
             this.cboDALICmdList.Location = new System.Drawing.Point(187, 52);
             this.cboDALICmdList.Name = "cboDALICmdList";
@@ -1053,10 +1053,10 @@ namespace LANNOTRA
             this.Closing += new System.ComponentModel.CancelEventHandler(this.frmDALI_Closing);
             this.tabDALI.ResumeLayout(false);
             this.tbConfiguration.ResumeLayout(false);
-            this.tbAI.ResumeLayout(false);
-            this.tabControl2.ResumeLayout(false);
-            this.tabPage4.ResumeLayout(false);
-            this.tabPage5.ResumeLayout(false);
+            this.tbDALIBus.ResumeLayout(false);
+            this.tabTreeView.ResumeLayout(false);
+            this.tabAddressView.ResumeLayout(false);
+            this.tabGroupView.ResumeLayout(false);
             this.tbDali.ResumeLayout(false);
             this.tabDali_Addr.ResumeLayout(false);
             this.tabDali_Lamp.ResumeLayout(false);
