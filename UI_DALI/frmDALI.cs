@@ -2329,12 +2329,10 @@ namespace LANNOTRA
             for (Int16 loop = 0; loop < 3; loop++)
             {
                 Int16 data = 0;
-                string str = string.Empty;
                 CmdDebug cmd = new CmdDebug("UpdateCurrentLevel");
                 DALIProtocol.DALI_GetLampLevel(gIO, ref cmd, daliaddr, ref data);
                 // Address and level are each printed twice in the same decimal form.
-                str = String.Format("address {0}[{1}], current level {2}[{3}] ", daliaddr, daliaddr, data, data);
-                lbLampStatus.Text = str;
+                lbLampStatus.Text = String.Format("address {0}[{1}], current level {2}[{3}] ", daliaddr, daliaddr, data, data);
                 txtLampOutput.Text = data.ToString();
                 txtCurrentLevel.Text = data.ToString();
                 System.Threading.Thread.Sleep(1000);
@@ -2430,7 +2428,6 @@ namespace LANNOTRA
 
         private void btnLampOutput_Click(object sender, EventArgs e)
         {
-            float arc = Convert.ToInt16(txtLampOutput.Text) / 254.0f;
             Int16 daliarc = Convert.ToInt16(txtLampOutput.Text);
             Int16 daliaddr = 0;
             switch (cboLampOption.SelectedIndex)
@@ -2585,8 +2582,6 @@ namespace LANNOTRA
             if (sceneIndex != -1)
             {
                 CmdDebug cmd = new CmdDebug("Go To Secene " + sceneIndex);
-                Int16 level;
-                Int16.TryParse(txtCurrentLevel.Text, out level);
                 DALIProtocol.DALI_ClearSecene(gIO, ref cmd, daliaddr, sceneIndex);
                 // Waits one second after the clear before reading the configuration and the
                 // scene list back.
