@@ -18,7 +18,7 @@ namespace LANNOTRA
         private System.Windows.Forms.TabControl tabDALI;
         private System.Windows.Forms.TabPage tbConfiguration;
         private System.Windows.Forms.Button btnSetting;
-        private System.Windows.Forms.TabPage tbAI;
+        private System.Windows.Forms.TabPage tbDALIBus;
         private System.Windows.Forms.TabPage tbEvent;
         private System.Windows.Forms.CheckBox ckLogOption;
         private System.Windows.Forms.ListBox lstEvent;
@@ -40,7 +40,7 @@ namespace LANNOTRA
         private System.Windows.Forms.Label lbOldAddr;
         private System.Windows.Forms.Button btnAllocateNew;
         private System.Windows.Forms.Button btnSendDaliCmd;
-        private System.Windows.Forms.Label label1;
+        private System.Windows.Forms.Label lbDALICmdList;
         private System.Windows.Forms.ComboBox cboDALICmdList;
         private System.Windows.Forms.ProgressBar pBar;
         private System.Windows.Forms.ComboBox cboGroup;
@@ -49,7 +49,7 @@ namespace LANNOTRA
         private System.Windows.Forms.Label lbDALICmdOption;
         private System.Windows.Forms.TabPage tabDali_Lamp;
         private System.Windows.Forms.ComboBox cboLampOption;
-        private System.Windows.Forms.Label label3;
+        private System.Windows.Forms.Label lbLampOption;
         private System.Windows.Forms.ComboBox cboLampGroup;
         private System.Windows.Forms.Label lbLampGroup;
         private System.Windows.Forms.Label lbDALIStatus;
@@ -60,43 +60,43 @@ namespace LANNOTRA
         private System.Windows.Forms.TextBox txtDTR;
         private System.Windows.Forms.Button btnRemoveAddr;
         private System.Windows.Forms.ComboBox cboOldAddr;
-        private System.Windows.Forms.TabControl tabControl2;
-        private System.Windows.Forms.TabPage tabPage4;
-        private System.Windows.Forms.TabPage tabPage5;
+        private System.Windows.Forms.TabControl tabTreeView;
+        private System.Windows.Forms.TabPage tabAddressView;
+        private System.Windows.Forms.TabPage tabGroupView;
         private System.Windows.Forms.TreeView tvGroup;
         private System.Windows.Forms.Button btnRemoveFromGroup;
         private System.Windows.Forms.ComboBox cboAddInGroup;
-        private System.Windows.Forms.Label label2;
+        private System.Windows.Forms.Label lbAddInGroup;
         private System.Windows.Forms.Button btnAddtoGroup;
         private System.Windows.Forms.TextBox txtDALICmd;
-        private System.Windows.Forms.Label label4;
+        private System.Windows.Forms.Label lbDALICmd;
         private TextBox txtFadeRate;
-        private Label label11;
+        private Label lbFadeRate;
         private TextBox txtFadeTime;
-        private Label label10;
+        private Label lbFadeTime;
         private TextBox txtFailureLevel;
-        private Label label9;
+        private Label lbFailureLevel;
         private TextBox txtPowerONLevel;
-        private Label label8;
+        private Label lbPowerONLevel;
         private TextBox txtMinLevel;
-        private Label label7;
+        private Label lbMinLevel;
         private TextBox txtMaxLevel;
-        private Label label6;
+        private Label lbMaxLevel;
         private TextBox txtCurrentLevel;
-        private Label label5;
+        private Label lbCurrentLevel;
         private Button btnUpdateLampConfig;
         private ComboBox cboLampOperation;
-        private Label label12;
+        private Label lbLampOperation;
         private Button btnLampControl;
         private TextBox txtLampOutput;
-        private Label label13;
+        private Label lbLampOutput;
         private Button btnLampOutput;
-        private Label label14;
+        private Label lbGoToScene;
         private Button btnSaveSecene;
         private ListBox lstScene;
         private Button btnRemoveScene;
         private ComboBox cboScene;
-        private Label label15;
+        private Label lbScene;
         /// <summary>
         /// freq, startT, DALIAddList, currentIndex, gIO, waitStatus and waitOption are static.
         /// Every frmDALI instance shares them, so two open windows share one polling state.
@@ -208,12 +208,12 @@ namespace LANNOTRA
             ioConfig = new ConfigCtrl(gIO, OfflineFlag, supportParity, supportDelay, supportModbusEngineer, supportModuleTypeCode);
             tabDALI.TabPages[0].Controls.Add(ioConfig);
             btnSetting.Text = "Write Configurations to I/O Module";
-            // Outside debug mode the Event Log tab is removed. If no tab were named tbEvent, ID
+            // Outside debug mode the Event Log tab is removed. If no tab were named tbEvent, eventTab
             // would equal the tab count, RemoveAt would throw, and the constructor's catch would
             // report it.
             if (gIO.ifDebug == 0)
             {
-                Int16 ID = 0;
+                Int16 eventTab = 0;
 
                 foreach (TabPage tb in tabDALI.TabPages)
                 {
@@ -222,10 +222,10 @@ namespace LANNOTRA
                         break;
                     }
 
-                    ID++;
+                    eventTab++;
                 }
 
-                tabDALI.TabPages.RemoveAt(ID);
+                tabDALI.TabPages.RemoveAt(eventTab);
             }
         }
         /// <summary>
@@ -356,19 +356,19 @@ namespace LANNOTRA
             this.tabDALI = new System.Windows.Forms.TabControl();
             this.tbConfiguration = new System.Windows.Forms.TabPage();
             this.btnSetting = new System.Windows.Forms.Button();
-            this.tbAI = new System.Windows.Forms.TabPage();
-            this.tabControl2 = new System.Windows.Forms.TabControl();
-            this.tabPage4 = new System.Windows.Forms.TabPage();
+            this.tbDALIBus = new System.Windows.Forms.TabPage();
+            this.tabTreeView = new System.Windows.Forms.TabControl();
+            this.tabAddressView = new System.Windows.Forms.TabPage();
             this.tView = new System.Windows.Forms.TreeView();
             this.btnAllocate = new System.Windows.Forms.Button();
             this.btnAllocateNoAddress = new System.Windows.Forms.Button();
-            this.tabPage5 = new System.Windows.Forms.TabPage();
+            this.tabGroupView = new System.Windows.Forms.TabPage();
             this.tvGroup = new System.Windows.Forms.TreeView();
             this.tbDali = new System.Windows.Forms.TabControl();
             this.tabDali_Addr = new System.Windows.Forms.TabPage();
             this.btnRemoveFromGroup = new System.Windows.Forms.Button();
             this.cboAddInGroup = new System.Windows.Forms.ComboBox();
-            this.label2 = new System.Windows.Forms.Label();
+            this.lbAddInGroup = new System.Windows.Forms.Label();
             this.btnAddtoGroup = new System.Windows.Forms.Button();
             this.cboOldAddr = new System.Windows.Forms.ComboBox();
             this.btnRemoveAddr = new System.Windows.Forms.Button();
@@ -380,40 +380,40 @@ namespace LANNOTRA
             this.btnChangeAddr = new System.Windows.Forms.Button();
             this.tabDali_Lamp = new System.Windows.Forms.TabPage();
             this.cboScene = new System.Windows.Forms.ComboBox();
-            this.label15 = new System.Windows.Forms.Label();
+            this.lbScene = new System.Windows.Forms.Label();
             this.btnRemoveScene = new System.Windows.Forms.Button();
             this.lstScene = new System.Windows.Forms.ListBox();
             this.btnSaveSecene = new System.Windows.Forms.Button();
-            this.label14 = new System.Windows.Forms.Label();
+            this.lbGoToScene = new System.Windows.Forms.Label();
             this.btnLampOutput = new System.Windows.Forms.Button();
             this.txtLampOutput = new System.Windows.Forms.TextBox();
-            this.label13 = new System.Windows.Forms.Label();
+            this.lbLampOutput = new System.Windows.Forms.Label();
             this.btnLampControl = new System.Windows.Forms.Button();
             this.cboLampOperation = new System.Windows.Forms.ComboBox();
-            this.label12 = new System.Windows.Forms.Label();
+            this.lbLampOperation = new System.Windows.Forms.Label();
             this.btnUpdateLampConfig = new System.Windows.Forms.Button();
             this.txtFadeRate = new System.Windows.Forms.TextBox();
-            this.label11 = new System.Windows.Forms.Label();
+            this.lbFadeRate = new System.Windows.Forms.Label();
             this.txtFadeTime = new System.Windows.Forms.TextBox();
-            this.label10 = new System.Windows.Forms.Label();
+            this.lbFadeTime = new System.Windows.Forms.Label();
             this.lbLampStatus = new System.Windows.Forms.Label();
             this.txtFailureLevel = new System.Windows.Forms.TextBox();
-            this.label9 = new System.Windows.Forms.Label();
+            this.lbFailureLevel = new System.Windows.Forms.Label();
             this.txtPowerONLevel = new System.Windows.Forms.TextBox();
-            this.label8 = new System.Windows.Forms.Label();
+            this.lbPowerONLevel = new System.Windows.Forms.Label();
             this.txtMinLevel = new System.Windows.Forms.TextBox();
-            this.label7 = new System.Windows.Forms.Label();
+            this.lbMinLevel = new System.Windows.Forms.Label();
             this.txtMaxLevel = new System.Windows.Forms.TextBox();
-            this.label6 = new System.Windows.Forms.Label();
+            this.lbMaxLevel = new System.Windows.Forms.Label();
             this.txtCurrentLevel = new System.Windows.Forms.TextBox();
-            this.label5 = new System.Windows.Forms.Label();
+            this.lbCurrentLevel = new System.Windows.Forms.Label();
             this.cboLampOption = new System.Windows.Forms.ComboBox();
-            this.label3 = new System.Windows.Forms.Label();
+            this.lbLampOption = new System.Windows.Forms.Label();
             this.cboLampGroup = new System.Windows.Forms.ComboBox();
             this.lbLampGroup = new System.Windows.Forms.Label();
             this.tab_Dali_Cmd = new System.Windows.Forms.TabPage();
             this.txtDALICmd = new System.Windows.Forms.TextBox();
-            this.label4 = new System.Windows.Forms.Label();
+            this.lbDALICmd = new System.Windows.Forms.Label();
             this.txtDTR = new System.Windows.Forms.TextBox();
             this.lbDTR = new System.Windows.Forms.Label();
             this.btnDTR = new System.Windows.Forms.Button();
@@ -423,7 +423,7 @@ namespace LANNOTRA
             this.cboGroup = new System.Windows.Forms.ComboBox();
             this.lbGroup = new System.Windows.Forms.Label();
             this.btnSendDaliCmd = new System.Windows.Forms.Button();
-            this.label1 = new System.Windows.Forms.Label();
+            this.lbDALICmdList = new System.Windows.Forms.Label();
             this.cboDALICmdList = new System.Windows.Forms.ComboBox();
             this.tbEvent = new System.Windows.Forms.TabPage();
             this.ckLogOption = new System.Windows.Forms.CheckBox();
@@ -437,10 +437,10 @@ namespace LANNOTRA
             this.pBar = new System.Windows.Forms.ProgressBar();
             this.tabDALI.SuspendLayout();
             this.tbConfiguration.SuspendLayout();
-            this.tbAI.SuspendLayout();
-            this.tabControl2.SuspendLayout();
-            this.tabPage4.SuspendLayout();
-            this.tabPage5.SuspendLayout();
+            this.tbDALIBus.SuspendLayout();
+            this.tabTreeView.SuspendLayout();
+            this.tabAddressView.SuspendLayout();
+            this.tabGroupView.SuspendLayout();
             this.tbDali.SuspendLayout();
             this.tabDali_Addr.SuspendLayout();
             this.tabDali_Lamp.SuspendLayout();
@@ -450,7 +450,7 @@ namespace LANNOTRA
             this.SuspendLayout();
 
             this.tabDALI.Controls.Add(this.tbConfiguration);
-            this.tabDALI.Controls.Add(this.tbAI);
+            this.tabDALI.Controls.Add(this.tbDALIBus);
             this.tabDALI.Controls.Add(this.tbEvent);
             this.tabDALI.Controls.Add(this.tbAbout);
             this.tabDALI.Location = new System.Drawing.Point(3, 3);
@@ -473,28 +473,28 @@ namespace LANNOTRA
             this.btnSetting.Text = "Set Module Configurations";
             this.btnSetting.Click += new System.EventHandler(this.btnSetting_Click);
 
-            this.tbAI.Controls.Add(this.tabControl2);
-            this.tbAI.Controls.Add(this.tbDali);
-            this.tbAI.Location = new System.Drawing.Point(4, 25);
-            this.tbAI.Name = "tbAI";
-            this.tbAI.Size = new System.Drawing.Size(956, 353);
-            this.tbAI.Text = "DALI";
+            this.tbDALIBus.Controls.Add(this.tabTreeView);
+            this.tbDALIBus.Controls.Add(this.tbDali);
+            this.tbDALIBus.Location = new System.Drawing.Point(4, 25);
+            this.tbDALIBus.Name = "tbDALIBus";
+            this.tbDALIBus.Size = new System.Drawing.Size(956, 353);
+            this.tbDALIBus.Text = "DALI";
 
-            this.tabControl2.Controls.Add(this.tabPage4);
-            this.tabControl2.Controls.Add(this.tabPage5);
-            this.tabControl2.Location = new System.Drawing.Point(3, 3);
-            this.tabControl2.Name = "tabControl2";
-            this.tabControl2.SelectedIndex = 0;
-            this.tabControl2.Size = new System.Drawing.Size(185, 346);
-            this.tabControl2.TabIndex = 10;
+            this.tabTreeView.Controls.Add(this.tabAddressView);
+            this.tabTreeView.Controls.Add(this.tabGroupView);
+            this.tabTreeView.Location = new System.Drawing.Point(3, 3);
+            this.tabTreeView.Name = "tabTreeView";
+            this.tabTreeView.SelectedIndex = 0;
+            this.tabTreeView.Size = new System.Drawing.Size(185, 346);
+            this.tabTreeView.TabIndex = 10;
 
-            this.tabPage4.Controls.Add(this.tView);
-            this.tabPage4.Controls.Add(this.btnAllocate);
-            this.tabPage4.Controls.Add(this.btnAllocateNoAddress);
-            this.tabPage4.Location = new System.Drawing.Point(4, 25);
-            this.tabPage4.Name = "tabPage4";
-            this.tabPage4.Size = new System.Drawing.Size(177, 317);
-            this.tabPage4.Text = "Address View";
+            this.tabAddressView.Controls.Add(this.tView);
+            this.tabAddressView.Controls.Add(this.btnAllocate);
+            this.tabAddressView.Controls.Add(this.btnAllocateNoAddress);
+            this.tabAddressView.Location = new System.Drawing.Point(4, 25);
+            this.tabAddressView.Name = "tabAddressView";
+            this.tabAddressView.Size = new System.Drawing.Size(177, 317);
+            this.tabAddressView.Text = "Address View";
 
             this.tView.Location = new System.Drawing.Point(3, 3);
             this.tView.Name = "tView";
@@ -516,11 +516,11 @@ namespace LANNOTRA
             this.btnAllocateNoAddress.Text = "Allocate unknown gears";
             this.btnAllocateNoAddress.Click += new System.EventHandler(this.btnAllocateNoAddress_Click);
 
-            this.tabPage5.Controls.Add(this.tvGroup);
-            this.tabPage5.Location = new System.Drawing.Point(4, 25);
-            this.tabPage5.Name = "tabPage5";
-            this.tabPage5.Size = new System.Drawing.Size(177, 317);
-            this.tabPage5.Text = "Group View";
+            this.tabGroupView.Controls.Add(this.tvGroup);
+            this.tabGroupView.Location = new System.Drawing.Point(4, 25);
+            this.tabGroupView.Name = "tabGroupView";
+            this.tabGroupView.Size = new System.Drawing.Size(177, 317);
+            this.tabGroupView.Text = "Group View";
 
             this.tvGroup.Location = new System.Drawing.Point(3, 3);
             this.tvGroup.Name = "tvGroup";
@@ -538,7 +538,7 @@ namespace LANNOTRA
 
             this.tabDali_Addr.Controls.Add(this.btnRemoveFromGroup);
             this.tabDali_Addr.Controls.Add(this.cboAddInGroup);
-            this.tabDali_Addr.Controls.Add(this.label2);
+            this.tabDali_Addr.Controls.Add(this.lbAddInGroup);
             this.tabDali_Addr.Controls.Add(this.btnAddtoGroup);
             this.tabDali_Addr.Controls.Add(this.cboOldAddr);
             this.tabDali_Addr.Controls.Add(this.btnRemoveAddr);
@@ -582,10 +582,10 @@ namespace LANNOTRA
             this.cboAddInGroup.Size = new System.Drawing.Size(78, 23);
             this.cboAddInGroup.TabIndex = 27;
 
-            this.label2.Location = new System.Drawing.Point(10, 39);
-            this.label2.Name = "label2";
-            this.label2.Size = new System.Drawing.Size(98, 21);
-            this.label2.Text = "Select Group";
+            this.lbAddInGroup.Location = new System.Drawing.Point(10, 39);
+            this.lbAddInGroup.Name = "lbAddInGroup";
+            this.lbAddInGroup.Size = new System.Drawing.Size(98, 21);
+            this.lbAddInGroup.Text = "Select Group";
 
             this.btnAddtoGroup.Location = new System.Drawing.Point(216, 38);
             this.btnAddtoGroup.Name = "btnAddtoGroup";
@@ -641,35 +641,35 @@ namespace LANNOTRA
             this.btnChangeAddr.Click += new System.EventHandler(this.btnChangeAddr_Click);
 
             this.tabDali_Lamp.Controls.Add(this.cboScene);
-            this.tabDali_Lamp.Controls.Add(this.label15);
+            this.tabDali_Lamp.Controls.Add(this.lbScene);
             this.tabDali_Lamp.Controls.Add(this.btnRemoveScene);
             this.tabDali_Lamp.Controls.Add(this.lstScene);
             this.tabDali_Lamp.Controls.Add(this.btnSaveSecene);
-            this.tabDali_Lamp.Controls.Add(this.label14);
+            this.tabDali_Lamp.Controls.Add(this.lbGoToScene);
             this.tabDali_Lamp.Controls.Add(this.btnLampOutput);
             this.tabDali_Lamp.Controls.Add(this.txtLampOutput);
-            this.tabDali_Lamp.Controls.Add(this.label13);
+            this.tabDali_Lamp.Controls.Add(this.lbLampOutput);
             this.tabDali_Lamp.Controls.Add(this.btnLampControl);
             this.tabDali_Lamp.Controls.Add(this.cboLampOperation);
-            this.tabDali_Lamp.Controls.Add(this.label12);
+            this.tabDali_Lamp.Controls.Add(this.lbLampOperation);
             this.tabDali_Lamp.Controls.Add(this.btnUpdateLampConfig);
             this.tabDali_Lamp.Controls.Add(this.txtFadeRate);
-            this.tabDali_Lamp.Controls.Add(this.label11);
+            this.tabDali_Lamp.Controls.Add(this.lbFadeRate);
             this.tabDali_Lamp.Controls.Add(this.txtFadeTime);
-            this.tabDali_Lamp.Controls.Add(this.label10);
+            this.tabDali_Lamp.Controls.Add(this.lbFadeTime);
             this.tabDali_Lamp.Controls.Add(this.lbLampStatus);
             this.tabDali_Lamp.Controls.Add(this.txtFailureLevel);
-            this.tabDali_Lamp.Controls.Add(this.label9);
+            this.tabDali_Lamp.Controls.Add(this.lbFailureLevel);
             this.tabDali_Lamp.Controls.Add(this.txtPowerONLevel);
-            this.tabDali_Lamp.Controls.Add(this.label8);
+            this.tabDali_Lamp.Controls.Add(this.lbPowerONLevel);
             this.tabDali_Lamp.Controls.Add(this.txtMinLevel);
-            this.tabDali_Lamp.Controls.Add(this.label7);
+            this.tabDali_Lamp.Controls.Add(this.lbMinLevel);
             this.tabDali_Lamp.Controls.Add(this.txtMaxLevel);
-            this.tabDali_Lamp.Controls.Add(this.label6);
+            this.tabDali_Lamp.Controls.Add(this.lbMaxLevel);
             this.tabDali_Lamp.Controls.Add(this.txtCurrentLevel);
-            this.tabDali_Lamp.Controls.Add(this.label5);
+            this.tabDali_Lamp.Controls.Add(this.lbCurrentLevel);
             this.tabDali_Lamp.Controls.Add(this.cboLampOption);
-            this.tabDali_Lamp.Controls.Add(this.label3);
+            this.tabDali_Lamp.Controls.Add(this.lbLampOption);
             this.tabDali_Lamp.Controls.Add(this.cboLampGroup);
             this.tabDali_Lamp.Controls.Add(this.lbLampGroup);
             this.tabDali_Lamp.Location = new System.Drawing.Point(4, 25);
@@ -700,10 +700,10 @@ namespace LANNOTRA
             this.cboScene.TabIndex = 173;
             this.cboScene.SelectedIndexChanged += new System.EventHandler(this.cboScene_SelectedIndexChanged);
 
-            this.label15.Location = new System.Drawing.Point(248, 101);
-            this.label15.Name = "label15";
-            this.label15.Size = new System.Drawing.Size(110, 21);
-            this.label15.Text = "Select Scene";
+            this.lbScene.Location = new System.Drawing.Point(248, 101);
+            this.lbScene.Name = "lbScene";
+            this.lbScene.Size = new System.Drawing.Size(110, 21);
+            this.lbScene.Text = "Select Scene";
 
             this.btnRemoveScene.Location = new System.Drawing.Point(247, 161);
             this.btnRemoveScene.Name = "btnRemoveScene";
@@ -725,10 +725,10 @@ namespace LANNOTRA
             this.btnSaveSecene.Text = "Save Current Level To Scene ";
             this.btnSaveSecene.Click += new System.EventHandler(this.btnSaveSecene_Click);
 
-            this.label14.Location = new System.Drawing.Point(605, 4);
-            this.label14.Name = "label14";
-            this.label14.Size = new System.Drawing.Size(110, 21);
-            this.label14.Text = "Go To Scene";
+            this.lbGoToScene.Location = new System.Drawing.Point(605, 4);
+            this.lbGoToScene.Name = "lbGoToScene";
+            this.lbGoToScene.Size = new System.Drawing.Size(110, 21);
+            this.lbGoToScene.Text = "Go To Scene";
 
             this.btnLampOutput.Location = new System.Drawing.Point(526, 73);
             this.btnLampOutput.Name = "btnLampOutput";
@@ -742,10 +742,10 @@ namespace LANNOTRA
             this.txtLampOutput.Size = new System.Drawing.Size(141, 23);
             this.txtLampOutput.TabIndex = 104;
 
-            this.label13.Location = new System.Drawing.Point(247, 73);
-            this.label13.Name = "label13";
-            this.label13.Size = new System.Drawing.Size(135, 21);
-            this.label13.Text = "Lamp Level (0~254)";
+            this.lbLampOutput.Location = new System.Drawing.Point(247, 73);
+            this.lbLampOutput.Name = "lbLampOutput";
+            this.lbLampOutput.Size = new System.Drawing.Size(135, 21);
+            this.lbLampOutput.Text = "Lamp Level (0~254)";
 
             this.btnLampControl.Location = new System.Drawing.Point(526, 44);
             this.btnLampControl.Name = "btnLampControl";
@@ -769,10 +769,10 @@ namespace LANNOTRA
             this.cboLampOperation.Size = new System.Drawing.Size(141, 23);
             this.cboLampOperation.TabIndex = 87;
 
-            this.label12.Location = new System.Drawing.Point(247, 44);
-            this.label12.Name = "label12";
-            this.label12.Size = new System.Drawing.Size(110, 21);
-            this.label12.Text = "Lamp Operations";
+            this.lbLampOperation.Location = new System.Drawing.Point(247, 44);
+            this.lbLampOperation.Name = "lbLampOperation";
+            this.lbLampOperation.Size = new System.Drawing.Size(110, 21);
+            this.lbLampOperation.Text = "Lamp Operations";
 
             this.btnUpdateLampConfig.Location = new System.Drawing.Point(13, 188);
             this.btnUpdateLampConfig.Name = "btnUpdateLampConfig";
@@ -786,20 +786,20 @@ namespace LANNOTRA
             this.txtFadeRate.Size = new System.Drawing.Size(92, 23);
             this.txtFadeRate.TabIndex = 65;
 
-            this.label11.Location = new System.Drawing.Point(7, 161);
-            this.label11.Name = "label11";
-            this.label11.Size = new System.Drawing.Size(83, 21);
-            this.label11.Text = "Fade Rate";
+            this.lbFadeRate.Location = new System.Drawing.Point(7, 161);
+            this.lbFadeRate.Name = "lbFadeRate";
+            this.lbFadeRate.Size = new System.Drawing.Size(83, 21);
+            this.lbFadeRate.Text = "Fade Rate";
 
             this.txtFadeTime.Location = new System.Drawing.Point(135, 135);
             this.txtFadeTime.Name = "txtFadeTime";
             this.txtFadeTime.Size = new System.Drawing.Size(92, 23);
             this.txtFadeTime.TabIndex = 64;
 
-            this.label10.Location = new System.Drawing.Point(7, 138);
-            this.label10.Name = "label10";
-            this.label10.Size = new System.Drawing.Size(95, 21);
-            this.label10.Text = "Fade Time";
+            this.lbFadeTime.Location = new System.Drawing.Point(7, 138);
+            this.lbFadeTime.Name = "lbFadeTime";
+            this.lbFadeTime.Size = new System.Drawing.Size(95, 21);
+            this.lbFadeTime.Text = "Fade Time";
 
             this.lbLampStatus.BackColor = System.Drawing.Color.White;
             this.lbLampStatus.Location = new System.Drawing.Point(7, 286);
@@ -811,50 +811,50 @@ namespace LANNOTRA
             this.txtFailureLevel.Size = new System.Drawing.Size(92, 23);
             this.txtFailureLevel.TabIndex = 63;
 
-            this.label9.Location = new System.Drawing.Point(7, 111);
-            this.label9.Name = "label9";
-            this.label9.Size = new System.Drawing.Size(95, 21);
-            this.label9.Text = "Failure Level";
+            this.lbFailureLevel.Location = new System.Drawing.Point(7, 111);
+            this.lbFailureLevel.Name = "lbFailureLevel";
+            this.lbFailureLevel.Size = new System.Drawing.Size(95, 21);
+            this.lbFailureLevel.Text = "Failure Level";
 
             this.txtPowerONLevel.Location = new System.Drawing.Point(135, 87);
             this.txtPowerONLevel.Name = "txtPowerONLevel";
             this.txtPowerONLevel.Size = new System.Drawing.Size(92, 23);
             this.txtPowerONLevel.TabIndex = 62;
 
-            this.label8.Location = new System.Drawing.Point(7, 87);
-            this.label8.Name = "label8";
-            this.label8.Size = new System.Drawing.Size(112, 21);
-            this.label8.Text = "Power ON Level";
+            this.lbPowerONLevel.Location = new System.Drawing.Point(7, 87);
+            this.lbPowerONLevel.Name = "lbPowerONLevel";
+            this.lbPowerONLevel.Size = new System.Drawing.Size(112, 21);
+            this.lbPowerONLevel.Text = "Power ON Level";
 
             this.txtMinLevel.Location = new System.Drawing.Point(135, 63);
             this.txtMinLevel.Name = "txtMinLevel";
             this.txtMinLevel.Size = new System.Drawing.Size(92, 23);
             this.txtMinLevel.TabIndex = 61;
 
-            this.label7.Location = new System.Drawing.Point(7, 65);
-            this.label7.Name = "label7";
-            this.label7.Size = new System.Drawing.Size(112, 21);
-            this.label7.Text = "Minimum Level";
+            this.lbMinLevel.Location = new System.Drawing.Point(7, 65);
+            this.lbMinLevel.Name = "lbMinLevel";
+            this.lbMinLevel.Size = new System.Drawing.Size(112, 21);
+            this.lbMinLevel.Text = "Minimum Level";
 
             this.txtMaxLevel.Location = new System.Drawing.Point(135, 39);
             this.txtMaxLevel.Name = "txtMaxLevel";
             this.txtMaxLevel.Size = new System.Drawing.Size(92, 23);
             this.txtMaxLevel.TabIndex = 60;
 
-            this.label6.Location = new System.Drawing.Point(7, 41);
-            this.label6.Name = "label6";
-            this.label6.Size = new System.Drawing.Size(112, 21);
-            this.label6.Text = "Maximum Level";
+            this.lbMaxLevel.Location = new System.Drawing.Point(7, 41);
+            this.lbMaxLevel.Name = "lbMaxLevel";
+            this.lbMaxLevel.Size = new System.Drawing.Size(112, 21);
+            this.lbMaxLevel.Text = "Maximum Level";
 
             this.txtCurrentLevel.Location = new System.Drawing.Point(480, 11);
             this.txtCurrentLevel.Name = "txtCurrentLevel";
             this.txtCurrentLevel.Size = new System.Drawing.Size(115, 23);
             this.txtCurrentLevel.TabIndex = 59;
 
-            this.label5.Location = new System.Drawing.Point(380, 11);
-            this.label5.Name = "label5";
-            this.label5.Size = new System.Drawing.Size(94, 21);
-            this.label5.Text = "Current Level";
+            this.lbCurrentLevel.Location = new System.Drawing.Point(380, 11);
+            this.lbCurrentLevel.Name = "lbCurrentLevel";
+            this.lbCurrentLevel.Size = new System.Drawing.Size(94, 21);
+            this.lbCurrentLevel.Text = "Current Level";
 
             this.cboLampOption.Items.AddRange(new object[] {
             "Broacast ",
@@ -866,10 +866,10 @@ namespace LANNOTRA
             this.cboLampOption.TabIndex = 21;
             this.cboLampOption.SelectedIndexChanged += new System.EventHandler(this.cboLampOption_SelectedIndexChanged);
 
-            this.label3.Location = new System.Drawing.Point(4, 9);
-            this.label3.Name = "label3";
-            this.label3.Size = new System.Drawing.Size(97, 21);
-            this.label3.Text = "Address Option";
+            this.lbLampOption.Location = new System.Drawing.Point(4, 9);
+            this.lbLampOption.Name = "lbLampOption";
+            this.lbLampOption.Size = new System.Drawing.Size(97, 21);
+            this.lbLampOption.Text = "Address Option";
 
             this.cboLampGroup.Location = new System.Drawing.Point(288, 14);
             this.cboLampGroup.Name = "cboLampGroup";
@@ -883,7 +883,7 @@ namespace LANNOTRA
             this.lbLampGroup.Text = "Group";
 
             this.tab_Dali_Cmd.Controls.Add(this.txtDALICmd);
-            this.tab_Dali_Cmd.Controls.Add(this.label4);
+            this.tab_Dali_Cmd.Controls.Add(this.lbDALICmd);
             this.tab_Dali_Cmd.Controls.Add(this.txtDTR);
             this.tab_Dali_Cmd.Controls.Add(this.lbDTR);
             this.tab_Dali_Cmd.Controls.Add(this.btnDTR);
@@ -893,7 +893,7 @@ namespace LANNOTRA
             this.tab_Dali_Cmd.Controls.Add(this.cboGroup);
             this.tab_Dali_Cmd.Controls.Add(this.lbGroup);
             this.tab_Dali_Cmd.Controls.Add(this.btnSendDaliCmd);
-            this.tab_Dali_Cmd.Controls.Add(this.label1);
+            this.tab_Dali_Cmd.Controls.Add(this.lbDALICmdList);
             this.tab_Dali_Cmd.Controls.Add(this.cboDALICmdList);
             this.tab_Dali_Cmd.Location = new System.Drawing.Point(4, 25);
             this.tab_Dali_Cmd.Name = "tab_Dali_Cmd";
@@ -905,10 +905,10 @@ namespace LANNOTRA
             this.txtDALICmd.Size = new System.Drawing.Size(92, 23);
             this.txtDALICmd.TabIndex = 30;
 
-            this.label4.Location = new System.Drawing.Point(17, 87);
-            this.label4.Name = "label4";
-            this.label4.Size = new System.Drawing.Size(166, 21);
-            this.label4.Text = "DALI Command (0~255)";
+            this.lbDALICmd.Location = new System.Drawing.Point(17, 87);
+            this.lbDALICmd.Name = "lbDALICmd";
+            this.lbDALICmd.Size = new System.Drawing.Size(166, 21);
+            this.lbDALICmd.Text = "DALI Command (0~255)";
 
             this.txtDTR.Location = new System.Drawing.Point(189, 126);
             this.txtDTR.Name = "txtDTR";
@@ -964,10 +964,10 @@ namespace LANNOTRA
             this.btnSendDaliCmd.Text = "Send Command";
             this.btnSendDaliCmd.Click += new System.EventHandler(this.btnSendDaliCmd_Click);
 
-            this.label1.Location = new System.Drawing.Point(15, 52);
-            this.label1.Name = "label1";
-            this.label1.Size = new System.Drawing.Size(127, 22);
-            this.label1.Text = "Command Options";
+            this.lbDALICmdList.Location = new System.Drawing.Point(15, 52);
+            this.lbDALICmdList.Name = "lbDALICmdList";
+            this.lbDALICmdList.Size = new System.Drawing.Size(127, 22);
+            this.lbDALICmdList.Text = "Command Options";
 
             this.cboDALICmdList.Location = new System.Drawing.Point(187, 52);
             this.cboDALICmdList.Name = "cboDALICmdList";
@@ -1053,10 +1053,10 @@ namespace LANNOTRA
             this.Closing += new System.ComponentModel.CancelEventHandler(this.frmDALI_Closing);
             this.tabDALI.ResumeLayout(false);
             this.tbConfiguration.ResumeLayout(false);
-            this.tbAI.ResumeLayout(false);
-            this.tabControl2.ResumeLayout(false);
-            this.tabPage4.ResumeLayout(false);
-            this.tabPage5.ResumeLayout(false);
+            this.tbDALIBus.ResumeLayout(false);
+            this.tabTreeView.ResumeLayout(false);
+            this.tabAddressView.ResumeLayout(false);
+            this.tabGroupView.ResumeLayout(false);
             this.tbDali.ResumeLayout(false);
             this.tabDali_Addr.ResumeLayout(false);
             this.tabDali_Lamp.ResumeLayout(false);
@@ -1099,22 +1099,22 @@ namespace LANNOTRA
         }
         private void UpdateResponseStatus()
         {
-            string[] m_Name = new string[8];
-            m_Name[0] = "no command";
-            m_Name[1] = "command to be executed";
-            m_Name[2] = "executing command";
-            m_Name[3] = "command finished and answer not available";
-            m_Name[4] = "command finished and no answer received";
-            m_Name[5] = "command finished and answer got data";
-            m_Name[6] = "command finished and invalid data in answer";
-            m_Name[7] = "command finished and answer too early";
+            string[] statusText = new string[8];
+            statusText[0] = "no command";
+            statusText[1] = "command to be executed";
+            statusText[2] = "executing command";
+            statusText[3] = "command finished and answer not available";
+            statusText[4] = "command finished and no answer received";
+            statusText[5] = "command finished and answer got data";
+            statusText[6] = "command finished and invalid data in answer";
+            statusText[7] = "command finished and answer too early";
             Int16 ret = -1;
             Int16 status = -1;
-            Int16 CurrentBuf = -1;
+            Int16 response = -1;
             if (waitStatus)
             {
-                CmdDebug dwordcmd = new CmdDebug("Get DALI Command Response Status");
-                ret = DALIProtocol.GetDaliRespAndStatus(gIO, ref dwordcmd, 0, ref CurrentBuf, ref status);
+                CmdDebug cmd = new CmdDebug("Get DALI Command Response Status");
+                ret = DALIProtocol.GetDaliRespAndStatus(gIO, ref cmd, 0, ref response, ref status);
                 if (ret == 0)
                 {
                     // The bar steps through 0..99 and wraps, staying within the default Maximum of
@@ -1131,11 +1131,11 @@ namespace LANNOTRA
                         Int64 wT = (getticks() - startT) * 1000 / freq;
                         if (status >= 5)
                         {
-                            lbDALIStatus.Text = "wT= " + wT.ToString() + "ms " + m_Name[status] + " reponse data " + String.Format("{0:X2}h", CurrentBuf);
+                            lbDALIStatus.Text = "wT= " + wT.ToString() + "ms " + statusText[status] + " reponse data " + String.Format("{0:X2}h", response);
                         }
                         else
                         {
-                            lbDALIStatus.Text = "wT= " + wT.ToString() + "ms " + m_Name[status];
+                            lbDALIStatus.Text = "wT= " + wT.ToString() + "ms " + statusText[status];
                         }
                         waitStatus = false;
                         pBar.Value = 0;
@@ -1186,9 +1186,9 @@ namespace LANNOTRA
         private void btnAllocate_Click(object sender, EventArgs e)
         {
             Int16 ret = -1;
-            CmdDebug dwordcmd = new CmdDebug("Allocated all DALI address");
+            CmdDebug cmd = new CmdDebug("Allocated all DALI address");
             
-            ret = DALIProtocol.AllocateDaliAddr(gIO, ref dwordcmd,0);
+            ret = DALIProtocol.AllocateDaliAddr(gIO, ref cmd,0);
             if (ret == 0)
             {
                 statusBar.Text = "";
@@ -1206,10 +1206,10 @@ namespace LANNOTRA
         {
             Int16 ret = -1;
             statusBar.Text = "";
-            CmdDebug dwordcmd = new CmdDebug("Allocated DALI without address");
+            CmdDebug cmd = new CmdDebug("Allocated DALI without address");
             // 255 allocates only gears without a short address, while btnAllocate_Click passes 0
             // to allocate every gear. Completion is polled through waitOption 5.
-            ret = DALIProtocol.AllocateDaliAddr(gIO, ref dwordcmd, 255);
+            ret = DALIProtocol.AllocateDaliAddr(gIO, ref cmd, 255);
             if (ret == 0)
             {
                 waitOption = 5;
@@ -1219,27 +1219,27 @@ namespace LANNOTRA
         }
         private void UpdateAllocated()
         {
-            string[] m_Name = new string[6];
-            m_Name[0] = "no allocation command";
-            m_Name[1] = "finished";
-            m_Name[2] = "allocating";
-            m_Name[3] = "old address not available";
-            m_Name[4] = "invalid address data";
-            m_Name[5] = "too many addresses to be allocated";
+            string[] statusText = new string[6];
+            statusText[0] = "no allocation command";
+            statusText[1] = "finished";
+            statusText[2] = "allocating";
+            statusText[3] = "old address not available";
+            statusText[4] = "invalid address data";
+            statusText[5] = "too many addresses to be allocated";
 
             Int16 ret = -1;
             Int16 status = -1;
             Int16 AllocateCounter = -1;
             if (waitStatus)
             {
-                CmdDebug dwordcmd = new CmdDebug("Get Changed DALI Address Status");
-                ret = DALIProtocol.GetAllocateAddrStatus(gIO, ref dwordcmd, ref AllocateCounter, ref status);
+                CmdDebug cmd = new CmdDebug("Get Changed DALI Address Status");
+                ret = DALIProtocol.GetAllocateAddrStatus(gIO, ref cmd, ref AllocateCounter, ref status);
                 if (ret == 0)
                 {
                     pBar.Value = (pBar.Value + 1) % 100;
                     if (status == 1)
                     {
-                        statusBar.Text = m_Name[status] + " " + AllocateCounter.ToString() + "gears been allocated";
+                        statusBar.Text = statusText[status] + " " + AllocateCounter.ToString() + "gears been allocated";
                         waitStatus = false;
                         // A finished allocation chains into a bus search (waitOption 3), and the
                         // search in turn reloads the address map. The allocation counter is only
@@ -1254,8 +1254,8 @@ namespace LANNOTRA
                     else
                     {
                         // Any other status ends polling and shows its text. A status outside 0..5
-                        // indexes past m_Name, and RunMonitor's handler shows the exception.
-                        statusBar.Text = m_Name[status];
+                        // indexes past statusText, and RunMonitor's handler shows the exception.
+                        statusBar.Text = statusText[status];
                         waitStatus = false;
                     }
                 }
@@ -1345,8 +1345,8 @@ namespace LANNOTRA
         {
             
             byte[] AddMap = new byte[64];
-            CmdDebug dwordcmd = new CmdDebug("Get DALI Gear Map");
-            Int16 ret = DALIProtocol.GetAllDaliMap(gIO, ref dwordcmd, AddMap);
+            CmdDebug cmd = new CmdDebug("Get DALI Gear Map");
+            Int16 ret = DALIProtocol.GetAllDaliMap(gIO, ref cmd, AddMap);
             if (ret == 0)
             {
                 tView.Nodes.Clear();
@@ -1408,9 +1408,9 @@ namespace LANNOTRA
                 newAddress = 255;
             }
 
-            CmdDebug dwordcmd = new CmdDebug("Change DALI Address");
+            CmdDebug cmd = new CmdDebug("Change DALI Address");
             Int16 oldAddress = Convert.ToInt16(cboOldAddr.Text);
-            ret = DALIProtocol.ChangedDaliAddr(gIO, ref dwordcmd, oldAddress, newAddress);
+            ret = DALIProtocol.ChangedDaliAddr(gIO, ref cmd, oldAddress, newAddress);
             if (ret == 0)
             {
                 waitOption = 4;
@@ -1430,9 +1430,9 @@ namespace LANNOTRA
             }
             // A new address of 255 removes the short address from the gear.
             Int16 newAddress = 255;
-            CmdDebug dwordcmd = new CmdDebug("Remove DALI Address");
+            CmdDebug cmd = new CmdDebug("Remove DALI Address");
             Int16 oldAddress = Convert.ToInt16(cboOldAddr.Text);
-            ret = DALIProtocol.ChangedDaliAddr(gIO, ref dwordcmd, oldAddress, newAddress);
+            ret = DALIProtocol.ChangedDaliAddr(gIO, ref cmd, oldAddress, newAddress);
             if (ret == 0)
             {
                 waitOption = 4;
@@ -1456,8 +1456,8 @@ namespace LANNOTRA
             // addresses 0..63 give at most 127, which fits the byte cast.
             Int16 newAddress = Convert.ToInt16((Convert.ToInt16(cboOldAddr.Text) << 1) + 1);
 
-            CmdDebug dwordcmd = new CmdDebug("Allocated new DALI address");
-            ret = DALIProtocol.AllocateDaliAddr(gIO, ref dwordcmd, (byte)(newAddress));
+            CmdDebug cmd = new CmdDebug("Allocated new DALI address");
+            ret = DALIProtocol.AllocateDaliAddr(gIO, ref cmd, (byte)(newAddress));
             if (ret == 0)
             {
                 waitOption = 5;
@@ -1474,12 +1474,12 @@ namespace LANNOTRA
         private void UpdateChangedAddress()
         {
 
-            string[] m_Name = new string[5];
-            m_Name[0] = "no changing of DALI address";
-            m_Name[1] = "changing DALI address OK";
-            m_Name[2] = "in changing DALI address";
-            m_Name[3] = "invalid old address";
-            m_Name[4] = "invalid new address";
+            string[] statusText = new string[5];
+            statusText[0] = "no changing of DALI address";
+            statusText[1] = "changing DALI address OK";
+            statusText[2] = "in changing DALI address";
+            statusText[3] = "invalid old address";
+            statusText[4] = "invalid new address";
 
 
             Int16 ret = -1;
@@ -1487,14 +1487,14 @@ namespace LANNOTRA
            
             if (waitStatus)
             {
-                CmdDebug dwordcmd = new CmdDebug("Get Changed DALI Address Status");
-                ret = DALIProtocol.GetChangedDaliStatus(gIO, ref dwordcmd, ref status);
+                CmdDebug cmd = new CmdDebug("Get Changed DALI Address Status");
+                ret = DALIProtocol.GetChangedDaliStatus(gIO, ref cmd, ref status);
                 if (ret == 0)
                 {
                     pBar.Value = (pBar.Value + 1) % 100;
                     if (status == 1)
                     {
-                        lbUpdateAddr.Text = m_Name[status];
+                        lbUpdateAddr.Text = statusText[status];
                         cboOldAddr.SelectedIndex = -1;
                         waitStatus = false;
                         pBar.Value = 0;
@@ -1510,7 +1510,7 @@ namespace LANNOTRA
                     }
                     else
                     {
-                        lbUpdateAddr.Text = m_Name[status];
+                        lbUpdateAddr.Text = statusText[status];
                         waitStatus = false;
                         pBar.Value = 0;
                     }
@@ -1519,8 +1519,8 @@ namespace LANNOTRA
         }
         private void SearchDALI()
         {
-            CmdDebug dwordcmd = new CmdDebug("Search DALI Bus");
-            DALIProtocol.StartDaliSearching(gIO, ref dwordcmd);
+            CmdDebug cmd = new CmdDebug("Search DALI Bus");
+            DALIProtocol.StartDaliSearching(gIO, ref cmd);
             waitOption = 3;
             waitStatus = true;
         }
@@ -1532,8 +1532,8 @@ namespace LANNOTRA
 
             if (waitStatus)
             {
-                CmdDebug dwordcmd = new CmdDebug("Get Searching Status");
-                ret = DALIProtocol.GetDaliSearchingStatus(gIO, ref dwordcmd, ref Status);
+                CmdDebug cmd = new CmdDebug("Get Searching Status");
+                ret = DALIProtocol.GetDaliSearchingStatus(gIO, ref cmd, ref Status);
                 if (ret == 0)
                 {
                     pBar.Value = (pBar.Value + 1) % 100;
@@ -1657,7 +1657,7 @@ namespace LANNOTRA
          /// <param name="e"></param>
         private void btnSendDaliCmd_Click(object sender, EventArgs e)
         {
-            Int16 ret = 0;
+            Int16 command = 0;
             Int16 daliaddr = 0;
             switch (cboDALICmdOption.SelectedIndex)
             {
@@ -1681,22 +1681,21 @@ namespace LANNOTRA
                         break;
                     }
             }
-            Int16 daliindex = -1;
+            Int16 ret = -1;
             lbDALIStatus.Text = "";
             if (!(txtDALICmd.Text == "") && Var.IsNumeric(txtDALICmd.Text))
             {
-                // ret is reused to hold the command number. The label allows 0..255, which Int16
-                // holds, but the range is not checked here.
-                ret = Convert.ToInt16(txtDALICmd.Text);
-                CmdDebug dwordcmd = new CmdDebug("Send DALI DALI Command");
+                // The label allows 0..255, which Int16 holds, but the range is not checked here.
+                command = Convert.ToInt16(txtDALICmd.Text);
+                CmdDebug cmd = new CmdDebug("Send DALI DALI Command");
                 Int16 response = 0;
                 Int64 wT = 0;
                 Int16 status = -1;
                 String Desc = String.Empty;
-                daliindex = DALIProtocol.DALI_SendRec(gIO, ref dwordcmd, daliaddr, ret, ref response,ref status, ref wT,ref Desc);
+                ret = DALIProtocol.DALI_SendRec(gIO, ref cmd, daliaddr, command, ref response,ref status, ref wT,ref Desc);
                
                     
-                if (daliindex == 0)
+                if (ret == 0)
                 {
                     lbDALIStatus.Text = "wT= " + wT.ToString() + "ms " 
                         + Desc + " reponse data [" + response.ToString() + "," + response.ToString("X2") + "]" ;
@@ -1710,15 +1709,15 @@ namespace LANNOTRA
         {
             Int16 ret = -1;
             lbDALIStatus.Text = "";
-            CmdDebug dwordcmd = new CmdDebug("Send DALI DTR");
+            CmdDebug cmd = new CmdDebug("Send DALI DTR");
             // Only the low byte is kept, so 300 becomes 44. Empty or non-numeric text makes
             // Convert throw FormatException here.
-            Int16 cmdbuf = Convert.ToInt16(Convert.ToInt16(txtDTR.Text) & 0xFF);
+            Int16 dtr = Convert.ToInt16(Convert.ToInt16(txtDTR.Text) & 0xFF);
             // 0xA3 is the DALI special command that loads the data transfer register (DTR). The
             // "Store DTR as ..." commands then use that value. The result is polled through
             // waitOption 1.
             startT = getticks();
-            ret = DALIProtocol.SendDaliCmd(gIO,ref dwordcmd, 0xA3, cmdbuf, 0);
+            ret = DALIProtocol.SendDaliCmd(gIO,ref cmd, 0xA3, dtr, 0);
             if (ret == 0)
             {
                 waitOption = 1;
@@ -1745,214 +1744,214 @@ namespace LANNOTRA
                 if (chosen < 16)
                     cboGroup.SelectedIndex = chosen;
             }
-            Int16 cmdidx = 0;
+            Int16 cmdNumber = 0;
             switch (cboDALICmdList.SelectedIndex)
             {
                 case (0):
                     {
-                        cmdidx = 0;
+                        cmdNumber = 0;
                         break;
                     }
                 case (1):
                     {
-                        cmdidx = 1;
+                        cmdNumber = 1;
                         break;
                     }
                 case (2):
                     {
-                        cmdidx = 2;
+                        cmdNumber = 2;
                         break;
                     }
                 case (3):
                     {
-                        cmdidx = 3;
+                        cmdNumber = 3;
                         break;
                     }
                 case (4):
                     {
-                        cmdidx = 4;
+                        cmdNumber = 4;
                         break;
                     }
                 case (5):
                     {
-                        cmdidx = 5;
+                        cmdNumber = 5;
                         break;
                     }
                 case (6):
                     {
-                        cmdidx = 6;
+                        cmdNumber = 6;
                         break;
                     }
                 case (7):
                     {
-                        cmdidx = 7;
+                        cmdNumber = 7;
                         break;
                     }
                 case (8):
                     {
-                        cmdidx = 8;
+                        cmdNumber = 8;
                         break;
                     }
                 case (9):
                     {
                         // From index 9 onward, the list index maps to the command number of the
                         // matching DALICommandString entry, so index 9 (Reset) gives 32.
-                        cmdidx = 32;
+                        cmdNumber = 32;
                         break;
                     }
                 case (10):
                     {
-                        cmdidx = 33;
+                        cmdNumber = 33;
                         break;
                     }
                 case (11):
                     {
-                        cmdidx = 42;
+                        cmdNumber = 42;
                         break;
                     }
                 case (12):
                     {
-                        cmdidx = 43;
+                        cmdNumber = 43;
                         break;
                     }
                 case (13):
                     {
-                        cmdidx = 44;
+                        cmdNumber = 44;
                         break;
                     }
                 case (14):
                     {
-                        cmdidx = 45;
+                        cmdNumber = 45;
                         break;
                     }
                 case (15):
                     {
-                        cmdidx = 46;
+                        cmdNumber = 46;
                         break;
                     }
                 case (16):
                     {
-                        cmdidx = 47;
+                        cmdNumber = 47;
                         break;
                     }
                 case (17):
                     {
-                        cmdidx = 128;
+                        cmdNumber = 128;
                         break;
                     }
                 case (18):
                     {
-                        cmdidx = 144;
+                        cmdNumber = 144;
                         break;
                     }
                 case (19):
                     {
-                        cmdidx = 145;
+                        cmdNumber = 145;
                         break;
                     }
                 case (20):
                     {
-                        cmdidx = 146;
+                        cmdNumber = 146;
                         break;
                     }
                 case (21):
                     {
-                        cmdidx = 147;
+                        cmdNumber = 147;
                         break;
                     }
                 case (22):
                     {
-                        cmdidx = 148;
+                        cmdNumber = 148;
                         break;
                     }
                 case (23):
                     {
-                        cmdidx = 149;
+                        cmdNumber = 149;
                         break;
                     }
                 case (24):
                     {
-                        cmdidx = 150;
+                        cmdNumber = 150;
                         break;
                     }
                 case (25):
                     {
-                        cmdidx = 151;
+                        cmdNumber = 151;
                         break;
                     }
                 case (26):
                     {
-                        cmdidx = 152;
+                        cmdNumber = 152;
                         break;
                     }
                 case (27):
                     {
-                        cmdidx = 153;
+                        cmdNumber = 153;
                         break;
                     }
                 case (28):
                     {
-                        cmdidx = 154;
+                        cmdNumber = 154;
                         break;
                     }
                 case (29):
                     {
-                        cmdidx = 155;
+                        cmdNumber = 155;
                         break;
                     }
                 case (30):
                     {
-                        cmdidx = 160;
+                        cmdNumber = 160;
                         break;
                     }
                 case (31):
                     {
-                        cmdidx = 161;
+                        cmdNumber = 161;
                         break;
                     }
                 case (32):
                     {
-                        cmdidx = 162;
+                        cmdNumber = 162;
                         break;
                     }
                 case (33):
                     {
-                        cmdidx = 163;
+                        cmdNumber = 163;
                         break;
                     }
                 case (34):
                     {
-                        cmdidx = 164;
+                        cmdNumber = 164;
                         break;
                     }
                 case (35):
                     {
-                        cmdidx = 165;
+                        cmdNumber = 165;
                         break;
                     }
                 case (36):
                     {
-                        cmdidx = 192;
+                        cmdNumber = 192;
                         break;
                     }
                 case (37):
                     {
-                        cmdidx = 193;
+                        cmdNumber = 193;
                         break;
                     }
                 case (38):
                     {
-                        cmdidx = 194;
+                        cmdNumber = 194;
                         break;
                     }
                 case (39):
                     {
-                        cmdidx = 195;
+                        cmdNumber = 195;
                         break;
                     }
                 case (40):
                     {
-                        cmdidx = 196;
+                        cmdNumber = 196;
                         break;
                     }
                 case (41):
@@ -1960,37 +1959,37 @@ namespace LANNOTRA
                         // Indexes 41..46 add the chosen cboGroup entry to a base command number:
                         // add to group 3 gives 99, and go to scene 5 gives 21. With nothing
                         // selected, SelectedIndex is -1 and the result is one below the base.
-                        cmdidx = Convert.ToInt16(96 + cboGroup.SelectedIndex);
+                        cmdNumber = Convert.ToInt16(96 + cboGroup.SelectedIndex);
                         break;
                     }
                 case (42):
                     {
-                        cmdidx = Convert.ToInt16(112 + cboGroup.SelectedIndex);
+                        cmdNumber = Convert.ToInt16(112 + cboGroup.SelectedIndex);
                         break;
                     }
                 case (43):
                     {
-                        cmdidx = Convert.ToInt16(16 + cboGroup.SelectedIndex);
+                        cmdNumber = Convert.ToInt16(16 + cboGroup.SelectedIndex);
                         break;
                     }
                 case (44):
                     {
-                        cmdidx = Convert.ToInt16(64 + cboGroup.SelectedIndex);
+                        cmdNumber = Convert.ToInt16(64 + cboGroup.SelectedIndex);
                         break;
                     }
                 case (45):
                     {
-                        cmdidx = Convert.ToInt16(80 + cboGroup.SelectedIndex);
+                        cmdNumber = Convert.ToInt16(80 + cboGroup.SelectedIndex);
                         break;
                     }
                 case (46):
                     {
-                        cmdidx = Convert.ToInt16(176 + cboGroup.SelectedIndex);
+                        cmdNumber = Convert.ToInt16(176 + cboGroup.SelectedIndex);
                         break;
                     }
 
             }
-            txtDALICmd.Text = cmdidx.ToString();
+            txtDALICmd.Text = cmdNumber.ToString();
         }
 
         private void cboDALICmdOption_SelectedIndexChanged(object sender, System.EventArgs e)
@@ -2119,7 +2118,7 @@ namespace LANNOTRA
 
         private void btnAddtoGroup_Click(object sender, EventArgs e)
         {// Add into group
-            CmdDebug dwordcmd = new CmdDebug("AddToGroup");
+            CmdDebug cmd = new CmdDebug("AddToGroup");
             if (cboOldAddr.SelectedIndex == -1 || cboAddInGroup.SelectedIndex == -1)
             {
                 MessageBox.Show("Please select an address and added group", "Wrong operation");
@@ -2129,7 +2128,7 @@ namespace LANNOTRA
             Int16 daliAddr = Convert.ToInt16(cboOldAddr.Items[cboOldAddr.SelectedIndex]);
             // The gear is addressed in command form, 2·A + 1, and the group number is the
             // cboAddInGroup index 0..15. On success the whole group view is read again.
-            Int16 ret = DALIProtocol.DALI_AddToGroup(gIO, ref dwordcmd, (Int16)(daliAddr*2+1), (Int16)cboAddInGroup.SelectedIndex);
+            Int16 ret = DALIProtocol.DALI_AddToGroup(gIO, ref cmd, (Int16)(daliAddr*2+1), (Int16)cboAddInGroup.SelectedIndex);
             if (ret == 0)
             {
                 UpdateGroupView(cboAddInGroup.SelectedIndex);
@@ -2152,8 +2151,8 @@ namespace LANNOTRA
 
                 Int16 daliAddr = Convert.ToInt16(cboOldAddr.Items[add]);
 
-                CmdDebug dwordcmd = new CmdDebug("GetGroupsInAddress");
-                DALIProtocol.DALI_ShowAddressInGroups(gIO, ref dwordcmd, (Int16)(daliAddr * 2 + 1),AddMap);
+                CmdDebug cmd = new CmdDebug("GetGroupsInAddress");
+                DALIProtocol.DALI_ShowAddressInGroups(gIO, ref cmd, (Int16)(daliAddr * 2 + 1),AddMap);
                 tView.Nodes[add].Nodes.Clear();
                 for (int I = 0; I < 16; I++)
                 {
@@ -2171,7 +2170,7 @@ namespace LANNOTRA
         private void btnRemoveFromGroup_Click(object sender, EventArgs e)
         { //Remove group mapping from dali address
 
-            CmdDebug dwordcmd = new CmdDebug("RemoveFromGroup");
+            CmdDebug cmd = new CmdDebug("RemoveFromGroup");
             if (cboOldAddr.SelectedIndex == -1 || cboAddInGroup.SelectedIndex == -1)
             {
                 MessageBox.Show("Please select an address and removed group", "Wrong operation");
@@ -2179,7 +2178,7 @@ namespace LANNOTRA
 
             }
             Int16 daliAddr = Convert.ToInt16(cboOldAddr.Items[cboOldAddr.SelectedIndex]);
-            Int16 ret = DALIProtocol.DALI_RemoveFromGroup(gIO, ref dwordcmd, (Int16)(daliAddr * 2 + 1), (Int16)cboAddInGroup.SelectedIndex);
+            Int16 ret = DALIProtocol.DALI_RemoveFromGroup(gIO, ref cmd, (Int16)(daliAddr * 2 + 1), (Int16)cboAddInGroup.SelectedIndex);
             if (ret == 0)
             {
                 UpdateGroupView(cboAddInGroup.SelectedIndex);
@@ -2255,24 +2254,24 @@ namespace LANNOTRA
                     }
             }
 
-            CmdDebug dwordcmd = new CmdDebug("Get DALI Configurations");
+            CmdDebug cmd = new CmdDebug("Get DALI Configurations");
             Int16 data = 0;
             Int16 fadetime = 0;
             Int16 faderate = 0;
             // data is reused by each of the reads below.
-            DALIProtocol.DALI_GetLampLevel(gIO, ref dwordcmd, daliaddr, ref data);
+            DALIProtocol.DALI_GetLampLevel(gIO, ref cmd, daliaddr, ref data);
             txtLampOutput.Text = data.ToString();
             txtCurrentLevel.Text = data.ToString();
 
-            DALIProtocol.DALI_GetMaxLevel(gIO, ref dwordcmd, daliaddr, ref data);
+            DALIProtocol.DALI_GetMaxLevel(gIO, ref cmd, daliaddr, ref data);
             txtMaxLevel.Text = data.ToString();
-            DALIProtocol.DALI_GetMinLevel(gIO, ref dwordcmd, daliaddr, ref data);
+            DALIProtocol.DALI_GetMinLevel(gIO, ref cmd, daliaddr, ref data);
             txtMinLevel.Text = data.ToString();
-            DALIProtocol.DALI_GetPowerONLevel(gIO, ref dwordcmd, daliaddr, ref data);
+            DALIProtocol.DALI_GetPowerONLevel(gIO, ref cmd, daliaddr, ref data);
             txtPowerONLevel.Text = data.ToString();
-            DALIProtocol.DALI_GetSystemFailureLevel(gIO, ref dwordcmd, daliaddr, ref data);
+            DALIProtocol.DALI_GetSystemFailureLevel(gIO, ref cmd, daliaddr, ref data);
             txtFailureLevel.Text = data.ToString();
-            DALIProtocol.DALI_GetFadeParameter(gIO, ref dwordcmd, daliaddr, ref fadetime, ref faderate);
+            DALIProtocol.DALI_GetFadeParameter(gIO, ref cmd, daliaddr, ref fadetime, ref faderate);
             txtFadeTime.Text = fadetime.ToString();
             txtFadeRate.Text = faderate.ToString();
 
@@ -2304,22 +2303,22 @@ namespace LANNOTRA
                         break;
                     }
             }
-            CmdDebug dwordcmd = new CmdDebug("DALI_MAX_LEVEL");
+            CmdDebug cmd = new CmdDebug("DALI_MAX_LEVEL");
             // Each value is parsed just before its write, so a bad field throws after the earlier
             // fields were already sent. LoadDALIConfig then reads every value back, so the boxes
             // show what the gear holds.
-            DALIProtocol.DALI_SetMaxLevel(gIO, ref dwordcmd, daliaddr, Convert.ToInt16(txtMaxLevel.Text));
+            DALIProtocol.DALI_SetMaxLevel(gIO, ref cmd, daliaddr, Convert.ToInt16(txtMaxLevel.Text));
 
-            dwordcmd = new CmdDebug("DALI_MIN_LEVEL");
-            DALIProtocol.DALI_SetMinLevel(gIO, ref dwordcmd, daliaddr, Convert.ToInt16(txtMinLevel.Text));
-            dwordcmd = new CmdDebug("DALI_POWERON_LEVEL");
-            DALIProtocol.DALI_SetPowerONLevel(gIO, ref dwordcmd, daliaddr, Convert.ToInt16(txtPowerONLevel.Text));
-            dwordcmd = new CmdDebug("DALI_FAILURE_LEVEL");
-            DALIProtocol.DALI_SetSystemFailureLevel(gIO, ref dwordcmd, daliaddr, Convert.ToInt16(txtFailureLevel.Text));
-            dwordcmd = new CmdDebug("DALI_FADE_TIME");
-            DALIProtocol.DALI_SetFadeTime(gIO, ref dwordcmd, daliaddr, Convert.ToInt16(txtFadeTime.Text));
-            dwordcmd = new CmdDebug("DALI_FADE_RATE");
-            DALIProtocol.DALI_SetFadeRate(gIO, ref dwordcmd, daliaddr, Convert.ToInt16(txtFadeRate.Text));
+            cmd = new CmdDebug("DALI_MIN_LEVEL");
+            DALIProtocol.DALI_SetMinLevel(gIO, ref cmd, daliaddr, Convert.ToInt16(txtMinLevel.Text));
+            cmd = new CmdDebug("DALI_POWERON_LEVEL");
+            DALIProtocol.DALI_SetPowerONLevel(gIO, ref cmd, daliaddr, Convert.ToInt16(txtPowerONLevel.Text));
+            cmd = new CmdDebug("DALI_FAILURE_LEVEL");
+            DALIProtocol.DALI_SetSystemFailureLevel(gIO, ref cmd, daliaddr, Convert.ToInt16(txtFailureLevel.Text));
+            cmd = new CmdDebug("DALI_FADE_TIME");
+            DALIProtocol.DALI_SetFadeTime(gIO, ref cmd, daliaddr, Convert.ToInt16(txtFadeTime.Text));
+            cmd = new CmdDebug("DALI_FADE_RATE");
+            DALIProtocol.DALI_SetFadeRate(gIO, ref cmd, daliaddr, Convert.ToInt16(txtFadeRate.Text));
             LoadDALIConfig(daliaddr);
 
         }
@@ -2330,12 +2329,10 @@ namespace LANNOTRA
             for (Int16 loop = 0; loop < 3; loop++)
             {
                 Int16 data = 0;
-                string str = string.Empty;
-                CmdDebug dwordcmd = new CmdDebug("UpdateCurrentLevel");
-                DALIProtocol.DALI_GetLampLevel(gIO, ref dwordcmd, daliaddr, ref data);
+                CmdDebug cmd = new CmdDebug("UpdateCurrentLevel");
+                DALIProtocol.DALI_GetLampLevel(gIO, ref cmd, daliaddr, ref data);
                 // Address and level are each printed twice in the same decimal form.
-                str = String.Format("address {0}[{1}], current level {2}[{3}] ", daliaddr, daliaddr, data, data);
-                lbLampStatus.Text = str;
+                lbLampStatus.Text = String.Format("address {0}[{1}], current level {2}[{3}] ", daliaddr, daliaddr, data, data);
                 txtLampOutput.Text = data.ToString();
                 txtCurrentLevel.Text = data.ToString();
                 System.Threading.Thread.Sleep(1000);
@@ -2343,25 +2340,25 @@ namespace LANNOTRA
         }
         private void LoadDALIConfig(Int16 daliaddr)
         {
-            CmdDebug dwordcmd;
+            CmdDebug cmd;
             Int16 data = 0;
-            dwordcmd = new CmdDebug("UpdateMaxLevel");
-            DALIProtocol.DALI_GetMaxLevel(gIO, ref dwordcmd, daliaddr, ref data);
+            cmd = new CmdDebug("UpdateMaxLevel");
+            DALIProtocol.DALI_GetMaxLevel(gIO, ref cmd, daliaddr, ref data);
             txtMaxLevel.Text = data.ToString(); 
-            dwordcmd = new CmdDebug("UpdateMinLevel");
-            DALIProtocol.DALI_GetMinLevel(gIO, ref dwordcmd, daliaddr, ref data);
+            cmd = new CmdDebug("UpdateMinLevel");
+            DALIProtocol.DALI_GetMinLevel(gIO, ref cmd, daliaddr, ref data);
             txtMinLevel.Text = data.ToString();
-            dwordcmd = new CmdDebug("UpdatePowerONLevel");
-            DALIProtocol.DALI_GetPowerONLevel(gIO, ref dwordcmd, daliaddr, ref data);
+            cmd = new CmdDebug("UpdatePowerONLevel");
+            DALIProtocol.DALI_GetPowerONLevel(gIO, ref cmd, daliaddr, ref data);
             txtPowerONLevel.Text = data.ToString();
-            dwordcmd = new CmdDebug("UpdateFailureLevel");
-            DALIProtocol.DALI_GetSystemFailureLevel(gIO, ref dwordcmd, daliaddr, ref data);
+            cmd = new CmdDebug("UpdateFailureLevel");
+            DALIProtocol.DALI_GetSystemFailureLevel(gIO, ref cmd, daliaddr, ref data);
             txtFailureLevel.Text = data.ToString();
 
             Int16 fadetime = 0;
             Int16 faderate = 0;
-            dwordcmd = new CmdDebug("UpdateFadeParameter");
-            DALIProtocol.DALI_GetFadeParameter(gIO, ref dwordcmd, daliaddr, ref fadetime, ref faderate);
+            cmd = new CmdDebug("UpdateFadeParameter");
+            DALIProtocol.DALI_GetFadeParameter(gIO, ref cmd, daliaddr, ref fadetime, ref faderate);
             txtFadeTime.Text = fadetime.ToString();
             txtFadeRate.Text = faderate.ToString();
         }
@@ -2375,8 +2372,8 @@ namespace LANNOTRA
             // cboScene_SelectedIndexChanged treat the two as equal.
             for (Int16 I = 0; I < 16; I++)
             {
-                CmdDebug dwordcmd = new CmdDebug("Get Scene Level "+I.ToString());
-                ret = DALIProtocol.DALI_GetSceneLevel(gIO, ref dwordcmd, daliaddr, I, ref data);
+                CmdDebug cmd = new CmdDebug("Get Scene Level "+I.ToString());
+                ret = DALIProtocol.DALI_GetSceneLevel(gIO, ref cmd, daliaddr, I, ref data);
                 if (ret == 0)
                 {
                     // A scene level of 255 means the gear has no level stored for that scene.
@@ -2420,8 +2417,8 @@ namespace LANNOTRA
                 // The combo index is sent as the command number. Entries 0..8 match commands 0..8
                 // in InitCmdArray.
                 Int16 command = (Int16)cboLampOperation.SelectedIndex;
-                CmdDebug dwordcmd = new CmdDebug("Lamp Operation");
-                Int16 ret = DALIProtocol.DALI_PowerControl(gIO, ref dwordcmd, daliaddr, command);
+                CmdDebug cmd = new CmdDebug("Lamp Operation");
+                Int16 ret = DALIProtocol.DALI_PowerControl(gIO, ref cmd, daliaddr, command);
                 if (ret == 0)
                 {
                     UpdateCurrentLevel(daliaddr);
@@ -2431,7 +2428,6 @@ namespace LANNOTRA
 
         private void btnLampOutput_Click(object sender, EventArgs e)
         {
-            float arc = Convert.ToInt16(txtLampOutput.Text) / 254.0f;
             Int16 daliarc = Convert.ToInt16(txtLampOutput.Text);
             Int16 daliaddr = 0;
             switch (cboLampOption.SelectedIndex)
@@ -2457,15 +2453,15 @@ namespace LANNOTRA
                     }
             }
           
-            Int16 daliindex = -1;
+            Int16 ret = -1;
             lbLampStatus.Text = "";
-            CmdDebug dwordcmd = new CmdDebug("Direct Lamp Control");
+            CmdDebug cmd = new CmdDebug("Direct Lamp Control");
             Int16 response = 0;
             Int16 status = -1;
             Int64 wT = 0;
             String Desc = String.Empty;
-            daliindex = DALIProtocol.DALI_LampSendRec(gIO, ref dwordcmd, daliaddr, daliarc, ref response,ref status, ref wT, ref Desc);
-            if (daliindex == 0)
+            ret = DALIProtocol.DALI_LampSendRec(gIO, ref cmd, daliaddr, daliarc, ref response,ref status, ref wT, ref Desc);
+            if (ret == 0)
             {
                 Desc = String.Format("address {0}[{1}], cmd {2}[{3}] response {4}[{5}]", daliaddr, daliaddr, daliarc, daliarc, response, response);
                 lbLampStatus.Text = "wT= " + wT.ToString() + "ms "+ Desc ;
@@ -2511,11 +2507,11 @@ namespace LANNOTRA
             if(daliscene ==-1){
                 return;
             }
-            CmdDebug dwordcmd = new CmdDebug("Save Level To Secene "+daliscene);
+            CmdDebug cmd = new CmdDebug("Save Level To Secene "+daliscene);
             // This stores the value in the Current Level box, not a fresh read from the gear.
             // Empty text throws FormatException.
             Int16 level = Convert.ToInt16(txtCurrentLevel.Text);
-            DALIProtocol.DALI_StoreSeceneLevel(gIO, ref dwordcmd, daliaddr, daliscene, level);
+            DALIProtocol.DALI_StoreSeceneLevel(gIO, ref cmd, daliaddr, daliscene, level);
             UpdateScene(daliaddr);
         }
 
@@ -2553,8 +2549,8 @@ namespace LANNOTRA
                     }
             }
             
-            CmdDebug dwordcmd = new CmdDebug("Go To Secene "+sceneIndex);
-            DALIProtocol.DALI_GoToSecene(gIO, ref dwordcmd, daliaddr, sceneIndex);
+            CmdDebug cmd = new CmdDebug("Go To Secene "+sceneIndex);
+            DALIProtocol.DALI_GoToSecene(gIO, ref cmd, daliaddr, sceneIndex);
             UpdateCurrentLevel(daliaddr);
 
         }
@@ -2585,10 +2581,8 @@ namespace LANNOTRA
             Int16 sceneIndex = (Int16)cboScene.SelectedIndex;
             if (sceneIndex != -1)
             {
-                CmdDebug dwordcmd = new CmdDebug("Go To Secene " + sceneIndex);
-                Int16 level;
-                Int16.TryParse(txtCurrentLevel.Text, out level);
-                DALIProtocol.DALI_ClearSecene(gIO, ref dwordcmd, daliaddr, sceneIndex);
+                CmdDebug cmd = new CmdDebug("Go To Secene " + sceneIndex);
+                DALIProtocol.DALI_ClearSecene(gIO, ref cmd, daliaddr, sceneIndex);
                 // Waits one second after the clear before reading the configuration and the
                 // scene list back.
                 System.Threading.Thread.Sleep(1000);
