@@ -50,14 +50,14 @@ namespace DCON_Utility
 		//***********************************
 		private System.Windows.Forms.Button btnCancel;
         private System.Windows.Forms.Button btnOK;
-		private System.Windows.Forms.Label label3;
-		private System.Windows.Forms.Label label2;
+		private System.Windows.Forms.Label lbTimeout;
+		private System.Windows.Forms.Label lbComport;
 
 
 		//***********************************
 		private System.Windows.Forms.ComboBox cboComport;
 		private System.Windows.Forms.TextBox txtTimeout;
-		private System.Windows.Forms.Label label1;
+		private System.Windows.Forms.Label lbTimeUnit;
 
 		//***********************************
 		private System.Windows.Forms.CheckBox o81;
@@ -114,11 +114,11 @@ namespace DCON_Utility
             this.rts0 = new System.Windows.Forms.CheckBox();
             this.btnCancel = new System.Windows.Forms.Button();
             this.btnOK = new System.Windows.Forms.Button();
-            this.label3 = new System.Windows.Forms.Label();
-            this.label2 = new System.Windows.Forms.Label();
+            this.lbTimeout = new System.Windows.Forms.Label();
+            this.lbComport = new System.Windows.Forms.Label();
             this.cboComport = new System.Windows.Forms.ComboBox();
             this.txtTimeout = new System.Windows.Forms.TextBox();
-            this.label1 = new System.Windows.Forms.Label();
+            this.lbTimeUnit = new System.Windows.Forms.Label();
             this.o81 = new System.Windows.Forms.CheckBox();
             this.e81 = new System.Windows.Forms.CheckBox();
             this.n82 = new System.Windows.Forms.CheckBox();
@@ -352,22 +352,22 @@ namespace DCON_Utility
             this.btnOK.Text = "OK";
             this.btnOK.Click += new System.EventHandler(this.btnOK_Click);
             // 
-            // label3
+            // lbTimeout
             // 
-            this.label3.Font = new System.Drawing.Font("Tahoma", 12F, System.Drawing.FontStyle.Regular);
-            this.label3.Location = new System.Drawing.Point(248, -2);
-            this.label3.Name = "label3";
-            this.label3.Size = new System.Drawing.Size(79, 21);
-            this.label3.Text = " Timeout";
+            this.lbTimeout.Font = new System.Drawing.Font("Tahoma", 12F, System.Drawing.FontStyle.Regular);
+            this.lbTimeout.Location = new System.Drawing.Point(248, -2);
+            this.lbTimeout.Name = "lbTimeout";
+            this.lbTimeout.Size = new System.Drawing.Size(79, 21);
+            this.lbTimeout.Text = " Timeout";
             // 
-            // label2
+            // lbComport
             // 
-            this.label2.Font = new System.Drawing.Font("Tahoma", 12F, System.Drawing.FontStyle.Regular);
-            this.label2.Location = new System.Drawing.Point(24, 0);
-            this.label2.Name = "label2";
-            this.label2.Size = new System.Drawing.Size(154, 21);
-            this.label2.Text = "COM Port";
-            this.label2.TextAlign = System.Drawing.ContentAlignment.TopRight;
+            this.lbComport.Font = new System.Drawing.Font("Tahoma", 12F, System.Drawing.FontStyle.Regular);
+            this.lbComport.Location = new System.Drawing.Point(24, 0);
+            this.lbComport.Name = "lbComport";
+            this.lbComport.Size = new System.Drawing.Size(154, 21);
+            this.lbComport.Text = "COM Port";
+            this.lbComport.TextAlign = System.Drawing.ContentAlignment.TopRight;
             // 
             // cboComport
             // 
@@ -386,13 +386,13 @@ namespace DCON_Utility
             this.txtTimeout.TabIndex = 16;
             this.txtTimeout.Text = "200";
             // 
-            // label1
+            // lbTimeUnit
             // 
-            this.label1.Font = new System.Drawing.Font("Tahoma", 12F, System.Drawing.FontStyle.Regular);
-            this.label1.Location = new System.Drawing.Point(333, 22);
-            this.label1.Name = "label1";
-            this.label1.Size = new System.Drawing.Size(35, 19);
-            this.label1.Text = "ms";
+            this.lbTimeUnit.Font = new System.Drawing.Font("Tahoma", 12F, System.Drawing.FontStyle.Regular);
+            this.lbTimeUnit.Location = new System.Drawing.Point(333, 22);
+            this.lbTimeUnit.Name = "lbTimeUnit";
+            this.lbTimeUnit.Size = new System.Drawing.Size(35, 19);
+            this.lbTimeUnit.Text = "ms";
             // 
             // o81
             // 
@@ -440,11 +440,11 @@ namespace DCON_Utility
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
             this.AutoScroll = true;
             this.ClientSize = new System.Drawing.Size(509, 259);
-            this.Controls.Add(this.label3);
-            this.Controls.Add(this.label2);
+            this.Controls.Add(this.lbTimeout);
+            this.Controls.Add(this.lbComport);
             this.Controls.Add(this.cboComport);
             this.Controls.Add(this.txtTimeout);
-            this.Controls.Add(this.label1);
+            this.Controls.Add(this.lbTimeUnit);
             this.Controls.Add(this.btnCancel);
             this.Controls.Add(this.btnOK);
             this.Controls.Add(this.tabOption);
