@@ -488,10 +488,10 @@ namespace DCON_Utility
 
 			// Indexed by baud code: slots 0-2 are null so codes 3..10 map straight to their check
 			// box, code 3 being 1200 and code 10 being 115200.
-			CheckBox[] hbaud = { null, null, null, baud3, baud4, baud5, baud6, baud7, baud8, baud9, baud10 };
+			CheckBox[] baudBoxes = { null, null, null, baud3, baud4, baud5, baud6, baud7, baud8, baud9, baud10 };
 			int i, k = 0;
-			int j;
-			string ff = string.Empty;
+			int baudCode;
+			string backplanePort = string.Empty;
 
 			if (LANNOTRA.Utility.OSPlatform > 0)
 			{
@@ -504,25 +504,25 @@ namespace DCON_Utility
 			// Backplane port
 
 			if( LANNOTRA.Utility.OSPlatform == 1 )
-				ff = "COM0";
+				backplanePort = "COM0";
 			else if( LANNOTRA.Utility.OSPlatform == 2 )
-				ff = "COM1";
+				backplanePort = "COM1";
 			else if( LANNOTRA.Utility.OSPlatform == 3 )
-				ff = "COM1";
+				backplanePort = "COM1";
 			else if( LANNOTRA.Utility.OSPlatform == 4 )
-				ff = "COM1";
+				backplanePort = "COM1";
 			else if( LANNOTRA.Utility.OSPlatform == 5 )
-				ff = "COM0";
+				backplanePort = "COM0";
 			else
-				ff = string.Empty;
+				backplanePort = string.Empty;
 
 			// Get All serial Port
 			string portname = "COM" + LANNOTRA.Utility.sOption.portNumber.ToString();
 			foreach( string coms in LANNOTRA.IOAPI.GetPortList() )
 			{
-				// Only the port matching this platform's backplane name gets the tag. When ff is
+				// Only the port matching this platform's backplane name gets the tag. When backplanePort is
 				// empty, no port is tagged.
-				if( coms != string.Empty && coms == ff )
+				if( coms != string.Empty && coms == backplanePort )
 				{
                     cboComport.Items.Add(coms + "[Backplane]");
                 }
@@ -546,13 +546,13 @@ namespace DCON_Utility
 			// Clears the designer's default ticks (9600, 115200) so only saved codes end up
 			// checked.
 			for ( i=3; i<=10; i++)
-				hbaud[i].Checked = false;
+				baudBoxes[i].Checked = false;
 			for ( k=0; k<LANNOTRA.Utility.sOption.baudrate.Count; k++) 
 			{
-				j = (short) LANNOTRA.Utility.sOption.baudrate[k];	
+				baudCode = (short) LANNOTRA.Utility.sOption.baudrate[k];	
 				// Codes 0-2 have no check box and are skipped.
-				if (j >= 3)
-					hbaud[j].Checked = true;	
+				if (baudCode >= 3)
+					baudBoxes[baudCode].Checked = true;	
 			}
 
 
@@ -574,24 +574,24 @@ namespace DCON_Utility
 
 		private void btnOK_Click(object sender, System.EventArgs e)
 		{
-			CheckBox[] hbaud = { null, null, null, baud3, baud4, baud5, baud6, baud7, baud8, baud9, baud10 };
-			string ss;
-			short m;
+			CheckBox[] baudBoxes = { null, null, null, baud3, baud4, baud5, baud6, baud7, baud8, baud9, baud10 };
+			string portItem;
+			short port;
 			int i;
 
 			//**************			
 			// With no port listed, the saved port is kept.
-			ss = cboComport.SelectedIndex == -1 ? "COM" + LANNOTRA.Utility.sOption.portNumber : (string) cboComport.Items[cboComport.SelectedIndex];
-            m = -1;
+			portItem = cboComport.SelectedIndex == -1 ? "COM" + LANNOTRA.Utility.sOption.portNumber : (string) cboComport.Items[cboComport.SelectedIndex];
+            port = -1;
             // A tagged item such as "COM1[Backplane]" keeps one digit after "COM". An untagged
             // "COM12" parses everything after "COM" to 12.
-            if (ss.IndexOf("[Backplane]") >= 0)
-                m = Convert.ToInt16(ss.Substring(3, 1));
+            if (portItem.IndexOf("[Backplane]") >= 0)
+                port = Convert.ToInt16(portItem.Substring(3, 1));
             else
-                m = Convert.ToInt16(ss.Substring(3));
+                port = Convert.ToInt16(portItem.Substring(3));
 
 			// Option
-			LANNOTRA.Utility.sOption.portNumber = m;	
+			LANNOTRA.Utility.sOption.portNumber = port;	
 
 			LANNOTRA.Utility.sOption.useTimeout = Convert.ToInt16(txtTimeout.Text);
 
@@ -600,7 +600,7 @@ namespace DCON_Utility
 			// Stores codes from high to low; ticking 115200 and 9600 saves [10, 6].
 			for(i=10; i>=3; i--)
 			{
-				if(hbaud[i].Checked)
+				if(baudBoxes[i].Checked)
 					LANNOTRA.Utility.sOption.baudrate.Add((short)i);
 			}
 
