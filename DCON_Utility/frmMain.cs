@@ -49,7 +49,7 @@ namespace DCON_Utility
     private System.Windows.Forms.ToolBarButton tlLogger;
     private System.Windows.Forms.ToolBarButton tlAbout;
     private System.Windows.Forms.ToolBarButton tlBackplaneConfig;
-    private System.Windows.Forms.ToolBarButton tlAutoConfig;
+    private System.Windows.Forms.ToolBarButton tlRemoteConfig;
     private System.Windows.Forms.ToolBarButton tlRUOffline;
 
 
@@ -138,7 +138,7 @@ namespace DCON_Utility
             this.tlStartSearch = new System.Windows.Forms.ToolBarButton();
             this.tlStopSearch = new System.Windows.Forms.ToolBarButton();
             this.tlTool = new System.Windows.Forms.ToolBarButton();
-            this.tlAutoConfig = new System.Windows.Forms.ToolBarButton();
+            this.tlRemoteConfig = new System.Windows.Forms.ToolBarButton();
             this.tlBackplaneConfig = new System.Windows.Forms.ToolBarButton();
             this.tlRUOffline = new System.Windows.Forms.ToolBarButton();
             this.tlLogger = new System.Windows.Forms.ToolBarButton();
@@ -225,7 +225,7 @@ namespace DCON_Utility
             this.searchBar.Buttons.Add(this.tlStartSearch);
             this.searchBar.Buttons.Add(this.tlStopSearch);
             this.searchBar.Buttons.Add(this.tlTool);
-            this.searchBar.Buttons.Add(this.tlAutoConfig);
+            this.searchBar.Buttons.Add(this.tlRemoteConfig);
             this.searchBar.Buttons.Add(this.tlBackplaneConfig);
             this.searchBar.Buttons.Add(this.tlRUOffline);
             this.searchBar.Buttons.Add(this.tlLogger);
@@ -258,11 +258,11 @@ namespace DCON_Utility
             this.tlTool.Tag = "terminal";
             this.tlTool.ToolTipText = "Command Line";
             // 
-            // tlAutoConfig
+            // tlRemoteConfig
             // 
-            this.tlAutoConfig.ImageIndex = 4;
-            this.tlAutoConfig.Tag = "remoteconfig";
-            this.tlAutoConfig.ToolTipText = "Remote I/O quick contiguration";
+            this.tlRemoteConfig.ImageIndex = 4;
+            this.tlRemoteConfig.Tag = "remoteconfig";
+            this.tlRemoteConfig.ToolTipText = "Remote I/O quick contiguration";
             // 
             // tlBackplaneConfig
             // 
