@@ -101,7 +101,7 @@ namespace DCON_Utility
             VerStr = "DCON Utility Pro CE V "+ this.assemVer;
             // These handlers run on each search step, each found module, each address change, each
             // raised exception and each activation of a child form.
-            LANNOTRA.EventCenter.SearchingEvent += new LANNOTRA.EventCenter.SearchingProgressHandler(OnSearchChagneEvent);
+            LANNOTRA.EventCenter.SearchingEvent += new LANNOTRA.EventCenter.SearchingProgressHandler(OnSearchChangeEvent);
             LANNOTRA.EventCenter.FindIOEvent += new LANNOTRA.EventCenter.IOFoundEventHandler(OnSearchEvent);
             LANNOTRA.EventCenter.updateAddressEvent +=new LANNOTRA.EventCenter.ChangeAddressHandler(OnUpdateAddress);
             LANNOTRA.EventCenter.ExceptionEvent += new LANNOTRA.EventCenter.ExceptionHandler(OnExceptionMessage);
@@ -410,7 +410,7 @@ namespace DCON_Utility
         /// Status and progress for each probe during a search. Slot probes use a scale of 8 and
         /// address probes a scale of 256. The value is position + 1, so slot 3 shows 4 of 8.
         /// </summary>
-        private void OnSearchChagneEvent(LANNOTRA.CIO io)
+        private void OnSearchChangeEvent(LANNOTRA.CIO io)
         {
             if ( searchFlag )
             {
