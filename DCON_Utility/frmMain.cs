@@ -87,8 +87,7 @@ namespace DCON_Utility
             // Required for Windows Form Designer support
             //
 
-            Assembly _assem = Assembly.GetExecutingAssembly();
-            AssemblyName _assemName = _assem.GetName();
+            AssemblyName _assemName = Assembly.GetExecutingAssembly().GetName();
             assemName = _assemName.Name;
             assemVer = _assemName.Version.ToString();
 
@@ -434,9 +433,7 @@ namespace DCON_Utility
                     Parity = 3;//O81
                 }
 
-                string str = "";
-
-                str = "COM:"+LANNOTRA.Utility.sOption.portNumber.ToString() + "[" + LANNOTRA.Var.parityS[Parity] + "]";
+                string str = "COM:"+LANNOTRA.Utility.sOption.portNumber.ToString() + "[" + LANNOTRA.Var.parityS[Parity] + "]";
 
                 // A slot value of -1 or below means a serial address probe rather than a backplane
                 // slot.
@@ -453,7 +450,7 @@ namespace DCON_Utility
                     str += " || Address:" + io.netAddress.ToString() + String.Format("[{0:X2}h]", io.netAddress);
                 }
                 str += " || Baud Rate:" + LANNOTRA.Var.BaudRateSelection[io.useBaudrate].ToString();
-                str += " || Checksum:" + LANNOTRA.Var.checksumStr[(int)io.useChecksum];
+                str += " || Checksum:" + LANNOTRA.Var.checksumStr[io.useChecksum];
 
                 statusBar.Text = str;
                 System.Windows.Forms.Application.DoEvents();
@@ -512,7 +509,7 @@ namespace DCON_Utility
                     lstV.Items[idx].SubItems.Add(_subItem1);
 
                     System.Windows.Forms.ListViewItem.ListViewSubItem _subItem2 = new System.Windows.Forms.ListViewItem.ListViewSubItem();
-                    _subItem2.Text = LANNOTRA.Var.checksumStr[(int)(io.useChecksum)];
+                    _subItem2.Text = LANNOTRA.Var.checksumStr[io.useChecksum];
 
                     lstV.Items[idx].SubItems.Add(_subItem2);
 
