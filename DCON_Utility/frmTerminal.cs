@@ -42,7 +42,7 @@ namespace DCON_Utility
         private System.Windows.Forms.ListBox lstEvent;
         private System.Windows.Forms.Button btnClrRec;
         private System.Windows.Forms.Label lbTimeUnit;
-        private System.Windows.Forms.Label label2;
+        private System.Windows.Forms.Label lbComport;
         private System.Windows.Forms.ComboBox cboComport;
         private System.Windows.Forms.ComboBox cboTimeout;
         private System.Windows.Forms.ComboBox cboSlot;
@@ -87,7 +87,7 @@ namespace DCON_Utility
 
         private void btnSendCmd_Click(object sender, System.EventArgs e)
         {
-            inputPanel1.Enabled = false;
+            inputPanel.Enabled = false;
             if (txtCmd.Text == String.Empty)
             {
                 return;
@@ -291,7 +291,7 @@ namespace DCON_Utility
             }
         }
 
-        private void inputPanel1_EnabledChanged(object sender, System.EventArgs e)
+        private void inputPanel_EnabledChanged(object sender, System.EventArgs e)
         {
 
         }
@@ -585,7 +585,7 @@ namespace DCON_Utility
             }
             base.Dispose(disposing);
         }
-        private InputPanel inputPanel1;
+        private InputPanel inputPanel;
         private void InitializeComponent()
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(frmTerminal));
@@ -609,11 +609,11 @@ namespace DCON_Utility
             this.lstEvent = new System.Windows.Forms.ListBox();
             this.btnClrRec = new System.Windows.Forms.Button();
             this.lbTimeUnit = new System.Windows.Forms.Label();
-            this.label2 = new System.Windows.Forms.Label();
+            this.lbComport = new System.Windows.Forms.Label();
             this.cboComport = new System.Windows.Forms.ComboBox();
             this.cboTimeout = new System.Windows.Forms.ComboBox();
             this.cboSlot = new System.Windows.Forms.ComboBox();
-            this.inputPanel1 = new Microsoft.WindowsCE.Forms.InputPanel();
+            this.inputPanel = new Microsoft.WindowsCE.Forms.InputPanel();
             this.cboModel = new System.Windows.Forms.ComboBox();
             this.lbSelIO = new System.Windows.Forms.Label();
             this.cboIOList = new System.Windows.Forms.ComboBox();
@@ -790,13 +790,13 @@ namespace DCON_Utility
             this.lbTimeUnit.Size = new System.Drawing.Size(29, 17);
             this.lbTimeUnit.Text = "ms";
             // 
-            // label2
+            // lbComport
             // 
-            this.label2.Font = new System.Drawing.Font("Tahoma", 12F, System.Drawing.FontStyle.Regular);
-            this.label2.Location = new System.Drawing.Point(5, 8);
-            this.label2.Name = "label2";
-            this.label2.Size = new System.Drawing.Size(91, 21);
-            this.label2.Text = "COM Port";
+            this.lbComport.Font = new System.Drawing.Font("Tahoma", 12F, System.Drawing.FontStyle.Regular);
+            this.lbComport.Location = new System.Drawing.Point(5, 8);
+            this.lbComport.Name = "lbComport";
+            this.lbComport.Size = new System.Drawing.Size(91, 21);
+            this.lbComport.Text = "COM Port";
             // 
             // cboComport
             // 
@@ -838,10 +838,10 @@ namespace DCON_Utility
             this.cboSlot.TabIndex = 191;
             this.cboSlot.SelectedIndexChanged += new System.EventHandler(this.cboSlot_SelectedIndexChanged);
             // 
-            // inputPanel1
+            // inputPanel
             // 
-            this.inputPanel1.Enabled = true;
-            this.inputPanel1.EnabledChanged += new System.EventHandler(this.inputPanel1_EnabledChanged);
+            this.inputPanel.Enabled = true;
+            this.inputPanel.EnabledChanged += new System.EventHandler(this.inputPanel_EnabledChanged);
             // 
             // cboModel
             // 
@@ -886,7 +886,7 @@ namespace DCON_Utility
             this.Controls.Add(this.cboIOList);
             this.Controls.Add(this.cboSlot);
             this.Controls.Add(this.cboTimeout);
-            this.Controls.Add(this.label2);
+            this.Controls.Add(this.lbComport);
             this.Controls.Add(this.cboComport);
             this.Controls.Add(this.lbTimeUnit);
             this.Controls.Add(this.lbRec);
@@ -921,7 +921,7 @@ namespace DCON_Utility
         }
         private void txtCmd_GotFocus(object sender, System.EventArgs e)
         {
-            inputPanel1.Enabled = true;
+            inputPanel.Enabled = true;
             
         }
         #endregion
