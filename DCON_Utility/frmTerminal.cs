@@ -46,7 +46,7 @@ namespace DCON_Utility
         private System.Windows.Forms.ComboBox cboComport;
         private System.Windows.Forms.ComboBox cboTimeout;
         private System.Windows.Forms.ComboBox cboSlot;
-        private CmdDebug p = new CmdDebug("");
+        private CmdDebug sentCmd = new CmdDebug("");
         private CIO io = new CIO();
         private string recStr = String.Empty;
         private short maxAA = 255;
@@ -194,7 +194,7 @@ namespace DCON_Utility
                     {
                         Platform.ChangeToSlot(Convert.ToByte(io.slotLocate));
                     }
-                    ret = IOAPI.doDCONCmd(io, p, ref readCnt, txtCmd.Text, ref recStr, ref wT);
+                    ret = IOAPI.doDCONCmd(io, sentCmd, ref readCnt, txtCmd.Text, ref recStr, ref wT);
                     // Return code 12 is treated like success here and the reply text is still
                     // shown; any other code is shown through Var.ErrorCodeStr, so it must be a
                     // valid index into that table.
@@ -212,7 +212,7 @@ namespace DCON_Utility
                     //
                     // Generate send string by using based on ModbusRtu, modbusAscii not modbusTcp
                     //
-                    string modbusStr, text;
+                    string modbusStr, hexText;
                     byte[] modbusCmd;
 
                     try
@@ -227,19 +227,19 @@ namespace DCON_Utility
                             // Modbus ASCII input drops its first character and splits the rest
                             // into space-separated byte pairs, e.g. ":010300" becomes "01 03 00 ".
                             // An odd trailing character is dropped.
-                            text = txtCmd.Text.Substring(1);
+                            hexText = txtCmd.Text.Substring(1);
 
                             //
                             // Transfer to DCON Style
                             //
 
-                            for (int i = 0; i < text.Length / 2; i++)
+                            for (int i = 0; i < hexText.Length / 2; i++)
                             {
-                                modbusStr = modbusStr + text.Substring(i * 2, 2) + " ";
+                                modbusStr = modbusStr + hexText.Substring(i * 2, 2) + " ";
                             }
                         }
                         modbusCmd = Modbus.ModbusStrToByte(modbusStr);
-                        p.cmd = txtCmd.Text;
+                        sentCmd.cmd = txtCmd.Text;
                     }
                     catch (Exception e)
                     {
@@ -251,12 +251,12 @@ namespace DCON_Utility
                     // The first byte of the Modbus frame is taken as the net address, so an empty
                     // parsed command would fail here outside the try block.
                     io.netAddress = modbusCmd[0];
-                    ret = IOAPI.doModbusCmd(io, p, (short)modbusCmd.Length, modbusCmd, ref readCnt, m_ReadBuf, ref wT);
+                    ret = IOAPI.doModbusCmd(io, sentCmd, (short)modbusCmd.Length, modbusCmd, ref readCnt, m_ReadBuf, ref wT);
                     // For Modbus, return code 13 is also shown as a reply, and the text comes from
-                    // p.rec rather than the read buffer.
+                    // sentCmd.rec rather than the read buffer.
                     if (ret == 0 || ret == 13)
                     {
-                        txtRec.Text = p.rec;
+                        txtRec.Text = sentCmd.rec;
                     }
                     else
                     {
@@ -364,10 +364,10 @@ namespace DCON_Utility
                 string comport = (string)cboComport.Items[cboComport.SelectedIndex];
                 // Backplane entries carry a "[Backplane]" suffix, which is cut off so the bare
                 // name can be compared with backplaneCOM.
-                string[] str = comport.Split('[');
-                if (str.Length > 1)
+                string[] parts = comport.Split('[');
+                if (parts.Length > 1)
                 {
-                    ChangePortOption(str[0]);
+                    ChangePortOption(parts[0]);
                 }
                 else
                     ChangePortOption(comport);
@@ -481,8 +481,8 @@ namespace DCON_Utility
 
             io.netAddress = 1;
             int comportCount = 0;
-            int comportNumberIndex = -1;
-            string comportNumber = "COM" + option.portNumber.ToString();
+            int savedPortIndex = -1;
+            string savedPortName = "COM" + option.portNumber.ToString();
             // Baud entries are added from table index 10 down to 3, which the reversed lookup in
             // SendCmd relies on.
             for (int  i = 10; i >= 3; i--)
@@ -539,34 +539,34 @@ namespace DCON_Utility
 
             List<string> ports = IOAPI.GetPortList();
 
-            foreach (string p in ports)
+            foreach (string portName in ports)
             {
                 // An empty backplaneCOM (unknown platform) never tags a port as backplane.
-                if ((p != String.Empty) && (p == backplaneCOM))
+                if ((portName != String.Empty) && (portName == backplaneCOM))
                 {
-                    cboComport.Items.Add(p + "[Backplane]");
+                    cboComport.Items.Add(portName + "[Backplane]");
                 }
                 else
-                    cboComport.Items.Add(p);
-                if (p == comportNumber)
+                    cboComport.Items.Add(portName);
+                if (portName == savedPortName)
                 {
-                    comportNumberIndex = comportCount;
+                    savedPortIndex = comportCount;
                 }
                 comportCount++;
             }
             
             // If the saved port is not in the list, the first port is selected instead.
-            if (comportNumberIndex == -1)
+            if (savedPortIndex == -1)
             {
                 cboComport.SelectedIndex = 0;
             }
             else
-                cboComport.SelectedIndex = comportNumberIndex;
+                cboComport.SelectedIndex = savedPortIndex;
 
             // Called directly because selection changes during Load occur while activated is still
             // false, and cboComport_SelectedIndexChanged only applies options once activated. It
             // uses the saved port name even when another port was selected above.
-            ChangePortOption(comportNumber);
+            ChangePortOption(savedPortName);
             this.Text = "Terminal Command Line Tool";
             EventCenter.ActivatedEvent("Terminal", this.Handle);
         }
@@ -947,44 +947,44 @@ namespace DCON_Utility
         private void cboModel_SelectedIndexChanged(object sender, EventArgs e)
         {
             cboIOList.Items.Clear();
-            List<string> lst = new List<string>();
+            List<string> moduleIds = new List<string>();
             if (cboModel.SelectedIndex == 0)
             {
                 if (Utility.PacName.IndexOf("WP5231") >= 0)
                 {
-                    lst = IOList.LoadXV();
+                    moduleIds = IOList.LoadXV();
                 }
                 else
-                    lst = IOList.Load87KList();
+                    moduleIds = IOList.Load87KList();
             }
             else if (cboModel.SelectedIndex == 1)
             {
-                lst = IOList.Load7KList();
+                moduleIds = IOList.Load7KList();
             }
             else if (cboModel.SelectedIndex == 2)
             {
-                lst = IOList.LoadtMList();
+                moduleIds = IOList.LoadtMList();
             }
             else if (cboModel.SelectedIndex == 3)
             {
-                lst = IOList.LoadOthers();
+                moduleIds = IOList.LoadOthers();
             }
-            foreach (string m in lst)
+            foreach (string moduleId in moduleIds)
             {
                 // These modules are listed once per channel mode, so the chosen ID carries a
                 // "/10Ch", "/20Ch", "/8Ch" or "/16Ch" suffix.
-                if (m == "7017Z" || m == "87017Z")
+                if (moduleId == "7017Z" || moduleId == "87017Z")
                 {
-                    cboIOList.Items.Add(m + "/10Ch");
-                    cboIOList.Items.Add(m + "/20Ch");
+                    cboIOList.Items.Add(moduleId + "/10Ch");
+                    cboIOList.Items.Add(moduleId + "/20Ch");
                 }
-                else if (m == "87017D")
+                else if (moduleId == "87017D")
                 {
-                    cboIOList.Items.Add(m + "/8Ch");
-                    cboIOList.Items.Add(m + "/16Ch");
+                    cboIOList.Items.Add(moduleId + "/8Ch");
+                    cboIOList.Items.Add(moduleId + "/16Ch");
                 }
                 else
-                    cboIOList.Items.Add(m);
+                    cboIOList.Items.Add(moduleId);
             }
         }
 
@@ -1000,9 +1000,9 @@ namespace DCON_Utility
             if (CmdParser.LoadSupportCmdName(io, cmdNames))
             {
                 lstCmd.Items.Clear();
-                foreach (string s in cmdNames)
+                foreach (string cmdName in cmdNames)
                 {
-                    lstCmd.Items.Add(s);
+                    lstCmd.Items.Add(cmdName);
                 }   
             }        
         }
