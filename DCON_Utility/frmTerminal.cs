@@ -151,7 +151,7 @@ namespace DCON_Utility
             // Init COM port
             //
 
-            if (IOAPI.uart_Open(port, baud, Convert.ToByte(io.useDataBit), Convert.ToByte(io.useParity), Convert.ToByte(io.useStopBit)) == 0)
+            if (IOAPI.uart_Open(port, baud, Convert.ToByte(io.useDataBit), Convert.ToByte(io.useParity), Convert.ToByte(io.useStopBit)) == (short)Var.ErrorCode.OK)
             {
                 string commport = "port={0},baud={1},data={2},parity={3},stop={4},timeout ={5},checksum={6}";
                 string.Format(commport, port, baud,
@@ -195,10 +195,10 @@ namespace DCON_Utility
                         Platform.ChangeToSlot(Convert.ToByte(io.slotLocate));
                     }
                     ret = IOAPI.doDCONCmd(io, sentCmd, ref readCnt, txtCmd.Text, ref recStr, ref wT);
-                    // Return code 12 is treated like success here and the reply text is still
+                    // A response length error is treated like success here and the reply text is still
                     // shown; any other code is shown through Var.ErrorCodeStr, so it must be a
                     // valid index into that table.
-                    if (ret == 0 || ret == 12)
+                    if (ret == (short)Var.ErrorCode.OK || ret == (short)Var.ErrorCode.ERR_CommResponseLengthError)
                     {
                         txtRec.Text = recStr;
                     }
@@ -252,9 +252,9 @@ namespace DCON_Utility
                     // parsed command would fail here outside the try block.
                     io.netAddress = modbusCmd[0];
                     ret = IOAPI.doModbusCmd(io, sentCmd, (short)modbusCmd.Length, modbusCmd, ref readCnt, m_ReadBuf, ref wT);
-                    // For Modbus, return code 13 is also shown as a reply, and the text comes from
+                    // For Modbus, ERR_CallToInvalidIOchannel is also shown as a reply, and the text comes from
                     // sentCmd.rec rather than the read buffer.
-                    if (ret == 0 || ret == 13)
+                    if (ret == (short)Var.ErrorCode.OK || ret == (short)Var.ErrorCode.ERR_CallToInvalidIOchannel)
                     {
                         txtRec.Text = sentCmd.rec;
                     }
