@@ -50,14 +50,14 @@ namespace DCON_Utility
 		//***********************************
 		private System.Windows.Forms.Button btnCancel;
         private System.Windows.Forms.Button btnOK;
-		private System.Windows.Forms.Label label3;
-		private System.Windows.Forms.Label label2;
+		private System.Windows.Forms.Label lbTimeout;
+		private System.Windows.Forms.Label lbComport;
 
 
 		//***********************************
 		private System.Windows.Forms.ComboBox cboComport;
 		private System.Windows.Forms.TextBox txtTimeout;
-		private System.Windows.Forms.Label label1;
+		private System.Windows.Forms.Label lbTimeUnit;
 
 		//***********************************
 		private System.Windows.Forms.CheckBox o81;
@@ -114,11 +114,11 @@ namespace DCON_Utility
             this.rts0 = new System.Windows.Forms.CheckBox();
             this.btnCancel = new System.Windows.Forms.Button();
             this.btnOK = new System.Windows.Forms.Button();
-            this.label3 = new System.Windows.Forms.Label();
-            this.label2 = new System.Windows.Forms.Label();
+            this.lbTimeout = new System.Windows.Forms.Label();
+            this.lbComport = new System.Windows.Forms.Label();
             this.cboComport = new System.Windows.Forms.ComboBox();
             this.txtTimeout = new System.Windows.Forms.TextBox();
-            this.label1 = new System.Windows.Forms.Label();
+            this.lbTimeUnit = new System.Windows.Forms.Label();
             this.o81 = new System.Windows.Forms.CheckBox();
             this.e81 = new System.Windows.Forms.CheckBox();
             this.n82 = new System.Windows.Forms.CheckBox();
@@ -352,22 +352,22 @@ namespace DCON_Utility
             this.btnOK.Text = "OK";
             this.btnOK.Click += new System.EventHandler(this.btnOK_Click);
             // 
-            // label3
+            // lbTimeout
             // 
-            this.label3.Font = new System.Drawing.Font("Tahoma", 12F, System.Drawing.FontStyle.Regular);
-            this.label3.Location = new System.Drawing.Point(248, -2);
-            this.label3.Name = "label3";
-            this.label3.Size = new System.Drawing.Size(79, 21);
-            this.label3.Text = " Timeout";
+            this.lbTimeout.Font = new System.Drawing.Font("Tahoma", 12F, System.Drawing.FontStyle.Regular);
+            this.lbTimeout.Location = new System.Drawing.Point(248, -2);
+            this.lbTimeout.Name = "lbTimeout";
+            this.lbTimeout.Size = new System.Drawing.Size(79, 21);
+            this.lbTimeout.Text = " Timeout";
             // 
-            // label2
+            // lbComport
             // 
-            this.label2.Font = new System.Drawing.Font("Tahoma", 12F, System.Drawing.FontStyle.Regular);
-            this.label2.Location = new System.Drawing.Point(24, 0);
-            this.label2.Name = "label2";
-            this.label2.Size = new System.Drawing.Size(154, 21);
-            this.label2.Text = "COM Port";
-            this.label2.TextAlign = System.Drawing.ContentAlignment.TopRight;
+            this.lbComport.Font = new System.Drawing.Font("Tahoma", 12F, System.Drawing.FontStyle.Regular);
+            this.lbComport.Location = new System.Drawing.Point(24, 0);
+            this.lbComport.Name = "lbComport";
+            this.lbComport.Size = new System.Drawing.Size(154, 21);
+            this.lbComport.Text = "COM Port";
+            this.lbComport.TextAlign = System.Drawing.ContentAlignment.TopRight;
             // 
             // cboComport
             // 
@@ -386,13 +386,13 @@ namespace DCON_Utility
             this.txtTimeout.TabIndex = 16;
             this.txtTimeout.Text = "200";
             // 
-            // label1
+            // lbTimeUnit
             // 
-            this.label1.Font = new System.Drawing.Font("Tahoma", 12F, System.Drawing.FontStyle.Regular);
-            this.label1.Location = new System.Drawing.Point(333, 22);
-            this.label1.Name = "label1";
-            this.label1.Size = new System.Drawing.Size(35, 19);
-            this.label1.Text = "ms";
+            this.lbTimeUnit.Font = new System.Drawing.Font("Tahoma", 12F, System.Drawing.FontStyle.Regular);
+            this.lbTimeUnit.Location = new System.Drawing.Point(333, 22);
+            this.lbTimeUnit.Name = "lbTimeUnit";
+            this.lbTimeUnit.Size = new System.Drawing.Size(35, 19);
+            this.lbTimeUnit.Text = "ms";
             // 
             // o81
             // 
@@ -440,11 +440,11 @@ namespace DCON_Utility
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
             this.AutoScroll = true;
             this.ClientSize = new System.Drawing.Size(509, 259);
-            this.Controls.Add(this.label3);
-            this.Controls.Add(this.label2);
+            this.Controls.Add(this.lbTimeout);
+            this.Controls.Add(this.lbComport);
             this.Controls.Add(this.cboComport);
             this.Controls.Add(this.txtTimeout);
-            this.Controls.Add(this.label1);
+            this.Controls.Add(this.lbTimeUnit);
             this.Controls.Add(this.btnCancel);
             this.Controls.Add(this.btnOK);
             this.Controls.Add(this.tabOption);
@@ -488,10 +488,10 @@ namespace DCON_Utility
 
 			// Indexed by baud code: slots 0-2 are null so codes 3..10 map straight to their check
 			// box, code 3 being 1200 and code 10 being 115200.
-			CheckBox[] hbaud = { null, null, null, baud3, baud4, baud5, baud6, baud7, baud8, baud9, baud10 };
+			CheckBox[] baudBoxes = { null, null, null, baud3, baud4, baud5, baud6, baud7, baud8, baud9, baud10 };
 			int i, k = 0;
-			int j;
-			string ff = string.Empty;
+			int baudCode;
+			string backplanePort = string.Empty;
 
 			if (LANNOTRA.Utility.OSPlatform > 0)
 			{
@@ -504,25 +504,25 @@ namespace DCON_Utility
 			// Backplane port
 
 			if( LANNOTRA.Utility.OSPlatform == 1 )
-				ff = "COM0";
+				backplanePort = "COM0";
 			else if( LANNOTRA.Utility.OSPlatform == 2 )
-				ff = "COM1";
+				backplanePort = "COM1";
 			else if( LANNOTRA.Utility.OSPlatform == 3 )
-				ff = "COM1";
+				backplanePort = "COM1";
 			else if( LANNOTRA.Utility.OSPlatform == 4 )
-				ff = "COM1";
+				backplanePort = "COM1";
 			else if( LANNOTRA.Utility.OSPlatform == 5 )
-				ff = "COM0";
+				backplanePort = "COM0";
 			else
-				ff = string.Empty;
+				backplanePort = string.Empty;
 
 			// Get All serial Port
 			string portname = "COM" + LANNOTRA.Utility.sOption.portNumber.ToString();
 			foreach( string coms in LANNOTRA.IOAPI.GetPortList() )
 			{
-				// Only the port matching this platform's backplane name gets the tag. When ff is
+				// Only the port matching this platform's backplane name gets the tag. When backplanePort is
 				// empty, no port is tagged.
-				if( coms != string.Empty && coms == ff )
+				if( coms != string.Empty && coms == backplanePort )
 				{
                     cboComport.Items.Add(coms + "[Backplane]");
                 }
@@ -546,13 +546,13 @@ namespace DCON_Utility
 			// Clears the designer's default ticks (9600, 115200) so only saved codes end up
 			// checked.
 			for ( i=3; i<=10; i++)
-				hbaud[i].Checked = false;
+				baudBoxes[i].Checked = false;
 			for ( k=0; k<LANNOTRA.Utility.sOption.baudrate.Count; k++) 
 			{
-				j = (short) LANNOTRA.Utility.sOption.baudrate[k];	
+				baudCode = (short) LANNOTRA.Utility.sOption.baudrate[k];	
 				// Codes 0-2 have no check box and are skipped.
-				if (j >= 3)
-					hbaud[j].Checked = true;	
+				if (baudCode >= 3)
+					baudBoxes[baudCode].Checked = true;	
 			}
 
 
@@ -574,24 +574,24 @@ namespace DCON_Utility
 
 		private void btnOK_Click(object sender, System.EventArgs e)
 		{
-			CheckBox[] hbaud = { null, null, null, baud3, baud4, baud5, baud6, baud7, baud8, baud9, baud10 };
-			string ss;
-			short m;
+			CheckBox[] baudBoxes = { null, null, null, baud3, baud4, baud5, baud6, baud7, baud8, baud9, baud10 };
+			string portItem;
+			short port;
 			int i;
 
 			//**************			
 			// With no port listed, the saved port is kept.
-			ss = cboComport.SelectedIndex == -1 ? "COM" + LANNOTRA.Utility.sOption.portNumber : (string) cboComport.Items[cboComport.SelectedIndex];
-            m = -1;
+			portItem = cboComport.SelectedIndex == -1 ? "COM" + LANNOTRA.Utility.sOption.portNumber : (string) cboComport.Items[cboComport.SelectedIndex];
+            port = -1;
             // A tagged item such as "COM1[Backplane]" keeps one digit after "COM". An untagged
             // "COM12" parses everything after "COM" to 12.
-            if (ss.IndexOf("[Backplane]") >= 0)
-                m = Convert.ToInt16(ss.Substring(3, 1));
+            if (portItem.IndexOf("[Backplane]") >= 0)
+                port = Convert.ToInt16(portItem.Substring(3, 1));
             else
-                m = Convert.ToInt16(ss.Substring(3));
+                port = Convert.ToInt16(portItem.Substring(3));
 
 			// Option
-			LANNOTRA.Utility.sOption.portNumber = m;	
+			LANNOTRA.Utility.sOption.portNumber = port;	
 
 			LANNOTRA.Utility.sOption.useTimeout = Convert.ToInt16(txtTimeout.Text);
 
@@ -600,7 +600,7 @@ namespace DCON_Utility
 			// Stores codes from high to low; ticking 115200 and 9600 saves [10, 6].
 			for(i=10; i>=3; i--)
 			{
-				if(hbaud[i].Checked)
+				if(baudBoxes[i].Checked)
 					LANNOTRA.Utility.sOption.baudrate.Add((short)i);
 			}
 

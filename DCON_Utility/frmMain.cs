@@ -49,7 +49,7 @@ namespace DCON_Utility
     private System.Windows.Forms.ToolBarButton tlLogger;
     private System.Windows.Forms.ToolBarButton tlAbout;
     private System.Windows.Forms.ToolBarButton tlBackplaneConfig;
-    private System.Windows.Forms.ToolBarButton tlAutoConfig;
+    private System.Windows.Forms.ToolBarButton tlRemoteConfig;
     private System.Windows.Forms.ToolBarButton tlRUOffline;
 
 
@@ -87,8 +87,7 @@ namespace DCON_Utility
             // Required for Windows Form Designer support
             //
 
-            Assembly _assem = Assembly.GetExecutingAssembly();
-            AssemblyName _assemName = _assem.GetName();
+            AssemblyName _assemName = Assembly.GetExecutingAssembly().GetName();
             assemName = _assemName.Name;
             assemVer = _assemName.Version.ToString();
 
@@ -101,7 +100,7 @@ namespace DCON_Utility
             VerStr = "DCON Utility Pro CE V "+ this.assemVer;
             // These handlers run on each search step, each found module, each address change, each
             // raised exception and each activation of a child form.
-            LANNOTRA.EventCenter.SearchingEvent += new LANNOTRA.EventCenter.SearchingProgressHandler(OnSearchChagneEvent);
+            LANNOTRA.EventCenter.SearchingEvent += new LANNOTRA.EventCenter.SearchingProgressHandler(OnSearchChangeEvent);
             LANNOTRA.EventCenter.FindIOEvent += new LANNOTRA.EventCenter.IOFoundEventHandler(OnSearchEvent);
             LANNOTRA.EventCenter.updateAddressEvent +=new LANNOTRA.EventCenter.ChangeAddressHandler(OnUpdateAddress);
             LANNOTRA.EventCenter.ExceptionEvent += new LANNOTRA.EventCenter.ExceptionHandler(OnExceptionMessage);
@@ -138,7 +137,7 @@ namespace DCON_Utility
             this.tlStartSearch = new System.Windows.Forms.ToolBarButton();
             this.tlStopSearch = new System.Windows.Forms.ToolBarButton();
             this.tlTool = new System.Windows.Forms.ToolBarButton();
-            this.tlAutoConfig = new System.Windows.Forms.ToolBarButton();
+            this.tlRemoteConfig = new System.Windows.Forms.ToolBarButton();
             this.tlBackplaneConfig = new System.Windows.Forms.ToolBarButton();
             this.tlRUOffline = new System.Windows.Forms.ToolBarButton();
             this.tlLogger = new System.Windows.Forms.ToolBarButton();
@@ -225,7 +224,7 @@ namespace DCON_Utility
             this.searchBar.Buttons.Add(this.tlStartSearch);
             this.searchBar.Buttons.Add(this.tlStopSearch);
             this.searchBar.Buttons.Add(this.tlTool);
-            this.searchBar.Buttons.Add(this.tlAutoConfig);
+            this.searchBar.Buttons.Add(this.tlRemoteConfig);
             this.searchBar.Buttons.Add(this.tlBackplaneConfig);
             this.searchBar.Buttons.Add(this.tlRUOffline);
             this.searchBar.Buttons.Add(this.tlLogger);
@@ -258,11 +257,11 @@ namespace DCON_Utility
             this.tlTool.Tag = "terminal";
             this.tlTool.ToolTipText = "Command Line";
             // 
-            // tlAutoConfig
+            // tlRemoteConfig
             // 
-            this.tlAutoConfig.ImageIndex = 4;
-            this.tlAutoConfig.Tag = "remoteconfig";
-            this.tlAutoConfig.ToolTipText = "Remote I/O quick contiguration";
+            this.tlRemoteConfig.ImageIndex = 4;
+            this.tlRemoteConfig.Tag = "remoteconfig";
+            this.tlRemoteConfig.ToolTipText = "Remote I/O quick contiguration";
             // 
             // tlBackplaneConfig
             // 
@@ -410,7 +409,7 @@ namespace DCON_Utility
         /// Status and progress for each probe during a search. Slot probes use a scale of 8 and
         /// address probes a scale of 256. The value is position + 1, so slot 3 shows 4 of 8.
         /// </summary>
-        private void OnSearchChagneEvent(LANNOTRA.CIO io)
+        private void OnSearchChangeEvent(LANNOTRA.CIO io)
         {
             if ( searchFlag )
             {
@@ -434,9 +433,7 @@ namespace DCON_Utility
                     Parity = 3;//O81
                 }
 
-                string str = "";
-
-                str = "COM:"+LANNOTRA.Utility.sOption.portNumber.ToString() + "[" + LANNOTRA.Var.parityS[Parity] + "]";
+                string str = "COM:"+LANNOTRA.Utility.sOption.portNumber.ToString() + "[" + LANNOTRA.Var.parityS[Parity] + "]";
 
                 // A slot value of -1 or below means a serial address probe rather than a backplane
                 // slot.
@@ -453,7 +450,7 @@ namespace DCON_Utility
                     str += " || Address:" + io.netAddress.ToString() + String.Format("[{0:X2}h]", io.netAddress);
                 }
                 str += " || Baud Rate:" + LANNOTRA.Var.BaudRateSelection[io.useBaudrate].ToString();
-                str += " || Checksum:" + LANNOTRA.Var.checksumStr[(int)io.useChecksum];
+                str += " || Checksum:" + LANNOTRA.Var.checksumStr[io.useChecksum];
 
                 statusBar.Text = str;
                 System.Windows.Forms.Application.DoEvents();
@@ -512,7 +509,7 @@ namespace DCON_Utility
                     lstV.Items[idx].SubItems.Add(_subItem1);
 
                     System.Windows.Forms.ListViewItem.ListViewSubItem _subItem2 = new System.Windows.Forms.ListViewItem.ListViewSubItem();
-                    _subItem2.Text = LANNOTRA.Var.checksumStr[(int)(io.useChecksum)];
+                    _subItem2.Text = LANNOTRA.Var.checksumStr[io.useChecksum];
 
                     lstV.Items[idx].SubItems.Add(_subItem2);
 
