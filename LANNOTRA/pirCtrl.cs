@@ -25,7 +25,7 @@ namespace LANNOTRA {
         private System.Windows.Forms.Label lbOnTime;
         private System.Windows.Forms.ComboBox cboRelayON;
         private System.Windows.Forms.Label lbSec;
-        private System.Windows.Forms.Label label1;
+        private System.Windows.Forms.Label lbLux;
         private System.Windows.Forms.Label lbBuzzer;
         private System.Windows.Forms.ComboBox cboBuzzer;
         private System.Windows.Forms.Button btnPir;
@@ -383,7 +383,7 @@ namespace LANNOTRA {
             this.lbOnTime = new System.Windows.Forms.Label();
             this.cboRelayON = new System.Windows.Forms.ComboBox();
             this.lbSec = new System.Windows.Forms.Label();
-            this.label1 = new System.Windows.Forms.Label();
+            this.lbLux = new System.Windows.Forms.Label();
             this.lbBuzzer = new System.Windows.Forms.Label();
             this.cboBuzzer = new System.Windows.Forms.ComboBox();
             this.btnPir = new System.Windows.Forms.Button();
@@ -565,13 +565,13 @@ namespace LANNOTRA {
             this.lbSec.Size = new System.Drawing.Size(36, 20);
             this.lbSec.Text = "Sec";
             // 
-            // label1
+            // lbLux
             // 
-            this.label1.Font = new System.Drawing.Font("Tahoma", 11F);
-            this.label1.Location = new System.Drawing.Point(274, 203);
-            this.label1.Name = "label1";
-            this.label1.Size = new System.Drawing.Size(36, 20);
-            this.label1.Text = "LUX";
+            this.lbLux.Font = new System.Drawing.Font("Tahoma", 11F);
+            this.lbLux.Location = new System.Drawing.Point(274, 203);
+            this.lbLux.Name = "lbLux";
+            this.lbLux.Size = new System.Drawing.Size(36, 20);
+            this.lbLux.Text = "LUX";
             // 
             // lbBuzzer
             // 
@@ -628,7 +628,7 @@ namespace LANNOTRA {
             this.Controls.Add(this.btnPir);
             this.Controls.Add(this.lbBuzzer);
             this.Controls.Add(this.cboBuzzer);
-            this.Controls.Add(this.label1);
+            this.Controls.Add(this.lbLux);
             this.Controls.Add(this.lbSec);
             this.Controls.Add(this.lbOnTime);
             this.Controls.Add(this.cboRelayON);
