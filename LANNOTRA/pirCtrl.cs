@@ -68,15 +68,15 @@ namespace LANNOTRA {
             LANNOTRA.CmdDebug cmd = new LANNOTRA.CmdDebug("ReadAI");
             float engValue = 0;
             short hexValue = 0;
-            short MdL = 0;
+            short dataFormat = 0;
 
             if (gIO.useProtocol >= 1)
-                MdL = 2;
+                dataFormat = 2;
             else
-                MdL = 0;
+                dataFormat = 0;
             
            
-            err = AIProtocol.ReadAI(io, ref cmd, ch, MdL, tunit, ref engValue, ref hexValue);
+            err = AIProtocol.ReadAI(io, ref cmd, ch, dataFormat, tunit, ref engValue, ref hexValue);
 
             if (err == 0) {
                 // When useProtocol is 1 or more, the raw hex reading carries the value scaled by
@@ -116,7 +116,7 @@ namespace LANNOTRA {
         {
             float highLimit = 0;
             float lowLimit = 0;
-            short m = 0;
+            short modeIndex = 0;
             short err = 0;
             // Indexed by the Alarm Mode combo position: 1 sends "M" (Momentary), 2 sends "L"
             // (Latch). Index 0 is handled by the disable branch, so "D" is never sent from here.
@@ -126,15 +126,15 @@ namespace LANNOTRA {
 
             // SelectedIndex is -1 when nothing is chosen (the mode could not be read); then
             // nothing is sent.
-            m = (short)this.cboAlarmMode.SelectedIndex;
-            if (m < 0) return;
-            if (m == 0){
+            modeIndex = (short)this.cboAlarmMode.SelectedIndex;
+            if (modeIndex < 0) return;
+            if (modeIndex == 0){
                 cmd = new LANNOTRA.CmdDebug("DisableAI_Alarm");
                 err = LANNOTRA.AIProtocol.DisableAI_Alarm(this.gIO, ref cmd, -1, -1);
             }
             else{
                 cmd = new LANNOTRA.CmdDebug("EnableSimpleAI_Alarm");
-                err = LANNOTRA.AIProtocol.EnableSimpleAI_Alarm(this.gIO, ref cmd, amode[m]);
+                err = LANNOTRA.AIProtocol.EnableSimpleAI_Alarm(this.gIO, ref cmd, amode[modeIndex]);
             }
 
             // Protocol 0 sends the limit as typed; otherwise it is scaled by 100 to match the raw
@@ -187,11 +187,11 @@ namespace LANNOTRA {
         public short GetAlarmDIOStatus(int action) {
             short err = 0;
             short amode = 0;
-            short aStatus = 0;
-            short aChNo = 0;
+            short doValue = 0;
+            short diValue = 0;
 
             LANNOTRA.CmdDebug cmd = new LANNOTRA.CmdDebug("GetAlarmStatus_DIO");
-            err = LANNOTRA.AIProtocol.GetSimpleAI_AlarmStatus_DIO(this.gIO, ref cmd, ref amode, ref aStatus, ref aChNo);
+            err = LANNOTRA.AIProtocol.GetSimpleAI_AlarmStatus_DIO(this.gIO, ref cmd, ref amode, ref doValue, ref diValue);
 
             if (err == 0){
                 if (action == 0) {
@@ -203,15 +203,15 @@ namespace LANNOTRA {
 
                     cmd = new LANNOTRA.CmdDebug("PIR_High_AlarmON");
                     short state = 0;
-                    short err1 = LANNOTRA.AIProtocol.GetPIR_High_AlarmON(this.gIO, ref cmd, ref state);
+                    short alarmErr = LANNOTRA.AIProtocol.GetPIR_High_AlarmON(this.gIO, ref cmd, ref state);
 
-                    // aStatus 0 means the relay is off, so the alarm banner is cleared whatever
+                    // doValue 0 means the relay is off, so the alarm banner is cleared whatever
                     // state reports.
-                    if (err1 != 0) {
+                    if (alarmErr != 0) {
                         // The temperature alarm state is unknown: the relay and alarm
                         // indicators keep what they show.
                     }
-                    else if (aStatus == 0) {
+                    else if (doValue == 0) {
                         this.ckPirRelay.Checked = false;
                         this.ckPirRelay.Text = "Relay OFF";
                         this.lbAlarmStatus.BackColor = System.Drawing.Color.Transparent;
@@ -231,17 +231,17 @@ namespace LANNOTRA {
                         }
 
                         this.ckPirRelay.Checked = true;
-                        // aChNo is read as the PIR input and state as the temperature alarm.
-                        // Combinations not listed here, such as aChNo 2 with state 1, leave the
+                        // diValue is read as the PIR input and state as the temperature alarm.
+                        // Combinations not listed here, such as diValue 2 with state 1, leave the
                         // previous relay text.
-                        if ((aChNo > 0) && (state == 0)) this.ckPirRelay.Text = "Relay ON [PIR]";
-                        else if ((aChNo == 0) && (state == 1)) this.ckPirRelay.Text = "Relay ON [Temperature]";
-                        else if ((aChNo == 1) && (state == 1)) this.ckPirRelay.Text = "Relay ON [PIR + Temperature]";
+                        if ((diValue > 0) && (state == 0)) this.ckPirRelay.Text = "Relay ON [PIR]";
+                        else if ((diValue == 0) && (state == 1)) this.ckPirRelay.Text = "Relay ON [Temperature]";
+                        else if ((diValue == 1) && (state == 1)) this.ckPirRelay.Text = "Relay ON [PIR + Temperature]";
                     }
                    
 
-                    // Any aChNo above zero counts as PIR active.
-                    if (aChNo > 0) {
+                    // Any diValue above zero counts as PIR active.
+                    if (diValue > 0) {
                         this.lbDIValue.Text = "ON";
                         this.lbDIValue.BackColor = this.onColor;
                     }
