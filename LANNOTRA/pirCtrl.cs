@@ -115,7 +115,6 @@ namespace LANNOTRA {
         private void UpdateAlarmConfig()
         {
             float highLimit = 0;
-            float lowLimit = 0;
             short modeIndex = 0;
             short err = 0;
             // Indexed by the Alarm Mode combo position: 1 sends "M" (Momentary), 2 sends "L"
@@ -156,9 +155,7 @@ namespace LANNOTRA {
 
         public short GetAlarmConfig() {
             short err = 0;
-            float lowLimit = 0;
             float highLimit = 0;
-            short m = 0;
             LANNOTRA.CmdDebug cmd = new LANNOTRA.CmdDebug("");
             
             
@@ -334,7 +331,6 @@ namespace LANNOTRA {
         private void btnClearLatch_Click(object sender, EventArgs e) {
 
             short err = -1;
-            short state = 0;
             LANNOTRA.CmdDebug cmd = new LANNOTRA.CmdDebug("Set");
             // The result is not used, and the alarm indicators are not refreshed here; the latched
             // banner stays until the next UpdateIOStatus call.
