@@ -25,7 +25,7 @@ namespace LANNOTRA {
         private System.Windows.Forms.Label lbOnTime;
         private System.Windows.Forms.ComboBox cboRelayON;
         private System.Windows.Forms.Label lbSec;
-        private System.Windows.Forms.Label label1;
+        private System.Windows.Forms.Label lbLux;
         private System.Windows.Forms.Label lbBuzzer;
         private System.Windows.Forms.ComboBox cboBuzzer;
         private System.Windows.Forms.Button btnPir;
@@ -68,15 +68,15 @@ namespace LANNOTRA {
             LANNOTRA.CmdDebug cmd = new LANNOTRA.CmdDebug("ReadAI");
             float engValue = 0;
             short hexValue = 0;
-            short MdL = 0;
+            short dataFormat = 0;
 
             if (gIO.useProtocol >= 1)
-                MdL = 2;
+                dataFormat = 2;
             else
-                MdL = 0;
+                dataFormat = 0;
             
            
-            err = AIProtocol.ReadAI(io, ref cmd, ch, MdL, tunit, ref engValue, ref hexValue);
+            err = AIProtocol.ReadAI(io, ref cmd, ch, dataFormat, tunit, ref engValue, ref hexValue);
 
             if (err == 0) {
                 // When useProtocol is 1 or more, the raw hex reading carries the value scaled by
@@ -115,8 +115,7 @@ namespace LANNOTRA {
         private void UpdateAlarmConfig()
         {
             float highLimit = 0;
-            float lowLimit = 0;
-            short m = 0;
+            short modeIndex = 0;
             short err = 0;
             // Indexed by the Alarm Mode combo position: 1 sends "M" (Momentary), 2 sends "L"
             // (Latch). Index 0 is handled by the disable branch, so "D" is never sent from here.
@@ -126,15 +125,15 @@ namespace LANNOTRA {
 
             // SelectedIndex is -1 when nothing is chosen (the mode could not be read); then
             // nothing is sent.
-            m = (short)this.cboAlarmMode.SelectedIndex;
-            if (m < 0) return;
-            if (m == 0){
+            modeIndex = (short)this.cboAlarmMode.SelectedIndex;
+            if (modeIndex < 0) return;
+            if (modeIndex == 0){
                 cmd = new LANNOTRA.CmdDebug("DisableAI_Alarm");
                 err = LANNOTRA.AIProtocol.DisableAI_Alarm(this.gIO, ref cmd, -1, -1);
             }
             else{
                 cmd = new LANNOTRA.CmdDebug("EnableSimpleAI_Alarm");
-                err = LANNOTRA.AIProtocol.EnableSimpleAI_Alarm(this.gIO, ref cmd, amode[m]);
+                err = LANNOTRA.AIProtocol.EnableSimpleAI_Alarm(this.gIO, ref cmd, amode[modeIndex]);
             }
 
             // Protocol 0 sends the limit as typed; otherwise it is scaled by 100 to match the raw
@@ -156,9 +155,7 @@ namespace LANNOTRA {
 
         public short GetAlarmConfig() {
             short err = 0;
-            float lowLimit = 0;
             float highLimit = 0;
-            short m = 0;
             LANNOTRA.CmdDebug cmd = new LANNOTRA.CmdDebug("");
             
             
@@ -187,11 +184,11 @@ namespace LANNOTRA {
         public short GetAlarmDIOStatus(int action) {
             short err = 0;
             short amode = 0;
-            short aStatus = 0;
-            short aChNo = 0;
+            short doValue = 0;
+            short diValue = 0;
 
             LANNOTRA.CmdDebug cmd = new LANNOTRA.CmdDebug("GetAlarmStatus_DIO");
-            err = LANNOTRA.AIProtocol.GetSimpleAI_AlarmStatus_DIO(this.gIO, ref cmd, ref amode, ref aStatus, ref aChNo);
+            err = LANNOTRA.AIProtocol.GetSimpleAI_AlarmStatus_DIO(this.gIO, ref cmd, ref amode, ref doValue, ref diValue);
 
             if (err == 0){
                 if (action == 0) {
@@ -203,15 +200,15 @@ namespace LANNOTRA {
 
                     cmd = new LANNOTRA.CmdDebug("PIR_High_AlarmON");
                     short state = 0;
-                    short err1 = LANNOTRA.AIProtocol.GetPIR_High_AlarmON(this.gIO, ref cmd, ref state);
+                    short alarmErr = LANNOTRA.AIProtocol.GetPIR_High_AlarmON(this.gIO, ref cmd, ref state);
 
-                    // aStatus 0 means the relay is off, so the alarm banner is cleared whatever
+                    // doValue 0 means the relay is off, so the alarm banner is cleared whatever
                     // state reports.
-                    if (err1 != 0) {
+                    if (alarmErr != 0) {
                         // The temperature alarm state is unknown: the relay and alarm
                         // indicators keep what they show.
                     }
-                    else if (aStatus == 0) {
+                    else if (doValue == 0) {
                         this.ckPirRelay.Checked = false;
                         this.ckPirRelay.Text = "Relay OFF";
                         this.lbAlarmStatus.BackColor = System.Drawing.Color.Transparent;
@@ -231,17 +228,17 @@ namespace LANNOTRA {
                         }
 
                         this.ckPirRelay.Checked = true;
-                        // aChNo is read as the PIR input and state as the temperature alarm.
-                        // Combinations not listed here, such as aChNo 2 with state 1, leave the
+                        // diValue is read as the PIR input and state as the temperature alarm.
+                        // Combinations not listed here, such as diValue 2 with state 1, leave the
                         // previous relay text.
-                        if ((aChNo > 0) && (state == 0)) this.ckPirRelay.Text = "Relay ON [PIR]";
-                        else if ((aChNo == 0) && (state == 1)) this.ckPirRelay.Text = "Relay ON [Temperature]";
-                        else if ((aChNo == 1) && (state == 1)) this.ckPirRelay.Text = "Relay ON [PIR + Temperature]";
+                        if ((diValue > 0) && (state == 0)) this.ckPirRelay.Text = "Relay ON [PIR]";
+                        else if ((diValue == 0) && (state == 1)) this.ckPirRelay.Text = "Relay ON [Temperature]";
+                        else if ((diValue == 1) && (state == 1)) this.ckPirRelay.Text = "Relay ON [PIR + Temperature]";
                     }
                    
 
-                    // Any aChNo above zero counts as PIR active.
-                    if (aChNo > 0) {
+                    // Any diValue above zero counts as PIR active.
+                    if (diValue > 0) {
                         this.lbDIValue.Text = "ON";
                         this.lbDIValue.BackColor = this.onColor;
                     }
@@ -334,7 +331,6 @@ namespace LANNOTRA {
         private void btnClearLatch_Click(object sender, EventArgs e) {
 
             short err = -1;
-            short state = 0;
             LANNOTRA.CmdDebug cmd = new LANNOTRA.CmdDebug("Set");
             // The result is not used, and the alarm indicators are not refreshed here; the latched
             // banner stays until the next UpdateIOStatus call.
@@ -383,7 +379,7 @@ namespace LANNOTRA {
             this.lbOnTime = new System.Windows.Forms.Label();
             this.cboRelayON = new System.Windows.Forms.ComboBox();
             this.lbSec = new System.Windows.Forms.Label();
-            this.label1 = new System.Windows.Forms.Label();
+            this.lbLux = new System.Windows.Forms.Label();
             this.lbBuzzer = new System.Windows.Forms.Label();
             this.cboBuzzer = new System.Windows.Forms.ComboBox();
             this.btnPir = new System.Windows.Forms.Button();
@@ -565,13 +561,13 @@ namespace LANNOTRA {
             this.lbSec.Size = new System.Drawing.Size(36, 20);
             this.lbSec.Text = "Sec";
             // 
-            // label1
+            // lbLux
             // 
-            this.label1.Font = new System.Drawing.Font("Tahoma", 11F);
-            this.label1.Location = new System.Drawing.Point(274, 203);
-            this.label1.Name = "label1";
-            this.label1.Size = new System.Drawing.Size(36, 20);
-            this.label1.Text = "LUX";
+            this.lbLux.Font = new System.Drawing.Font("Tahoma", 11F);
+            this.lbLux.Location = new System.Drawing.Point(274, 203);
+            this.lbLux.Name = "lbLux";
+            this.lbLux.Size = new System.Drawing.Size(36, 20);
+            this.lbLux.Text = "LUX";
             // 
             // lbBuzzer
             // 
@@ -628,7 +624,7 @@ namespace LANNOTRA {
             this.Controls.Add(this.btnPir);
             this.Controls.Add(this.lbBuzzer);
             this.Controls.Add(this.cboBuzzer);
-            this.Controls.Add(this.label1);
+            this.Controls.Add(this.lbLux);
             this.Controls.Add(this.lbSec);
             this.Controls.Add(this.lbOnTime);
             this.Controls.Add(this.cboRelayON);
