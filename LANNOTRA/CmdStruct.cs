@@ -8,9 +8,9 @@ namespace LANNOTRA
   /// </summary>
   public class CmdStruct : CollectionBase
   {
-    public int Add(ServiceCmd pI)
+    public int Add(ServiceCmd cmd)
     {
-      List.Add(pI);
+      List.Add(cmd);
       // Returns the count after adding, so the new item's index is the result minus one.
       return Count;
     }

@@ -258,12 +258,12 @@ namespace LANNOTRA
     /// <summary>
     /// 增加一个TCP或串操模块到目前已知的串口或采集板中
     /// </summary>
-    /// <param name="pI"></param>
+    /// <param name="io"></param>
     /// <returns></returns>
-    public int Add(CIO pI)
+    public int Add(CIO io)
     {
       // Returns the count after adding, so the new module's index is the result minus one.
-      List.Add(pI);
+      List.Add(io);
       return Count;
     }
 
@@ -364,7 +364,7 @@ namespace LANNOTRA
     /// <summary>
     /// Returns the first command whose logName matches; p is left unchanged when nothing is found.
     /// </summary>
-    public bool GetServiceCmd(string cmdName, ref CmdDebug p)
+    public bool GetServiceCmd(string logName, ref CmdDebug p)
     {
       bool ifFound = false;
 
@@ -373,7 +373,7 @@ namespace LANNOTRA
       {
         foreach (CmdDebug _cmd in serviceList)
         {
-          if (_cmd.logName == cmdName)
+          if (_cmd.logName == logName)
           {
             p = _cmd;
             ifFound = true;
@@ -409,10 +409,10 @@ namespace LANNOTRA
     {
       List<string> logs = new List<string>();
       List<string> switchList = new List<string>();
-      System.IO.StreamWriter sw_cs = new System.IO.StreamWriter(path + file, false, System.Text.Encoding.Default);   // replace user-define command
+      System.IO.StreamWriter csvWriter = new System.IO.StreamWriter(path + file, false, System.Text.Encoding.Default);   // replace user-define command
       // The generated file is named after the module id; a second call with the same id overwrites
       // it.
-      System.IO.StreamWriter sw_cs_switch = new System.IO.StreamWriter(path + id + ".cs", false, System.Text.Encoding.Default);   // for optimization
+      System.IO.StreamWriter switchWriter = new System.IO.StreamWriter(path + id + ".cs", false, System.Text.Encoding.Default);   // for optimization
       string[] cmdParam;
       string _cmdSimple;
 
@@ -480,20 +480,20 @@ namespace LANNOTRA
         switchList.Add("break;");
         switchList.Add("#endregion " + id);
         foreach (string line in switchList)
-          sw_cs_switch.WriteLine(line);
+          switchWriter.WriteLine(line);
 
         foreach (string line in logs)
-          sw_cs.WriteLine(line);
+          csvWriter.WriteLine(line);
       }
       else
       { 
         // when protocol is not either _DCON or _NONE, reserved
       }
       // Streams are closed only on this path; an exception above leaves both files open.
-      sw_cs_switch.Flush();
-      sw_cs_switch.Close();
-      sw_cs.Flush();
-      sw_cs.Close();
+      switchWriter.Flush();
+      switchWriter.Close();
+      csvWriter.Flush();
+      csvWriter.Close();
     }
   }
 }
