@@ -416,11 +416,11 @@ namespace LANNOTRA
       string[] cmdParam;
       string _cmdSimple;
 
-      if (useProtocol == 0)
+      if (useProtocol == COMM_PROTOCOL.Traditional_DCON)
       {
         // do nothing
       }
-      else if (useProtocol == 1)
+      else if (useProtocol == COMM_PROTOCOL.Modbus_RTU)
       {
         // output with Data Acquisition Command format
         // command name, command type, command, response
@@ -487,7 +487,7 @@ namespace LANNOTRA
       }
       else
       { 
-        // when protocol is not either _DCON or _NONE, reserved
+        // when protocol is neither DCON nor Modbus RTU, reserved
       }
       // Streams are closed only on this path; an exception above leaves both files open.
       switchWriter.Flush();
