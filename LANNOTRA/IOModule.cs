@@ -18,9 +18,7 @@ namespace LANNOTRA
     /// </summary>
     public static string GetVersion()
     {
-      Assembly assem = Assembly.GetExecutingAssembly();
-      AssemblyName assemN = assem.GetName();
-      return assemN.Version.ToString(); ;
+      return Assembly.GetExecutingAssembly().GetName().Version.ToString();
     }
 
     /// <summary>
