@@ -37,7 +37,7 @@ namespace LANNOTRA
         private ConfigCtrl ioConfig;
         private dipSwCtrl dipSW;
         private DICtrl di;
-        private DOCtrl dotrl;
+        private DOCtrl doCtrl;
         private AICtrl ai;
         private AOCtrl ao;
         private pirCtrl pir;
@@ -95,9 +95,9 @@ namespace LANNOTRA
                 tabLC.TabPages.Remove(tbDI);
             if (gIO.module.doCh > 0 && !isPIR)
             {
-                dotrl = new DOCtrl(gIO, OfflineFlag);
-                dotrl.Location = new Point(10, 10);
-                tbDO.Controls.Add(dotrl);
+                doCtrl = new DOCtrl(gIO, OfflineFlag);
+                doCtrl.Location = new Point(10, 10);
+                tbDO.Controls.Add(doCtrl);
             }
             else
                 tabLC.TabPages.Remove(tbDO);
@@ -216,8 +216,8 @@ namespace LANNOTRA
                     step = 2;
                     if (di != null)
                         di.UpdateDI();
-                    if (dotrl != null)
-                        dotrl.UpdateDO();
+                    if (doCtrl != null)
+                        doCtrl.UpdateDO();
                     step = 3;
                     if (ai != null)
                         ai.UpdateAI();

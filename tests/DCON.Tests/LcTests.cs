@@ -51,7 +51,7 @@ namespace DCON.Tests
             {
                 CIO io = Ui.Get<CIO>(f, "gIO");
                 Control dip = Ui.Get<Control>(f, "dipSW");
-                Control outputs = Ui.Get<Control>(f, "dotrl");
+                Control outputs = Ui.Get<Control>(f, "doCtrl");
                 TextBox delay = Ui.Get<TextBox>(Ui.Get<Control>(f, "ioConfig"), "txtDelayTime");
                 return new Action[] { delegate
                 {
