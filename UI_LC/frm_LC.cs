@@ -238,7 +238,7 @@ namespace LANNOTRA
 
         private void btnSetting_Click(object sender, System.EventArgs e)
         {
-            if (ioConfig.UpdateModuleConfig(0) != 0)
+            if (ioConfig.UpdateModuleConfig(0) != (short)ErrorCode.NO_ERROR)
             {
                 runFlag = false;
                 Close();
