@@ -104,8 +104,7 @@ namespace LANNOTRA
         {
             // Location is the file path of this library, which sits in the program's folder, so
             // Path.GetDirectoryName gives that folder without the file name.
-            string cb = Assembly.GetExecutingAssembly().Location;
-            return Path.GetDirectoryName(cb);
+            return Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
         }
         /// <summary>
         /// Model name of the controller, e.g. one containing "WP9000" or "WP5231".
