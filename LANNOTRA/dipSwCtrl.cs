@@ -51,8 +51,8 @@ namespace LANNOTRA
         public dipSwCtrl(CIO io, bool ifOffline, int height, int dipCnt, System.Drawing.Color bColor)
 		{
 			// Get assembly version information
-			System.Reflection.Assembly EntryAsm = Assembly.GetExecutingAssembly();
-			AssemblyName AsmName = EntryAsm.GetName();		
+			System.Reflection.Assembly ExecutingAsm = Assembly.GetExecutingAssembly();
+			AssemblyName AsmName = ExecutingAsm.GetName();		
 			assemName = AsmName.Name;
 			assemVer = AsmName.Version.ToString();
 			//
@@ -94,9 +94,9 @@ namespace LANNOTRA
 			// Space between the title and the ON label, split evenly among the bars. With height
 			// 433 and no rotary, lbON.Top is 410, so 410 - (0 + 21 + 15) = 374, and 12 switches
 			// give barOffset 31.
-			int lb1Height = lbON.Top - (lbDipTitle.Top + lbDipTitle.Height + 15);
+			int barSpace = lbON.Top - (lbDipTitle.Top + lbDipTitle.Height + 15);
             // A dipCnt of zero throws DivideByZeroException here.
-            int barOffset = lb1Height / dipCnt ;
+            int barOffset = barSpace / dipCnt ;
 			for(int i = 0; i < dipCnt; i++)
 			{
 				lbIndex[i] = new System.Windows.Forms.Label();
