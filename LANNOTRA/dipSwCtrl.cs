@@ -166,12 +166,12 @@ namespace LANNOTRA
         {
             Int16 iRet = 0;
             CmdDebug LogCmd = new CmdDebug("ReadDipSwitch");
-            Int16 val = 0;
-            Int16 pwmpos = 0;
+            Int16 rotaryByte = 0;
+            Int16 typeBits = 0;
             int pos = 0;
-            byte tmpVal = 0;
-            Int16 tmpVal2 = 0;
-            Int16 tmpVal3 = 0;
+            byte imageIndex = 0;
+            Int16 rotary = 0;
+            Int16 aux = 0;
 
             if (gIO.module.ID.IndexOf("LC") >= 0 ||
                 gIO.module.ID.IndexOf("SC") >= 0 ||
@@ -179,15 +179,15 @@ namespace LANNOTRA
             {
                 // On this path needUpdate, dataformat, typeCode and the stored previous values are
                 // never written. On a failed read nothing changes, as on the other path.
-                iRet = Protocol.ReadLCDipSW(gIO, ref LogCmd, ref tmpVal2, ref tmpVal3, dipArr);
+                iRet = Protocol.ReadLCDipSW(gIO, ref LogCmd, ref rotary, ref aux, dipArr);
                 if (iRet != 0)
                     return;
                 if (gIO.module.ID == "LC101")
                 {
-                    tmpVal = (byte)tmpVal2;
-                    // tmpVal2 must be 0..15 because imgList holds 16 images; a larger index
+                    imageIndex = (byte)rotary;
+                    // rotary must be 0..15 because imgList holds 16 images; a larger index
                     // throws.
-                    pRotary.Image = imgList.Images[tmpVal];
+                    pRotary.Image = imgList.Images[imageIndex];
                     pos = 3;
                     // Walks backwards so that lbSwitch[pos] shows dipArr[3 - pos]. This matches
                     // the top-down numbering LC101 gets in the constructor.
@@ -206,9 +206,9 @@ namespace LANNOTRA
                 {
                     // The low nibble picks one of the 16 rotary images. Any bit set in the high
                     // nibble counts as ON.
-                    int val11 = tmpVal2 & 0xF0;
-                    tmpVal = (byte)(tmpVal2 & 0x0F);
-                    pRotary.Image = imgList.Images[tmpVal];
+                    int highNibble = rotary & 0xF0;
+                    imageIndex = (byte)(rotary & 0x0F);
+                    pRotary.Image = imgList.Images[imageIndex];
                     if (dipArr[0] == 1) lbSwitch[0].Left = ONPos;
                     else lbSwitch[0].Left = OFFPos;
                     // The screen order differs from dipArr order: dipArr[1] drives lbSwitch[2] and
@@ -217,7 +217,7 @@ namespace LANNOTRA
                     else lbSwitch[2].Left = OFFPos;
                     if (dipArr[2] == 1) lbSwitch[3].Left = ONPos;
                     else lbSwitch[3].Left = OFFPos;
-                    if (val11 != 0)
+                    if (highNibble != 0)
                     {
                         // The upper nibble of the value read is shown as lbSwitch[1] and written
                         // back into dipArr[3], so the caller sees it with the other switch bits.
@@ -235,8 +235,8 @@ namespace LANNOTRA
                 }
                 else if (gIO.module.ID == "LC104" || gIO.module.ID == "SC4104" || gIO.module.ID == "SC6104")
                 {
-                    tmpVal = (byte)tmpVal2;
-                    pRotary.Image = imgList.Images[tmpVal];
+                    imageIndex = (byte)rotary;
+                    pRotary.Image = imgList.Images[imageIndex];
                     pos = 0;
                     while (pos < 4)
                     {
@@ -249,7 +249,7 @@ namespace LANNOTRA
                 }
                 else if (gIO.module.ID == "PIR130")
                 {
-                    pRotary.Image = imgList.Images[tmpVal2];
+                    pRotary.Image = imgList.Images[rotary];
                     pos = 0;
                     while (pos < 4)
                     {
@@ -274,16 +274,16 @@ namespace LANNOTRA
             }
             else
             {
-                iRet = Protocol.ReadDipSW(gIO, ref LogCmd, ref val, dipArr);
+                iRet = Protocol.ReadDipSW(gIO, ref LogCmd, ref rotaryByte, dipArr);
 
                 // On a failed read nothing changes: not the display, needUpdate, or the stored
                 // previous values.
                 if (iRet == 0)
                 {
-                    // The upper nibble of val selects the rotary image, 0..15, matching the 16
+                    // The upper nibble of rotaryByte selects the rotary image, 0..15, matching the 16
                     // images; 0x35 gives 3.
-                    tmpVal = (byte)((val & 0xF0) >> 4);
-                    pRotary.Image = imgList.Images[tmpVal];
+                    imageIndex = (byte)((rotaryByte & 0xF0) >> 4);
+                    pRotary.Image = imgList.Images[imageIndex];
                     pos = 0;
                     while (pos < 5)
                     {
@@ -302,8 +302,8 @@ namespace LANNOTRA
                     {
                         // dipArr[13] is the high bit, so {1,0,1} gives 5. With any other dipCount,
                         // typeCode keeps the caller's value.
-                        pwmpos = (Int16)((dipArr[13] << 2) + (dipArr[14] << 1) + dipArr[15]);
-                        typeCode = ZBTypeCodeConvert(pwmpos);
+                        typeBits = (Int16)((dipArr[13] << 2) + (dipArr[14] << 1) + dipArr[15]);
+                        typeCode = ZBTypeCodeConvert(typeBits);
                     }
                     pos = 4;
                     while (pos < (dipCount + 4))
