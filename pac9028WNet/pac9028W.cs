@@ -21,9 +21,9 @@ namespace pac9028WNet
         /// with no status code.
         /// </summary>
         [DllImport(lib)]
-        public static extern short In(int slot, ushort addrss);
+        public static extern short In(int slot, ushort address);
         [DllImport(lib)]
-        public static extern void Ou(int slot, ushort addrss, short val);
+        public static extern void Ou(int slot, ushort address, short val);
 
 		/*GENERAL FUNCTIONS*/
 		
