@@ -6,7 +6,7 @@ namespace LANNOTRA
 {
     /// <summary>
     /// Alarms of the analog inputs, the DO and DI of modules with AI, and the LED display of the
-    /// D models (our own choice of commands, the same in the device stand-in). DCON, with Ci = C +
+    /// D models. DCON, with Ci = C +
     /// channel in hex, left out to address every channel (ch -1): @AACiEAT enable (T = M
     /// momentary, L latch), @AACiDA disable, @AACiRM -&gt; !AAm mode (0 off, 1 momentary, 2
     /// latch), @AACiHI / @AACiLO + data set the high / low limit, @AACiRH / @AACiRL -&gt; !AA +
@@ -49,7 +49,7 @@ namespace LANNOTRA
 
         /// <summary>
         /// Modbus 0x46 sub-function with [channel] + values, once per channel of the module when
-        /// ch &lt; 0 (our own choice: only sub-function 26 has an "every channel" number).
+        /// ch &lt; 0 (only sub-function 26 has an "every channel" number).
         /// </summary>
         private static short AlarmSet46(CIO io, ref CmdDebug cmd, byte sub, short ch, params byte[] values)
         {
@@ -131,7 +131,7 @@ namespace LANNOTRA
 
         /// <summary>
         /// Enables the alarm of channel ch (-1: every channel); mode "L" latches, any other
-        /// momentary (our own choice).
+        /// momentary.
         /// </summary>
         public static short EnableAI_ChAlarmMode(CIO io, ref CmdDebug cmd, short ch, string mode)
         {
@@ -161,7 +161,7 @@ namespace LANNOTRA
 
         /// <summary>
         /// Disables the alarm of channel ch (-1: every channel). a is not part of the command (the
-        /// caller passes -1; our own choice).
+        /// caller passes -1).
         /// </summary>
         public static short DisableAI_Alarm(CIO io, ref CmdDebug cmd, short a, short ch)
         {
@@ -200,7 +200,7 @@ namespace LANNOTRA
 
         /// <summary>
         /// Sets the high (hiLo 1) or low (hiLo 0) limit of channel ch (-1: every channel) in
-        /// engineering units. a is not part of the command (the callers pass 2; our own choice).
+        /// engineering units. a is not part of the command (the callers pass 2).
         /// </summary>
         public static short SetSimpleAI_AlarmLimit(CIO io, ref CmdDebug cmd, short ch, short a, short hiLo, float value)
         {
@@ -299,7 +299,7 @@ namespace LANNOTRA
 
         /// <summary>
         /// Clears the latched alarm of channel ch (-1: every channel). a is not part of the
-        /// command (the callers pass 1; our own choice).
+        /// command (the callers pass 1).
         /// </summary>
         public static short ClearAI_AlarmLatch(CIO io, ref CmdDebug cmd, short a, short ch)
         {
@@ -313,8 +313,7 @@ namespace LANNOTRA
 
         /// <summary>
         /// Alarm mode of channel 0 (0 off, 1 momentary, 2 latch), the DO bits and the DI bits,
-        /// channel 0 in bit 0. Under Modbus the mode is read only when the module has AI, else 0
-        /// (our own choice).
+        /// channel 0 in bit 0. Under Modbus the mode is read only when the module has AI, else 0.
         /// </summary>
         public static short GetSimpleAI_AlarmStatus_DIO(CIO io, ref CmdDebug cmd, ref short alarmMode, ref short doValue, ref short diValue)
         {

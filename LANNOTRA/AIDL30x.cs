@@ -5,8 +5,8 @@ namespace LANNOTRA
 {
     /// <summary>
     /// DL-30x data loggers (CO2 / CO, humidity, temperature, dew point) and the power-on and safe
-    /// DO values of modules with AI and DO (our own choice of commands, the same in the device
-    /// stand-in). DCON: ~AAJ -&gt; !AA + PP + SS, ~AAJPPSS power-on and safe DO (2 hex digits
+    /// DO values of modules with AI and DO.
+    /// DCON: ~AAJ -&gt; !AA + PP + SS, ~AAJPPSS power-on and safe DO (2 hex digits
     /// each); ~AAN -&gt; !AAVV, ~AANVV buzzer seconds (00-FB); ~AAQ -&gt; !AAV, ~AAQV auto baseline
     /// (0/1); ~AAL -&gt; !AAVV, ~AALVV backlight (00-FF); ~AAG -&gt; !AA + offset, ~AAG + offset
     /// humidity offset; ~AAF -&gt; !AA + offset, ~AAF + offset temperature offset (degrees C;

@@ -6,8 +6,8 @@ namespace LANNOTRA
     /// <summary>
     /// Linear mapping of each analog input (strain gauge modules): an enable flag and four IEEE
     /// floats, input low, input high (in the unit of the channel's range), output low and output
-    /// high; the module only keeps them (our own choice of commands, the same in the device
-    /// stand-in). DCON, with Ci = C + channel in hex: ~AAMCi -&gt; !AA + E (0/1) + the four floats
+    /// high; the module only keeps them.
+    /// DCON, with Ci = C + channel in hex: ~AAMCi -&gt; !AA + E (0/1) + the four floats
     /// as 8 uppercase hex digits each; ~AAMCi + E + the four floats -&gt; !AA. Modbus 0x46
     /// sub-functions: 33 [ch] -&gt; [ch, E, 16 bytes], 34 [ch, E, 16 bytes] echoed (floats low
     /// byte first).

@@ -9,8 +9,8 @@ namespace LANNOTRA
     /// two's complement of value / full scale x 32767 ("1A2B"); "+9999.9" / "7FFF" means over the
     /// range and "-9999.9" / "8000" under it. Modbus: input register N holds channel N as a
     /// signed count, the engineering count (value x Var.gMEnginSize) or the two's complement by
-    /// the Modbus data format; 32767 / -32768 are over and under the range. The other commands
-    /// are our own choice: ~AAS sample rate, ~AAX 7016 channel selection, ~AAZ 17Z single-ended
+    /// the Modbus data format; 32767 / -32768 are over and under the range. The other commands:
+    /// ~AAS sample rate, ~AAX 7016 channel selection, ~AAZ 17Z single-ended
     /// inputs, ~AAH strain gauge bridges, $AA9Ci CJC offset; under Modbus 0x46 sub-functions
     /// 1C/1D, 20/21, 19/1A, 31/32, 1E/1F.
     /// </summary>

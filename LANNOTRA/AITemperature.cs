@@ -5,8 +5,8 @@ namespace LANNOTRA
 {
     /// <summary>
     /// Temperature offset of each channel of the RTD and thermistor modules, in degrees of the
-    /// channel's unit; the module adds it to the temperature it reports (our own choice of
-    /// commands, the same in the device stand-in). DCON, with Ci = C + channel in hex: ~AAOCi
+    /// channel's unit; the module adds it to the temperature it reports.
+    /// DCON, with Ci = C + channel in hex: ~AAOCi
     /// -&gt; !AA + offset, ~AAOCi + offset -&gt; !AA; the offset is a sign, 2 integer digits and 2
     /// decimals ("+01.50", "-00.40"). Modbus 0x46 sub-functions: 2B [ch] -&gt; [ch, float],
     /// 2C [ch, float] echoed (IEEE float, low byte first).

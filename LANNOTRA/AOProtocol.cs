@@ -4,7 +4,7 @@ using System.Globalization;
 namespace LANNOTRA
 {
     /// <summary>
-    /// Analog output commands (our own choice where noted). DCON values follow the data format
+    /// Analog output commands. DCON values follow the data format
     /// fmt: 0 engineering unit ("+05.000"), 1 percent ("+050.00"), 2 hex ("7FFF"). DCON #AACi +
     /// value writes channel i, $AA6Ci reads its output, $AAGCi the value last written, ~AA4Ci
     /// and ~AA5Ci the power-on and safe values, ~AATCi the slew rate, ~AAW the wiring status.

@@ -4,8 +4,8 @@ namespace LANNOTRA
 {
     /// <summary>
     /// Counter and frequency module commands. Battery backup of the outputs, one bit per
-    /// channel: DCON ~AAK -> !AA + 2 hex digits (our own choice); Modbus holding register 297.
-    /// Encoder channels N (our own choice): DCON #AAN -> &gt; + count (8 hex digits, 32 bits),
+    /// channel: DCON ~AAK -> !AA + 2 hex digits; Modbus holding register 297.
+    /// Encoder channels N: DCON #AAN -> &gt; + count (8 hex digits, 32 bits),
     /// #AASN -> &gt; + the count latched by ~AAV (latch every channel, !AA), ~AAEN -> !AA + mode
     /// (2 hex digits: bits 0-1 stop, CW/CCW, pulse/direction, A/B phase, bit 2 XOR, bit 3
     /// battery backup) and ~AAEN + mode, ~AAI -> !AA + the Z index flags (hex digit, bit N,

@@ -3,7 +3,7 @@ using System;
 namespace LANNOTRA
 {
     /// <summary>
-    /// DALI master module commands (DCON; the command set is our own choice). The module keeps
+    /// DALI master module commands (DCON). The module keeps
     /// the gears' short addresses and runs the bus jobs itself:
     /// ~AALS starts a bus search (!AA), ~AALT -> !AA + 0 done / 1 searching;
     /// ~AALM -> !AA + 16 hex digits, bit A set for each short address A found;

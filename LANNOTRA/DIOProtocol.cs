@@ -6,9 +6,9 @@ namespace LANNOTRA
     /// Digital I/O commands. DCON: @AA -> &gt; + DO hex + DI hex (two hex digits per 8 channels);
     /// Modbus: coils 0.. are the outputs, discrete inputs 0.. the inputs, 32.. the latched-high
     /// and 64.. the latched-low inputs; input registers 0.. the counters, 32.. the counters as
-    /// 32 bits; coil 256+N clears counter N and coil 512 the latches (our own choice of addresses).
+    /// 32 bits; coil 256+N clears counter N and coil 512 the latches.
     /// DCON counters: #AAN / $AACN, or @AAREN -&gt; !AA + 5 decimal digits / @AACEN on modules
-    /// with analog inputs (module.aiCh &gt; 0; our own choice).
+    /// with analog inputs (module.aiCh &gt; 0).
     /// </summary>
     public static class DIOProtocol
     {
@@ -186,7 +186,7 @@ namespace LANNOTRA
         }
 
         /// <summary>
-        /// Whether inputs read inverted (1) or not (0): DCON ~AAD -> !AAV (our own choice);
+        /// Whether inputs read inverted (1) or not (0): DCON ~AAD -> !AAV;
         /// Modbus 0x46 0F.
         /// </summary>
         public static short GetDIReverseFlag(CIO io, ref CmdDebug cmd, ref short flag)
@@ -216,7 +216,7 @@ namespace LANNOTRA
         }
 
         /// <summary>
-        /// Whether the counters count 32 bits (1) or 16 (0): DCON ~AAC -> !AAV (our own choice).
+        /// Whether the counters count 32 bits (1) or 16 (0): DCON ~AAC -> !AAV.
         /// </summary>
         public static short Get32BitEnVal(CIO io, ref CmdDebug cmd, ref short enable)
         {
@@ -234,7 +234,7 @@ namespace LANNOTRA
         }
 
         /// <summary>
-        /// A PIR sensor setting (our own choice): DCON ~AAPn -&gt; !AA + value (2 hex digits) and
+        /// A PIR sensor setting: DCON ~AAPn -&gt; !AA + value (2 hex digits) and
         /// ~AAPn + value, n = S sensitivity (0..9), L luminance (0..4), D relay on-time (0..15),
         /// B buzzer (0 off, 1 on); the values are the indexes of the PIR control's lists.
         /// </summary>

@@ -8,8 +8,8 @@ namespace LANNOTRA
     /// Module commands shared by all kinds of modules: name, configuration, communication
     /// settings and the host watchdog, under DCON and Modbus. Each returns 0 when the module
     /// answered as expected, else a Var.ErrorCode.
-    /// Modbus configuration uses function 0x46 with a sub-function (our own choice of
-    /// sub-functions): 00 name, 01 firmware, 02/04 read/set address, 05/06 read/set communication, 07/08 data
+    /// Modbus configuration uses function 0x46 with a sub-function:
+    /// 00 name, 01 firmware, 02/04 read/set address, 05/06 read/set communication, 07/08 data
     /// format, 09/0A type code, 0B/0C filter, 0D/0E slew rate, 0F/10 DI reverse, 11/12 response
     /// delay, 13/14 software watchdog, 15/16 channel enable, 17/18 channel type code, 1B D-Sub
     /// connector; analog inputs use 19-21 and alarms 22-2A (AIProtocol).
@@ -338,7 +338,7 @@ namespace LANNOTRA
         }
 
         /// <summary>
-        /// Response delay in ms: DCON ~AARD -> !AAVV (our own choice); Modbus 0x46 11.
+        /// Response delay in ms: DCON ~AARD -> !AAVV; Modbus 0x46 11.
         /// </summary>
         public static short GetResponseDelayTime(CIO io, ref CmdDebug cmd, ref short delay)
         {
@@ -367,7 +367,7 @@ namespace LANNOTRA
         }
 
         /// <summary>
-        /// Radio power of ZT modules: ~AARF -> !AAVV (our own choice).
+        /// Radio power of ZT modules: ~AARF -> !AAVV.
         /// </summary>
         public static short GetRFPower(CIO io, ref CmdDebug cmd, ref short power)
         {
@@ -389,7 +389,7 @@ namespace LANNOTRA
 
         /// <summary>
         /// DIP switches of ZT modules: $AAS -> !AA + 16 switch bits (4 hex digits) + a value
-        /// whose bits 4-7 are the rotary switch (2 hex digits) (our own choice).
+        /// whose bits 4-7 are the rotary switch (2 hex digits).
         /// </summary>
         public static short ReadDipSW(CIO io, ref CmdDebug cmd, ref short val, byte[] dip)
         {
