@@ -92,7 +92,7 @@ namespace LANNOTRA
                 offset = BitConverter.ToSingle(BitConverter.GetBytes(LowFirst(data, 0)), 0);
             else if (!float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out offset))
                 return (short)Var.ErrorCode.ERR_CommResponseLengthError;
-            value = Math.Round((double)offset, 2);
+            value = Math.Round(offset, 2);
             return 0;
         }
 

@@ -23,7 +23,7 @@ namespace LANNOTRA
         /// </summary>
         private static string OffsetText(float value)
         {
-            double rounded = Math.Round((double)value, 2);
+            double rounded = Math.Round(value, 2);
             if (rounded == 0)
                 rounded = 0;    // no "-00.00"
             string text = Utility.Double2Str(Math.Abs(rounded), 2, 2);
@@ -76,7 +76,7 @@ namespace LANNOTRA
                     ret = (short)Var.ErrorCode.ERR_CommResponseLengthError;
                 return ret;
             }
-            byte[] f = FloatBytes((float)Math.Round((double)offset, 2));
+            byte[] f = FloatBytes((float)Math.Round(offset, 2));
             byte[] data = { (byte)ch, f[0], f[1], f[2], f[3] };
             byte[] reply = null;
             short r = Protocol.Sub46(io, ref cmd, Var.CmdType._SR_QUERY_, 0x2C, data, ref reply);
