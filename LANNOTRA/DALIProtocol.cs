@@ -32,7 +32,7 @@ namespace LANNOTRA
         /// </summary>
         private const long BusTimeout = 2000;
 
-        private static string LS(CIO io, string op)
+        private static string LCommand(CIO io, string op)
         {
             return "~" + Protocol.AA(io) + "L" + op;
         }
@@ -43,7 +43,7 @@ namespace LANNOTRA
         private static short Start(CIO io, ref CmdDebug cmd, string op)
         {
             string data = string.Empty;
-            return Protocol.DconData(io, ref cmd, Var.CmdType._SR_QUERY_, LS(io, op), ref data);
+            return Protocol.DconData(io, ref cmd, Var.CmdType._SR_QUERY_, LCommand(io, op), ref data);
         }
 
         /// <summary>
@@ -51,7 +51,7 @@ namespace LANNOTRA
         /// </summary>
         private static short Status(CIO io, ref CmdDebug cmd, string op, int digits, ref string data)
         {
-            short ret = Protocol.DconData(io, ref cmd, Var.CmdType._SR_GET_, LS(io, op), ref data);
+            short ret = Protocol.DconData(io, ref cmd, Var.CmdType._SR_GET_, LCommand(io, op), ref data);
             if (ret == 0 && data.Length < digits)
                 ret = (short)Var.ErrorCode.ERR_CommResponseLengthError;
             return ret;
