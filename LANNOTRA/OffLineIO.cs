@@ -16,11 +16,9 @@ namespace LANNOTRA
         public static List<String> IOConfigComment(int slot, CIO io)
         {
             List<String> ConfigCmdHeader = new List<String>();
-            short i;
             string IDString;
 
 
-            i = 0;
             //Get the IO module name
 
             IDString = io.module.ID;
@@ -36,7 +34,6 @@ namespace LANNOTRA
                 ConfigCmdHeader.Add("Firmware=" + String.Format("{0:X4}h",
                            Utility.ToFirmware(io.module.Firmware)));
 
-                int firmware = Utility.ToFirmware(io.module.Firmware);
 
 
                 
