@@ -269,24 +269,24 @@ namespace LANNOTRA
             if (io.useProtocol == COMM_PROTOCOL.Traditional_DCON)
             {
                 string rec = string.Empty;
-                if (IOAPI.doDCONCmd(io, p, ref readCnt, "$" + aa + "M", ref rec, ref wT) != 0 || rec.Length < 5 || !rec.StartsWith("!" + aa))
+                if (IOAPI.doDCONCmd(io, p, ref readCnt, "$" + aa + "M", ref rec, ref wT) != (short)Var.ErrorCode.OK || rec.Length < 5 || !rec.StartsWith("!" + aa))
                     return false;
                 io.module.ID = rec.Substring(3);
                 p = new CmdDebug("Firmware");
                 p.cmdType = (short)Var.CmdType._START_STATE_;
-                if (IOAPI.doDCONCmd(io, p, ref readCnt, "$" + aa + "F", ref rec, ref wT) == 0 && rec.StartsWith("!" + aa))
+                if (IOAPI.doDCONCmd(io, p, ref readCnt, "$" + aa + "F", ref rec, ref wT) == (short)Var.ErrorCode.OK && rec.StartsWith("!" + aa))
                     io.module.Firmware = rec.Substring(3);
             }
             else
             {
                 // Function 0x46 answers the name (sub-function 0x00) and the firmware (0x01) in ASCII.
                 byte[] name = null;
-                if (Protocol.Sub46(io, ref p, Var.CmdType._START_STATE_, 0x00, new byte[0], ref name) != 0 || name.Length < 2)
+                if (Protocol.Sub46(io, ref p, Var.CmdType._START_STATE_, 0x00, new byte[0], ref name) != (short)Var.ErrorCode.OK || name.Length < 2)
                     return false;
                 io.module.ID = Encoding.ASCII.GetString(name);
                 byte[] firmware = null;
                 p = new CmdDebug("Firmware");
-                if (Protocol.Sub46(io, ref p, Var.CmdType._START_STATE_, 0x01, new byte[0], ref firmware) == 0)
+                if (Protocol.Sub46(io, ref p, Var.CmdType._START_STATE_, 0x01, new byte[0], ref firmware) == (short)Var.ErrorCode.OK)
                     io.module.Firmware = Encoding.ASCII.GetString(firmware);
             }
             IOList.LoadModule(io);
