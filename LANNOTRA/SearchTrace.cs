@@ -10,8 +10,8 @@ namespace LANNOTRA
         /// <summary>
         /// Copying this struct copies the array references only.
         /// </summary>
-        public bool checksmDisable;
-        public bool checkEnable;
+        public bool checksumDisable;
+        public bool checksumEnable;
         public bool NoParity81;
         public bool EvenParity81;
         public bool OddParity81;
