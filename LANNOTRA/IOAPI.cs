@@ -33,21 +33,19 @@ namespace LANNOTRA
                 names.Sort(delegate (string a, string b) { return int.Parse(a.Substring(3)).CompareTo(int.Parse(b.Substring(3))); });
                 ports = names.ToArray();
             }
-            List<int> portsList = new List<int>();
-            List<string> _portsList = new List<string>();
+            List<string> portNames = new List<string>();
 
-            for (int _i = 0; _i < ports.Length; _i++)
+            for (int i = 0; i < ports.Length; i++)
             {
 
-                string _s = ports[_i];
-                string[] _sA = _s.Split('\\');
-                if (_sA.Length > 1)
-                    _portsList.Add(_sA[_sA.Length - 1]);
+                string[] segments = ports[i].Split('\\');
+                if (segments.Length > 1)
+                    portNames.Add(segments[segments.Length - 1]);
                 else
-                    _portsList.Add(ports[_i]);
+                    portNames.Add(ports[i]);
             }
 
-            return _portsList;
+            return portNames;
         }
         #endregion
 
