@@ -71,7 +71,7 @@ namespace LANNOTRA
                 bool status = false;
                 for (int i = 0; i < InterfaceContainer.Count; i++)
                 {
-                    ClientInterface nCi = (ClientInterface)InterfaceContainer[i];
+                    ClientInterface nCi = InterfaceContainer[i];
                     if (nCi != null && nCi.interfaceType == (short)Var.Interface.COMPORT && nCi.portIndex == port)
                     {
                         status = true;
@@ -175,7 +175,7 @@ namespace LANNOTRA
                 bool status = false;
                 for (int i = 0; i < InterfaceContainer.Count; i++)
                 {
-                    ClientInterface nCi = (ClientInterface)InterfaceContainer[i];
+                    ClientInterface nCi = InterfaceContainer[i];
                     if (nCi.interfaceType == (short)Var.Interface.COMPORT && nCi.portIndex == port)
                     {
                         if (!nCi._IOPort.IsOpen)
@@ -239,7 +239,7 @@ namespace LANNOTRA
             
             for (int i = 0; i < InterfaceContainer.Count; i++)
             {
-                ClientInterface nCi = (ClientInterface)InterfaceContainer[i];
+                ClientInterface nCi = InterfaceContainer[i];
                 if (nCi.interfaceType == (short)Var.Interface.COMPORT && nCi.portIndex == port)
                 {
                     return false;
@@ -295,7 +295,7 @@ namespace LANNOTRA
                 if (nCi != null)
                 {                    
                     // The parity-error replacement byte is set to 70 along with the new format.
-                    nCi._IOPort.ParityReplace = (byte)70;   //70
+                    nCi._IOPort.ParityReplace = 70;
                     nCi._IOPort.DataBits = databit;
                     if (stopbit == 1)
                         nCi._IOPort.StopBits = StopBits.One;
@@ -338,7 +338,7 @@ namespace LANNOTRA
             {
                 for (int i = 0; i < InterfaceContainer.Count; i++)
                 {
-                    ClientInterface nCi = (ClientInterface)(InterfaceContainer[i]);
+                    ClientInterface nCi = InterfaceContainer[i];
                     if (nCi.portIndex == portNo)
                     {
                         isSucc = true;
@@ -403,7 +403,7 @@ namespace LANNOTRA
             {
                 for (int i = 0; i < InterfaceContainer.Count; i++)
                 {
-                    ClientInterface nCi = (ClientInterface)InterfaceContainer[i];
+                    ClientInterface nCi = InterfaceContainer[i];
                     if (nCi.interfaceType == 0 && nCi._IOPort.IsOpen)
                     {
                         nCi._IOPort.Close();
@@ -535,7 +535,7 @@ namespace LANNOTRA
                                 {
                                     // The byte counter wraps on overflow. That wrap is what keeps
                                     // only the low 8 bits of the sum.
-                                    cksum += (byte)_cmdBufTemp[c];
+                                    cksum += _cmdBufTemp[c];
                                     b[c] = _cmdBufTemp[c];
                                 }
                                 // The value is already a byte, so this mask changes nothing. It is
@@ -593,7 +593,7 @@ namespace LANNOTRA
                                         // discarded. Late bytes from an earlier exchange that
                                         // arrive during the delay are thrown away rather than read
                                         // as this reply.
-                                        Thread.Sleep((int)io.delayTime);
+                                        Thread.Sleep(io.delayTime);
                                         nCi._IOPort.DiscardOutBuffer();
                                         nCi._IOPort.DiscardInBuffer();
 
@@ -638,8 +638,8 @@ namespace LANNOTRA
 
                                         if (Utility.Debug || Utility.LogProtocol)
                                         {
-                                            Document.TLog("", Var.protocolStr[io.useProtocol] + " " + p.logName + ",B[" + Var.BaudRateSelection[io.useBaudrate].ToString() + "],F[" + Var.parityString[(int)io.useParity] 
-                                                + "], C[" + Var.checksumStr[(int)io.useChecksum] + "], Cmd [" + cmd + "], Rec [" + rec + "]");
+                                            Document.TLog("", Var.protocolStr[io.useProtocol] + " " + p.logName + ",B[" + Var.BaudRateSelection[io.useBaudrate].ToString() + "],F[" + Var.parityString[io.useParity] 
+                                                + "], C[" + Var.checksumStr[io.useChecksum] + "], Cmd [" + cmd + "], Rec [" + rec + "]");
                                         }
                                     }
                                     retry--;
@@ -663,8 +663,8 @@ namespace LANNOTRA
                                         rec = x;
 
                                         if (Utility.LogProtocol)
-                                            Document.TLog("", Var.protocolStr[io.useProtocol] + " " + p.logName + ",B[" + Var.BaudRateSelection[io.useBaudrate].ToString() + "],F[" + Var.parityS[(int)io.parityIndex] 
-                                                + "], C[" + Var.checksumStr[(int)io.useChecksum] + "], Cmd [" + cmd + "], Rec [" + rec + "]");
+                                            Document.TLog("", Var.protocolStr[io.useProtocol] + " " + p.logName + ",B[" + Var.BaudRateSelection[io.useBaudrate].ToString() + "],F[" + Var.parityS[io.parityIndex] 
+                                                + "], C[" + Var.checksumStr[io.useChecksum] + "], Cmd [" + cmd + "], Rec [" + rec + "]");
 
                                         #region Read Command Error
                                         // A reply starting with '?' means the module rejected the
@@ -673,8 +673,8 @@ namespace LANNOTRA
                                         if (x.Substring(0, 1) == "?")
                                         {
                                             if (Utility.Debug)                                           
-                                                Document.TLog("" ,Var.protocolStr[io.useProtocol] + "  CmdError_" + p.logName + ",B[" + Var.BaudRateSelection[io.useBaudrate].ToString() + "],F[" + Var.parityS[(int)io.parityIndex] 
-                                                    + "], C[" + Var.checksumStr[(int)io.useChecksum] + "], Cmd [" + cmd + "], Rec [" + rec + "]");
+                                                Document.TLog("" ,Var.protocolStr[io.useProtocol] + "  CmdError_" + p.logName + ",B[" + Var.BaudRateSelection[io.useBaudrate].ToString() + "],F[" + Var.parityS[io.parityIndex] 
+                                                    + "], C[" + Var.checksumStr[io.useChecksum] + "], Cmd [" + cmd + "], Rec [" + rec + "]");
 
                                             #region log error message to VMGEvent
                                             int errorType = (int)Var.LoggingType.Error;
@@ -751,7 +751,7 @@ namespace LANNOTRA
                                                                 + "Rec [" + x + "]");
                                                         #region log error message to VMGEvent
                                                         int errorType = (int)Var.LoggingType.Error;
-                                                        EventCenter.ConfigEvent(errorType, DateTime.Now.ToShortTimeString() + " :: " + p.logName + "[ " + cmd + " ]; [ " + rec + " ]; [ " + wT.ToString() + " ms]", " (" + Var.ErrorCodeStr[(int)errorCode] + ")");
+                                                        EventCenter.ConfigEvent(errorType, DateTime.Now.ToShortTimeString() + " :: " + p.logName + "[ " + cmd + " ]; [ " + rec + " ]; [ " + wT.ToString() + " ms]", " (" + Var.ErrorCodeStr[errorCode] + ")");
                                                         #endregion
                                                     }
                                                     else // 20081231 add for response ok
@@ -812,8 +812,8 @@ namespace LANNOTRA
                         // end retry loop
 
                         if (Utility.Debug)
-                            Document.TLog("", Var.protocolStr[io.useProtocol] + " Error_" + p.logName + ",B[" + Var.BaudRateSelection[io.useBaudrate].ToString() + "],F[" + Var.parityS[(int)io.parityIndex] 
-                                + "], C[" + Var.checksumStr[(int)io.useChecksum] + "], Cmd [" + cmd + "], Rec [" + rec + "]");                            
+                            Document.TLog("", Var.protocolStr[io.useProtocol] + " Error_" + p.logName + ",B[" + Var.BaudRateSelection[io.useBaudrate].ToString() + "],F[" + Var.parityS[io.parityIndex] 
+                                + "], C[" + Var.checksumStr[io.useChecksum] + "], Cmd [" + cmd + "], Rec [" + rec + "]");                            
                                 
                                             
                         // After all retries have failed, the severity depends on the command type:
@@ -824,15 +824,15 @@ namespace LANNOTRA
                             if (!io.isRemote)
                             {
                                 int errorType = (int)Var.LoggingType.Error_Exit;
-                                EventCenter.ConfigEvent(errorType, DateTime.Now.ToShortTimeString() + " :: " + p.logName + "[ " + cmd + " ]; [ " + rec + " ]; [ " + wT.ToString() + " ms]", " (" + Var.ErrorCodeStr[(int)errorCode] + ")");
+                                EventCenter.ConfigEvent(errorType, DateTime.Now.ToShortTimeString() + " :: " + p.logName + "[ " + cmd + " ]; [ " + rec + " ]; [ " + wT.ToString() + " ms]", " (" + Var.ErrorCodeStr[errorCode] + ")");
                             }
                             else
-                                EventCenter.Raise(Var.remoteINIConfigError, Var.ErrorCodeStr[(int)errorCode] + " for Command " + p.cmd);
+                                EventCenter.Raise(Var.remoteINIConfigError, Var.ErrorCodeStr[errorCode] + " for Command " + p.cmd);
                         }
                         else if (p.cmdType == (int)Var.CmdType._SR_INPUT_)
                         {                            
                             int errorType = (int)Var.LoggingType.Warning;
-                            EventCenter.ConfigEvent(errorType, DateTime.Now.ToShortTimeString() + " :: " + p.logName + "[ " + cmd + " ]; [ " + rec + " ]; [ " + wT.ToString() + " ms]", " (" + Var.ErrorCodeStr[(int)errorCode] + ")");
+                            EventCenter.ConfigEvent(errorType, DateTime.Now.ToShortTimeString() + " :: " + p.logName + "[ " + cmd + " ]; [ " + rec + " ]; [ " + wT.ToString() + " ms]", " (" + Var.ErrorCodeStr[errorCode] + ")");
                         }
                         else if (p.cmdType == (int)Var.CmdType._START_STATE_ || p.cmdType == (int)Var.CmdType._CR_RESET_)
                         {
@@ -847,7 +847,7 @@ namespace LANNOTRA
                             if (!io.wdtTimeout)
                             {
                                 int errorType = (int)Var.LoggingType.Error;
-                                EventCenter.ConfigEvent(errorType, DateTime.Now.ToShortTimeString() + " :: " + p.logName + "[ " + cmd + " ]; [ " + rec + " ]; [ " + wT.ToString() + " ms]", " (" + Var.ErrorCodeStr[(int)errorCode] + ")");
+                                EventCenter.ConfigEvent(errorType, DateTime.Now.ToShortTimeString() + " :: " + p.logName + "[ " + cmd + " ]; [ " + rec + " ]; [ " + wT.ToString() + " ms]", " (" + Var.ErrorCodeStr[errorCode] + ")");
                             }
                         }
 
@@ -1271,14 +1271,14 @@ namespace LANNOTRA
                         if (!io.isRemote)
                         {
                             int errorType = (int)Var.LoggingType.Error_Exit;
-                            EventCenter.ConfigEvent(errorType, DateTime.Now.ToShortTimeString() + " :: " + p.logName + "[ " + p.cmd + " ]; [ " + p.rec + " ]; [ " + wT.ToString() + " ms]", " (" + Var.ErrorCodeStr[(int)errorCode] + ")");
+                            EventCenter.ConfigEvent(errorType, DateTime.Now.ToShortTimeString() + " :: " + p.logName + "[ " + p.cmd + " ]; [ " + p.rec + " ]; [ " + wT.ToString() + " ms]", " (" + Var.ErrorCodeStr[errorCode] + ")");
                         }
                     }
                     else if (p.cmdType == (int)Var.CmdType._SR_INPUT_)
                     {
                         #region log error message to VMGEvent
                         int errorType = (int)Var.LoggingType.Warning;
-                        EventCenter.ConfigEvent(errorType, DateTime.Now.ToShortTimeString() + " :: " + p.logName + "[ " + p.cmd + " ]; [ " + p.rec + " ]; [ " + wT.ToString() + " ms]", " (" + Var.ErrorCodeStr[(int)errorCode] + ")");
+                        EventCenter.ConfigEvent(errorType, DateTime.Now.ToShortTimeString() + " :: " + p.logName + "[ " + p.cmd + " ]; [ " + p.rec + " ]; [ " + wT.ToString() + " ms]", " (" + Var.ErrorCodeStr[errorCode] + ")");
                         #endregion
                     }
                     else if (p.cmdType == (int)Var.CmdType._CR_OUT_ || p.cmdType == (int)Var.CmdType._CR_CLEAR_
@@ -1722,7 +1722,7 @@ namespace LANNOTRA
             {
                 for (int i = 0; i < InterfaceContainer.Count; i++)
                 {
-                    ClientInterface candidate = (ClientInterface)(InterfaceContainer[i]);
+                    ClientInterface candidate = InterfaceContainer[i];
 
                     // Only the first match counts, so a duplicate entry for the same port is never
                     // reached.
@@ -1744,7 +1744,7 @@ namespace LANNOTRA
             {
                 for (int i = 0; i < InterfaceContainer.Count; i++)
                 {
-                    ClientInterface candidate = (ClientInterface)(InterfaceContainer[i]);
+                    ClientInterface candidate = InterfaceContainer[i];
                     if (candidate.interfaceType == interfaceType && candidate.portIndex == portIndex)
                     {
                         myClient = candidate;
