@@ -393,7 +393,7 @@ namespace LANNOTRA
 
         #region uart_Close
         /// <summary>
-        /// Closes every open interface of type 0, not only the given port. Returns true when at
+        /// Closes every open COM interface, not only the given port. Returns true when at
         /// least one was closed.
         /// </summary>
         public static bool uart_Close(short port)
@@ -404,7 +404,7 @@ namespace LANNOTRA
                 for (int i = 0; i < InterfaceContainer.Count; i++)
                 {
                     ClientInterface nCi = InterfaceContainer[i];
-                    if (nCi.interfaceType == 0 && nCi._IOPort.IsOpen)
+                    if (nCi.interfaceType == (short)Var.Interface.COMPORT && nCi._IOPort.IsOpen)
                     {
                         nCi._IOPort.Close();
                         status = true;
@@ -525,7 +525,7 @@ namespace LANNOTRA
                             _cmdBufTemp = Str2AscArr(cmd);
                             i = cmd.Length;
                             // to determine if to use checksum
-                            if (io.useChecksum == 1)
+                            if (io.useChecksum == (byte)Var.CheckSum.enabled)
                             {
                                 cksum = 0;
                                 // The checksum is the low byte of the sum of every command
@@ -630,7 +630,7 @@ namespace LANNOTRA
                                 // A nonzero code still leaves readCnt and the buffer set when a
                                 // frame was partly or fully received. That text is kept in rec and
                                 // logged before retrying.
-                                if (errorCode != 0)
+                                if (errorCode != (short)Var.ErrorCode.OK)
                                 {
                                     if (readCnt != 0)
                                     {
