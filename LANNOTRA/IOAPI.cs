@@ -440,7 +440,6 @@ namespace LANNOTRA
             byte[] b = new byte[128];
             byte[] _cmdBufTemp = new byte[128];
             byte[] _recBuf = new byte[1024];
-            char[] tmp = { '=', ' ', '_', '+', '-' };
             
             ClientInterface nCi = GetClient(io);
 
@@ -883,20 +882,12 @@ namespace LANNOTRA
         #region doModbusCmd
         public static short doModbusCmd(CIO io, CmdDebug p, short sendCnt, byte[] cmdByte, ref short readCnt, byte[] recBuf, ref short wT)
         {
-            bool statusError = false;
             short errorCode = -1;
-            byte id = 0;
-            byte function = 0;            
-            byte _regCntOrValue = 0;
             byte[] _rBuf = new byte[1024];            
             byte[] _recBuf = new byte[1024];
             // Two extra bytes are reserved after the command for the CRC-16 in RTU mode.
             byte[] _sBuf = new byte[sendCnt + 2];
                         
-            string rec = string.Empty;
-            string[] s3 = new string[5];
-            char[] tmp = { '=',' ', '_', '+', '-' };
-
             ClientInterface nCi = GetClient(io);
 
             #region switch ...
@@ -1319,14 +1310,11 @@ namespace LANNOTRA
             short Ret = (short)Var.ErrorCode.ERR_ComRespTimeout;
             long dly;
             int state = 0;
-            byte cID, funcCode;
+            byte funcCode;
             short expectedLen = 0;
 
-            cID = sendBuf[0];
             funcCode = sendBuf[1];
             short rByte = 0;
-
-            String st = string.Empty;
 
             #region Find delay time of each character by Band Rate
             // The inter-character gap is chosen from the baud-rate index. A silence longer than
@@ -1388,7 +1376,6 @@ namespace LANNOTRA
                                 Console.WriteLine("Read bytes {0}", cnt);
 
                             byte[] inputBuffer = new byte[cnt]; 
-                            string st1=string.Empty;
                             byte[] cmpData0 = new byte[2];
                             if (cnt > 0)
                             {
@@ -1402,7 +1389,6 @@ namespace LANNOTRA
                                 for(int i=0;i< inputBuffer.Length && recIndex < recBuf.Length;i++)
                                 {                                    
                                     recBuf[recIndex] = inputBuffer[i];
-                                    st1 += string.Format("{0}:{1:X2}_",recIndex,inputBuffer[i]);
                                     recIndex++;
                                     // currTime marks the last received byte, and the silence check
                                     // below measures from it.
@@ -1579,8 +1565,6 @@ namespace LANNOTRA
             short recIndex = 0;
             short Ret = (short)Var.ErrorCode.ERR_ComRespTimeout;
 
-            String st = string.Empty;
-
 
             recIndex = 0;
             recBuf[0] = 0x00;
@@ -1606,7 +1590,6 @@ namespace LANNOTRA
                                 dataCnt = client._IOPort.BytesToRead;
 
                                 byte[] inputBuffer = new byte[dataCnt];
-                                string sR = string.Empty;
                                 
                                 if (dataCnt > 0)
                                 {
@@ -1770,8 +1753,6 @@ namespace LANNOTRA
 
             short rByte=0;
 
-            String st = string.Empty;            
-
             recIndex = 0;
             recBuf[0] = 0x00;
 
@@ -1795,8 +1776,6 @@ namespace LANNOTRA
                                 cnt = client._IOPort.BytesToRead;
 
                                 byte[] inputBuffer = new byte[cnt];                                
-
-                                string st1 = string.Empty;
 
                                 if (cnt > 0)
                                 {
@@ -1876,7 +1855,6 @@ namespace LANNOTRA
                                             // RTU bytes are stored as raw binary, with no NUL
                                             // filter, because zero is a valid data byte.
                                             recBuf[recIndex] = inputBuffer[i];
-                                            st1 += string.Format("{0}:{1:X2}_", recIndex, inputBuffer[i]);
                                             recIndex++;
                                             currtime = stopWatch.Value;
                                             rByte = 1;
@@ -2004,8 +1982,7 @@ namespace LANNOTRA
             int timeoutLimitCnt)
         {
             HiResTimer stopWatch = new HiResTimer();
-            long startTime = 0, 
-                currtime = 0;
+            long currtime = 0;
             DateTime tempDateTime;
             int timeoutCnt = 0;
             string recLogStr = string.Empty;
@@ -2015,10 +1992,8 @@ namespace LANNOTRA
             ClientInterface nCi = GetClient(io);
 
             byte[] _recBuf = new byte[1024];
-            bool pendingC = false, pendingI = false, pendingR = false;
-            bool waitResp = false;
+            bool pendingC = false, pendingR = false;
             string lfstr = string.Empty;
-            int iTCnt = 0;
             string _respS = string.Empty;
             int _respCnt = 0;
             int _iy= 0;
@@ -2026,7 +2001,7 @@ namespace LANNOTRA
 
             recIndex = 0;
             _recBuf[0] = 0x00;
-            startTime = currtime = stopWatch.Value;
+            currtime = stopWatch.Value;
             Ret = 1;  
 
             if (nCi != null)
@@ -2068,7 +2043,6 @@ namespace LANNOTRA
                                                     recLogStr = string.Empty;
                                                     _respS = string.Empty;
                                                     _respCnt = 0;
-                                                    iTCnt = 0;
                                                     _easyLog = true;
                                                 }
                                                 _respCnt = 0;
@@ -2090,7 +2064,6 @@ namespace LANNOTRA
                                                     _recBuf[recIndex] = inputBuffer[_i];
                                                     recIndex++;
                                                 }
-                                                pendingI = true;
                                             }
                                             else if (inputBuffer[_i] == 0x0D)     // detect CR
                                             {                                        
@@ -2113,11 +2086,9 @@ namespace LANNOTRA
                                                     if (lfstr == "~**")
                                                     {
                                                         tempDateTime = DateTime.Now;
-                                                        waitResp = false;
                                                         recLogStr = tempDateTime.ToLongTimeString() + "  ==> " + lfstr + ",HostOK," + wT.ToString() + " ms";
                                                         Document.TLog("OK", recLogStr);
                                                         System.Console.Write("Send Cmd = " + tempDateTime.ToLongTimeString() + "  ==> " + lfstr + ",HostOK," + wT.ToString() + " ms\r");
-                                                        iTCnt = 0;
                                                         _respCnt = 0;
                                                         _respS = string.Empty;
                                                         recLogStr = string.Empty;
@@ -2136,8 +2107,6 @@ namespace LANNOTRA
                                                             System.Console.Write("Send Cmd = " + tempDateTime.ToLongTimeString() + "  ==> " + lfstr + ",");
                                                         }
                                                         _respS = string.Empty;
-                                                        waitResp = true;
-                                                        iTCnt = 1;
                                                     }
                                                     pendingR = false;
                                                 }
@@ -2180,9 +2149,6 @@ namespace LANNOTRA
                                                     recLogStr = string.Empty;
                                                     _respS = string.Empty;
                                                     _respCnt = 0;
-                                                    iTCnt = 0;
-                                                    if (!pendingR) { waitResp = false; }
-                                                    pendingI = false;
                                                 }
                                                 recIndex = 0;
                                             }
