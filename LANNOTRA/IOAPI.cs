@@ -68,13 +68,13 @@ namespace LANNOTRA
 		{
             try
             {
-                bool status = false;
+                bool found = false;
                 for (int i = 0; i < InterfaceContainer.Count; i++)
                 {
                     ClientInterface nCi = InterfaceContainer[i];
                     if (nCi != null && nCi.interfaceType == (short)Var.Interface.COMPORT && nCi.portIndex == port)
                     {
-                        status = true;
+                        found = true;
 
                         nCi._IOPort.BaudRate = baudrate;
                         nCi._IOPort.DataBits = databit;
@@ -114,7 +114,7 @@ namespace LANNOTRA
                     }
                 }
 
-                if (!status)
+                if (!found)
                 {                    
                     SerialPort txPort = new SerialPort();
                     txPort.PortName = "COM" + port.ToString();
@@ -172,7 +172,7 @@ namespace LANNOTRA
         {
             try
             {
-                bool status = false;
+                bool found = false;
                 for (int i = 0; i < InterfaceContainer.Count; i++)
                 {
                     ClientInterface nCi = InterfaceContainer[i];
@@ -182,12 +182,12 @@ namespace LANNOTRA
                         {
                             nCi._IOPort.Open();
                         }
-                        status = true;
+                        found = true;
                         break;
                     }
                 }
 
-                if (!status)
+                if (!found)
                 {                    
                     SerialPort txPort = new SerialPort();
                     txPort.PortName = "COM" + port.ToString();
@@ -235,7 +235,7 @@ namespace LANNOTRA
         /// </summary>
         public static bool uart_Create(short port, int baudrate, byte databit, byte parity, byte stopbit)
         {
-            bool status = false;
+            bool found = false;
             
             for (int i = 0; i < InterfaceContainer.Count; i++)
             {
@@ -246,7 +246,7 @@ namespace LANNOTRA
                 }
             }
 
-            if (!status)
+            if (!found)
             {
                 SerialPort txPort = new SerialPort();
                 txPort.PortName = "COM" + port.ToString();
