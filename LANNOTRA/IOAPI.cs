@@ -429,7 +429,7 @@ namespace LANNOTRA
         public static short doDCONCmd(CIO io, CmdDebug p, ref short readCnt, string cmd, ref string rec, ref short wT)
         {
             short errorCode = 0;
-            byte cksum1 = 0;
+            byte cksumLow = 0;
             byte cksum = 0;            
             byte c = 0;
             int i;            
@@ -437,7 +437,7 @@ namespace LANNOTRA
             // That change therefore only takes effect from the next call.
             int retry = io.retry;
 
-            byte[] b = new byte[128];
+            byte[] frame = new byte[128];
             byte[] _cmdBufTemp = new byte[128];
             byte[] _recBuf = new byte[1024];
             
@@ -518,7 +518,7 @@ namespace LANNOTRA
                         // retry loop
                         do
                         {
-                            // The command is re-encoded on every retry. The buffer b is
+                            // The command is re-encoded on every retry. The frame buffer is
                             // overwritten from position 0, so stale bytes from a previous pass are
                             // never counted in i.
                             _cmdBufTemp = Str2AscArr(cmd);
@@ -535,12 +535,12 @@ namespace LANNOTRA
                                     // The byte counter wraps on overflow. That wrap is what keeps
                                     // only the low 8 bits of the sum.
                                     cksum += _cmdBufTemp[c];
-                                    b[c] = _cmdBufTemp[c];
+                                    frame[c] = _cmdBufTemp[c];
                                 }
                                 // The value is already a byte, so this mask changes nothing. It is
                                 // kept to mirror the "low 8 bits" rule.
                                 cksum &= 0xFF;
-                                cksum1 = (byte)(cksum & 0x0F);
+                                cksumLow = (byte)(cksum & 0x0F);
                                 cksum >>= 4;
                                 // Example for the command "$01M": the byte sum is
                                 // 0x24+0x30+0x31+0x4D = 0xD2, so the high nibble 0xD becomes 'D'
@@ -549,19 +549,19 @@ namespace LANNOTRA
                                 // Nibbles 10 to 15 map to 'A' to 'F' (0x41 onward) and 0 to 9 map
                                 // to '0' to '9'. The module expects uppercase hex.
                                 if (c >= 10)
-                                    b[i] = (byte)(c - 10 + 0x41);
+                                    frame[i] = (byte)(c - 10 + 0x41);
                                 else
-                                    b[i] = (byte)(c + 0x30);
-                                if (cksum1 >= 10)
-                                    b[i + 1] = (byte)(cksum1 - 10 + 0x41);
+                                    frame[i] = (byte)(c + 0x30);
+                                if (cksumLow >= 10)
+                                    frame[i + 1] = (byte)(cksumLow - 10 + 0x41);
                                 else
-                                    b[i + 1] = (byte)(cksum1 + 0x30);
+                                    frame[i + 1] = (byte)(cksumLow + 0x30);
 
-                                b[i + 2] = 0x0D;
+                                frame[i + 2] = 0x0D;
                                 // The trailing zero is not sent, because i ends up pointing past
                                 // the CR only. Write uses i bytes: the command, two checksum
                                 // digits and CR.
-                                b[i + 3] = 0x00;
+                                frame[i + 3] = 0x00;
                                 // i now equals the command length plus three, the exact count
                                 // passed to Write below.
                                 i = i + 3;
@@ -570,12 +570,12 @@ namespace LANNOTRA
                             {
                                 for (c = 0; c < i; c++)
                                 {
-                                    b[c] = _cmdBufTemp[c];
+                                    frame[c] = _cmdBufTemp[c];
                                 }
                                 // Without a checksum the frame is the command followed by a single
                                 // CR.
-                                b[i] = 0x0D;
-                                b[i + 1] = 0x00;
+                                frame[i] = 0x0D;
+                                frame[i + 1] = 0x00;
                                 // i is the command length plus one, so only the CR is added to the
                                 // transmitted count.
                                 i++;
@@ -596,7 +596,7 @@ namespace LANNOTRA
                                         nCi._IOPort.DiscardOutBuffer();
                                         nCi._IOPort.DiscardInBuffer();
 
-                                        nCi._IOPort.Write(b, 0, i);
+                                        nCi._IOPort.Write(frame, 0, i);
                                     }
                                 }
                                 catch (System.IO.IOException e)
@@ -605,7 +605,7 @@ namespace LANNOTRA
                                     // which is the CR, so the event text stays on one line.
                                     byte[] tempB = new byte[i - 1];
                                     for (c = 0; c < tempB.Length; c++)
-                                        tempB[c] = b[c];
+                                        tempB[c] = frame[c];
                                     EventCenter.Raise("Send Command[" + AscArr2Str(tempB) + "] to COM" + io.usePort.ToString() + " Error", e.Message);
                                     return (short)Var.ErrorCode.Comport_Open_Failed;
                                 }
@@ -613,7 +613,7 @@ namespace LANNOTRA
                             else if (io.useInterface == (short)Var.Interface.TCPIP)
                             {
                                 NetworkStream stream = nCi._TCPPort.GetStream();
-                                stream.Write(b, 0, i);
+                                stream.Write(frame, 0, i);
                             }
                             #endregion
 
@@ -650,16 +650,16 @@ namespace LANNOTRA
                                 else
                                 {
                                     // readCnt is the number of bytes before the CR, so the CR
-                                    // itself is not part of x.
+                                    // itself is not part of reply.
                                     if (readCnt != 0)
                                     {                                        
                                         cksum = 0x00;
                                         // The receive buffer is reused across retries and is not
                                         // cleared. TrimEnd relies on ReadResp writing a zero at
                                         // the CR position.
-                                        string x = AscArr2Str(_recBuf).TrimEnd('\0');
-                                        p.rec = x;
-                                        rec = x;
+                                        string reply = AscArr2Str(_recBuf).TrimEnd('\0');
+                                        p.rec = reply;
+                                        rec = reply;
 
                                         if (Utility.LogProtocol)
                                             Document.TLog("", Var.protocolStr[io.useProtocol] + " " + p.logName + ",B[" + Var.BaudRateSelection[io.useBaudrate].ToString() + "],F[" + Var.parityS[io.parityIndex] 
@@ -669,7 +669,7 @@ namespace LANNOTRA
                                         // A reply starting with '?' means the module rejected the
                                         // command. It returns at once without retrying, because
                                         // resending the same command would be rejected again.
-                                        if (x.Substring(0, 1) == "?")
+                                        if (reply.Substring(0, 1) == "?")
                                         {
                                             if (Utility.Debug)                                           
                                                 Document.TLog("" ,Var.protocolStr[io.useProtocol] + "  CmdError_" + p.logName + ",B[" + Var.BaudRateSelection[io.useBaudrate].ToString() + "],F[" + Var.parityS[io.parityIndex] 
@@ -697,22 +697,22 @@ namespace LANNOTRA
                                                 // The comparison is against uppercase hex text from
                                                 // X2, so a reply carrying lowercase hex digits
                                                 // counts as a mismatch.
-                                                if (string.Format("{0:X2}", cksum) == x.Substring(readCnt - 2, 2))
+                                                if (string.Format("{0:X2}", cksum) == reply.Substring(readCnt - 2, 2))
                                                 {
                                                     // On a match the two checksum digits are stripped,
                                                     // so callers see only the payload.
-                                                    rec = x.Substring(0, readCnt - 2);
+                                                    rec = reply.Substring(0, readCnt - 2);
                                                 }
                                                 else
                                                 {
                                                     // On a checksum mismatch the retry count drops and
                                                     // the command is sent again.
                                                     retry--;
-                                                    rec = x;
+                                                    rec = reply;
 
                                                     if (Utility.Debug)                                                       
                                                         Document.TLog(""  ,Var.protocolStr[io.useProtocol] + "  ChecksumError_" + p.logName
-                                                            + "Cmd [" + cmd + "]" + "Rec [" + x + "]");
+                                                            + "Cmd [" + cmd + "]" + "Rec [" + reply + "]");
 
                                                     errorCode = (short)Var.ErrorCode.ERR_CommDataChecksumError;
                                                     continue;
@@ -721,7 +721,7 @@ namespace LANNOTRA
                                             #endregion
                                             else    //default is no check
                                             {
-                                                rec = x;
+                                                rec = reply;
                                             }
 
                                             #region Do Nothing
@@ -747,7 +747,7 @@ namespace LANNOTRA
                                                                 + "  ResponseLengthError_"
                                                                 + p.logName 
                                                                 + "Cmd [" + cmd + "]"
-                                                                + "Rec [" + x + "]");
+                                                                + "Rec [" + reply + "]");
                                                         #region log error message to VMGEvent
                                                         int errorType = (int)Var.LoggingType.Error;
                                                         EventCenter.ConfigEvent(errorType, DateTime.Now.ToShortTimeString() + " :: " + p.logName + "[ " + cmd + " ]; [ " + rec + " ]; [ " + wT.ToString() + " ms]", " (" + Var.ErrorCodeStr[errorCode] + ")");
