@@ -883,7 +883,7 @@ namespace LANNOTRA
         public static short doModbusCmd(CIO io, CmdDebug p, short sendCnt, byte[] cmdByte, ref short readCnt, byte[] recBuf, ref short wT)
         {
             short errorCode = -1;
-            byte[] _rBuf = new byte[1024];            
+            byte[] _cksumBuf = new byte[1024];            
             byte[] _recBuf = new byte[1024];
             // Two extra bytes are reserved after the command for the CRC-16 in RTU mode.
             byte[] _sBuf = new byte[sendCnt + 2];
@@ -957,18 +957,18 @@ namespace LANNOTRA
                         #region Modbus RTU
                         if (io.useProtocol == (byte)Var.Protocol._ModbusRTU)
                         {
-                            _rBuf = new byte[sendCnt];
+                            _cksumBuf = new byte[sendCnt];
                             byte[] crc = new byte[2];
                             for (int i = 0; i < sendCnt; i++)
                             {
                                 _sBuf[i] = cmdByte[i];
-                                _rBuf[i] = cmdByte[i];    //command buffer for checksum;
+                                _cksumBuf[i] = cmdByte[i];    //command buffer for checksum;
                                 p.cmd += _sBuf[i].ToString("X2") + " ";
                             }
                             // The CRC is taken over the command bytes only. Its two bytes go in
                             // the order returned by Modbus.CalculateCrc, and ReadModus checks
                             // replies in the same order.
-                            crc = Modbus.CalculateCrc(_rBuf, sendCnt);
+                            crc = Modbus.CalculateCrc(_cksumBuf, sendCnt);
                             p.cmd += string.Format("{0:X2} {1:X2}", crc[0], crc[1]);
                             _sBuf[sendCnt] = crc[0];
                             _sBuf[sendCnt + 1] = crc[1];
@@ -987,15 +987,15 @@ namespace LANNOTRA
                             int i = 0;
                             string cmdStr = ":";
 
-                            _rBuf = new byte[sendCnt];
+                            _cksumBuf = new byte[sendCnt];
                             for (i = 0; i < sendCnt; i++)
                             {
                                 cmdStr += string.Format("{0:X2}", cmdByte[i]);
-                                _rBuf[i] = cmdByte[i];
+                                _cksumBuf[i] = cmdByte[i];
                             }
                             // The LRC follows the data directly, and the text ends with CR LF as
                             // the Modbus ASCII frame terminator.
-                            string tempCmd = cmdStr + string.Format("{0:X2}", Modbus.CalculateLrc(_rBuf));
+                            string tempCmd = cmdStr + string.Format("{0:X2}", Modbus.CalculateLrc(_cksumBuf));
 
                             p.cmd = tempCmd;
                             tempCmd = tempCmd + (char)(0x0D) + (char)(0x0A);
@@ -1044,20 +1044,20 @@ namespace LANNOTRA
                             {
                                 if (readCnt == 0)
                                 {                                    
-                                    int errorType01 = (int)Var.LoggingType.Error;
-                                    EventCenter.ConfigEvent(errorType01, DateTime.Now.ToShortTimeString() + " :: " + p.logName + "[ " + p.cmd + " ]; [ " + p.rec + " ]; [ " + wT.ToString() + " ms]", " (" + Var.ErrorCodeStr[errorCode] + ")");
+                                    int errorType = (int)Var.LoggingType.Error;
+                                    EventCenter.ConfigEvent(errorType, DateTime.Now.ToShortTimeString() + " :: " + p.logName + "[ " + p.cmd + " ]; [ " + p.rec + " ]; [ " + wT.ToString() + " ms]", " (" + Var.ErrorCodeStr[errorCode] + ")");
                                     errorCode = (short)Var.ErrorCode.ERR_ComRespTimeout;
                                 }
                                 else if(recBuf[1] == _sBuf[1] + 0x80)
                                 {
-                                    int errorType01 = (int)Var.LoggingType.Error;
-                                    EventCenter.ConfigEvent(errorType01, DateTime.Now.ToShortTimeString() + " :: " + p.logName + "[ " + p.cmd + " ]; [ " + p.rec + " ]; [ " + wT.ToString() + " ms]", " (" + Var.ErrorCodeStr[errorCode] + ")");
+                                    int errorType = (int)Var.LoggingType.Error;
+                                    EventCenter.ConfigEvent(errorType, DateTime.Now.ToShortTimeString() + " :: " + p.logName + "[ " + p.cmd + " ]; [ " + p.rec + " ]; [ " + wT.ToString() + " ms]", " (" + Var.ErrorCodeStr[errorCode] + ")");
                                     errorCode = (short)Var.ErrorCode.ERR_CallToInvalidIOchannel;
                                 }
                                 else
                                 {
-                                    int errorType01 = (int)Var.LoggingType.Error;
-                                    EventCenter.ConfigEvent(errorType01, DateTime.Now.ToShortTimeString() + " :: " + p.logName + "[ " + p.cmd + " ]; [ " + p.rec + " ]; [ " + wT.ToString() + " ms]", " (" + Var.ErrorCodeStr[errorCode] + ")");
+                                    int errorType = (int)Var.LoggingType.Error;
+                                    EventCenter.ConfigEvent(errorType, DateTime.Now.ToShortTimeString() + " :: " + p.logName + "[ " + p.cmd + " ]; [ " + p.rec + " ]; [ " + wT.ToString() + " ms]", " (" + Var.ErrorCodeStr[errorCode] + ")");
                                     errorCode = (short)Var.ErrorCode.ERR_CallToInvalidIOchannel;
                                 }
                             }
