@@ -966,7 +966,7 @@ namespace LANNOTRA
                                 p.cmd += _sBuf[i].ToString("X2") + " ";
                             }
                             // The CRC is taken over the command bytes only. Its two bytes go in
-                            // the order returned by Modbus.CalculateCrc, and ReadModus checks
+                            // the order returned by Modbus.CalculateCrc, and ReadModbus checks
                             // replies in the same order.
                             crc = Modbus.CalculateCrc(_cksumBuf, sendCnt);
                             p.cmd += string.Format("{0:X2} {1:X2}", crc[0], crc[1]);
@@ -1018,7 +1018,7 @@ namespace LANNOTRA
                         // bytes reach the input buffer.
                         Thread.Sleep(2);
                         if (io.useProtocol == (byte)Var.Protocol._ModbusRTU)
-                            errorCode = ReadModus(nCi,io, _sBuf, ref readCnt, _recBuf, ref wT);
+                            errorCode = ReadModbus(nCi,io, _sBuf, ref readCnt, _recBuf, ref wT);
                         else if (io.useProtocol == (byte)Var.Protocol._ModbusASCII)
                         {
                             errorCode = ReadASCII(nCi, io, _sBuf, ref readCnt, _recBuf, ref wT);
@@ -1300,8 +1300,8 @@ namespace LANNOTRA
         }
         #endregion
 
-        #region ReadModus
-        public static short ReadModus(ClientInterface client, CIO io, byte[] sendBuf, ref short recCnt, byte[] recBuf, ref short wT)
+        #region ReadModbus
+        public static short ReadModbus(ClientInterface client, CIO io, byte[] sendBuf, ref short recCnt, byte[] recBuf, ref short wT)
         {   
             bool debug = false;
             HiResTimer stopWatch = new HiResTimer();
