@@ -1617,8 +1617,8 @@ namespace LANNOTRA
                                             if (inputBuffer[i] == 0x0A)     // detect LF
                                             {
                                                 recCnt = (short)(recIndex - 1);
-                                                for (int iTct = 0; iTct < recCnt; iTct++)
-                                                    recBuf[iTct] = _recBuf[iTct];
+                                                for (int j = 0; j < recCnt; j++)
+                                                    recBuf[j] = _recBuf[j];
 
                                                 recIndex = 0;
                                                 wT = (short)(stopWatch.Value - startTime);
@@ -1810,12 +1810,12 @@ namespace LANNOTRA
                                                     recCnt = recIndex;
                                                     recBuf[recIndex] = 0x00;
 
-                                                    for (int iTct = 0; iTct < recCnt; iTct++)
+                                                    for (int j = 0; j < recCnt; j++)
                                                     {
                                                         // Any byte outside 0x0D to 0x7E, that is not
                                                         // printable ASCII or CR, rejects the frame as a read
                                                         // failure.
-                                                        if (recBuf[iTct] >=0x0D && recBuf[iTct] <= 0x7E) // data region
+                                                        if (recBuf[j] >=0x0D && recBuf[j] <= 0x7E) // data region
                                                         {
 
                                                         }
