@@ -1993,10 +1993,10 @@ namespace LANNOTRA
 
             byte[] _recBuf = new byte[1024];
             bool pendingC = false, pendingR = false;
-            string lfstr = string.Empty;
-            string _respS = string.Empty;
+            string cmdLine = string.Empty;
+            string respLine = string.Empty;
             int _respCnt = 0;
-            int _iy= 0;
+            int errorRunCnt= 0;
             bool _easyLog = false;
 
             recIndex = 0;
@@ -2011,27 +2011,27 @@ namespace LANNOTRA
                 {
                     while (nCi._IOPort.IsOpen)
                     {
-                        int _r = 0;
+                        int cnt = 0;
                         try
                         {
-                            _r = nCi._IOPort.BytesToRead;
-                            byte[] inputBuffer = new byte[_r];
+                            cnt = nCi._IOPort.BytesToRead;
+                            byte[] inputBuffer = new byte[cnt];
 
-                            if (_r > 0)
+                            if (cnt > 0)
                             {
-                                nCi._IOPort.Read(inputBuffer, 0, _r);
-                                for (int _i = 0; _i < inputBuffer.Length; _i++)
+                                nCi._IOPort.Read(inputBuffer, 0, cnt);
+                                for (int i = 0; i < inputBuffer.Length; i++)
                                 {
                                     if (io.useProtocol == (int)Var.Protocol._DCON)
                                     {
-                                        if (inputBuffer[_i] != 0x00)
+                                        if (inputBuffer[i] != 0x00)
                                         {
                                             #region Character filter - IJKL
                                             // These characters start a DCON command. A new command
                                             // while the previous one is still unanswered counts as
                                             // a timeout for that one.
-                                            if (inputBuffer[_i] == '#' || inputBuffer[_i] == '$'
-                                                || inputBuffer[_i] == '%' || inputBuffer[_i] == '@' || inputBuffer[_i] == '~')
+                                            if (inputBuffer[i] == '#' || inputBuffer[i] == '$'
+                                                || inputBuffer[i] == '%' || inputBuffer[i] == '@' || inputBuffer[i] == '~')
                                             {
                                                 if (pendingC && _respCnt == 1)
                                                 {
@@ -2041,7 +2041,7 @@ namespace LANNOTRA
                                                     Document.TLog("Timeout", recLogStr);
                                                     currtime = stopWatch.Value;
                                                     recLogStr = string.Empty;
-                                                    _respS = string.Empty;
+                                                    respLine = string.Empty;
                                                     _respCnt = 0;
                                                     _easyLog = true;
                                                 }
@@ -2052,23 +2052,23 @@ namespace LANNOTRA
                                                 // terminator written at CR.
                                                 if (recIndex < _recBuf.Length - 1)
                                                 {
-                                                    _recBuf[recIndex] = inputBuffer[_i];
+                                                    _recBuf[recIndex] = inputBuffer[i];
                                                     recIndex++;
                                                 }
                                                 pendingR = true;
                                             }
-                                            else if (inputBuffer[_i] == '?' || inputBuffer[_i] == '!')  // collect error response and ok response
+                                            else if (inputBuffer[i] == '?' || inputBuffer[i] == '!')  // collect error response and ok response
                                             {
                                                 if (recIndex < _recBuf.Length - 1)
                                                 {
-                                                    _recBuf[recIndex] = inputBuffer[_i];
+                                                    _recBuf[recIndex] = inputBuffer[i];
                                                     recIndex++;
                                                 }
                                             }
-                                            else if (inputBuffer[_i] == 0x0D)     // detect CR
+                                            else if (inputBuffer[i] == 0x0D)     // detect CR
                                             {                                        
                                                 _recBuf[recIndex] = 0x00;
-                                                string _strx = AscArr2Str(_recBuf).TrimEnd('\0');
+                                                string line = AscArr2Str(_recBuf).TrimEnd('\0');
                                                 
                                                 _recBuf = new byte[1024];
                                                 // A CR with pendingR set ends a command line.
@@ -2079,75 +2079,75 @@ namespace LANNOTRA
                                                     _respCnt = 1;
                                                     wT = (short)(stopWatch.Value - currtime);
                                                     currtime = stopWatch.Value;
-                                                    lfstr = _strx;
+                                                    cmdLine = line;
 
                                                     // "~**" is handled as a host broadcast that expects
                                                     // no reply, so it is logged as OK at once.
-                                                    if (lfstr == "~**")
+                                                    if (cmdLine == "~**")
                                                     {
                                                         tempDateTime = DateTime.Now;
-                                                        recLogStr = tempDateTime.ToLongTimeString() + "  ==> " + lfstr + ",HostOK," + wT.ToString() + " ms";
+                                                        recLogStr = tempDateTime.ToLongTimeString() + "  ==> " + cmdLine + ",HostOK," + wT.ToString() + " ms";
                                                         Document.TLog("OK", recLogStr);
-                                                        System.Console.Write("Send Cmd = " + tempDateTime.ToLongTimeString() + "  ==> " + lfstr + ",HostOK," + wT.ToString() + " ms\r");
+                                                        System.Console.Write("Send Cmd = " + tempDateTime.ToLongTimeString() + "  ==> " + cmdLine + ",HostOK," + wT.ToString() + " ms\r");
                                                         _respCnt = 0;
-                                                        _respS = string.Empty;
+                                                        respLine = string.Empty;
                                                         recLogStr = string.Empty;
                                                     }
                                                     else
                                                     {
                                                         tempDateTime = DateTime.Now;
-                                                        recLogStr = lfstr + ",";
+                                                        recLogStr = cmdLine + ",";
 
                                                         if (_easyLog)
                                                         {
-                                                            System.Console.Write("Send Cmd = " + tempDateTime.ToLongTimeString() + "  ==> " + lfstr + ",");
+                                                            System.Console.Write("Send Cmd = " + tempDateTime.ToLongTimeString() + "  ==> " + cmdLine + ",");
                                                         }
                                                         else
                                                         {
-                                                            System.Console.Write("Send Cmd = " + tempDateTime.ToLongTimeString() + "  ==> " + lfstr + ",");
+                                                            System.Console.Write("Send Cmd = " + tempDateTime.ToLongTimeString() + "  ==> " + cmdLine + ",");
                                                         }
-                                                        _respS = string.Empty;
+                                                        respLine = string.Empty;
                                                     }
                                                     pendingR = false;
                                                 }
                                                 else
                                                 {
                                                     timeoutCnt = 0;
-                                                    _respS = _strx;
+                                                    respLine = line;
                                                     tempDateTime = DateTime.Now;
                                                     wT = (short)(stopWatch.Value - currtime);
-                                                    recLogStr = recLogStr + _respS + "," + wT.ToString() + " ms";
+                                                    recLogStr = recLogStr + respLine + "," + wT.ToString() + " ms";
                                                     // A reply starting with '?' is logged as an error.
-                                                    // _iy only decides whether a blank console line goes
+                                                    // errorRunCnt only decides whether a blank console line goes
                                                     // before the first of a run.
-                                                    if (_respS.StartsWith("?"))
+                                                    if (respLine.StartsWith("?"))
                                                     {
                                                         Document.TLog(
                                                             "Error Response",
                                                             recLogStr);
-                                                        if (_iy == 0)
+                                                        if (errorRunCnt == 0)
                                                         {
                                                             System.Console.WriteLine("\nError Response ==> "
-                                                            + lfstr + "," + _respS + "," + wT.ToString() + " ms");
+                                                            + cmdLine + "," + respLine + "," + wT.ToString() + " ms");
                                                         }
                                                         else
-                                                            System.Console.WriteLine("Error Response ==> " + lfstr + "," + _respS + "," + wT.ToString() + " ms");
-                                                        _iy++;
+                                                            System.Console.WriteLine("Error Response ==> " + cmdLine + "," + respLine + "," + wT.ToString() + " ms");
+                                                        errorRunCnt++;
                                                     }
                                                     else
                                                     {
-                                                        _iy = 0;
+                                                        errorRunCnt = 0;
                                                         Document.TLog("OK", recLogStr);
                                                         if (_easyLog)
                                                         {
-                                                            System.Console.Write("==>" + _respS + "\n");
+                                                            System.Console.Write("==>" + respLine + "\n");
                                                             _easyLog = false;
                                                         }
                                                         else
-                                                            System.Console.Write("==>" + _respS + "\r");
+                                                            System.Console.Write("==>" + respLine + "\r");
                                                     }
                                                     recLogStr = string.Empty;
-                                                    _respS = string.Empty;
+                                                    respLine = string.Empty;
                                                     _respCnt = 0;
                                                 }
                                                 recIndex = 0;
@@ -2158,7 +2158,7 @@ namespace LANNOTRA
                                                 {
                                                     if (recIndex < _recBuf.Length - 1)
                                                     {
-                                                        _recBuf[recIndex] = inputBuffer[_i];
+                                                        _recBuf[recIndex] = inputBuffer[i];
                                                         recIndex++;
                                                     }
                                                 }
@@ -2231,17 +2231,17 @@ namespace LANNOTRA
 
             byte[] _recBuf = new byte[1024];
             bool pendingC = false, pendingR = false;
-            long _t1 = 0;
-            long _t2 = 0;
-            long _t3 = 0;
+            long cmdStart = 0;
+            long respTime = 0;
+            long prevCmdStart = 0;
             bool firstMonitoringDone = false;
             string _debugString = string.Empty;
-            short __to = 0;
+            short recIndex = 0;
             string _respCmdPrev = string.Empty;
 
-            __to = 0;
+            recIndex = 0;
             _recBuf[0] = 0x00;
-            _t1 = stopWatch.Value;
+            cmdStart = stopWatch.Value;
             currtime = stopWatch.Value;
             Ret = 1;
            
@@ -2252,59 +2252,59 @@ namespace LANNOTRA
                 {
                     while (nCi._IOPort.IsOpen)
                     {
-                        int _r = 0;
+                        int cnt = 0;
                         try
                         {
-                            _r = nCi._IOPort.BytesToRead;
-                            byte[] inputBuffer = new byte[_r];
+                            cnt = nCi._IOPort.BytesToRead;
+                            byte[] inputBuffer = new byte[cnt];
 
-                            if (_r > 0)
+                            if (cnt > 0)
                             {
-                                nCi._IOPort.Read(inputBuffer, 0, _r);
-                                for (int _i = 0; _i < inputBuffer.Length; _i++)
+                                nCi._IOPort.Read(inputBuffer, 0, cnt);
+                                for (int i = 0; i < inputBuffer.Length; i++)
                                 {
-                                    if (inputBuffer[_i] != 0x00)
+                                    if (inputBuffer[i] != 0x00)
                                     {
                                         #region Character filter -  IJKL
-                                        if (inputBuffer[_i] == '#' || inputBuffer[_i] == '$'
-                                            || inputBuffer[_i] == '%' || inputBuffer[_i] == '@' || inputBuffer[_i] == '~')
+                                        if (inputBuffer[i] == '#' || inputBuffer[i] == '$'
+                                            || inputBuffer[i] == '%' || inputBuffer[i] == '@' || inputBuffer[i] == '~')
                                         {
                                             if (pendingR)
                                             {
                                                 currtime = stopWatch.Value;
                                             }
 
-                                            _t3 = _t1;
-                                            _t1 = stopWatch.Value;
-                                            // _t2 is the time from the previous command start to
+                                            prevCmdStart = cmdStart;
+                                            cmdStart = stopWatch.Value;
+                                            // respTime is the time from the previous command start to
                                             // its reply end, or a stale value when no reply ended
                                             // the exchange.
-                                            _t2 = currtime - _t3;
-                                            __to = 0;
-                                            _recBuf[0] = inputBuffer[_i];
-                                            __to++;
+                                            respTime = currtime - prevCmdStart;
+                                            recIndex = 0;
+                                            _recBuf[0] = inputBuffer[i];
+                                            recIndex++;
                                             pendingC = false;
                                             pendingR = true;
                                             if (!firstMonitoringDone)
                                             {
                                                 firstMonitoringDone = true;
-                                                _t1 = stopWatch.Value;
-                                                _t3 = _t1;
+                                                cmdStart = stopWatch.Value;
+                                                prevCmdStart = cmdStart;
                                             }
                                             else
                                             {
-                                                string[] sS0 = _respCmdPrev.Split(' ');
-                                                _debugString = _respCmdPrev + ",dT0[" + _t2.ToString() + "ms], dT1[" + (stopWatch.Value - _t3).ToString() + "ms]";
+                                                string[] words = _respCmdPrev.Split(' ');
+                                                _debugString = _respCmdPrev + ",dT0[" + respTime.ToString() + "ms], dT1[" + (stopWatch.Value - prevCmdStart).ToString() + "ms]";
                                                 // An exchange is flagged as a timeout when it was
                                                 // slow or had no '!' or '>' reply, unless it was a
                                                 // "~**" broadcast.
-                                                if(_t2 > cmdTimeout 
-                                                    || (sS0[0] != "~**" && (_respCmdPrev.IndexOf("!") < 0 && _respCmdPrev.IndexOf(">") < 0)))
+                                                if(respTime > cmdTimeout 
+                                                    || (words[0] != "~**" && (_respCmdPrev.IndexOf("!") < 0 && _respCmdPrev.IndexOf(">") < 0)))
                                                 {
                                                     System.Console.WriteLine("Cmd Timeout " + _debugString);
                                                     Document.TLog("Cmd_Timeout_DCON", _debugString);
                                                 }
-                                                else if ((stopWatch.Value - _t3) > timeoutBetweenCmds)
+                                                else if ((stopWatch.Value - prevCmdStart) > timeoutBetweenCmds)
                                                 {
                                                     System.Console.WriteLine("Timeout Between Cmds " + _debugString);
                                                     Document.TLog("Timeout_Between_Cmds_DCON", _debugString);
@@ -2328,30 +2328,30 @@ namespace LANNOTRA
                                             }
                                             _respCmdPrev = string.Empty;
                                         }
-                                        else if (inputBuffer[_i] == '!' || inputBuffer[_i] == '>')
+                                        else if (inputBuffer[i] == '!' || inputBuffer[i] == '>')
                                         {
-                                            if (__to < _recBuf.Length - 1)
+                                            if (recIndex < _recBuf.Length - 1)
                                             {
-                                                _recBuf[__to] = inputBuffer[_i];
-                                                __to++;
+                                                _recBuf[recIndex] = inputBuffer[i];
+                                                recIndex++;
                                             }
                                             // OK response
                                             pendingR = false;
                                             pendingC = true;
                                         }
-                                        else if (inputBuffer[_i] == 0x0D)     // detect CR
+                                        else if (inputBuffer[i] == 0x0D)     // detect CR
                                         {
                                             // The last slot is kept free by the bound checks, so
                                             // this terminator stays inside the buffer.
-                                            _recBuf[__to] = 0x00;
-                                            string _strx = AscArr2Str(_recBuf).TrimEnd('\0');
+                                            _recBuf[recIndex] = 0x00;
+                                            string line = AscArr2Str(_recBuf).TrimEnd('\0');
 
                                             _recBuf = new byte[1024];
                                             // Command and reply lines collect into one record,
                                             // separated by two spaces, until the next command
                                             // starts.
-                                            _respCmdPrev = _respCmdPrev + _strx + "  ";
-                                            __to = 0;
+                                            _respCmdPrev = _respCmdPrev + line + "  ";
+                                            recIndex = 0;
                                             // OK
                                             if (pendingC)
                                             {
@@ -2361,10 +2361,10 @@ namespace LANNOTRA
                                         }
                                         else
                                         {
-                                            if (__to < _recBuf.Length - 1)
+                                            if (recIndex < _recBuf.Length - 1)
                                             {
-                                                _recBuf[__to] = inputBuffer[_i];
-                                                __to++;
+                                                _recBuf[recIndex] = inputBuffer[i];
+                                                recIndex++;
                                             }
                                         }
                                         #endregion
