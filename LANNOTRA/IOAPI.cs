@@ -1376,7 +1376,7 @@ namespace LANNOTRA
                                 Console.WriteLine("Read bytes {0}", cnt);
 
                             byte[] inputBuffer = new byte[cnt]; 
-                            byte[] cmpData0 = new byte[2];
+                            byte[] crcCalc = new byte[2];
                             if (cnt > 0)
                             {
                                 if (client._IOPort.IsOpen)
@@ -1470,8 +1470,8 @@ namespace LANNOTRA
                                                 {
                                                     crcData[i1] = recBuf[i1];
                                                 }
-                                                cmpData0 = Modbus.CalculateCrc(crcData, recIndex - 2);
-                                                if ((recBuf[recIndex - 2] != cmpData0[0]) || (recBuf[recIndex - 1] != cmpData0[1]))
+                                                crcCalc = Modbus.CalculateCrc(crcData, recIndex - 2);
+                                                if ((recBuf[recIndex - 2] != crcCalc[0]) || (recBuf[recIndex - 1] != crcCalc[1]))
                                                 {
                                                     Ret = (short)Var.ErrorCode.ERR_CommChecksumError;
                                                     // After a CRC mismatch the gap timer is restarted,
@@ -1492,8 +1492,8 @@ namespace LANNOTRA
                                                 {
                                                     crcData[i1] = recBuf[i1];
                                                 }
-                                                cmpData0 = Modbus.CalculateCrc(crcData, recIndex - 2);
-                                                if ((recBuf[recIndex - 2] != cmpData0[0]) || (recBuf[recIndex - 1] != cmpData0[1]))
+                                                crcCalc = Modbus.CalculateCrc(crcData, recIndex - 2);
+                                                if ((recBuf[recIndex - 2] != crcCalc[0]) || (recBuf[recIndex - 1] != crcCalc[1]))
                                                 {
                                                     Ret = (short)Var.ErrorCode.ERR_CommChecksumError;
                                                     currTime = stopWatch.Value; // reset check timer
@@ -1514,8 +1514,8 @@ namespace LANNOTRA
                                             {
                                                 crcData[i1] = recBuf[i1];
                                             }
-                                            cmpData0 = Modbus.CalculateCrc(crcData, recIndex - 2);
-                                            if ((recBuf[recIndex - 2] != cmpData0[0]) || (recBuf[recIndex - 1] != cmpData0[1]))
+                                            crcCalc = Modbus.CalculateCrc(crcData, recIndex - 2);
+                                            if ((recBuf[recIndex - 2] != crcCalc[0]) || (recBuf[recIndex - 1] != crcCalc[1]))
                                             {
                                                 currTime = stopWatch.Value; // reset check timer
                                                 Ret = (short)Var.ErrorCode.ERR_CommChecksumError;
