@@ -33,21 +33,19 @@ namespace LANNOTRA
                 names.Sort(delegate (string a, string b) { return int.Parse(a.Substring(3)).CompareTo(int.Parse(b.Substring(3))); });
                 ports = names.ToArray();
             }
-            List<int> portsList = new List<int>();
-            List<string> _portsList = new List<string>();
+            List<string> portNames = new List<string>();
 
-            for (int _i = 0; _i < ports.Length; _i++)
+            for (int i = 0; i < ports.Length; i++)
             {
 
-                string _s = ports[_i];
-                string[] _sA = _s.Split('\\');
-                if (_sA.Length > 1)
-                    _portsList.Add(_sA[_sA.Length - 1]);
+                string[] segments = ports[i].Split('\\');
+                if (segments.Length > 1)
+                    portNames.Add(segments[segments.Length - 1]);
                 else
-                    _portsList.Add(ports[_i]);
+                    portNames.Add(ports[i]);
             }
 
-            return _portsList;
+            return portNames;
         }
         #endregion
 
@@ -70,13 +68,13 @@ namespace LANNOTRA
 		{
             try
             {
-                bool status = false;
+                bool found = false;
                 for (int i = 0; i < InterfaceContainer.Count; i++)
                 {
-                    ClientInterface nCi = (ClientInterface)InterfaceContainer[i];
+                    ClientInterface nCi = InterfaceContainer[i];
                     if (nCi != null && nCi.interfaceType == (short)Var.Interface.COMPORT && nCi.portIndex == port)
                     {
-                        status = true;
+                        found = true;
 
                         nCi._IOPort.BaudRate = baudrate;
                         nCi._IOPort.DataBits = databit;
@@ -116,7 +114,7 @@ namespace LANNOTRA
                     }
                 }
 
-                if (!status)
+                if (!found)
                 {                    
                     SerialPort txPort = new SerialPort();
                     txPort.PortName = "COM" + port.ToString();
@@ -174,22 +172,22 @@ namespace LANNOTRA
         {
             try
             {
-                bool status = false;
+                bool found = false;
                 for (int i = 0; i < InterfaceContainer.Count; i++)
                 {
-                    ClientInterface nCi = (ClientInterface)InterfaceContainer[i];
+                    ClientInterface nCi = InterfaceContainer[i];
                     if (nCi.interfaceType == (short)Var.Interface.COMPORT && nCi.portIndex == port)
                     {
                         if (!nCi._IOPort.IsOpen)
                         {
                             nCi._IOPort.Open();
                         }
-                        status = true;
+                        found = true;
                         break;
                     }
                 }
 
-                if (!status)
+                if (!found)
                 {                    
                     SerialPort txPort = new SerialPort();
                     txPort.PortName = "COM" + port.ToString();
@@ -237,18 +235,18 @@ namespace LANNOTRA
         /// </summary>
         public static bool uart_Create(short port, int baudrate, byte databit, byte parity, byte stopbit)
         {
-            bool status = false;
+            bool found = false;
             
             for (int i = 0; i < InterfaceContainer.Count; i++)
             {
-                ClientInterface nCi = (ClientInterface)InterfaceContainer[i];
+                ClientInterface nCi = InterfaceContainer[i];
                 if (nCi.interfaceType == (short)Var.Interface.COMPORT && nCi.portIndex == port)
                 {
                     return false;
                 }
             }
 
-            if (!status)
+            if (!found)
             {
                 SerialPort txPort = new SerialPort();
                 txPort.PortName = "COM" + port.ToString();
@@ -297,7 +295,7 @@ namespace LANNOTRA
                 if (nCi != null)
                 {                    
                     // The parity-error replacement byte is set to 70 along with the new format.
-                    nCi._IOPort.ParityReplace = (byte)70;   //70
+                    nCi._IOPort.ParityReplace = 70;
                     nCi._IOPort.DataBits = databit;
                     if (stopbit == 1)
                         nCi._IOPort.StopBits = StopBits.One;
@@ -340,7 +338,7 @@ namespace LANNOTRA
             {
                 for (int i = 0; i < InterfaceContainer.Count; i++)
                 {
-                    ClientInterface nCi = (ClientInterface)(InterfaceContainer[i]);
+                    ClientInterface nCi = InterfaceContainer[i];
                     if (nCi.portIndex == portNo)
                     {
                         isSucc = true;
@@ -395,7 +393,7 @@ namespace LANNOTRA
 
         #region uart_Close
         /// <summary>
-        /// Closes every open interface of type 0, not only the given port. Returns true when at
+        /// Closes every open COM interface, not only the given port. Returns true when at
         /// least one was closed.
         /// </summary>
         public static bool uart_Close(short port)
@@ -405,8 +403,8 @@ namespace LANNOTRA
             {
                 for (int i = 0; i < InterfaceContainer.Count; i++)
                 {
-                    ClientInterface nCi = (ClientInterface)InterfaceContainer[i];
-                    if (nCi.interfaceType == 0 && nCi._IOPort.IsOpen)
+                    ClientInterface nCi = InterfaceContainer[i];
+                    if (nCi.interfaceType == (short)Var.Interface.COMPORT && nCi._IOPort.IsOpen)
                     {
                         nCi._IOPort.Close();
                         status = true;
@@ -431,7 +429,7 @@ namespace LANNOTRA
         public static short doDCONCmd(CIO io, CmdDebug p, ref short readCnt, string cmd, ref string rec, ref short wT)
         {
             short errorCode = 0;
-            byte cksum1 = 0;
+            byte cksumLow = 0;
             byte cksum = 0;            
             byte c = 0;
             int i;            
@@ -439,10 +437,9 @@ namespace LANNOTRA
             // That change therefore only takes effect from the next call.
             int retry = io.retry;
 
-            byte[] b = new byte[128];
+            byte[] frame = new byte[128];
             byte[] _cmdBufTemp = new byte[128];
             byte[] _recBuf = new byte[1024];
-            char[] tmp = { '=', ' ', '_', '+', '-' };
             
             ClientInterface nCi = GetClient(io);
 
@@ -521,13 +518,13 @@ namespace LANNOTRA
                         // retry loop
                         do
                         {
-                            // The command is re-encoded on every retry. The buffer b is
+                            // The command is re-encoded on every retry. The frame buffer is
                             // overwritten from position 0, so stale bytes from a previous pass are
                             // never counted in i.
                             _cmdBufTemp = Str2AscArr(cmd);
                             i = cmd.Length;
                             // to determine if to use checksum
-                            if (io.useChecksum == 1)
+                            if (io.useChecksum == (byte)Var.CheckSum.enabled)
                             {
                                 cksum = 0;
                                 // The checksum is the low byte of the sum of every command
@@ -537,13 +534,13 @@ namespace LANNOTRA
                                 {
                                     // The byte counter wraps on overflow. That wrap is what keeps
                                     // only the low 8 bits of the sum.
-                                    cksum += (byte)_cmdBufTemp[c];
-                                    b[c] = _cmdBufTemp[c];
+                                    cksum += _cmdBufTemp[c];
+                                    frame[c] = _cmdBufTemp[c];
                                 }
                                 // The value is already a byte, so this mask changes nothing. It is
                                 // kept to mirror the "low 8 bits" rule.
                                 cksum &= 0xFF;
-                                cksum1 = (byte)(cksum & 0x0F);
+                                cksumLow = (byte)(cksum & 0x0F);
                                 cksum >>= 4;
                                 // Example for the command "$01M": the byte sum is
                                 // 0x24+0x30+0x31+0x4D = 0xD2, so the high nibble 0xD becomes 'D'
@@ -552,19 +549,19 @@ namespace LANNOTRA
                                 // Nibbles 10 to 15 map to 'A' to 'F' (0x41 onward) and 0 to 9 map
                                 // to '0' to '9'. The module expects uppercase hex.
                                 if (c >= 10)
-                                    b[i] = (byte)(c - 10 + 0x41);
+                                    frame[i] = (byte)(c - 10 + 0x41);
                                 else
-                                    b[i] = (byte)(c + 0x30);
-                                if (cksum1 >= 10)
-                                    b[i + 1] = (byte)(cksum1 - 10 + 0x41);
+                                    frame[i] = (byte)(c + 0x30);
+                                if (cksumLow >= 10)
+                                    frame[i + 1] = (byte)(cksumLow - 10 + 0x41);
                                 else
-                                    b[i + 1] = (byte)(cksum1 + 0x30);
+                                    frame[i + 1] = (byte)(cksumLow + 0x30);
 
-                                b[i + 2] = 0x0D;
+                                frame[i + 2] = 0x0D;
                                 // The trailing zero is not sent, because i ends up pointing past
                                 // the CR only. Write uses i bytes: the command, two checksum
                                 // digits and CR.
-                                b[i + 3] = 0x00;
+                                frame[i + 3] = 0x00;
                                 // i now equals the command length plus three, the exact count
                                 // passed to Write below.
                                 i = i + 3;
@@ -573,12 +570,12 @@ namespace LANNOTRA
                             {
                                 for (c = 0; c < i; c++)
                                 {
-                                    b[c] = _cmdBufTemp[c];
+                                    frame[c] = _cmdBufTemp[c];
                                 }
                                 // Without a checksum the frame is the command followed by a single
                                 // CR.
-                                b[i] = 0x0D;
-                                b[i + 1] = 0x00;
+                                frame[i] = 0x0D;
+                                frame[i + 1] = 0x00;
                                 // i is the command length plus one, so only the CR is added to the
                                 // transmitted count.
                                 i++;
@@ -595,11 +592,11 @@ namespace LANNOTRA
                                         // discarded. Late bytes from an earlier exchange that
                                         // arrive during the delay are thrown away rather than read
                                         // as this reply.
-                                        Thread.Sleep((int)io.delayTime);
+                                        Thread.Sleep(io.delayTime);
                                         nCi._IOPort.DiscardOutBuffer();
                                         nCi._IOPort.DiscardInBuffer();
 
-                                        nCi._IOPort.Write(b, 0, i);
+                                        nCi._IOPort.Write(frame, 0, i);
                                     }
                                 }
                                 catch (System.IO.IOException e)
@@ -608,7 +605,7 @@ namespace LANNOTRA
                                     // which is the CR, so the event text stays on one line.
                                     byte[] tempB = new byte[i - 1];
                                     for (c = 0; c < tempB.Length; c++)
-                                        tempB[c] = b[c];
+                                        tempB[c] = frame[c];
                                     EventCenter.Raise("Send Command[" + AscArr2Str(tempB) + "] to COM" + io.usePort.ToString() + " Error", e.Message);
                                     return (short)Var.ErrorCode.Comport_Open_Failed;
                                 }
@@ -616,7 +613,7 @@ namespace LANNOTRA
                             else if (io.useInterface == (short)Var.Interface.TCPIP)
                             {
                                 NetworkStream stream = nCi._TCPPort.GetStream();
-                                stream.Write(b, 0, i);
+                                stream.Write(frame, 0, i);
                             }
                             #endregion
 
@@ -632,7 +629,7 @@ namespace LANNOTRA
                                 // A nonzero code still leaves readCnt and the buffer set when a
                                 // frame was partly or fully received. That text is kept in rec and
                                 // logged before retrying.
-                                if (errorCode != 0)
+                                if (errorCode != (short)Var.ErrorCode.OK)
                                 {
                                     if (readCnt != 0)
                                     {
@@ -640,8 +637,8 @@ namespace LANNOTRA
 
                                         if (Utility.Debug || Utility.LogProtocol)
                                         {
-                                            Document.TLog("", Var.protocolStr[io.useProtocol] + " " + p.logName + ",B[" + Var.BaudRateSelection[io.useBaudrate].ToString() + "],F[" + Var.parityString[(int)io.useParity] 
-                                                + "], C[" + Var.checksumStr[(int)io.useChecksum] + "], Cmd [" + cmd + "], Rec [" + rec + "]");
+                                            Document.TLog("", Var.protocolStr[io.useProtocol] + " " + p.logName + ",B[" + Var.BaudRateSelection[io.useBaudrate].ToString() + "],F[" + Var.parityString[io.useParity] 
+                                                + "], C[" + Var.checksumStr[io.useChecksum] + "], Cmd [" + cmd + "], Rec [" + rec + "]");
                                         }
                                     }
                                     retry--;
@@ -653,30 +650,30 @@ namespace LANNOTRA
                                 else
                                 {
                                     // readCnt is the number of bytes before the CR, so the CR
-                                    // itself is not part of x.
+                                    // itself is not part of reply.
                                     if (readCnt != 0)
                                     {                                        
                                         cksum = 0x00;
                                         // The receive buffer is reused across retries and is not
                                         // cleared. TrimEnd relies on ReadResp writing a zero at
                                         // the CR position.
-                                        string x = AscArr2Str(_recBuf).TrimEnd('\0');
-                                        p.rec = x;
-                                        rec = x;
+                                        string reply = AscArr2Str(_recBuf).TrimEnd('\0');
+                                        p.rec = reply;
+                                        rec = reply;
 
                                         if (Utility.LogProtocol)
-                                            Document.TLog("", Var.protocolStr[io.useProtocol] + " " + p.logName + ",B[" + Var.BaudRateSelection[io.useBaudrate].ToString() + "],F[" + Var.parityS[(int)io.parityIndex] 
-                                                + "], C[" + Var.checksumStr[(int)io.useChecksum] + "], Cmd [" + cmd + "], Rec [" + rec + "]");
+                                            Document.TLog("", Var.protocolStr[io.useProtocol] + " " + p.logName + ",B[" + Var.BaudRateSelection[io.useBaudrate].ToString() + "],F[" + Var.parityS[io.parityIndex] 
+                                                + "], C[" + Var.checksumStr[io.useChecksum] + "], Cmd [" + cmd + "], Rec [" + rec + "]");
 
                                         #region Read Command Error
                                         // A reply starting with '?' means the module rejected the
                                         // command. It returns at once without retrying, because
                                         // resending the same command would be rejected again.
-                                        if (x.Substring(0, 1) == "?")
+                                        if (reply.Substring(0, 1) == "?")
                                         {
                                             if (Utility.Debug)                                           
-                                                Document.TLog("" ,Var.protocolStr[io.useProtocol] + "  CmdError_" + p.logName + ",B[" + Var.BaudRateSelection[io.useBaudrate].ToString() + "],F[" + Var.parityS[(int)io.parityIndex] 
-                                                    + "], C[" + Var.checksumStr[(int)io.useChecksum] + "], Cmd [" + cmd + "], Rec [" + rec + "]");
+                                                Document.TLog("" ,Var.protocolStr[io.useProtocol] + "  CmdError_" + p.logName + ",B[" + Var.BaudRateSelection[io.useBaudrate].ToString() + "],F[" + Var.parityS[io.parityIndex] 
+                                                    + "], C[" + Var.checksumStr[io.useChecksum] + "], Cmd [" + cmd + "], Rec [" + rec + "]");
 
                                             #region log error message to VMGEvent
                                             int errorType = (int)Var.LoggingType.Error;
@@ -700,22 +697,22 @@ namespace LANNOTRA
                                                 // The comparison is against uppercase hex text from
                                                 // X2, so a reply carrying lowercase hex digits
                                                 // counts as a mismatch.
-                                                if (string.Format("{0:X2}", cksum) == x.Substring(readCnt - 2, 2))
+                                                if (string.Format("{0:X2}", cksum) == reply.Substring(readCnt - 2, 2))
                                                 {
                                                     // On a match the two checksum digits are stripped,
                                                     // so callers see only the payload.
-                                                    rec = x.Substring(0, readCnt - 2);
+                                                    rec = reply.Substring(0, readCnt - 2);
                                                 }
                                                 else
                                                 {
                                                     // On a checksum mismatch the retry count drops and
                                                     // the command is sent again.
                                                     retry--;
-                                                    rec = x;
+                                                    rec = reply;
 
                                                     if (Utility.Debug)                                                       
                                                         Document.TLog(""  ,Var.protocolStr[io.useProtocol] + "  ChecksumError_" + p.logName
-                                                            + "Cmd [" + cmd + "]" + "Rec [" + x + "]");
+                                                            + "Cmd [" + cmd + "]" + "Rec [" + reply + "]");
 
                                                     errorCode = (short)Var.ErrorCode.ERR_CommDataChecksumError;
                                                     continue;
@@ -724,7 +721,7 @@ namespace LANNOTRA
                                             #endregion
                                             else    //default is no check
                                             {
-                                                rec = x;
+                                                rec = reply;
                                             }
 
                                             #region Do Nothing
@@ -750,10 +747,10 @@ namespace LANNOTRA
                                                                 + "  ResponseLengthError_"
                                                                 + p.logName 
                                                                 + "Cmd [" + cmd + "]"
-                                                                + "Rec [" + x + "]");
+                                                                + "Rec [" + reply + "]");
                                                         #region log error message to VMGEvent
                                                         int errorType = (int)Var.LoggingType.Error;
-                                                        EventCenter.ConfigEvent(errorType, DateTime.Now.ToShortTimeString() + " :: " + p.logName + "[ " + cmd + " ]; [ " + rec + " ]; [ " + wT.ToString() + " ms]", " (" + Var.ErrorCodeStr[(int)errorCode] + ")");
+                                                        EventCenter.ConfigEvent(errorType, DateTime.Now.ToShortTimeString() + " :: " + p.logName + "[ " + cmd + " ]; [ " + rec + " ]; [ " + wT.ToString() + " ms]", " (" + Var.ErrorCodeStr[errorCode] + ")");
                                                         #endregion
                                                     }
                                                     else // 20081231 add for response ok
@@ -814,8 +811,8 @@ namespace LANNOTRA
                         // end retry loop
 
                         if (Utility.Debug)
-                            Document.TLog("", Var.protocolStr[io.useProtocol] + " Error_" + p.logName + ",B[" + Var.BaudRateSelection[io.useBaudrate].ToString() + "],F[" + Var.parityS[(int)io.parityIndex] 
-                                + "], C[" + Var.checksumStr[(int)io.useChecksum] + "], Cmd [" + cmd + "], Rec [" + rec + "]");                            
+                            Document.TLog("", Var.protocolStr[io.useProtocol] + " Error_" + p.logName + ",B[" + Var.BaudRateSelection[io.useBaudrate].ToString() + "],F[" + Var.parityS[io.parityIndex] 
+                                + "], C[" + Var.checksumStr[io.useChecksum] + "], Cmd [" + cmd + "], Rec [" + rec + "]");                            
                                 
                                             
                         // After all retries have failed, the severity depends on the command type:
@@ -826,15 +823,15 @@ namespace LANNOTRA
                             if (!io.isRemote)
                             {
                                 int errorType = (int)Var.LoggingType.Error_Exit;
-                                EventCenter.ConfigEvent(errorType, DateTime.Now.ToShortTimeString() + " :: " + p.logName + "[ " + cmd + " ]; [ " + rec + " ]; [ " + wT.ToString() + " ms]", " (" + Var.ErrorCodeStr[(int)errorCode] + ")");
+                                EventCenter.ConfigEvent(errorType, DateTime.Now.ToShortTimeString() + " :: " + p.logName + "[ " + cmd + " ]; [ " + rec + " ]; [ " + wT.ToString() + " ms]", " (" + Var.ErrorCodeStr[errorCode] + ")");
                             }
                             else
-                                EventCenter.Raise(Var.remoteINIConfigError, Var.ErrorCodeStr[(int)errorCode] + " for Command " + p.cmd);
+                                EventCenter.Raise(Var.remoteINIConfigError, Var.ErrorCodeStr[errorCode] + " for Command " + p.cmd);
                         }
                         else if (p.cmdType == (int)Var.CmdType._SR_INPUT_)
                         {                            
                             int errorType = (int)Var.LoggingType.Warning;
-                            EventCenter.ConfigEvent(errorType, DateTime.Now.ToShortTimeString() + " :: " + p.logName + "[ " + cmd + " ]; [ " + rec + " ]; [ " + wT.ToString() + " ms]", " (" + Var.ErrorCodeStr[(int)errorCode] + ")");
+                            EventCenter.ConfigEvent(errorType, DateTime.Now.ToShortTimeString() + " :: " + p.logName + "[ " + cmd + " ]; [ " + rec + " ]; [ " + wT.ToString() + " ms]", " (" + Var.ErrorCodeStr[errorCode] + ")");
                         }
                         else if (p.cmdType == (int)Var.CmdType._START_STATE_ || p.cmdType == (int)Var.CmdType._CR_RESET_)
                         {
@@ -849,7 +846,7 @@ namespace LANNOTRA
                             if (!io.wdtTimeout)
                             {
                                 int errorType = (int)Var.LoggingType.Error;
-                                EventCenter.ConfigEvent(errorType, DateTime.Now.ToShortTimeString() + " :: " + p.logName + "[ " + cmd + " ]; [ " + rec + " ]; [ " + wT.ToString() + " ms]", " (" + Var.ErrorCodeStr[(int)errorCode] + ")");
+                                EventCenter.ConfigEvent(errorType, DateTime.Now.ToShortTimeString() + " :: " + p.logName + "[ " + cmd + " ]; [ " + rec + " ]; [ " + wT.ToString() + " ms]", " (" + Var.ErrorCodeStr[errorCode] + ")");
                             }
                         }
 
@@ -885,20 +882,12 @@ namespace LANNOTRA
         #region doModbusCmd
         public static short doModbusCmd(CIO io, CmdDebug p, short sendCnt, byte[] cmdByte, ref short readCnt, byte[] recBuf, ref short wT)
         {
-            bool statusError = false;
             short errorCode = -1;
-            byte id = 0;
-            byte function = 0;            
-            byte _regCntOrValue = 0;
-            byte[] _rBuf = new byte[1024];            
+            byte[] _cksumBuf = new byte[1024];            
             byte[] _recBuf = new byte[1024];
             // Two extra bytes are reserved after the command for the CRC-16 in RTU mode.
             byte[] _sBuf = new byte[sendCnt + 2];
                         
-            string rec = string.Empty;
-            string[] s3 = new string[5];
-            char[] tmp = { '=',' ', '_', '+', '-' };
-
             ClientInterface nCi = GetClient(io);
 
             #region switch ...
@@ -968,18 +957,18 @@ namespace LANNOTRA
                         #region Modbus RTU
                         if (io.useProtocol == (byte)Var.Protocol._ModbusRTU)
                         {
-                            _rBuf = new byte[sendCnt];
+                            _cksumBuf = new byte[sendCnt];
                             byte[] crc = new byte[2];
                             for (int i = 0; i < sendCnt; i++)
                             {
                                 _sBuf[i] = cmdByte[i];
-                                _rBuf[i] = cmdByte[i];    //command buffer for checksum;
+                                _cksumBuf[i] = cmdByte[i];    //command buffer for checksum;
                                 p.cmd += _sBuf[i].ToString("X2") + " ";
                             }
                             // The CRC is taken over the command bytes only. Its two bytes go in
-                            // the order returned by Modbus.CalculateCrc, and ReadModus checks
+                            // the order returned by Modbus.CalculateCrc, and ReadModbus checks
                             // replies in the same order.
-                            crc = Modbus.CalculateCrc(_rBuf, sendCnt);
+                            crc = Modbus.CalculateCrc(_cksumBuf, sendCnt);
                             p.cmd += string.Format("{0:X2} {1:X2}", crc[0], crc[1]);
                             _sBuf[sendCnt] = crc[0];
                             _sBuf[sendCnt + 1] = crc[1];
@@ -998,15 +987,15 @@ namespace LANNOTRA
                             int i = 0;
                             string cmdStr = ":";
 
-                            _rBuf = new byte[sendCnt];
+                            _cksumBuf = new byte[sendCnt];
                             for (i = 0; i < sendCnt; i++)
                             {
                                 cmdStr += string.Format("{0:X2}", cmdByte[i]);
-                                _rBuf[i] = cmdByte[i];
+                                _cksumBuf[i] = cmdByte[i];
                             }
                             // The LRC follows the data directly, and the text ends with CR LF as
                             // the Modbus ASCII frame terminator.
-                            string tempCmd = cmdStr + string.Format("{0:X2}", Modbus.CalculateLrc(_rBuf));
+                            string tempCmd = cmdStr + string.Format("{0:X2}", Modbus.CalculateLrc(_cksumBuf));
 
                             p.cmd = tempCmd;
                             tempCmd = tempCmd + (char)(0x0D) + (char)(0x0A);
@@ -1029,7 +1018,7 @@ namespace LANNOTRA
                         // bytes reach the input buffer.
                         Thread.Sleep(2);
                         if (io.useProtocol == (byte)Var.Protocol._ModbusRTU)
-                            errorCode = ReadModus(nCi,io, _sBuf, ref readCnt, _recBuf, ref wT);
+                            errorCode = ReadModbus(nCi,io, _sBuf, ref readCnt, _recBuf, ref wT);
                         else if (io.useProtocol == (byte)Var.Protocol._ModbusASCII)
                         {
                             errorCode = ReadASCII(nCi, io, _sBuf, ref readCnt, _recBuf, ref wT);
@@ -1055,20 +1044,20 @@ namespace LANNOTRA
                             {
                                 if (readCnt == 0)
                                 {                                    
-                                    int errorType01 = (int)Var.LoggingType.Error;
-                                    EventCenter.ConfigEvent(errorType01, DateTime.Now.ToShortTimeString() + " :: " + p.logName + "[ " + p.cmd + " ]; [ " + p.rec + " ]; [ " + wT.ToString() + " ms]", " (" + Var.ErrorCodeStr[errorCode] + ")");
+                                    int errorType = (int)Var.LoggingType.Error;
+                                    EventCenter.ConfigEvent(errorType, DateTime.Now.ToShortTimeString() + " :: " + p.logName + "[ " + p.cmd + " ]; [ " + p.rec + " ]; [ " + wT.ToString() + " ms]", " (" + Var.ErrorCodeStr[errorCode] + ")");
                                     errorCode = (short)Var.ErrorCode.ERR_ComRespTimeout;
                                 }
                                 else if(recBuf[1] == _sBuf[1] + 0x80)
                                 {
-                                    int errorType01 = (int)Var.LoggingType.Error;
-                                    EventCenter.ConfigEvent(errorType01, DateTime.Now.ToShortTimeString() + " :: " + p.logName + "[ " + p.cmd + " ]; [ " + p.rec + " ]; [ " + wT.ToString() + " ms]", " (" + Var.ErrorCodeStr[errorCode] + ")");
+                                    int errorType = (int)Var.LoggingType.Error;
+                                    EventCenter.ConfigEvent(errorType, DateTime.Now.ToShortTimeString() + " :: " + p.logName + "[ " + p.cmd + " ]; [ " + p.rec + " ]; [ " + wT.ToString() + " ms]", " (" + Var.ErrorCodeStr[errorCode] + ")");
                                     errorCode = (short)Var.ErrorCode.ERR_CallToInvalidIOchannel;
                                 }
                                 else
                                 {
-                                    int errorType01 = (int)Var.LoggingType.Error;
-                                    EventCenter.ConfigEvent(errorType01, DateTime.Now.ToShortTimeString() + " :: " + p.logName + "[ " + p.cmd + " ]; [ " + p.rec + " ]; [ " + wT.ToString() + " ms]", " (" + Var.ErrorCodeStr[errorCode] + ")");
+                                    int errorType = (int)Var.LoggingType.Error;
+                                    EventCenter.ConfigEvent(errorType, DateTime.Now.ToShortTimeString() + " :: " + p.logName + "[ " + p.cmd + " ]; [ " + p.rec + " ]; [ " + wT.ToString() + " ms]", " (" + Var.ErrorCodeStr[errorCode] + ")");
                                     errorCode = (short)Var.ErrorCode.ERR_CallToInvalidIOchannel;
                                 }
                             }
@@ -1273,14 +1262,14 @@ namespace LANNOTRA
                         if (!io.isRemote)
                         {
                             int errorType = (int)Var.LoggingType.Error_Exit;
-                            EventCenter.ConfigEvent(errorType, DateTime.Now.ToShortTimeString() + " :: " + p.logName + "[ " + p.cmd + " ]; [ " + p.rec + " ]; [ " + wT.ToString() + " ms]", " (" + Var.ErrorCodeStr[(int)errorCode] + ")");
+                            EventCenter.ConfigEvent(errorType, DateTime.Now.ToShortTimeString() + " :: " + p.logName + "[ " + p.cmd + " ]; [ " + p.rec + " ]; [ " + wT.ToString() + " ms]", " (" + Var.ErrorCodeStr[errorCode] + ")");
                         }
                     }
                     else if (p.cmdType == (int)Var.CmdType._SR_INPUT_)
                     {
                         #region log error message to VMGEvent
                         int errorType = (int)Var.LoggingType.Warning;
-                        EventCenter.ConfigEvent(errorType, DateTime.Now.ToShortTimeString() + " :: " + p.logName + "[ " + p.cmd + " ]; [ " + p.rec + " ]; [ " + wT.ToString() + " ms]", " (" + Var.ErrorCodeStr[(int)errorCode] + ")");
+                        EventCenter.ConfigEvent(errorType, DateTime.Now.ToShortTimeString() + " :: " + p.logName + "[ " + p.cmd + " ]; [ " + p.rec + " ]; [ " + wT.ToString() + " ms]", " (" + Var.ErrorCodeStr[errorCode] + ")");
                         #endregion
                     }
                     else if (p.cmdType == (int)Var.CmdType._CR_OUT_ || p.cmdType == (int)Var.CmdType._CR_CLEAR_
@@ -1311,8 +1300,8 @@ namespace LANNOTRA
         }
         #endregion
 
-        #region ReadModus
-        public static short ReadModus(ClientInterface client, CIO io, byte[] sendBuf, ref short recCnt, byte[] recBuf, ref short wT)
+        #region ReadModbus
+        public static short ReadModbus(ClientInterface client, CIO io, byte[] sendBuf, ref short recCnt, byte[] recBuf, ref short wT)
         {   
             bool debug = false;
             HiResTimer stopWatch = new HiResTimer();
@@ -1321,14 +1310,11 @@ namespace LANNOTRA
             short Ret = (short)Var.ErrorCode.ERR_ComRespTimeout;
             long dly;
             int state = 0;
-            byte cID, funcCode;
+            byte funcCode;
             short expectedLen = 0;
 
-            cID = sendBuf[0];
             funcCode = sendBuf[1];
             short rByte = 0;
-
-            String st = string.Empty;
 
             #region Find delay time of each character by Band Rate
             // The inter-character gap is chosen from the baud-rate index. A silence longer than
@@ -1390,8 +1376,7 @@ namespace LANNOTRA
                                 Console.WriteLine("Read bytes {0}", cnt);
 
                             byte[] inputBuffer = new byte[cnt]; 
-                            string st1=string.Empty;
-                            byte[] cmpData0 = new byte[2];
+                            byte[] crcCalc = new byte[2];
                             if (cnt > 0)
                             {
                                 if (client._IOPort.IsOpen)
@@ -1404,7 +1389,6 @@ namespace LANNOTRA
                                 for(int i=0;i< inputBuffer.Length && recIndex < recBuf.Length;i++)
                                 {                                    
                                     recBuf[recIndex] = inputBuffer[i];
-                                    st1 += string.Format("{0}:{1:X2}_",recIndex,inputBuffer[i]);
                                     recIndex++;
                                     // currTime marks the last received byte, and the silence check
                                     // below measures from it.
@@ -1486,8 +1470,8 @@ namespace LANNOTRA
                                                 {
                                                     crcData[i1] = recBuf[i1];
                                                 }
-                                                cmpData0 = Modbus.CalculateCrc(crcData, recIndex - 2);
-                                                if ((recBuf[recIndex - 2] != cmpData0[0]) || (recBuf[recIndex - 1] != cmpData0[1]))
+                                                crcCalc = Modbus.CalculateCrc(crcData, recIndex - 2);
+                                                if ((recBuf[recIndex - 2] != crcCalc[0]) || (recBuf[recIndex - 1] != crcCalc[1]))
                                                 {
                                                     Ret = (short)Var.ErrorCode.ERR_CommChecksumError;
                                                     // After a CRC mismatch the gap timer is restarted,
@@ -1508,8 +1492,8 @@ namespace LANNOTRA
                                                 {
                                                     crcData[i1] = recBuf[i1];
                                                 }
-                                                cmpData0 = Modbus.CalculateCrc(crcData, recIndex - 2);
-                                                if ((recBuf[recIndex - 2] != cmpData0[0]) || (recBuf[recIndex - 1] != cmpData0[1]))
+                                                crcCalc = Modbus.CalculateCrc(crcData, recIndex - 2);
+                                                if ((recBuf[recIndex - 2] != crcCalc[0]) || (recBuf[recIndex - 1] != crcCalc[1]))
                                                 {
                                                     Ret = (short)Var.ErrorCode.ERR_CommChecksumError;
                                                     currTime = stopWatch.Value; // reset check timer
@@ -1530,8 +1514,8 @@ namespace LANNOTRA
                                             {
                                                 crcData[i1] = recBuf[i1];
                                             }
-                                            cmpData0 = Modbus.CalculateCrc(crcData, recIndex - 2);
-                                            if ((recBuf[recIndex - 2] != cmpData0[0]) || (recBuf[recIndex - 1] != cmpData0[1]))
+                                            crcCalc = Modbus.CalculateCrc(crcData, recIndex - 2);
+                                            if ((recBuf[recIndex - 2] != crcCalc[0]) || (recBuf[recIndex - 1] != crcCalc[1]))
                                             {
                                                 currTime = stopWatch.Value; // reset check timer
                                                 Ret = (short)Var.ErrorCode.ERR_CommChecksumError;
@@ -1581,8 +1565,6 @@ namespace LANNOTRA
             short recIndex = 0;
             short Ret = (short)Var.ErrorCode.ERR_ComRespTimeout;
 
-            String st = string.Empty;
-
 
             recIndex = 0;
             recBuf[0] = 0x00;
@@ -1608,7 +1590,6 @@ namespace LANNOTRA
                                 dataCnt = client._IOPort.BytesToRead;
 
                                 byte[] inputBuffer = new byte[dataCnt];
-                                string sR = string.Empty;
                                 
                                 if (dataCnt > 0)
                                 {
@@ -1636,8 +1617,8 @@ namespace LANNOTRA
                                             if (inputBuffer[i] == 0x0A)     // detect LF
                                             {
                                                 recCnt = (short)(recIndex - 1);
-                                                for (int iTct = 0; iTct < recCnt; iTct++)
-                                                    recBuf[iTct] = _recBuf[iTct];
+                                                for (int j = 0; j < recCnt; j++)
+                                                    recBuf[j] = _recBuf[j];
 
                                                 recIndex = 0;
                                                 wT = (short)(stopWatch.Value - startTime);
@@ -1724,7 +1705,7 @@ namespace LANNOTRA
             {
                 for (int i = 0; i < InterfaceContainer.Count; i++)
                 {
-                    ClientInterface candidate = (ClientInterface)(InterfaceContainer[i]);
+                    ClientInterface candidate = InterfaceContainer[i];
 
                     // Only the first match counts, so a duplicate entry for the same port is never
                     // reached.
@@ -1746,7 +1727,7 @@ namespace LANNOTRA
             {
                 for (int i = 0; i < InterfaceContainer.Count; i++)
                 {
-                    ClientInterface candidate = (ClientInterface)(InterfaceContainer[i]);
+                    ClientInterface candidate = InterfaceContainer[i];
                     if (candidate.interfaceType == interfaceType && candidate.portIndex == portIndex)
                     {
                         myClient = candidate;
@@ -1772,8 +1753,6 @@ namespace LANNOTRA
 
             short rByte=0;
 
-            String st = string.Empty;            
-
             recIndex = 0;
             recBuf[0] = 0x00;
 
@@ -1797,8 +1776,6 @@ namespace LANNOTRA
                                 cnt = client._IOPort.BytesToRead;
 
                                 byte[] inputBuffer = new byte[cnt];                                
-
-                                string st1 = string.Empty;
 
                                 if (cnt > 0)
                                 {
@@ -1833,12 +1810,12 @@ namespace LANNOTRA
                                                     recCnt = recIndex;
                                                     recBuf[recIndex] = 0x00;
 
-                                                    for (int iTct = 0; iTct < recCnt; iTct++)
+                                                    for (int j = 0; j < recCnt; j++)
                                                     {
                                                         // Any byte outside 0x0D to 0x7E, that is not
                                                         // printable ASCII or CR, rejects the frame as a read
                                                         // failure.
-                                                        if (recBuf[iTct] >=0x0D && recBuf[iTct] <= 0x7E) // data region
+                                                        if (recBuf[j] >=0x0D && recBuf[j] <= 0x7E) // data region
                                                         {
 
                                                         }
@@ -1878,7 +1855,6 @@ namespace LANNOTRA
                                             // RTU bytes are stored as raw binary, with no NUL
                                             // filter, because zero is a valid data byte.
                                             recBuf[recIndex] = inputBuffer[i];
-                                            st1 += string.Format("{0}:{1:X2}_", recIndex, inputBuffer[i]);
                                             recIndex++;
                                             currtime = stopWatch.Value;
                                             rByte = 1;
@@ -2006,8 +1982,7 @@ namespace LANNOTRA
             int timeoutLimitCnt)
         {
             HiResTimer stopWatch = new HiResTimer();
-            long startTime = 0, 
-                currtime = 0;
+            long currtime = 0;
             DateTime tempDateTime;
             int timeoutCnt = 0;
             string recLogStr = string.Empty;
@@ -2017,18 +1992,16 @@ namespace LANNOTRA
             ClientInterface nCi = GetClient(io);
 
             byte[] _recBuf = new byte[1024];
-            bool pendingC = false, pendingI = false, pendingR = false;
-            bool waitResp = false;
-            string lfstr = string.Empty;
-            int iTCnt = 0;
-            string _respS = string.Empty;
+            bool pendingC = false, pendingR = false;
+            string cmdLine = string.Empty;
+            string respLine = string.Empty;
             int _respCnt = 0;
-            int _iy= 0;
+            int errorRunCnt= 0;
             bool _easyLog = false;
 
             recIndex = 0;
             _recBuf[0] = 0x00;
-            startTime = currtime = stopWatch.Value;
+            currtime = stopWatch.Value;
             Ret = 1;  
 
             if (nCi != null)
@@ -2038,27 +2011,27 @@ namespace LANNOTRA
                 {
                     while (nCi._IOPort.IsOpen)
                     {
-                        int _r = 0;
+                        int cnt = 0;
                         try
                         {
-                            _r = nCi._IOPort.BytesToRead;
-                            byte[] inputBuffer = new byte[_r];
+                            cnt = nCi._IOPort.BytesToRead;
+                            byte[] inputBuffer = new byte[cnt];
 
-                            if (_r > 0)
+                            if (cnt > 0)
                             {
-                                nCi._IOPort.Read(inputBuffer, 0, _r);
-                                for (int _i = 0; _i < inputBuffer.Length; _i++)
+                                nCi._IOPort.Read(inputBuffer, 0, cnt);
+                                for (int i = 0; i < inputBuffer.Length; i++)
                                 {
                                     if (io.useProtocol == (int)Var.Protocol._DCON)
                                     {
-                                        if (inputBuffer[_i] != 0x00)
+                                        if (inputBuffer[i] != 0x00)
                                         {
                                             #region Character filter - IJKL
                                             // These characters start a DCON command. A new command
                                             // while the previous one is still unanswered counts as
                                             // a timeout for that one.
-                                            if (inputBuffer[_i] == '#' || inputBuffer[_i] == '$'
-                                                || inputBuffer[_i] == '%' || inputBuffer[_i] == '@' || inputBuffer[_i] == '~')
+                                            if (inputBuffer[i] == '#' || inputBuffer[i] == '$'
+                                                || inputBuffer[i] == '%' || inputBuffer[i] == '@' || inputBuffer[i] == '~')
                                             {
                                                 if (pendingC && _respCnt == 1)
                                                 {
@@ -2068,9 +2041,8 @@ namespace LANNOTRA
                                                     Document.TLog("Timeout", recLogStr);
                                                     currtime = stopWatch.Value;
                                                     recLogStr = string.Empty;
-                                                    _respS = string.Empty;
+                                                    respLine = string.Empty;
                                                     _respCnt = 0;
-                                                    iTCnt = 0;
                                                     _easyLog = true;
                                                 }
                                                 _respCnt = 0;
@@ -2080,24 +2052,23 @@ namespace LANNOTRA
                                                 // terminator written at CR.
                                                 if (recIndex < _recBuf.Length - 1)
                                                 {
-                                                    _recBuf[recIndex] = inputBuffer[_i];
+                                                    _recBuf[recIndex] = inputBuffer[i];
                                                     recIndex++;
                                                 }
                                                 pendingR = true;
                                             }
-                                            else if (inputBuffer[_i] == '?' || inputBuffer[_i] == '!')  // collect error response and ok response
+                                            else if (inputBuffer[i] == '?' || inputBuffer[i] == '!')  // collect error response and ok response
                                             {
                                                 if (recIndex < _recBuf.Length - 1)
                                                 {
-                                                    _recBuf[recIndex] = inputBuffer[_i];
+                                                    _recBuf[recIndex] = inputBuffer[i];
                                                     recIndex++;
                                                 }
-                                                pendingI = true;
                                             }
-                                            else if (inputBuffer[_i] == 0x0D)     // detect CR
+                                            else if (inputBuffer[i] == 0x0D)     // detect CR
                                             {                                        
                                                 _recBuf[recIndex] = 0x00;
-                                                string _strx = AscArr2Str(_recBuf).TrimEnd('\0');
+                                                string line = AscArr2Str(_recBuf).TrimEnd('\0');
                                                 
                                                 _recBuf = new byte[1024];
                                                 // A CR with pendingR set ends a command line.
@@ -2108,83 +2079,76 @@ namespace LANNOTRA
                                                     _respCnt = 1;
                                                     wT = (short)(stopWatch.Value - currtime);
                                                     currtime = stopWatch.Value;
-                                                    lfstr = _strx;
+                                                    cmdLine = line;
 
                                                     // "~**" is handled as a host broadcast that expects
                                                     // no reply, so it is logged as OK at once.
-                                                    if (lfstr == "~**")
+                                                    if (cmdLine == "~**")
                                                     {
                                                         tempDateTime = DateTime.Now;
-                                                        waitResp = false;
-                                                        recLogStr = tempDateTime.ToLongTimeString() + "  ==> " + lfstr + ",HostOK," + wT.ToString() + " ms";
+                                                        recLogStr = tempDateTime.ToLongTimeString() + "  ==> " + cmdLine + ",HostOK," + wT.ToString() + " ms";
                                                         Document.TLog("OK", recLogStr);
-                                                        System.Console.Write("Send Cmd = " + tempDateTime.ToLongTimeString() + "  ==> " + lfstr + ",HostOK," + wT.ToString() + " ms\r");
-                                                        iTCnt = 0;
+                                                        System.Console.Write("Send Cmd = " + tempDateTime.ToLongTimeString() + "  ==> " + cmdLine + ",HostOK," + wT.ToString() + " ms\r");
                                                         _respCnt = 0;
-                                                        _respS = string.Empty;
+                                                        respLine = string.Empty;
                                                         recLogStr = string.Empty;
                                                     }
                                                     else
                                                     {
                                                         tempDateTime = DateTime.Now;
-                                                        recLogStr = lfstr + ",";
+                                                        recLogStr = cmdLine + ",";
 
                                                         if (_easyLog)
                                                         {
-                                                            System.Console.Write("Send Cmd = " + tempDateTime.ToLongTimeString() + "  ==> " + lfstr + ",");
+                                                            System.Console.Write("Send Cmd = " + tempDateTime.ToLongTimeString() + "  ==> " + cmdLine + ",");
                                                         }
                                                         else
                                                         {
-                                                            System.Console.Write("Send Cmd = " + tempDateTime.ToLongTimeString() + "  ==> " + lfstr + ",");
+                                                            System.Console.Write("Send Cmd = " + tempDateTime.ToLongTimeString() + "  ==> " + cmdLine + ",");
                                                         }
-                                                        _respS = string.Empty;
-                                                        waitResp = true;
-                                                        iTCnt = 1;
+                                                        respLine = string.Empty;
                                                     }
                                                     pendingR = false;
                                                 }
                                                 else
                                                 {
                                                     timeoutCnt = 0;
-                                                    _respS = _strx;
+                                                    respLine = line;
                                                     tempDateTime = DateTime.Now;
                                                     wT = (short)(stopWatch.Value - currtime);
-                                                    recLogStr = recLogStr + _respS + "," + wT.ToString() + " ms";
+                                                    recLogStr = recLogStr + respLine + "," + wT.ToString() + " ms";
                                                     // A reply starting with '?' is logged as an error.
-                                                    // _iy only decides whether a blank console line goes
+                                                    // errorRunCnt only decides whether a blank console line goes
                                                     // before the first of a run.
-                                                    if (_respS.StartsWith("?"))
+                                                    if (respLine.StartsWith("?"))
                                                     {
                                                         Document.TLog(
                                                             "Error Response",
                                                             recLogStr);
-                                                        if (_iy == 0)
+                                                        if (errorRunCnt == 0)
                                                         {
                                                             System.Console.WriteLine("\nError Response ==> "
-                                                            + lfstr + "," + _respS + "," + wT.ToString() + " ms");
+                                                            + cmdLine + "," + respLine + "," + wT.ToString() + " ms");
                                                         }
                                                         else
-                                                            System.Console.WriteLine("Error Response ==> " + lfstr + "," + _respS + "," + wT.ToString() + " ms");
-                                                        _iy++;
+                                                            System.Console.WriteLine("Error Response ==> " + cmdLine + "," + respLine + "," + wT.ToString() + " ms");
+                                                        errorRunCnt++;
                                                     }
                                                     else
                                                     {
-                                                        _iy = 0;
+                                                        errorRunCnt = 0;
                                                         Document.TLog("OK", recLogStr);
                                                         if (_easyLog)
                                                         {
-                                                            System.Console.Write("==>" + _respS + "\n");
+                                                            System.Console.Write("==>" + respLine + "\n");
                                                             _easyLog = false;
                                                         }
                                                         else
-                                                            System.Console.Write("==>" + _respS + "\r");
+                                                            System.Console.Write("==>" + respLine + "\r");
                                                     }
                                                     recLogStr = string.Empty;
-                                                    _respS = string.Empty;
+                                                    respLine = string.Empty;
                                                     _respCnt = 0;
-                                                    iTCnt = 0;
-                                                    if (!pendingR) { waitResp = false; }
-                                                    pendingI = false;
                                                 }
                                                 recIndex = 0;
                                             }
@@ -2194,7 +2158,7 @@ namespace LANNOTRA
                                                 {
                                                     if (recIndex < _recBuf.Length - 1)
                                                     {
-                                                        _recBuf[recIndex] = inputBuffer[_i];
+                                                        _recBuf[recIndex] = inputBuffer[i];
                                                         recIndex++;
                                                     }
                                                 }
@@ -2267,17 +2231,17 @@ namespace LANNOTRA
 
             byte[] _recBuf = new byte[1024];
             bool pendingC = false, pendingR = false;
-            long _t1 = 0;
-            long _t2 = 0;
-            long _t3 = 0;
+            long cmdStart = 0;
+            long respTime = 0;
+            long prevCmdStart = 0;
             bool firstMonitoringDone = false;
             string _debugString = string.Empty;
-            short __to = 0;
+            short recIndex = 0;
             string _respCmdPrev = string.Empty;
 
-            __to = 0;
+            recIndex = 0;
             _recBuf[0] = 0x00;
-            _t1 = stopWatch.Value;
+            cmdStart = stopWatch.Value;
             currtime = stopWatch.Value;
             Ret = 1;
            
@@ -2288,59 +2252,59 @@ namespace LANNOTRA
                 {
                     while (nCi._IOPort.IsOpen)
                     {
-                        int _r = 0;
+                        int cnt = 0;
                         try
                         {
-                            _r = nCi._IOPort.BytesToRead;
-                            byte[] inputBuffer = new byte[_r];
+                            cnt = nCi._IOPort.BytesToRead;
+                            byte[] inputBuffer = new byte[cnt];
 
-                            if (_r > 0)
+                            if (cnt > 0)
                             {
-                                nCi._IOPort.Read(inputBuffer, 0, _r);
-                                for (int _i = 0; _i < inputBuffer.Length; _i++)
+                                nCi._IOPort.Read(inputBuffer, 0, cnt);
+                                for (int i = 0; i < inputBuffer.Length; i++)
                                 {
-                                    if (inputBuffer[_i] != 0x00)
+                                    if (inputBuffer[i] != 0x00)
                                     {
                                         #region Character filter -  IJKL
-                                        if (inputBuffer[_i] == '#' || inputBuffer[_i] == '$'
-                                            || inputBuffer[_i] == '%' || inputBuffer[_i] == '@' || inputBuffer[_i] == '~')
+                                        if (inputBuffer[i] == '#' || inputBuffer[i] == '$'
+                                            || inputBuffer[i] == '%' || inputBuffer[i] == '@' || inputBuffer[i] == '~')
                                         {
                                             if (pendingR)
                                             {
                                                 currtime = stopWatch.Value;
                                             }
 
-                                            _t3 = _t1;
-                                            _t1 = stopWatch.Value;
-                                            // _t2 is the time from the previous command start to
+                                            prevCmdStart = cmdStart;
+                                            cmdStart = stopWatch.Value;
+                                            // respTime is the time from the previous command start to
                                             // its reply end, or a stale value when no reply ended
                                             // the exchange.
-                                            _t2 = currtime - _t3;
-                                            __to = 0;
-                                            _recBuf[0] = inputBuffer[_i];
-                                            __to++;
+                                            respTime = currtime - prevCmdStart;
+                                            recIndex = 0;
+                                            _recBuf[0] = inputBuffer[i];
+                                            recIndex++;
                                             pendingC = false;
                                             pendingR = true;
                                             if (!firstMonitoringDone)
                                             {
                                                 firstMonitoringDone = true;
-                                                _t1 = stopWatch.Value;
-                                                _t3 = _t1;
+                                                cmdStart = stopWatch.Value;
+                                                prevCmdStart = cmdStart;
                                             }
                                             else
                                             {
-                                                string[] sS0 = _respCmdPrev.Split(' ');
-                                                _debugString = _respCmdPrev + ",dT0[" + _t2.ToString() + "ms], dT1[" + (stopWatch.Value - _t3).ToString() + "ms]";
+                                                string[] words = _respCmdPrev.Split(' ');
+                                                _debugString = _respCmdPrev + ",dT0[" + respTime.ToString() + "ms], dT1[" + (stopWatch.Value - prevCmdStart).ToString() + "ms]";
                                                 // An exchange is flagged as a timeout when it was
                                                 // slow or had no '!' or '>' reply, unless it was a
                                                 // "~**" broadcast.
-                                                if(_t2 > cmdTimeout 
-                                                    || (sS0[0] != "~**" && (_respCmdPrev.IndexOf("!") < 0 && _respCmdPrev.IndexOf(">") < 0)))
+                                                if(respTime > cmdTimeout 
+                                                    || (words[0] != "~**" && (_respCmdPrev.IndexOf("!") < 0 && _respCmdPrev.IndexOf(">") < 0)))
                                                 {
                                                     System.Console.WriteLine("Cmd Timeout " + _debugString);
                                                     Document.TLog("Cmd_Timeout_DCON", _debugString);
                                                 }
-                                                else if ((stopWatch.Value - _t3) > timeoutBetweenCmds)
+                                                else if ((stopWatch.Value - prevCmdStart) > timeoutBetweenCmds)
                                                 {
                                                     System.Console.WriteLine("Timeout Between Cmds " + _debugString);
                                                     Document.TLog("Timeout_Between_Cmds_DCON", _debugString);
@@ -2364,30 +2328,30 @@ namespace LANNOTRA
                                             }
                                             _respCmdPrev = string.Empty;
                                         }
-                                        else if (inputBuffer[_i] == '!' || inputBuffer[_i] == '>')
+                                        else if (inputBuffer[i] == '!' || inputBuffer[i] == '>')
                                         {
-                                            if (__to < _recBuf.Length - 1)
+                                            if (recIndex < _recBuf.Length - 1)
                                             {
-                                                _recBuf[__to] = inputBuffer[_i];
-                                                __to++;
+                                                _recBuf[recIndex] = inputBuffer[i];
+                                                recIndex++;
                                             }
                                             // OK response
                                             pendingR = false;
                                             pendingC = true;
                                         }
-                                        else if (inputBuffer[_i] == 0x0D)     // detect CR
+                                        else if (inputBuffer[i] == 0x0D)     // detect CR
                                         {
                                             // The last slot is kept free by the bound checks, so
                                             // this terminator stays inside the buffer.
-                                            _recBuf[__to] = 0x00;
-                                            string _strx = AscArr2Str(_recBuf).TrimEnd('\0');
+                                            _recBuf[recIndex] = 0x00;
+                                            string line = AscArr2Str(_recBuf).TrimEnd('\0');
 
                                             _recBuf = new byte[1024];
                                             // Command and reply lines collect into one record,
                                             // separated by two spaces, until the next command
                                             // starts.
-                                            _respCmdPrev = _respCmdPrev + _strx + "  ";
-                                            __to = 0;
+                                            _respCmdPrev = _respCmdPrev + line + "  ";
+                                            recIndex = 0;
                                             // OK
                                             if (pendingC)
                                             {
@@ -2397,10 +2361,10 @@ namespace LANNOTRA
                                         }
                                         else
                                         {
-                                            if (__to < _recBuf.Length - 1)
+                                            if (recIndex < _recBuf.Length - 1)
                                             {
-                                                _recBuf[__to] = inputBuffer[_i];
-                                                __to++;
+                                                _recBuf[recIndex] = inputBuffer[i];
+                                                recIndex++;
                                             }
                                         }
                                         #endregion
