@@ -14,11 +14,11 @@ namespace LANNOTRA
             // instead of propagating to the host.
             try
             {
-                frmI8014W frmBDI = new frmI8014W(io);
-                if (frmBDI.ShowDialog() == DialogResult.OK)
-                    frmBDI.Text = io.module.ID + "====Slot[" + io.slotLocate + "]";
+                frmI8014W frm = new frmI8014W(io);
+                if (frm.ShowDialog() == DialogResult.OK)
+                    frm.Text = io.module.ID + "====Slot[" + io.slotLocate + "]";
                 // ShowDialog does not dispose the form when it closes, so it is disposed here.
-                frmBDI.Dispose();
+                frm.Dispose();
             }
             catch (Exception x)
             {
