@@ -24,7 +24,7 @@ namespace LANNOTRA
         private TextBox[] txtVolt = new TextBox[0];
         private TextBox[] txtHex = new TextBox[0];
 
-        private TabControl tabControl1;
+        private TabControl tabI8014W;
         private TabPage tabAI;
         private TabPage tabCal;
         private Label lbMode;
@@ -195,7 +195,7 @@ namespace LANNOTRA
 
         private void InitializeComponent()
         {
-            this.tabControl1 = new TabControl();
+            this.tabI8014W = new TabControl();
             this.tabAI = new TabPage();
             this.tabCal = new TabPage();
             this.lbMode = new Label();
@@ -211,15 +211,15 @@ namespace LANNOTRA
             this.btnRecover = new Button();
             this.lbCalStatus = new Label();
             this.tmrRead = new Timer();
-            this.tabControl1.SuspendLayout();
+            this.tabI8014W.SuspendLayout();
             this.SuspendLayout();
             // 
-            // tabControl1
+            // tabI8014W
             // 
-            this.tabControl1.Controls.Add(this.tabAI);
-            this.tabControl1.Controls.Add(this.tabCal);
-            this.tabControl1.Dock = DockStyle.Fill;
-            this.tabControl1.SelectedIndex = 0;
+            this.tabI8014W.Controls.Add(this.tabAI);
+            this.tabI8014W.Controls.Add(this.tabCal);
+            this.tabI8014W.Dock = DockStyle.Fill;
+            this.tabI8014W.SelectedIndex = 0;
             // 
             // tabAI
             // 
@@ -323,11 +323,11 @@ namespace LANNOTRA
             // frmI8014W
             // 
             this.ClientSize = new Size(620, 300);
-            this.Controls.Add(this.tabControl1);
+            this.Controls.Add(this.tabI8014W);
             this.Text = "frmI8014W";
             this.Load += new EventHandler(this.frmI8014W_Load);
             this.Closing += new System.ComponentModel.CancelEventHandler(this.frmI8014W_Closing);
-            this.tabControl1.ResumeLayout(false);
+            this.tabI8014W.ResumeLayout(false);
             this.ResumeLayout(false);
         }
     }

@@ -76,7 +76,7 @@ namespace DCON.Tests
             Open(f => new Action[] {
                 delegate
                 {
-                    Ui.Tab(Ui.Get<TabControl>(f, "tabControl1"), "Calibration");
+                    Ui.Tab(Ui.Get<TabControl>(f, "tabI8014W"), "Calibration");
                     Ui.Get<ComboBox[]>(f, "cboGain")[0].SelectedIndex = 1;
                     Ui.Get<ComboBox>(f, "cboCalGain").SelectedIndex = 1;
                     seen.Add(Calibration(f));
@@ -92,7 +92,7 @@ namespace DCON.Tests
             Open(f => new Action[] {
                 delegate
                 {
-                    Ui.Tab(Ui.Get<TabControl>(f, "tabControl1"), "Calibration");
+                    Ui.Tab(Ui.Get<TabControl>(f, "tabI8014W"), "Calibration");
                     Ui.Get<ComboBox>(f, "cboCalGain").SelectedIndex = 1;
                     seen.Add(Calibration(f));
                     Ui.Get<Button>(f, "btnRecover").PerformClick();
