@@ -306,9 +306,7 @@ namespace LANNOTRA
         public static string Arr2Str(byte[] buffer)
         {
             UnicodeEncoding uc = new UnicodeEncoding();
-            string str = uc.GetString(buffer, 0, buffer.Length);
-
-            return str;
+            return uc.GetString(buffer, 0, buffer.Length);
         }
     }
 }
