@@ -28,7 +28,7 @@ namespace LANNOTRA
         private ComboBox[] cboSafeGain = new ComboBox[CHANNELS];
         private TextBox[] txtSafe = new TextBox[CHANNELS];
 
-        private TabControl tabControl1;
+        private TabControl tabI9028W;
         private TabPage tabAO;
         private TabPage tabPowerOn;
         private TabPage tabWDT;
@@ -269,7 +269,7 @@ namespace LANNOTRA
 
         private void InitializeComponent()
         {
-            this.tabControl1 = new TabControl();
+            this.tabI9028W = new TabControl();
             this.tabAO = new TabPage();
             this.tabPowerOn = new TabPage();
             this.tabWDT = new TabPage();
@@ -288,16 +288,16 @@ namespace LANNOTRA
             this.lbWDTStatus = new Label();
             this.lbStatus = new Label();
             this.tmrRead = new Timer();
-            this.tabControl1.SuspendLayout();
+            this.tabI9028W.SuspendLayout();
             this.SuspendLayout();
             // 
-            // tabControl1
+            // tabI9028W
             // 
-            this.tabControl1.Controls.Add(this.tabAO);
-            this.tabControl1.Controls.Add(this.tabPowerOn);
-            this.tabControl1.Controls.Add(this.tabWDT);
-            this.tabControl1.Dock = DockStyle.Fill;
-            this.tabControl1.SelectedIndex = 0;
+            this.tabI9028W.Controls.Add(this.tabAO);
+            this.tabI9028W.Controls.Add(this.tabPowerOn);
+            this.tabI9028W.Controls.Add(this.tabWDT);
+            this.tabI9028W.Dock = DockStyle.Fill;
+            this.tabI9028W.SelectedIndex = 0;
             // 
             // tabAO
             // 
@@ -420,12 +420,12 @@ namespace LANNOTRA
             // frmI9028W
             // 
             this.ClientSize = new Size(600, 360);
-            this.Controls.Add(this.tabControl1);
+            this.Controls.Add(this.tabI9028W);
             this.Controls.Add(this.lbStatus);
             this.Text = "frmI9028W";
             this.Load += new EventHandler(this.frmI9028W_Load);
             this.Closing += new System.ComponentModel.CancelEventHandler(this.frmI9028W_Closing);
-            this.tabControl1.ResumeLayout(false);
+            this.tabI9028W.ResumeLayout(false);
             this.ResumeLayout(false);
         }
     }

@@ -31,7 +31,7 @@ namespace DCON.Tests
 
         private static void Show(Form f, string tab)
         {
-            Ui.Tab(Ui.Get<TabControl>(f, "tabControl1"), tab);
+            Ui.Tab(Ui.Get<TabControl>(f, "tabI9028W"), tab);
         }
 
         private static string Status(Form f)
