@@ -1118,7 +1118,6 @@ namespace LANNOTRA
         private void btnSetting_Click(object sender, EventArgs e)
         {
             byte TT = 0;
-            short isBadComm = 0;
 
             if (multiTypeCode == false)
             {
@@ -1129,14 +1128,12 @@ namespace LANNOTRA
                 }
                 string text = (String)cboTypeCode.Items[cboTypeCode.SelectedIndex];
                 string aKey = text.Substring(1, 2);
-                byte y = Convert.ToByte(aKey, 16);//16進位字串->byte
-                TT = y;
+                TT = Convert.ToByte(aKey, 16);//16進位字串->byte
                 useChannelTypeCode[0] = TT;
 
             }
 
-            isBadComm = ioConfig.UpdateModuleConfig(TT);
-            if (isBadComm != 0)
+            if (ioConfig.UpdateModuleConfig(TT) != (short)ErrorCode.NO_ERROR)
             {
                 runFlag = false;
                 this.Close();
@@ -1179,10 +1176,8 @@ namespace LANNOTRA
         }
         public short SetSampleConfig(byte sampleIndex)
         {
-            short state = 0; 
             CmdDebug cmd = new CmdDebug("SetSampleConfig");
-            state = AIProtocol.SetSampleConfig_AI(gIO, ref cmd, sampleIndex);
-            return state;
+            return AIProtocol.SetSampleConfig_AI(gIO, ref cmd, sampleIndex);
         }
         /// <summary>
         /// This runs the monitor loop on the UI thread, so the handler does not return until
@@ -1298,7 +1293,6 @@ namespace LANNOTRA
             string text = string.Empty;
             ArrayList alName = new ArrayList();
             ArrayList alText = new ArrayList();
-            string message = string.Empty;
 
             try
             {
@@ -1395,7 +1389,6 @@ namespace LANNOTRA
         {
             ArrayList alName = new ArrayList();
             ArrayList alText = new ArrayList();
-            string message = string.Empty;
             try
             {
                 if (Document.LoadLanguage(this.ID, Utility.UseLanguage, ref alName, ref alText) == true)
@@ -1629,14 +1622,12 @@ namespace LANNOTRA
         {
             int iCks = -1;
             string strCks = string.Empty;
-            string aCmd = string.Empty;
             if (gIO.isRemote == true)
             {
                 byte TT = 0;
                 string text = (String)cboTypeCode.Items[cboTypeCode.SelectedIndex];
                 string aKey = text.Substring(1, 2);
-                byte y = Convert.ToByte(aKey, 16);//16進位字串->byte
-                TT = y;
+                TT = Convert.ToByte(aKey, 16);//16進位字串->byte
                 strCks = OffLineIO.GetCmd(gIO.slotLocate, "MODULE_CONFIG", ref iCks);
                 // iCks starts at -1, and the edit runs only when GetCmd changes it.
                 if (iCks != -1)
