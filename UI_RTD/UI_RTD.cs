@@ -141,7 +141,7 @@ namespace LANNOTRA
             }
             // Protocol 2 is stored as 3. Every other value is stored unchanged.
             if (protocol == 2)
-                gIO.remoteProtocol = 3;
+                gIO.remoteProtocol = COMM_PROTOCOL.Modbus_ASCII;
             else
                 gIO.remoteProtocol = (short)protocol;
             // Clearing the items also clears the selection, so no format is selected until one is
@@ -659,7 +659,7 @@ namespace LANNOTRA
                     tabAIRTD.TabPages[1].Controls.Add(di);
                     // The sample rate is read and written only under protocol 0, so the combo is
                     // disabled otherwise.
-                    if (gIO.useProtocol != 0)
+                    if (gIO.useProtocol != COMM_PROTOCOL.Traditional_DCON)
                     {
                         cboSample.Enabled = false;
                     }
@@ -1067,21 +1067,21 @@ namespace LANNOTRA
             }
             switch (grade)
             {
-                case 0:
-                case 4:
-                    if (ckLogOption.Checked == true && grade == 0)
+                case (int)ConfigGrade.normalConfigOK:
+                case (int)ConfigGrade.pollingError:
+                    if (ckLogOption.Checked == true && grade == (int)ConfigGrade.normalConfigOK)
                     {
                         lstEvent.Items.Add(title + "==>" + message);
                     }
                     statusBar.Text = title + "==>" + message;
                     break;
 
-                case 1: //Show MessageBox
+                case (int)ConfigGrade.normalConfigError: //Show MessageBox
                     MessageBox.Show(message, title);
                     lstEvent.Items.Add(title + "==>" + message);
                     break;
 
-                case 2: //offLine
+                case (int)ConfigGrade.communicationConfigOK: //offLine
                     if (ckLogOption.Checked == true)
                     {
                         lstEvent.Items.Add(title + "==>" + message);
@@ -1093,13 +1093,13 @@ namespace LANNOTRA
                     this.Close();
                     break;
 
-                case 3: //Communication Config error
+                case (int)ConfigGrade.communicationConfigError: //Communication Config error
                     lstEvent.Items.Add(title + "==>" + message);
                     MessageBox.Show(Var.communicationConfigError, message);
                     break;
 
 
-                case 5: //Init config fail , revise the RS-232/485 and power Led
+                case (int)ConfigGrade.possibleInitConfig: //Init config fail , revise the RS-232/485 and power Led
 
                     MessageBox.Show(Var.possibleInitConfigInfo,title);
                     lstEvent.Items.Add(title + "==>" + message);
@@ -1146,7 +1146,7 @@ namespace LANNOTRA
 
             // The sample rate is written only for 7013 models with firmware at least 0xB109 under
             // protocol 0. It is then read back so the combo shows the module's value.
-            if (ID.IndexOf("7013") >= 0 && Firmware >= 0xB109 && gIO.useProtocol == 0)
+            if (ID.IndexOf("7013") >= 0 && Firmware >= 0xB109 && gIO.useProtocol == COMM_PROTOCOL.Traditional_DCON)
             {
                 SetSampleConfig((byte)cboSample.SelectedIndex);
                 GetSampleConfig();
@@ -1167,7 +1167,7 @@ namespace LANNOTRA
             byte sampleIndex = 0;
             CmdDebug cmd = new CmdDebug("GetSampleConfig");
             state = AIProtocol.GetSampleConfig_AI(gIO, ref cmd, ref sampleIndex);
-            if (state == 0)
+            if (state == (short)ErrorCode.NO_ERROR)
             {
                 cboSample.SelectedIndex = sampleIndex;
             }
@@ -1491,7 +1491,7 @@ namespace LANNOTRA
                 LoadConfig(gIO);
                 // Reads the sample rate only under the same model, firmware and protocol 0
                 // conditions as the write.
-                if (ID.IndexOf("7013") >= 0 && Firmware >= 0xB109 && gIO.useProtocol == 0) 
+                if (ID.IndexOf("7013") >= 0 && Firmware >= 0xB109 && gIO.useProtocol == COMM_PROTOCOL.Traditional_DCON) 
                 {
                     GetSampleConfig();
 
@@ -1646,7 +1646,7 @@ namespace LANNOTRA
         {
             // Uses the same model, firmware and protocol 0 conditions as the write in
             // btnSetting_Click, and applies only to remote units.
-            if (gIO.isRemote == true && ID.IndexOf("7013") >= 0 && Firmware >= 0xB109 && gIO.useProtocol == 0)
+            if (gIO.isRemote == true && ID.IndexOf("7013") >= 0 && Firmware >= 0xB109 && gIO.useProtocol == COMM_PROTOCOL.Traditional_DCON)
             {
                 SetSampleConfig((byte)cboSample.SelectedIndex);
                 GetSampleConfig();
