@@ -106,10 +106,10 @@ namespace LANNOTRA
         public UI_RTD(CIO io, bool ifOffline)
         {
 
-            System.Reflection.Assembly info = System.Reflection.Assembly.GetExecutingAssembly();
-            System.Reflection.AssemblyName ainfo = info.GetName();
-            assemName = ainfo.Name;
-            assemVer = ainfo.Version.ToString();
+            System.Reflection.Assembly assembly = System.Reflection.Assembly.GetExecutingAssembly();
+            System.Reflection.AssemblyName assemblyName = assembly.GetName();
+            assemName = assemblyName.Name;
+            assemVer = assemblyName.Version.ToString();
 
             gIO = io;
             InitializeComponent();
@@ -195,7 +195,7 @@ namespace LANNOTRA
         /// </summary>
         private void ConfigID()
         {
-            bool hardwareFlag = false;
+            bool needUpdate = false;
             try
             {
                 string name = this.ID;
@@ -232,7 +232,7 @@ namespace LANNOTRA
                         tbConfiguration.Controls.Add(dipSW);
                         dipSW.Left = tbConfiguration.Width - dipSW.Width;
                         hasDipSW = true;
-                        dipSW.UpdateDipSwich(dipArray, ref hardwareAddress , ref hardwareConfig, ref hardwareFormat, ref hardwareTypeCode, ref hardwareFlag);
+                        dipSW.UpdateDipSwich(dipArray, ref hardwareAddress , ref hardwareConfig, ref hardwareFormat, ref hardwareTypeCode, ref needUpdate);
 
                         // While the DIP switches set the configuration, hardwareFormat 1 selects
                         // FF 2 and any other value selects FF 0.
@@ -850,7 +850,7 @@ namespace LANNOTRA
         private void RunMonitor()
         {
             short[] useAlarmDO = new short[DOCh];
-            bool hardwareSetting = false;
+            bool needUpdate = false;
             byte tt = 0;
             byte ff = 0;
             while (runFlag == true)
@@ -858,18 +858,18 @@ namespace LANNOTRA
                 ////Dipswich and config
                 if (hasDipSW == true)
                 {
-                    dipSW.UpdateDipSwich(dipArray, ref hardwareAddress, ref hardwareConfig, ref hardwareFormat, ref hardwareTypeCode, ref hardwareSetting);
+                    dipSW.UpdateDipSwich(dipArray, ref hardwareAddress, ref hardwareConfig, ref hardwareFormat, ref hardwareTypeCode, ref needUpdate);
 
                     // For Z and LC models the software-config flag read from the DIP bits
                     // overrides the hardware flag just computed. A change in that flag forces
-                    // hardwareSetting true, so the format combo is refreshed from the module
+                    // needUpdate true, so the format combo is refreshed from the module
                     // config once.
                     if (gIO.module.ID.Substring(0, 1) == "Z" || gIO.module.ID.Substring(0, 2) == "LC")
                     {
                         enableSoftwareConfig = ioConfig.UpdateZTSoftwareConfig(dipArray);
                         if (enableSoftwareConfig != preSoftwareFlag)
                         {
-                            hardwareSetting = true;
+                            needUpdate = true;
                             preSoftwareFlag = enableSoftwareConfig;
 
                         }
@@ -902,7 +902,7 @@ namespace LANNOTRA
                     else
                     {
                         // Without a flagged change, TT and FF are left as they are on each pass.
-                        if (hardwareSetting == true)
+                        if (needUpdate == true)
                         {
                             ioConfig.GetConfig(ref tt, ref ff);
                             gIO.TT = tt;
@@ -938,7 +938,7 @@ namespace LANNOTRA
                         {
                             cboDataFormat.Enabled = true;
                         }
-                        ai.UpdateZTDipswitchConfig(false, hardwareAddress, hardwareConfig, hardwareTypeCode, hardwareSetting);
+                        ai.UpdateZTDipswitchConfig(false, hardwareAddress, hardwareConfig, hardwareTypeCode, needUpdate);
                     }
                     
                 }
@@ -981,7 +981,7 @@ namespace LANNOTRA
         /// </summary>
         private void LoadConfig(CIO io)
         {
-            bool hardwareFlag = false;
+            bool typeCodeFound = false;
             gIO = io;
 
             int exeProtocol = 0;
@@ -1024,19 +1024,19 @@ namespace LANNOTRA
             {
                 for (int j = 0; j < cboTypeCode.Items.Count; j++)
                 {
-                    String x = (String)cboTypeCode.Items[j];
+                    String item = (String)cboTypeCode.Items[j];
                     // Items read "[XX] text", so characters 1-2 are the code in hex; "[2A] ..."
                     // parses to 0x2A. There is no break, so the last matching item is selected.
-                    // hardwareFlag here only records that some item matched.
-                    if (Convert.ToByte(x.Substring(1, 2), 16) == (gIO.TT))
+                    // typeCodeFound here only records that some item matched.
+                    if (Convert.ToByte(item.Substring(1, 2), 16) == (gIO.TT))
                     {
                         useChannelTypeCode[0] = (byte)gIO.TT;
                         cboTypeCode.SelectedIndex = j;
-                        hardwareFlag = true;
+                        typeCodeFound = true;
                     }
 
                 }
-                if (hardwareFlag == false)
+                if (typeCodeFound == false)
                 {
                     MessageBox.Show(gIO.module.ID + "has not type " + string.Format("{0:X2}h", gIO.TT), "Error");
                 }
@@ -1620,24 +1620,24 @@ namespace LANNOTRA
         /// </summary>
         private void cboTypeCode_SelectedIndexChanged(object sender, EventArgs e)
         {
-            int iCks = -1;
-            string strCks = string.Empty;
+            int cmdIndex = -1;
+            string configCmd = string.Empty;
             if (gIO.isRemote == true)
             {
                 byte TT = 0;
                 string text = (String)cboTypeCode.Items[cboTypeCode.SelectedIndex];
                 string aKey = text.Substring(1, 2);
                 TT = Convert.ToByte(aKey, 16);//16進位字串->byte
-                strCks = OffLineIO.GetCmd(gIO.slotLocate, "MODULE_CONFIG", ref iCks);
-                // iCks starts at -1, and the edit runs only when GetCmd changes it.
-                if (iCks != -1)
+                configCmd = OffLineIO.GetCmd(gIO.slotLocate, "MODULE_CONFIG", ref cmdIndex);
+                // cmdIndex starts at -1, and the edit runs only when GetCmd changes it.
+                if (cmdIndex != -1)
                 {
                     // Takes the eight characters after the first two and replaces the pair at
                     // offset 2 with the new code. Example: "AABBCCDD" with code 0x2A becomes
                     // "AA2ACCDD".
-                    string strBit = strCks.Substring(2, 8);
-                    strBit = strBit.Substring(0, 2) + TT.ToString("X2") + strBit.Substring(4, 4);
-                    OffLineIO.SetCmd(gIO, gIO.netAddress, gIO.slotLocate, ref iCks, "25", "MODULE_CONFIG", strBit);
+                    string configData = configCmd.Substring(2, 8);
+                    configData = configData.Substring(0, 2) + TT.ToString("X2") + configData.Substring(4, 4);
+                    OffLineIO.SetCmd(gIO, gIO.netAddress, gIO.slotLocate, ref cmdIndex, "25", "MODULE_CONFIG", configData);
                 }
             }
         }
