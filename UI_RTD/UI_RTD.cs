@@ -106,10 +106,10 @@ namespace LANNOTRA
         public UI_RTD(CIO io, bool ifOffline)
         {
 
-            System.Reflection.Assembly info = System.Reflection.Assembly.GetExecutingAssembly();
-            System.Reflection.AssemblyName ainfo = info.GetName();
-            assemName = ainfo.Name;
-            assemVer = ainfo.Version.ToString();
+            System.Reflection.Assembly assembly = System.Reflection.Assembly.GetExecutingAssembly();
+            System.Reflection.AssemblyName assemblyName = assembly.GetName();
+            assemName = assemblyName.Name;
+            assemVer = assemblyName.Version.ToString();
 
             gIO = io;
             InitializeComponent();
@@ -141,7 +141,7 @@ namespace LANNOTRA
             }
             // Protocol 2 is stored as 3. Every other value is stored unchanged.
             if (protocol == 2)
-                gIO.remoteProtocol = 3;
+                gIO.remoteProtocol = COMM_PROTOCOL.Modbus_ASCII;
             else
                 gIO.remoteProtocol = (short)protocol;
             // Clearing the items also clears the selection, so no format is selected until one is
@@ -195,7 +195,7 @@ namespace LANNOTRA
         /// </summary>
         private void ConfigID()
         {
-            bool hardwareFlag = false;
+            bool needUpdate = false;
             try
             {
                 string name = this.ID;
@@ -232,7 +232,7 @@ namespace LANNOTRA
                         tbConfiguration.Controls.Add(dipSW);
                         dipSW.Left = tbConfiguration.Width - dipSW.Width;
                         hasDipSW = true;
-                        dipSW.UpdateDipSwich(dipArray, ref hardwareAddress , ref hardwareConfig, ref hardwareFormat, ref hardwareTypeCode, ref hardwareFlag);
+                        dipSW.UpdateDipSwich(dipArray, ref hardwareAddress , ref hardwareConfig, ref hardwareFormat, ref hardwareTypeCode, ref needUpdate);
 
                         // While the DIP switches set the configuration, hardwareFormat 1 selects
                         // FF 2 and any other value selects FF 0.
@@ -659,7 +659,7 @@ namespace LANNOTRA
                     tabAIRTD.TabPages[1].Controls.Add(di);
                     // The sample rate is read and written only under protocol 0, so the combo is
                     // disabled otherwise.
-                    if (gIO.useProtocol != 0)
+                    if (gIO.useProtocol != COMM_PROTOCOL.Traditional_DCON)
                     {
                         cboSample.Enabled = false;
                     }
@@ -850,7 +850,7 @@ namespace LANNOTRA
         private void RunMonitor()
         {
             short[] useAlarmDO = new short[DOCh];
-            bool hardwareSetting = false;
+            bool needUpdate = false;
             byte tt = 0;
             byte ff = 0;
             while (runFlag == true)
@@ -858,18 +858,18 @@ namespace LANNOTRA
                 ////Dipswich and config
                 if (hasDipSW == true)
                 {
-                    dipSW.UpdateDipSwich(dipArray, ref hardwareAddress, ref hardwareConfig, ref hardwareFormat, ref hardwareTypeCode, ref hardwareSetting);
+                    dipSW.UpdateDipSwich(dipArray, ref hardwareAddress, ref hardwareConfig, ref hardwareFormat, ref hardwareTypeCode, ref needUpdate);
 
                     // For Z and LC models the software-config flag read from the DIP bits
                     // overrides the hardware flag just computed. A change in that flag forces
-                    // hardwareSetting true, so the format combo is refreshed from the module
+                    // needUpdate true, so the format combo is refreshed from the module
                     // config once.
                     if (gIO.module.ID.Substring(0, 1) == "Z" || gIO.module.ID.Substring(0, 2) == "LC")
                     {
                         enableSoftwareConfig = ioConfig.UpdateZTSoftwareConfig(dipArray);
                         if (enableSoftwareConfig != preSoftwareFlag)
                         {
-                            hardwareSetting = true;
+                            needUpdate = true;
                             preSoftwareFlag = enableSoftwareConfig;
 
                         }
@@ -902,7 +902,7 @@ namespace LANNOTRA
                     else
                     {
                         // Without a flagged change, TT and FF are left as they are on each pass.
-                        if (hardwareSetting == true)
+                        if (needUpdate == true)
                         {
                             ioConfig.GetConfig(ref tt, ref ff);
                             gIO.TT = tt;
@@ -938,7 +938,7 @@ namespace LANNOTRA
                         {
                             cboDataFormat.Enabled = true;
                         }
-                        ai.UpdateZTDipswitchConfig(false, hardwareAddress, hardwareConfig, hardwareTypeCode, hardwareSetting);
+                        ai.UpdateZTDipswitchConfig(false, hardwareAddress, hardwareConfig, hardwareTypeCode, needUpdate);
                     }
                     
                 }
@@ -981,7 +981,7 @@ namespace LANNOTRA
         /// </summary>
         private void LoadConfig(CIO io)
         {
-            bool hardwareFlag = false;
+            bool typeCodeFound = false;
             gIO = io;
 
             int exeProtocol = 0;
@@ -1024,19 +1024,19 @@ namespace LANNOTRA
             {
                 for (int j = 0; j < cboTypeCode.Items.Count; j++)
                 {
-                    String x = (String)cboTypeCode.Items[j];
+                    String item = (String)cboTypeCode.Items[j];
                     // Items read "[XX] text", so characters 1-2 are the code in hex; "[2A] ..."
                     // parses to 0x2A. There is no break, so the last matching item is selected.
-                    // hardwareFlag here only records that some item matched.
-                    if (Convert.ToByte(x.Substring(1, 2), 16) == (gIO.TT))
+                    // typeCodeFound here only records that some item matched.
+                    if (Convert.ToByte(item.Substring(1, 2), 16) == (gIO.TT))
                     {
                         useChannelTypeCode[0] = (byte)gIO.TT;
                         cboTypeCode.SelectedIndex = j;
-                        hardwareFlag = true;
+                        typeCodeFound = true;
                     }
 
                 }
-                if (hardwareFlag == false)
+                if (typeCodeFound == false)
                 {
                     MessageBox.Show(gIO.module.ID + "has not type " + string.Format("{0:X2}h", gIO.TT), "Error");
                 }
@@ -1067,21 +1067,21 @@ namespace LANNOTRA
             }
             switch (grade)
             {
-                case 0:
-                case 4:
-                    if (ckLogOption.Checked == true && grade == 0)
+                case (int)ConfigGrade.normalConfigOK:
+                case (int)ConfigGrade.pollingError:
+                    if (ckLogOption.Checked == true && grade == (int)ConfigGrade.normalConfigOK)
                     {
                         lstEvent.Items.Add(title + "==>" + message);
                     }
                     statusBar.Text = title + "==>" + message;
                     break;
 
-                case 1: //Show MessageBox
+                case (int)ConfigGrade.normalConfigError: //Show MessageBox
                     MessageBox.Show(message, title);
                     lstEvent.Items.Add(title + "==>" + message);
                     break;
 
-                case 2: //offLine
+                case (int)ConfigGrade.communicationConfigOK: //offLine
                     if (ckLogOption.Checked == true)
                     {
                         lstEvent.Items.Add(title + "==>" + message);
@@ -1093,13 +1093,13 @@ namespace LANNOTRA
                     this.Close();
                     break;
 
-                case 3: //Communication Config error
+                case (int)ConfigGrade.communicationConfigError: //Communication Config error
                     lstEvent.Items.Add(title + "==>" + message);
                     MessageBox.Show(Var.communicationConfigError, message);
                     break;
 
 
-                case 5: //Init config fail , revise the RS-232/485 and power Led
+                case (int)ConfigGrade.possibleInitConfig: //Init config fail , revise the RS-232/485 and power Led
 
                     MessageBox.Show(Var.possibleInitConfigInfo,title);
                     lstEvent.Items.Add(title + "==>" + message);
@@ -1118,7 +1118,6 @@ namespace LANNOTRA
         private void btnSetting_Click(object sender, EventArgs e)
         {
             byte TT = 0;
-            short isBadComm = 0;
 
             if (multiTypeCode == false)
             {
@@ -1129,14 +1128,12 @@ namespace LANNOTRA
                 }
                 string text = (String)cboTypeCode.Items[cboTypeCode.SelectedIndex];
                 string aKey = text.Substring(1, 2);
-                byte y = Convert.ToByte(aKey, 16);//16進位字串->byte
-                TT = y;
+                TT = Convert.ToByte(aKey, 16);//16進位字串->byte
                 useChannelTypeCode[0] = TT;
 
             }
 
-            isBadComm = ioConfig.UpdateModuleConfig(TT);
-            if (isBadComm != 0)
+            if (ioConfig.UpdateModuleConfig(TT) != (short)ErrorCode.NO_ERROR)
             {
                 runFlag = false;
                 this.Close();
@@ -1149,7 +1146,7 @@ namespace LANNOTRA
 
             // The sample rate is written only for 7013 models with firmware at least 0xB109 under
             // protocol 0. It is then read back so the combo shows the module's value.
-            if (ID.IndexOf("7013") >= 0 && Firmware >= 0xB109 && gIO.useProtocol == 0)
+            if (ID.IndexOf("7013") >= 0 && Firmware >= 0xB109 && gIO.useProtocol == COMM_PROTOCOL.Traditional_DCON)
             {
                 SetSampleConfig((byte)cboSample.SelectedIndex);
                 GetSampleConfig();
@@ -1170,7 +1167,7 @@ namespace LANNOTRA
             byte sampleIndex = 0;
             CmdDebug cmd = new CmdDebug("GetSampleConfig");
             state = AIProtocol.GetSampleConfig_AI(gIO, ref cmd, ref sampleIndex);
-            if (state == 0)
+            if (state == (short)ErrorCode.NO_ERROR)
             {
                 cboSample.SelectedIndex = sampleIndex;
             }
@@ -1179,10 +1176,8 @@ namespace LANNOTRA
         }
         public short SetSampleConfig(byte sampleIndex)
         {
-            short state = 0; 
             CmdDebug cmd = new CmdDebug("SetSampleConfig");
-            state = AIProtocol.SetSampleConfig_AI(gIO, ref cmd, sampleIndex);
-            return state;
+            return AIProtocol.SetSampleConfig_AI(gIO, ref cmd, sampleIndex);
         }
         /// <summary>
         /// This runs the monitor loop on the UI thread, so the handler does not return until
@@ -1298,7 +1293,6 @@ namespace LANNOTRA
             string text = string.Empty;
             ArrayList alName = new ArrayList();
             ArrayList alText = new ArrayList();
-            string message = string.Empty;
 
             try
             {
@@ -1395,7 +1389,6 @@ namespace LANNOTRA
         {
             ArrayList alName = new ArrayList();
             ArrayList alText = new ArrayList();
-            string message = string.Empty;
             try
             {
                 if (Document.LoadLanguage(this.ID, Utility.UseLanguage, ref alName, ref alText) == true)
@@ -1498,7 +1491,7 @@ namespace LANNOTRA
                 LoadConfig(gIO);
                 // Reads the sample rate only under the same model, firmware and protocol 0
                 // conditions as the write.
-                if (ID.IndexOf("7013") >= 0 && Firmware >= 0xB109 && gIO.useProtocol == 0) 
+                if (ID.IndexOf("7013") >= 0 && Firmware >= 0xB109 && gIO.useProtocol == COMM_PROTOCOL.Traditional_DCON) 
                 {
                     GetSampleConfig();
 
@@ -1627,26 +1620,24 @@ namespace LANNOTRA
         /// </summary>
         private void cboTypeCode_SelectedIndexChanged(object sender, EventArgs e)
         {
-            int iCks = -1;
-            string strCks = string.Empty;
-            string aCmd = string.Empty;
+            int cmdIndex = -1;
+            string configCmd = string.Empty;
             if (gIO.isRemote == true)
             {
                 byte TT = 0;
                 string text = (String)cboTypeCode.Items[cboTypeCode.SelectedIndex];
                 string aKey = text.Substring(1, 2);
-                byte y = Convert.ToByte(aKey, 16);//16進位字串->byte
-                TT = y;
-                strCks = OffLineIO.GetCmd(gIO.slotLocate, "MODULE_CONFIG", ref iCks);
-                // iCks starts at -1, and the edit runs only when GetCmd changes it.
-                if (iCks != -1)
+                TT = Convert.ToByte(aKey, 16);//16進位字串->byte
+                configCmd = OffLineIO.GetCmd(gIO.slotLocate, "MODULE_CONFIG", ref cmdIndex);
+                // cmdIndex starts at -1, and the edit runs only when GetCmd changes it.
+                if (cmdIndex != -1)
                 {
                     // Takes the eight characters after the first two and replaces the pair at
                     // offset 2 with the new code. Example: "AABBCCDD" with code 0x2A becomes
                     // "AA2ACCDD".
-                    string strBit = strCks.Substring(2, 8);
-                    strBit = strBit.Substring(0, 2) + TT.ToString("X2") + strBit.Substring(4, 4);
-                    OffLineIO.SetCmd(gIO, gIO.netAddress, gIO.slotLocate, ref iCks, "25", "MODULE_CONFIG", strBit);
+                    string configData = configCmd.Substring(2, 8);
+                    configData = configData.Substring(0, 2) + TT.ToString("X2") + configData.Substring(4, 4);
+                    OffLineIO.SetCmd(gIO, gIO.netAddress, gIO.slotLocate, ref cmdIndex, "25", "MODULE_CONFIG", configData);
                 }
             }
         }
@@ -1655,7 +1646,7 @@ namespace LANNOTRA
         {
             // Uses the same model, firmware and protocol 0 conditions as the write in
             // btnSetting_Click, and applies only to remote units.
-            if (gIO.isRemote == true && ID.IndexOf("7013") >= 0 && Firmware >= 0xB109 && gIO.useProtocol == 0)
+            if (gIO.isRemote == true && ID.IndexOf("7013") >= 0 && Firmware >= 0xB109 && gIO.useProtocol == COMM_PROTOCOL.Traditional_DCON)
             {
                 SetSampleConfig((byte)cboSample.SelectedIndex);
                 GetSampleConfig();
