@@ -367,18 +367,18 @@ namespace LANNOTRA
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(frmI8093W));
             this.cboMode = new System.Windows.Forms.ComboBox();
-            this.label3 = new System.Windows.Forms.Label();
-            this.label7 = new System.Windows.Forms.Label();
+            this.lbChannelMode = new System.Windows.Forms.Label();
+            this.lbLatchEnable = new System.Windows.Forms.Label();
             this.ckLatch2 = new System.Windows.Forms.CheckBox();
             this.ckLatch1 = new System.Windows.Forms.CheckBox();
             this.ckLatch0 = new System.Windows.Forms.CheckBox();
             this.txtEn2 = new System.Windows.Forms.TextBox();
             this.txtEn1 = new System.Windows.Forms.TextBox();
-            this.label15 = new System.Windows.Forms.Label();
-            this.label17 = new System.Windows.Forms.Label();
+            this.lbValueCH2 = new System.Windows.Forms.Label();
+            this.lbValueCH0 = new System.Windows.Forms.Label();
             this.txtEn0 = new System.Windows.Forms.TextBox();
-            this.label16 = new System.Windows.Forms.Label();
-            this.label14 = new System.Windows.Forms.Label();
+            this.lbValueCH1 = new System.Windows.Forms.Label();
+            this.lbFrequency = new System.Windows.Forms.Label();
             this.cmdPreset2 = new System.Windows.Forms.Button();
             this.cmdPreset1 = new System.Windows.Forms.Button();
             this.cmdPreset0 = new System.Windows.Forms.Button();
@@ -388,26 +388,26 @@ namespace LANNOTRA
             this.txtPreset2 = new System.Windows.Forms.TextBox();
             this.txtPreset1 = new System.Windows.Forms.TextBox();
             this.txtPreset0 = new System.Windows.Forms.TextBox();
-            this.label13 = new System.Windows.Forms.Label();
+            this.lbPreset = new System.Windows.Forms.Label();
             this.ckXOR2 = new System.Windows.Forms.CheckBox();
             this.ckXOR1 = new System.Windows.Forms.CheckBox();
             this.ckXOR0 = new System.Windows.Forms.CheckBox();
-            this.label9 = new System.Windows.Forms.Label();
+            this.lbZIndex = new System.Windows.Forms.Label();
             this.txtZ2 = new System.Windows.Forms.TextBox();
             this.txtZ1 = new System.Windows.Forms.TextBox();
             this.txtZ0 = new System.Windows.Forms.TextBox();
-            this.label8 = new System.Windows.Forms.Label();
+            this.lbLatchedZ = new System.Windows.Forms.Label();
             this.txtL2 = new System.Windows.Forms.TextBox();
             this.txtL1 = new System.Windows.Forms.TextBox();
             this.txtL0 = new System.Windows.Forms.TextBox();
-            this.label5 = new System.Windows.Forms.Label();
+            this.lbEncoderValue = new System.Windows.Forms.Label();
             this.btnReset0 = new System.Windows.Forms.Button();
             this.txtCH02 = new System.Windows.Forms.TextBox();
-            this.label12 = new System.Windows.Forms.Label();
+            this.lbPresetCH2 = new System.Windows.Forms.Label();
             this.txtCH01 = new System.Windows.Forms.TextBox();
-            this.label11 = new System.Windows.Forms.Label();
+            this.lbPresetCH1 = new System.Windows.Forms.Label();
             this.txtCH00 = new System.Windows.Forms.TextBox();
-            this.label10 = new System.Windows.Forms.Label();
+            this.lbPresetCH0 = new System.Windows.Forms.Label();
             this.btnClearLatch0 = new System.Windows.Forms.Button();
             this.btnClearLatch01 = new System.Windows.Forms.Button();
             this.btnReset1 = new System.Windows.Forms.Button();
@@ -426,19 +426,19 @@ namespace LANNOTRA
             this.cboMode.TabIndex = 301;
             this.cboMode.SelectedIndexChanged += new System.EventHandler(cboMode_SelectedIndexChanged);
             // 
-            // label3
+            // lbChannelMode
             // 
-            this.label3.Location = new System.Drawing.Point(13, 12);
-            this.label3.Name = "label3";
-            this.label3.Size = new System.Drawing.Size(147, 22);
-            this.label3.Text = "8093W Channel Mode";
+            this.lbChannelMode.Location = new System.Drawing.Point(13, 12);
+            this.lbChannelMode.Name = "lbChannelMode";
+            this.lbChannelMode.Size = new System.Drawing.Size(147, 22);
+            this.lbChannelMode.Text = "8093W Channel Mode";
             // 
-            // label7
+            // lbLatchEnable
             // 
-            this.label7.Location = new System.Drawing.Point(463, 171);
-            this.label7.Name = "label7";
-            this.label7.Size = new System.Drawing.Size(129, 18);
-            this.label7.Text = "Latch Enable Status";
+            this.lbLatchEnable.Location = new System.Drawing.Point(463, 171);
+            this.lbLatchEnable.Name = "lbLatchEnable";
+            this.lbLatchEnable.Size = new System.Drawing.Size(129, 18);
+            this.lbLatchEnable.Text = "Latch Enable Status";
             // 
             // ckLatch2
             // 
@@ -481,19 +481,19 @@ namespace LANNOTRA
             this.txtEn1.Size = new System.Drawing.Size(26, 23);
             this.txtEn1.TabIndex = 284;
             // 
-            // label15
+            // lbValueCH2
             // 
-            this.label15.Location = new System.Drawing.Point(10, 255);
-            this.label15.Name = "label15";
-            this.label15.Size = new System.Drawing.Size(42, 22);
-            this.label15.Text = "CH:02";
+            this.lbValueCH2.Location = new System.Drawing.Point(10, 255);
+            this.lbValueCH2.Name = "lbValueCH2";
+            this.lbValueCH2.Size = new System.Drawing.Size(42, 22);
+            this.lbValueCH2.Text = "CH:02";
             // 
-            // label17
+            // lbValueCH0
             // 
-            this.label17.Location = new System.Drawing.Point(10, 197);
-            this.label17.Name = "label17";
-            this.label17.Size = new System.Drawing.Size(42, 22);
-            this.label17.Text = "CH:00";
+            this.lbValueCH0.Location = new System.Drawing.Point(10, 197);
+            this.lbValueCH0.Name = "lbValueCH0";
+            this.lbValueCH0.Size = new System.Drawing.Size(42, 22);
+            this.lbValueCH0.Text = "CH:00";
             // 
             // txtEn0
             // 
@@ -502,19 +502,19 @@ namespace LANNOTRA
             this.txtEn0.Size = new System.Drawing.Size(26, 23);
             this.txtEn0.TabIndex = 283;
             // 
-            // label16
+            // lbValueCH1
             // 
-            this.label16.Location = new System.Drawing.Point(10, 226);
-            this.label16.Name = "label16";
-            this.label16.Size = new System.Drawing.Size(42, 23);
-            this.label16.Text = "CH:01";
+            this.lbValueCH1.Location = new System.Drawing.Point(10, 226);
+            this.lbValueCH1.Name = "lbValueCH1";
+            this.lbValueCH1.Size = new System.Drawing.Size(42, 23);
+            this.lbValueCH1.Text = "CH:01";
             // 
-            // label14
+            // lbFrequency
             // 
-            this.label14.Location = new System.Drawing.Point(204, 173);
-            this.label14.Name = "label14";
-            this.label14.Size = new System.Drawing.Size(77, 24);
-            this.label14.Text = "Frequency";
+            this.lbFrequency.Location = new System.Drawing.Point(204, 173);
+            this.lbFrequency.Name = "lbFrequency";
+            this.lbFrequency.Size = new System.Drawing.Size(77, 24);
+            this.lbFrequency.Text = "Frequency";
             // 
             // cmdPreset2
             // 
@@ -591,12 +591,12 @@ namespace LANNOTRA
             this.txtPreset0.TabIndex = 274;
             this.txtPreset0.Text = "0";
             // 
-            // label13
+            // lbPreset
             // 
-            this.label13.Location = new System.Drawing.Point(54, 45);
-            this.label13.Name = "label13";
-            this.label13.Size = new System.Drawing.Size(120, 18);
-            this.label13.Text = "Preset Value (Hex)";
+            this.lbPreset.Location = new System.Drawing.Point(54, 45);
+            this.lbPreset.Name = "lbPreset";
+            this.lbPreset.Size = new System.Drawing.Size(120, 18);
+            this.lbPreset.Text = "Preset Value (Hex)";
             // 
             // ckXOR2
             // 
@@ -625,12 +625,12 @@ namespace LANNOTRA
             this.ckXOR0.Tag = "0";
             this.ckXOR0.Text = "XOR Bit";
             // 
-            // label9
+            // lbZIndex
             // 
-            this.label9.Location = new System.Drawing.Point(294, 171);
-            this.label9.Name = "label9";
-            this.label9.Size = new System.Drawing.Size(59, 24);
-            this.label9.Text = "Z_Index";
+            this.lbZIndex.Location = new System.Drawing.Point(294, 171);
+            this.lbZIndex.Name = "lbZIndex";
+            this.lbZIndex.Size = new System.Drawing.Size(59, 24);
+            this.lbZIndex.Text = "Z_Index";
             // 
             // txtZ2
             // 
@@ -653,12 +653,12 @@ namespace LANNOTRA
             this.txtZ0.Size = new System.Drawing.Size(27, 23);
             this.txtZ0.TabIndex = 268;
             // 
-            // label8
+            // lbLatchedZ
             // 
-            this.label8.Location = new System.Drawing.Point(371, 173);
-            this.label8.Name = "label8";
-            this.label8.Size = new System.Drawing.Size(69, 18);
-            this.label8.Text = "Latched_Z";
+            this.lbLatchedZ.Location = new System.Drawing.Point(371, 173);
+            this.lbLatchedZ.Name = "lbLatchedZ";
+            this.lbLatchedZ.Size = new System.Drawing.Size(69, 18);
+            this.lbLatchedZ.Text = "Latched_Z";
             // 
             // txtL2
             // 
@@ -681,12 +681,12 @@ namespace LANNOTRA
             this.txtL0.Size = new System.Drawing.Size(26, 23);
             this.txtL0.TabIndex = 265;
             // 
-            // label5
+            // lbEncoderValue
             // 
-            this.label5.Location = new System.Drawing.Point(79, 173);
-            this.label5.Name = "label5";
-            this.label5.Size = new System.Drawing.Size(100, 24);
-            this.label5.Text = "Encoder Value";
+            this.lbEncoderValue.Location = new System.Drawing.Point(79, 173);
+            this.lbEncoderValue.Name = "lbEncoderValue";
+            this.lbEncoderValue.Size = new System.Drawing.Size(100, 24);
+            this.lbEncoderValue.Text = "Encoder Value";
             // 
             // btnReset0
             // 
@@ -705,12 +705,12 @@ namespace LANNOTRA
             this.txtCH02.Size = new System.Drawing.Size(133, 23);
             this.txtCH02.TabIndex = 261;
             // 
-            // label12
+            // lbPresetCH2
             // 
-            this.label12.Location = new System.Drawing.Point(10, 131);
-            this.label12.Name = "label12";
-            this.label12.Size = new System.Drawing.Size(42, 21);
-            this.label12.Text = "CH:02";
+            this.lbPresetCH2.Location = new System.Drawing.Point(10, 131);
+            this.lbPresetCH2.Name = "lbPresetCH2";
+            this.lbPresetCH2.Size = new System.Drawing.Size(42, 21);
+            this.lbPresetCH2.Text = "CH:02";
             // 
             // txtCH01
             // 
@@ -719,12 +719,12 @@ namespace LANNOTRA
             this.txtCH01.Size = new System.Drawing.Size(133, 23);
             this.txtCH01.TabIndex = 260;
             // 
-            // label11
+            // lbPresetCH1
             // 
-            this.label11.Location = new System.Drawing.Point(10, 102);
-            this.label11.Name = "label11";
-            this.label11.Size = new System.Drawing.Size(42, 28);
-            this.label11.Text = "CH:01";
+            this.lbPresetCH1.Location = new System.Drawing.Point(10, 102);
+            this.lbPresetCH1.Name = "lbPresetCH1";
+            this.lbPresetCH1.Size = new System.Drawing.Size(42, 28);
+            this.lbPresetCH1.Text = "CH:01";
             // 
             // txtCH00
             // 
@@ -733,12 +733,12 @@ namespace LANNOTRA
             this.txtCH00.Size = new System.Drawing.Size(133, 23);
             this.txtCH00.TabIndex = 259;
             // 
-            // label10
+            // lbPresetCH0
             // 
-            this.label10.Location = new System.Drawing.Point(10, 73);
-            this.label10.Name = "label10";
-            this.label10.Size = new System.Drawing.Size(42, 28);
-            this.label10.Text = "CH:00";
+            this.lbPresetCH0.Location = new System.Drawing.Point(10, 73);
+            this.lbPresetCH0.Name = "lbPresetCH0";
+            this.lbPresetCH0.Size = new System.Drawing.Size(42, 28);
+            this.lbPresetCH0.Text = "CH:00";
             // 
             // btnClearLatch0
             // 
@@ -802,31 +802,31 @@ namespace LANNOTRA
             this.Controls.Add(this.btnReset1);
             this.Controls.Add(this.btnClearLatch0);
             this.Controls.Add(this.cboMode);
-            this.Controls.Add(this.label3);
-            this.Controls.Add(this.label7);
-            this.Controls.Add(this.label10);
+            this.Controls.Add(this.lbChannelMode);
+            this.Controls.Add(this.lbLatchEnable);
+            this.Controls.Add(this.lbPresetCH0);
             this.Controls.Add(this.ckLatch2);
             this.Controls.Add(this.txtCH00);
             this.Controls.Add(this.ckLatch1);
-            this.Controls.Add(this.label11);
+            this.Controls.Add(this.lbPresetCH1);
             this.Controls.Add(this.ckLatch0);
             this.Controls.Add(this.txtCH01);
             this.Controls.Add(this.txtEn2);
-            this.Controls.Add(this.label12);
+            this.Controls.Add(this.lbPresetCH2);
             this.Controls.Add(this.txtEn1);
             this.Controls.Add(this.txtCH02);
             this.Controls.Add(this.txtEn0);
             this.Controls.Add(this.btnReset0);
-            this.Controls.Add(this.label15);
-            this.Controls.Add(this.label5);
-            this.Controls.Add(this.label16);
+            this.Controls.Add(this.lbValueCH2);
+            this.Controls.Add(this.lbEncoderValue);
+            this.Controls.Add(this.lbValueCH1);
             this.Controls.Add(this.txtL0);
-            this.Controls.Add(this.label17);
+            this.Controls.Add(this.lbValueCH0);
             this.Controls.Add(this.txtL1);
-            this.Controls.Add(this.label14);
+            this.Controls.Add(this.lbFrequency);
             this.Controls.Add(this.txtL2);
             this.Controls.Add(this.cmdPreset2);
-            this.Controls.Add(this.label8);
+            this.Controls.Add(this.lbLatchedZ);
             this.Controls.Add(this.cmdPreset1);
             this.Controls.Add(this.txtZ0);
             this.Controls.Add(this.cmdPreset0);
@@ -834,7 +834,7 @@ namespace LANNOTRA
             this.Controls.Add(this.txtFreq2);
             this.Controls.Add(this.txtZ2);
             this.Controls.Add(this.txtFreq1);
-            this.Controls.Add(this.label9);
+            this.Controls.Add(this.lbZIndex);
             this.Controls.Add(this.txtFreq0);
             this.Controls.Add(this.ckXOR0);
             this.Controls.Add(this.txtPreset2);
@@ -842,7 +842,7 @@ namespace LANNOTRA
             this.Controls.Add(this.txtPreset1);
             this.Controls.Add(this.ckXOR2);
             this.Controls.Add(this.txtPreset0);
-            this.Controls.Add(this.label13);
+            this.Controls.Add(this.lbPreset);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
             this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
             this.MaximizeBox = false;
@@ -858,18 +858,18 @@ namespace LANNOTRA
 
         private System.ComponentModel.IContainer components;
         private System.Windows.Forms.ComboBox cboMode;
-        private System.Windows.Forms.Label label3;
-        private System.Windows.Forms.Label label7;
+        private System.Windows.Forms.Label lbChannelMode;
+        private System.Windows.Forms.Label lbLatchEnable;
         private System.Windows.Forms.CheckBox ckLatch2;
         private System.Windows.Forms.CheckBox ckLatch1;
         private System.Windows.Forms.CheckBox ckLatch0;
         private System.Windows.Forms.TextBox txtEn2;
         private System.Windows.Forms.TextBox txtEn1;
-        private System.Windows.Forms.Label label15;
-        private System.Windows.Forms.Label label17;
+        private System.Windows.Forms.Label lbValueCH2;
+        private System.Windows.Forms.Label lbValueCH0;
         private System.Windows.Forms.TextBox txtEn0;
-        private System.Windows.Forms.Label label16;
-        private System.Windows.Forms.Label label14;
+        private System.Windows.Forms.Label lbValueCH1;
+        private System.Windows.Forms.Label lbFrequency;
         private System.Windows.Forms.Button cmdPreset2;
         private System.Windows.Forms.Button cmdPreset1;
         private System.Windows.Forms.Button cmdPreset0;
@@ -879,26 +879,26 @@ namespace LANNOTRA
         private System.Windows.Forms.TextBox txtPreset2;
         private System.Windows.Forms.TextBox txtPreset1;
         private System.Windows.Forms.TextBox txtPreset0;
-        private System.Windows.Forms.Label label13;
+        private System.Windows.Forms.Label lbPreset;
         private System.Windows.Forms.CheckBox ckXOR2;
         private System.Windows.Forms.CheckBox ckXOR1;
         private System.Windows.Forms.CheckBox ckXOR0;
-        private System.Windows.Forms.Label label9;
+        private System.Windows.Forms.Label lbZIndex;
         private System.Windows.Forms.TextBox txtZ2;
         private System.Windows.Forms.TextBox txtZ1;
         private System.Windows.Forms.TextBox txtZ0;
-        private System.Windows.Forms.Label label8;
+        private System.Windows.Forms.Label lbLatchedZ;
         private System.Windows.Forms.TextBox txtL2;
         private System.Windows.Forms.TextBox txtL1;
         private System.Windows.Forms.TextBox txtL0;
-        private System.Windows.Forms.Label label5;
+        private System.Windows.Forms.Label lbEncoderValue;
         private System.Windows.Forms.Button btnReset0;
         private System.Windows.Forms.TextBox txtCH02;
-        private System.Windows.Forms.Label label12;
+        private System.Windows.Forms.Label lbPresetCH2;
         private System.Windows.Forms.TextBox txtCH01;
-        private System.Windows.Forms.Label label11;
+        private System.Windows.Forms.Label lbPresetCH1;
         private System.Windows.Forms.TextBox txtCH00;
-        private System.Windows.Forms.Label label10;
+        private System.Windows.Forms.Label lbPresetCH0;
         private System.Windows.Forms.Button btnClearLatch0;
         private System.Windows.Forms.Button btnClearLatch01;
         private System.Windows.Forms.Button btnReset1;
