@@ -54,9 +54,9 @@ namespace LANNOTRA
                 firVer = String.Format("{0:X4}", pac8093W.FirmwareVersion(slotIndex));
 
                 //Initialize the XOR checkboxes
-                for (short t = 0; t < 3; t++)
+                for (short ch = 0; ch < 3; ch++)
                 {
-                    GetChannelXOR(t);
+                    GetChannelXOR(ch);
                 }
             }
         }
@@ -207,7 +207,7 @@ namespace LANNOTRA
         void runMonitor()
         {
 
-            int encoderIndex = 0;
+            int encoderCount = 0;
             int latchstatus = 0;
             int latchValue = 0;
 
@@ -236,32 +236,32 @@ namespace LANNOTRA
                                                 txtFreq2 };
 
 
-            int zz = 0;
+            int zIndex = 0;
             float freq = 0;
 
             // The loop ends only when runFlag is cleared, which is done in the Closing handler. A
             // close therefore stops polling after the current pass.
             while (runFlag)
             {
-                for (int tt = 0; tt < 3; tt++)
+                for (int ch = 0; ch < 3; ch++)
                 {
                     //Read Encoder
-                    pac8093W.ReadEncoder(slotIndex, tt, ref encoderIndex);
-                    refCH[tt].Text = encoderIndex.ToString();
+                    pac8093W.ReadEncoder(slotIndex, ch, ref encoderCount);
+                    refCH[ch].Text = encoderCount.ToString();
 
                     //Read Z-Index
-                    pac8093W.ReadIndex(slotIndex, tt, ref zz);
-                    refZ[tt].Text = zz.ToString();
+                    pac8093W.ReadIndex(slotIndex, ch, ref zIndex);
+                    refZ[ch].Text = zIndex.ToString();
 
                     //Get Latch & Latch-Enable Status
-                    pac8093W.GetIndexLatchStatus(slotIndex, tt, ref latchValue, ref latchstatus);
-                    refEn[tt].Text = latchstatus.ToString();
-                    refLatch[tt].Text = latchValue.ToString();
+                    pac8093W.GetIndexLatchStatus(slotIndex, ch, ref latchValue, ref latchstatus);
+                    refEn[ch].Text = latchstatus.ToString();
+                    refLatch[ch].Text = latchValue.ToString();
 
                     //Read Frequency
-                    pac8093W.ReadFreq(slotIndex, tt, ref freq);
+                    pac8093W.ReadFreq(slotIndex, ch, ref freq);
                     // The float is formatted with the current culture.
-                    refFreq[tt].Text = freq.ToString();
+                    refFreq[ch].Text = freq.ToString();
 
                     //DoEvent()
                     Application.DoEvents();
@@ -284,20 +284,20 @@ namespace LANNOTRA
             // SelectedIndex 0..2 maps to channel modes 1..3 in item order: CW/CCW=1, Dir/Pulse=2,
             // A/B Phase=3.
             chmode = Convert.ToInt16(cboMode.SelectedIndex + 1);
-            for (int tt = 0; tt < 3; tt++)
+            for (int ch = 0; ch < 3; ch++)
             {
-                pac8093W.SetChannelMode(slotIndex, tt, chmode);
+                pac8093W.SetChannelMode(slotIndex, ch, chmode);
                 // Every mode change zeroes all three encoders, so counts do not carry over between
                 // modes.
-                pac8093W.ResetEncoder(slotIndex, tt);
+                pac8093W.ResetEncoder(slotIndex, ch);
             }
         }
 
         private void btnReset_Click(System.Object sender, System.EventArgs e)
         {
-            for (int tt = 0; tt < 3; tt++)
+            for (int ch = 0; ch < 3; ch++)
             {
-                pac8093W.ResetEncoder(slotIndex, tt);
+                pac8093W.ResetEncoder(slotIndex, ch);
             }
         }
 
