@@ -11,13 +11,12 @@ namespace LANNOTRA
     {
       try
       {
-        using (frmI8093W frmI8093W = new frmI8093W(io))
+        using (frmI8093W form = new frmI8093W(io))
         {
-          bool flag = frmI8093W.ShowDialog() == DialogResult.OK;
           // The title changes only when the dialog is confirmed.
-          if (flag)
+          if (form.ShowDialog() == DialogResult.OK)
           {
-            frmI8093W.Text = io.module.ID + "====Slot[" + io.slotLocate.ToString() + "]";
+            form.Text = io.module.ID + "====Slot[" + io.slotLocate.ToString() + "]";
           }
         }
       }
