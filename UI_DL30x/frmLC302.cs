@@ -48,7 +48,7 @@ namespace LANNOTRA {
         private System.Windows.Forms.ListBox lstAbout;
         private System.Windows.Forms.Button btnExit;
         private System.Windows.Forms.StatusBar statusBar;
-        private System.Windows.Forms.Label label3;
+        private System.Windows.Forms.Label lbTemperature;
         private System.Windows.Forms.Label lbHumidity;
         private System.Windows.Forms.Label lbCO;
         private System.Windows.Forms.TextBox txtTemperatureOffset;
@@ -64,10 +64,10 @@ namespace LANNOTRA {
         private System.Windows.Forms.TextBox txtAI0;
         private System.Windows.Forms.Label lbAlarmMode;
         private System.Windows.Forms.Label lbHighAlarm;
-        private System.Windows.Forms.Panel panel2;
-        private System.Windows.Forms.Panel panel1;
+        private System.Windows.Forms.Panel panelHumidity;
+        private System.Windows.Forms.Panel panelTemperature;
         private System.Windows.Forms.Button btnSetAlarm;
-        private System.Windows.Forms.Panel panel3;
+        private System.Windows.Forms.Panel panelCO;
         private System.Windows.Forms.TextBox txtHLimit;
         private System.Windows.Forms.ComboBox cboAlarmMode;
         private System.Windows.Forms.Label lbAlarmStatus;
@@ -83,7 +83,7 @@ namespace LANNOTRA {
         private ushort safeValue = 0;
         private System.Windows.Forms.PictureBox picTC;
         private System.Windows.Forms.Label lbHumidityOffset;
-        private System.Windows.Forms.Label label6;
+        private System.Windows.Forms.Label lbTemperatureOffset;
         private System.Windows.Forms.Button btnClearLatch;
         private System.Windows.Forms.TextBox txtBuzzer;
         private System.Windows.Forms.Label lbAlmBuzzer;
@@ -99,9 +99,9 @@ namespace LANNOTRA {
         private System.Windows.Forms.Label lbMonth;
         private System.Windows.Forms.ComboBox cboY;
         private System.Windows.Forms.Label lbYear;
-        private System.Windows.Forms.Label label4;
-        private System.Windows.Forms.Label label2;
-        private System.Windows.Forms.Label label1;
+        private System.Windows.Forms.Label lbSecond;
+        private System.Windows.Forms.Label lbMinute;
+        private System.Windows.Forms.Label lbHour;
         private System.Windows.Forms.DomainUpDown udS;
         private System.Windows.Forms.DomainUpDown udM;
         private System.Windows.Forms.DomainUpDown udH;
@@ -124,7 +124,7 @@ namespace LANNOTRA {
         private System.Windows.Forms.RadioButton rdo1th;
         private System.Windows.Forms.RadioButton rdo1;
         private System.Windows.Forms.Label lbDegree;
-        private System.Windows.Forms.Panel panel4;
+        private System.Windows.Forms.Panel panelDew;
         private System.Windows.Forms.PictureBox picDTF;
         private System.Windows.Forms.PictureBox picDTC;
         private System.Windows.Forms.TextBox txtAI4;
@@ -1105,7 +1105,7 @@ namespace LANNOTRA {
             this.tbConfiguration = new System.Windows.Forms.TabPage();
             this.btnSetting = new System.Windows.Forms.Button();
             this.tbAI = new System.Windows.Forms.TabPage();
-            this.panel4 = new System.Windows.Forms.Panel();
+            this.panelDew = new System.Windows.Forms.Panel();
             this.picDTF = new System.Windows.Forms.PictureBox();
             this.picDTC = new System.Windows.Forms.PictureBox();
             this.txtAI4 = new System.Windows.Forms.TextBox();
@@ -1114,7 +1114,7 @@ namespace LANNOTRA {
             this.rdo1th = new System.Windows.Forms.RadioButton();
             this.rdo1 = new System.Windows.Forms.RadioButton();
             this.lbDegree = new System.Windows.Forms.Label();
-            this.panel3 = new System.Windows.Forms.Panel();
+            this.panelCO = new System.Windows.Forms.Panel();
             this.lbSec = new System.Windows.Forms.Label();
             this.txtBuzzer = new System.Windows.Forms.TextBox();
             this.lbAlmBuzzer = new System.Windows.Forms.Label();
@@ -1129,21 +1129,21 @@ namespace LANNOTRA {
             this.lbAlarmMode = new System.Windows.Forms.Label();
             this.lbHighAlarm = new System.Windows.Forms.Label();
             this.txtAI0 = new System.Windows.Forms.TextBox();
-            this.panel2 = new System.Windows.Forms.Panel();
+            this.panelHumidity = new System.Windows.Forms.Panel();
             this.lbHumidityOffset = new System.Windows.Forms.Label();
             this.txtAI1 = new System.Windows.Forms.TextBox();
             this.btnHumidityUp = new System.Windows.Forms.Button();
             this.btnHumidityDown = new System.Windows.Forms.Button();
             this.txtHumidityOffset = new System.Windows.Forms.TextBox();
             this.lbHumidity = new System.Windows.Forms.Label();
-            this.panel1 = new System.Windows.Forms.Panel();
-            this.label6 = new System.Windows.Forms.Label();
+            this.panelTemperature = new System.Windows.Forms.Panel();
+            this.lbTemperatureOffset = new System.Windows.Forms.Label();
             this.picTF = new System.Windows.Forms.PictureBox();
             this.picTC = new System.Windows.Forms.PictureBox();
             this.txtAI2 = new System.Windows.Forms.TextBox();
             this.btnTemperatureUp = new System.Windows.Forms.Button();
             this.btnTemperatureDown = new System.Windows.Forms.Button();
-            this.label3 = new System.Windows.Forms.Label();
+            this.lbTemperature = new System.Windows.Forms.Label();
             this.txtTemperatureOffset = new System.Windows.Forms.TextBox();
             this.txtAI3 = new System.Windows.Forms.TextBox();
             this.tbWDT = new System.Windows.Forms.TabPage();
@@ -1162,9 +1162,9 @@ namespace LANNOTRA {
             this.lbMonth = new System.Windows.Forms.Label();
             this.cboY = new System.Windows.Forms.ComboBox();
             this.lbYear = new System.Windows.Forms.Label();
-            this.label4 = new System.Windows.Forms.Label();
-            this.label2 = new System.Windows.Forms.Label();
-            this.label1 = new System.Windows.Forms.Label();
+            this.lbSecond = new System.Windows.Forms.Label();
+            this.lbMinute = new System.Windows.Forms.Label();
+            this.lbHour = new System.Windows.Forms.Label();
             this.udS = new System.Windows.Forms.DomainUpDown();
             this.udM = new System.Windows.Forms.DomainUpDown();
             this.udH = new System.Windows.Forms.DomainUpDown();
@@ -1187,10 +1187,10 @@ namespace LANNOTRA {
             this.tabAI.SuspendLayout();
             this.tbConfiguration.SuspendLayout();
             this.tbAI.SuspendLayout();
-            this.panel4.SuspendLayout();
-            this.panel3.SuspendLayout();
-            this.panel2.SuspendLayout();
-            this.panel1.SuspendLayout();
+            this.panelDew.SuspendLayout();
+            this.panelCO.SuspendLayout();
+            this.panelHumidity.SuspendLayout();
+            this.panelTemperature.SuspendLayout();
             this.tbSystem.SuspendLayout();
             this.panelSys.SuspendLayout();
             this.tbEvent.SuspendLayout();
@@ -1312,28 +1312,28 @@ namespace LANNOTRA {
             // 
             // tbAI
             // 
-            this.tbAI.Controls.Add(this.panel4);
+            this.tbAI.Controls.Add(this.panelDew);
             this.tbAI.Controls.Add(this.rdo1th);
             this.tbAI.Controls.Add(this.rdo1);
             this.tbAI.Controls.Add(this.lbDegree);
-            this.tbAI.Controls.Add(this.panel3);
-            this.tbAI.Controls.Add(this.panel2);
-            this.tbAI.Controls.Add(this.panel1);
+            this.tbAI.Controls.Add(this.panelCO);
+            this.tbAI.Controls.Add(this.panelHumidity);
+            this.tbAI.Controls.Add(this.panelTemperature);
             this.tbAI.Location = new System.Drawing.Point(4, 25);
             this.tbAI.Name = "tbAI";
             this.tbAI.Size = new System.Drawing.Size(638, 307);
             this.tbAI.Text = "AI";
             // 
-            // panel4
+            // panelDew
             // 
-            this.panel4.Controls.Add(this.picDTF);
-            this.panel4.Controls.Add(this.picDTC);
-            this.panel4.Controls.Add(this.txtAI4);
-            this.panel4.Controls.Add(this.lbDew);
-            this.panel4.Controls.Add(this.txtAI5);
-            this.panel4.Location = new System.Drawing.Point(348, 195);
-            this.panel4.Name = "panel4";
-            this.panel4.Size = new System.Drawing.Size(276, 91);
+            this.panelDew.Controls.Add(this.picDTF);
+            this.panelDew.Controls.Add(this.picDTC);
+            this.panelDew.Controls.Add(this.txtAI4);
+            this.panelDew.Controls.Add(this.lbDew);
+            this.panelDew.Controls.Add(this.txtAI5);
+            this.panelDew.Location = new System.Drawing.Point(348, 195);
+            this.panelDew.Name = "panelDew";
+            this.panelDew.Size = new System.Drawing.Size(276, 91);
             // 
             // picDTF
             // 
@@ -1397,25 +1397,25 @@ namespace LANNOTRA {
             this.lbDegree.Size = new System.Drawing.Size(116, 19);
             this.lbDegree.Text = "Degree of offset";
             // 
-            // panel3
+            // panelCO
             // 
-            this.panel3.Controls.Add(this.lbSec);
-            this.panel3.Controls.Add(this.txtBuzzer);
-            this.panel3.Controls.Add(this.lbAlmBuzzer);
-            this.panel3.Controls.Add(this.trkBuzzer);
-            this.panel3.Controls.Add(this.btnClearLatch);
-            this.panel3.Controls.Add(this.lbAlarmStatus);
-            this.panel3.Controls.Add(this.lbAlm);
-            this.panel3.Controls.Add(this.cboAlarmMode);
-            this.panel3.Controls.Add(this.lbCO);
-            this.panel3.Controls.Add(this.txtHLimit);
-            this.panel3.Controls.Add(this.btnSetAlarm);
-            this.panel3.Controls.Add(this.lbAlarmMode);
-            this.panel3.Controls.Add(this.lbHighAlarm);
-            this.panel3.Controls.Add(this.txtAI0);
-            this.panel3.Location = new System.Drawing.Point(12, 11);
-            this.panel3.Name = "panel3";
-            this.panel3.Size = new System.Drawing.Size(318, 275);
+            this.panelCO.Controls.Add(this.lbSec);
+            this.panelCO.Controls.Add(this.txtBuzzer);
+            this.panelCO.Controls.Add(this.lbAlmBuzzer);
+            this.panelCO.Controls.Add(this.trkBuzzer);
+            this.panelCO.Controls.Add(this.btnClearLatch);
+            this.panelCO.Controls.Add(this.lbAlarmStatus);
+            this.panelCO.Controls.Add(this.lbAlm);
+            this.panelCO.Controls.Add(this.cboAlarmMode);
+            this.panelCO.Controls.Add(this.lbCO);
+            this.panelCO.Controls.Add(this.txtHLimit);
+            this.panelCO.Controls.Add(this.btnSetAlarm);
+            this.panelCO.Controls.Add(this.lbAlarmMode);
+            this.panelCO.Controls.Add(this.lbHighAlarm);
+            this.panelCO.Controls.Add(this.txtAI0);
+            this.panelCO.Location = new System.Drawing.Point(12, 11);
+            this.panelCO.Name = "panelCO";
+            this.panelCO.Size = new System.Drawing.Size(318, 275);
             // 
             // lbSec
             // 
@@ -1524,17 +1524,17 @@ namespace LANNOTRA {
             this.txtAI0.Size = new System.Drawing.Size(111, 23);
             this.txtAI0.TabIndex = 6;
             // 
-            // panel2
+            // panelHumidity
             // 
-            this.panel2.Controls.Add(this.lbHumidityOffset);
-            this.panel2.Controls.Add(this.txtAI1);
-            this.panel2.Controls.Add(this.btnHumidityUp);
-            this.panel2.Controls.Add(this.btnHumidityDown);
-            this.panel2.Controls.Add(this.txtHumidityOffset);
-            this.panel2.Controls.Add(this.lbHumidity);
-            this.panel2.Location = new System.Drawing.Point(348, 30);
-            this.panel2.Name = "panel2";
-            this.panel2.Size = new System.Drawing.Size(275, 62);
+            this.panelHumidity.Controls.Add(this.lbHumidityOffset);
+            this.panelHumidity.Controls.Add(this.txtAI1);
+            this.panelHumidity.Controls.Add(this.btnHumidityUp);
+            this.panelHumidity.Controls.Add(this.btnHumidityDown);
+            this.panelHumidity.Controls.Add(this.txtHumidityOffset);
+            this.panelHumidity.Controls.Add(this.lbHumidity);
+            this.panelHumidity.Location = new System.Drawing.Point(348, 30);
+            this.panelHumidity.Name = "panelHumidity";
+            this.panelHumidity.Size = new System.Drawing.Size(275, 62);
             // 
             // lbHumidityOffset
             // 
@@ -1582,27 +1582,27 @@ namespace LANNOTRA {
             this.lbHumidity.Size = new System.Drawing.Size(90, 19);
             this.lbHumidity.Text = "Humidity (%)";
             // 
-            // panel1
+            // panelTemperature
             // 
-            this.panel1.Controls.Add(this.label6);
-            this.panel1.Controls.Add(this.picTF);
-            this.panel1.Controls.Add(this.picTC);
-            this.panel1.Controls.Add(this.txtAI2);
-            this.panel1.Controls.Add(this.btnTemperatureUp);
-            this.panel1.Controls.Add(this.btnTemperatureDown);
-            this.panel1.Controls.Add(this.label3);
-            this.panel1.Controls.Add(this.txtTemperatureOffset);
-            this.panel1.Controls.Add(this.txtAI3);
-            this.panel1.Location = new System.Drawing.Point(348, 98);
-            this.panel1.Name = "panel1";
-            this.panel1.Size = new System.Drawing.Size(276, 91);
+            this.panelTemperature.Controls.Add(this.lbTemperatureOffset);
+            this.panelTemperature.Controls.Add(this.picTF);
+            this.panelTemperature.Controls.Add(this.picTC);
+            this.panelTemperature.Controls.Add(this.txtAI2);
+            this.panelTemperature.Controls.Add(this.btnTemperatureUp);
+            this.panelTemperature.Controls.Add(this.btnTemperatureDown);
+            this.panelTemperature.Controls.Add(this.lbTemperature);
+            this.panelTemperature.Controls.Add(this.txtTemperatureOffset);
+            this.panelTemperature.Controls.Add(this.txtAI3);
+            this.panelTemperature.Location = new System.Drawing.Point(348, 98);
+            this.panelTemperature.Name = "panelTemperature";
+            this.panelTemperature.Size = new System.Drawing.Size(276, 91);
             // 
-            // label6
+            // lbTemperatureOffset
             // 
-            this.label6.Location = new System.Drawing.Point(169, 6);
-            this.label6.Name = "label6";
-            this.label6.Size = new System.Drawing.Size(90, 19);
-            this.label6.Text = "Offset";
+            this.lbTemperatureOffset.Location = new System.Drawing.Point(169, 6);
+            this.lbTemperatureOffset.Name = "lbTemperatureOffset";
+            this.lbTemperatureOffset.Size = new System.Drawing.Size(90, 19);
+            this.lbTemperatureOffset.Text = "Offset";
             // 
             // picTF
             // 
@@ -1645,12 +1645,12 @@ namespace LANNOTRA {
             this.btnTemperatureDown.Text = "-";
             this.btnTemperatureDown.Click += new System.EventHandler(this.btnTemperatureDown_Click);
             // 
-            // label3
+            // lbTemperature
             // 
-            this.label3.Location = new System.Drawing.Point(9, 6);
-            this.label3.Name = "label3";
-            this.label3.Size = new System.Drawing.Size(90, 19);
-            this.label3.Text = "Temperature";
+            this.lbTemperature.Location = new System.Drawing.Point(9, 6);
+            this.lbTemperature.Name = "lbTemperature";
+            this.lbTemperature.Size = new System.Drawing.Size(90, 19);
+            this.lbTemperature.Text = "Temperature";
             // 
             // txtTemperatureOffset
             // 
@@ -1706,9 +1706,9 @@ namespace LANNOTRA {
             this.panelSys.Controls.Add(this.lbMonth);
             this.panelSys.Controls.Add(this.cboY);
             this.panelSys.Controls.Add(this.lbYear);
-            this.panelSys.Controls.Add(this.label4);
-            this.panelSys.Controls.Add(this.label2);
-            this.panelSys.Controls.Add(this.label1);
+            this.panelSys.Controls.Add(this.lbSecond);
+            this.panelSys.Controls.Add(this.lbMinute);
+            this.panelSys.Controls.Add(this.lbHour);
             this.panelSys.Controls.Add(this.udS);
             this.panelSys.Controls.Add(this.udM);
             this.panelSys.Controls.Add(this.udH);
@@ -1808,26 +1808,26 @@ namespace LANNOTRA {
             this.lbYear.Size = new System.Drawing.Size(66, 21);
             this.lbYear.Text = "Year";
             // 
-            // label4
+            // lbSecond
             // 
-            this.label4.Location = new System.Drawing.Point(231, 212);
-            this.label4.Name = "label4";
-            this.label4.Size = new System.Drawing.Size(51, 19);
-            this.label4.Text = "Second";
+            this.lbSecond.Location = new System.Drawing.Point(231, 212);
+            this.lbSecond.Name = "lbSecond";
+            this.lbSecond.Size = new System.Drawing.Size(51, 19);
+            this.lbSecond.Text = "Second";
             // 
-            // label2
+            // lbMinute
             // 
-            this.label2.Location = new System.Drawing.Point(126, 212);
-            this.label2.Name = "label2";
-            this.label2.Size = new System.Drawing.Size(51, 19);
-            this.label2.Text = "Minute";
+            this.lbMinute.Location = new System.Drawing.Point(126, 212);
+            this.lbMinute.Name = "lbMinute";
+            this.lbMinute.Size = new System.Drawing.Size(51, 19);
+            this.lbMinute.Text = "Minute";
             // 
-            // label1
+            // lbHour
             // 
-            this.label1.Location = new System.Drawing.Point(25, 212);
-            this.label1.Name = "label1";
-            this.label1.Size = new System.Drawing.Size(51, 19);
-            this.label1.Text = "Hour";
+            this.lbHour.Location = new System.Drawing.Point(25, 212);
+            this.lbHour.Name = "lbHour";
+            this.lbHour.Size = new System.Drawing.Size(51, 19);
+            this.lbHour.Text = "Hour";
             // 
             // udS
             // 
@@ -1990,10 +1990,10 @@ namespace LANNOTRA {
             this.tabAI.ResumeLayout(false);
             this.tbConfiguration.ResumeLayout(false);
             this.tbAI.ResumeLayout(false);
-            this.panel4.ResumeLayout(false);
-            this.panel3.ResumeLayout(false);
-            this.panel2.ResumeLayout(false);
-            this.panel1.ResumeLayout(false);
+            this.panelDew.ResumeLayout(false);
+            this.panelCO.ResumeLayout(false);
+            this.panelHumidity.ResumeLayout(false);
+            this.panelTemperature.ResumeLayout(false);
             this.tbSystem.ResumeLayout(false);
             this.panelSys.ResumeLayout(false);
             this.tbEvent.ResumeLayout(false);
