@@ -325,16 +325,16 @@ namespace LANNOTRA {
             TextBox[] viewTxtBox = { this.txtAI0, this.txtAI1, this.txtAI2, this.txtAI3, this.txtAI4, this.txtAI5 };
 
             short err = (short)-1;
-            short index = (short)0;
+            short dataFormat = (short)0;
             float value = (float)0.0;
-            short Status = (short)0;
+            short hex = (short)0;
             CmdDebug cd = new CmdDebug("ReadAI");
 
             // Channel 0 is shown raw. Channels 1 to 5 are divided by 100 when useProtocol is
             // greater than 0, so a raw 2534 is shown as 25.34. With useProtocol at 0 the value is
             // shown as it arrives.
             for (short ch = 0; ch < 6; ch++) {
-                err = AIProtocol.ReadAI(gIO, ref cd, ch, index, (short)14, ref value, ref Status);
+                err = AIProtocol.ReadAI(gIO, ref cd, ch, dataFormat, (short)14, ref value, ref hex);
                 if (err == 0) {
                     if (ch == 0)
                         viewTxtBox[ch].Text = value.ToString();
@@ -409,9 +409,9 @@ namespace LANNOTRA {
         
         private void btnSetting_Click(object sender, System.EventArgs e) {
             try {
-                byte flag = 0;// set Value parameter;
+                byte tt = 0;// set Value parameter;
                 short err = 0;
-                err = ioConfig.UpdateModuleConfig(flag);
+                err = ioConfig.UpdateModuleConfig(tt);
 
                 if (err != 0) {
                     runFlag = false;
@@ -479,7 +479,7 @@ namespace LANNOTRA {
         private void UpdateAlarmConfig() {
             float submit_HiLimit = 0;
             float submit_LoLimit = 0;
-            short flag = 0;
+            short mode = 0;
 
             string[] cMode = { "D", "M", "L" };
 
@@ -489,14 +489,14 @@ namespace LANNOTRA {
             // SelectedIndex selects both the command and the entry in cMode: 0 disables the alarm,
             // 1 sends "M" and 2 sends "L". If nothing is selected the index is -1, and cMode[-1]
             // throws.
-            flag = (short)this.cboAlarmMode.SelectedIndex;
-            if (flag == 0) {
+            mode = (short)this.cboAlarmMode.SelectedIndex;
+            if (mode == 0) {
                 cd = new CmdDebug("DisableAI_ChAlarm");
                 err = AIProtocol.DisableAI_ChAlarm(this.gIO, ref cd, 0);
             }
             else {
                 cd = new CmdDebug("EnableAI_ChAlarmMode");
-                err = AIProtocol.EnableAI_ChAlarmMode(this.gIO, ref cd, 0, cMode[flag]);
+                err = AIProtocol.EnableAI_ChAlarmMode(this.gIO, ref cd, 0, cMode[mode]);
             }
                 
             ///======================================== set high alarm limit			
@@ -515,7 +515,7 @@ namespace LANNOTRA {
 			
             float hiLimit = 0;
             float loLimit = 0;
-            short c1 = 0;
+            short mode = 0;
             CmdDebug cd = new CmdDebug("");
             cd = new CmdDebug("Get_High_AlarmLimit");
             err = AIProtocol.GetSimpleAI_AlarmLimit(this.gIO, ref cd, 0, 1, ref hiLimit);
@@ -524,13 +524,13 @@ namespace LANNOTRA {
             }
 
             cd = new CmdDebug("GetAI_ChAlarmMode");
-            err = AIProtocol.GetAI_ChAlarmMode(gIO, ref cd, 0, ref c1);
+            err = AIProtocol.GetAI_ChAlarmMode(gIO, ref cd, 0, ref mode);
             if (err == 0) {
                 // The device's mode code is used directly as the combo index, which holds only for
                 // codes 0 to 2. Manual DO control is enabled only while the alarm is disabled,
                 // presumably because the alarm drives the output in the other modes.
-                this.cboAlarmMode.SelectedIndex = c1;
-                if (c1 == 0)
+                this.cboAlarmMode.SelectedIndex = mode;
+                if (mode == 0)
                     this.panelDO.Enabled = true;
                 else
                     this.panelDO.Enabled = false;
@@ -547,20 +547,20 @@ namespace LANNOTRA {
         public short GetAlarmDIOStatus()
         {
             short err = 0;
-            short chNo = 0;
-            short highFlag = 0;
+            short alarmMode = 0;
+            short doValue = 0;
             short lowFlag = 0;
-            short Value = 0;
+            short diValue = 0;
             CmdDebug cd = new CmdDebug("GetAlarmStatus_DIO");
-            // activated is cleared while cKDO.Checked is written from the device's alarm flag.
+            // activated is cleared while cKDO.Checked is written from the device's DO value.
             // That stops cKDO_CheckStateChanged from sending the value straight back as a DO
             // output command, and it also mutes OnConfigEvent messages for the duration of the
             // read.
             activated = false; //for Individual select  DO when  
-            err = AIProtocol.GetSimpleAI_AlarmStatus_DIO(gIO, ref cd, ref chNo, ref highFlag, ref Value);
+            err = AIProtocol.GetSimpleAI_AlarmStatus_DIO(gIO, ref cd, ref alarmMode, ref doValue, ref diValue);
             if (err == 0)
             {
-				if (highFlag > 0) {
+				if (doValue > 0) {
 					this.cKDO.Checked = true;
 				}
 				else {
@@ -577,14 +577,14 @@ namespace LANNOTRA {
             
             short highFlag = 0;
             short lowFlag = 0;
-            byte[] bit = new byte[1];
-            byte[] bit2 = new byte[1];
+            byte[] hiBits = new byte[1];
+            byte[] loBits = new byte[1];
             short Value = 0;
             CmdDebug cd = new CmdDebug("GetAIAlarmON_HiLo");
             // Same guard as in GetAlarmDIOStatus. Events raised during this read are not shown,
             // and activated is set back to true afterward even if the read fails.
             activated = false; //for Individual select  DO when  
-            err = AIProtocol.GetAIAlarmON_HiLo(gIO, ref cd, -1, ref highFlag, ref lowFlag, bit, bit2);
+            err = AIProtocol.GetAIAlarmON_HiLo(gIO, ref cd, -1, ref highFlag, ref lowFlag, hiBits, loBits);
             if (err == 0) {
                 if (highFlag > 0) {
                     lbAlarmStatus.BackColor = Color.Red;
@@ -734,7 +734,7 @@ namespace LANNOTRA {
         /// </summary>
         private bool UpdateSystem()
         {
-            bool flag = false;
+            bool applied = false;
             short err = 0;
 
             short base_line = 0;
@@ -774,9 +774,9 @@ namespace LANNOTRA {
             err = AIProtocol.SetDL30xRTC(gIO, ref cd, year, month, day, hour, minute, second);
             if(err == 0)
             {
-                flag = true;
+                applied = true;
             }
-            return flag;
+            return applied;
         }
         private void GetRTC()
         {
@@ -927,25 +927,25 @@ namespace LANNOTRA {
                 if (panelDO.Enabled) {
                     if (this.rdo_DO.Checked) {
                         short err = 0;
-                        short flag = 0;
+                        short channel = 0;
                         CmdDebug cd = new CmdDebug("");
                         cd = new CmdDebug("AI_DOOutput");
-                        int tmp = 0;
+                        int mask = 0;
 					
                         if (cKDO.Checked) 
-                            doBit[flag] = 1;
+                            doBit[channel] = 1;
                         else 
-                            doBit[flag] = 0; 
+                            doBit[channel] = 0; 
 					
                         // With useProtocol above 0, one channel is written. Otherwise all channel
                         // bits are packed into a mask and sent with channel -1; for example, doBit
                         // {1} gives 1.
                         if (gIO.useProtocol > 0) 
-                            err = AIProtocol.SetAI_DOOutput(gIO, ref cd, flag, (short)doBit[flag]);
+                            err = AIProtocol.SetAI_DOOutput(gIO, ref cd, channel, (short)doBit[channel]);
                         else {
 							for (int ch=0; ch<DOCh; ch++)
-								tmp += (doBit[ch] << ch);
-                            err = AIProtocol.SetAI_DOOutput(gIO, ref cd, (short)-1, (short)tmp);
+								mask += (doBit[ch] << ch);
+                            err = AIProtocol.SetAI_DOOutput(gIO, ref cd, (short)-1, (short)mask);
                         }
                     }
                 }
@@ -994,12 +994,12 @@ namespace LANNOTRA {
         private void GetHumidityOffset()
         {
             short err = 0;
-            double pfV = 0;
+            double offset = 0;
             CmdDebug cd = new CmdDebug("");
-            err = AIProtocol.GetDL30xHumidityOffset(gIO, ref cd, ref pfV);
+            err = AIProtocol.GetDL30xHumidityOffset(gIO, ref cd, ref offset);
             if (err == 0)
             {
-                txtHumidityOffset.Text = Utility.Double2Str(pfV, 3, 2);
+                txtHumidityOffset.Text = Utility.Double2Str(offset, 3, 2);
             }
         }
 
