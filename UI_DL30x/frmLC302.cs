@@ -292,24 +292,18 @@ namespace LANNOTRA {
         /// it freezes the window and the loop can never be stopped.
         /// </summary>
         private void RunMonitor() {
-            int state = 0;
             while (runFlag) {
                 try {
                     ReadAI();
-                    state = 0;
                     System.Threading.Thread.Sleep(2);
                     GetAlarmDIOStatus();
                     getDOAlarmON();
-                    state = 1;
                     System.Threading.Thread.Sleep(2);
                     GetRTC();
-                    state = 2;
                     System.Threading.Thread.Sleep(2);
                     UpdateAlarmDO();
-                    state = 3;
                     System.Threading.Thread.Sleep(2);
                     wdt.UpdateWDT();
-                    state = 4;
                     if (gIO.isOffline) System.Threading.Thread.Sleep(10);
                     Application.DoEvents();
                 } catch (Exception) {
@@ -429,12 +423,6 @@ namespace LANNOTRA {
         private void LoadConfig(CIO io) {
             gIO = io;
 
-            int showProtocol = 0;
-            if (gIO.isRemote)
-                showProtocol = gIO.remoteProtocol;
-            else
-                showProtocol = gIO.useProtocol;
-
             //===================
             // Get data format(Data Engineering, 2's Complement)
             useDataFormat = (short)(gIO.FF & 3);
@@ -478,7 +466,6 @@ namespace LANNOTRA {
         
         private void UpdateAlarmConfig() {
             float submit_HiLimit = 0;
-            float submit_LoLimit = 0;
             short mode = 0;
 
             string[] cMode = { "D", "M", "L" };
@@ -514,7 +501,6 @@ namespace LANNOTRA {
             short interval = 0;
 			
             float hiLimit = 0;
-            float loLimit = 0;
             short mode = 0;
             CmdDebug cd = new CmdDebug("");
             cd = new CmdDebug("Get_High_AlarmLimit");
@@ -549,7 +535,6 @@ namespace LANNOTRA {
             short err = 0;
             short alarmMode = 0;
             short doValue = 0;
-            short lowFlag = 0;
             short diValue = 0;
             CmdDebug cd = new CmdDebug("GetAlarmStatus_DIO");
             // activated is cleared while cKDO.Checked is written from the device's DO value.
@@ -573,13 +558,11 @@ namespace LANNOTRA {
         private void getDOAlarmON()
         {
             short err = 0;
-            short interval = 0;
             
             short highFlag = 0;
             short lowFlag = 0;
             byte[] hiBits = new byte[1];
             byte[] loBits = new byte[1];
-            short Value = 0;
             CmdDebug cd = new CmdDebug("GetAIAlarmON_HiLo");
             // Same guard as in GetAlarmDIOStatus. Events raised during this read are not shown,
             // and activated is set back to true afterward even if the read fails.
@@ -598,10 +581,6 @@ namespace LANNOTRA {
         private void btnClearLatch_Click(object sender, System.EventArgs e)
         {
             short err = 0;
-            short chNo = 0;
-            short highFlag = 0;
-            short lowFlag = 0;
-            short Value = 0;
             CmdDebug cd = new CmdDebug("GetAlarmStatus_DIO");
 
 
@@ -787,7 +766,6 @@ namespace LANNOTRA {
             short hour=0;
             short minute = 0;
             short second = 0;
-            short week = 0;
             CmdDebug cd = new CmdDebug("GetRTC");
             try {
                 err = AIProtocol.GetDL30xRTC(gIO, ref cd, ref year, ref month, ref day, ref hour, ref minute, ref second);
