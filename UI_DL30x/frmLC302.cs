@@ -318,17 +318,17 @@ namespace LANNOTRA {
             // step with the ch loop below.
             TextBox[] viewTxtBox = { this.txtAI0, this.txtAI1, this.txtAI2, this.txtAI3, this.txtAI4, this.txtAI5 };
 
-            short err = (short)-1;
-            short dataFormat = (short)0;
-            float value = (float)0.0;
-            short hex = (short)0;
+            short err = -1;
+            short dataFormat = 0;
+            float value = 0;
+            short hex = 0;
             CmdDebug cd = new CmdDebug("ReadAI");
 
             // Channel 0 is shown raw. Channels 1 to 5 are divided by 100 when useProtocol is
             // greater than 0, so a raw 2534 is shown as 25.34. With useProtocol at 0 the value is
             // shown as it arrives.
             for (short ch = 0; ch < 6; ch++) {
-                err = AIProtocol.ReadAI(gIO, ref cd, ch, dataFormat, (short)14, ref value, ref hex);
+                err = AIProtocol.ReadAI(gIO, ref cd, ch, dataFormat, 14, ref value, ref hex);
                 if (err == 0) {
                     if (ch == 0)
                         viewTxtBox[ch].Text = value.ToString();
@@ -919,11 +919,11 @@ namespace LANNOTRA {
                         // bits are packed into a mask and sent with channel -1; for example, doBit
                         // {1} gives 1.
                         if (gIO.useProtocol > 0) 
-                            err = AIProtocol.SetAI_DOOutput(gIO, ref cd, channel, (short)doBit[channel]);
+                            err = AIProtocol.SetAI_DOOutput(gIO, ref cd, channel, doBit[channel]);
                         else {
 							for (int ch=0; ch<DOCh; ch++)
 								mask += (doBit[ch] << ch);
-                            err = AIProtocol.SetAI_DOOutput(gIO, ref cd, (short)-1, (short)mask);
+                            err = AIProtocol.SetAI_DOOutput(gIO, ref cd, -1, (short)mask);
                         }
                     }
                 }
