@@ -513,8 +513,7 @@ namespace LANNOTRA {
             err = AIProtocol.GetAI_ChAlarmMode(gIO, ref cd, 0, ref mode);
             if (err == 0) {
                 // The device's mode code is used directly as the combo index, which holds only for
-                // codes 0 to 2. Manual DO control is enabled only while the alarm is disabled,
-                // presumably because the alarm drives the output in the other modes.
+                // codes 0 to 2. Manual DO control is enabled only while the alarm is disabled.
                 this.cboAlarmMode.SelectedIndex = mode;
                 if (mode == 0)
                     this.panelDO.Enabled = true;
