@@ -329,7 +329,7 @@ namespace LANNOTRA {
             // shown as it arrives.
             for (short ch = 0; ch < 6; ch++) {
                 err = AIProtocol.ReadAI(gIO, ref cd, ch, dataFormat, 14, ref value, ref hex);
-                if (err == 0) {
+                if (err == (short)ErrorCode.NO_ERROR) {
                     if (ch == 0)
                         viewTxtBox[ch].Text = value.ToString();
                     else {
@@ -407,7 +407,7 @@ namespace LANNOTRA {
                 short err = 0;
                 err = ioConfig.UpdateModuleConfig(tt);
 
-                if (err != 0) {
+                if (err != (short)ErrorCode.NO_ERROR) {
                     runFlag = false;
                     this.Close();
                 }
@@ -505,13 +505,13 @@ namespace LANNOTRA {
             CmdDebug cd = new CmdDebug("");
             cd = new CmdDebug("Get_High_AlarmLimit");
             err = AIProtocol.GetSimpleAI_AlarmLimit(this.gIO, ref cd, 0, 1, ref hiLimit);
-            if (err == 0) {
+            if (err == (short)ErrorCode.NO_ERROR) {
                 this.txtHLimit.Text = hiLimit.ToString();
             }
 
             cd = new CmdDebug("GetAI_ChAlarmMode");
             err = AIProtocol.GetAI_ChAlarmMode(gIO, ref cd, 0, ref mode);
-            if (err == 0) {
+            if (err == (short)ErrorCode.NO_ERROR) {
                 // The device's mode code is used directly as the combo index, which holds only for
                 // codes 0 to 2. Manual DO control is enabled only while the alarm is disabled.
                 this.cboAlarmMode.SelectedIndex = mode;
@@ -542,7 +542,7 @@ namespace LANNOTRA {
             // read.
             activated = false; //for Individual select  DO when  
             err = AIProtocol.GetSimpleAI_AlarmStatus_DIO(gIO, ref cd, ref alarmMode, ref doValue, ref diValue);
-            if (err == 0)
+            if (err == (short)ErrorCode.NO_ERROR)
             {
 				if (doValue > 0) {
 					this.cKDO.Checked = true;
@@ -567,7 +567,7 @@ namespace LANNOTRA {
             // and activated is set back to true afterward even if the read fails.
             activated = false; //for Individual select  DO when  
             err = AIProtocol.GetAIAlarmON_HiLo(gIO, ref cd, -1, ref highFlag, ref lowFlag, hiBits, loBits);
-            if (err == 0) {
+            if (err == (short)ErrorCode.NO_ERROR) {
                 if (highFlag > 0) {
                     lbAlarmStatus.BackColor = Color.Red;
                 }
@@ -728,7 +728,7 @@ namespace LANNOTRA {
             //Back light
             backlight = (short)trkBackLight.Value;
             err = AIProtocol.SetDL30xBackLight(gIO, ref cd, backlight);
-            if (err == 0)
+            if (err == (short)ErrorCode.NO_ERROR)
             {
                 trkBackLight.Value = backlight;
             }
@@ -750,7 +750,7 @@ namespace LANNOTRA {
             minute = (short)udM.SelectedIndex;
             second = (short)udS.SelectedIndex;
             err = AIProtocol.SetDL30xRTC(gIO, ref cd, year, month, day, hour, minute, second);
-            if(err == 0)
+            if(err == (short)ErrorCode.NO_ERROR)
             {
                 applied = true;
             }
@@ -768,7 +768,7 @@ namespace LANNOTRA {
             CmdDebug cd = new CmdDebug("GetRTC");
             try {
                 err = AIProtocol.GetDL30xRTC(gIO, ref cd, ref year, ref month, ref day, ref hour, ref minute, ref second);
-                if(err == 0)
+                if(err == (short)ErrorCode.NO_ERROR)
                 {
                     // While the user is editing, the poll loop must not overwrite the pickers. The
                     // device's clock values are used directly as indexes: year 0 to 99, month 1 to
@@ -803,7 +803,7 @@ namespace LANNOTRA {
 
             CmdDebug cd = new CmdDebug("GetBaseLineStatus");
             err = AIProtocol.GetDL30xAutoBaseline(gIO, ref cd, ref base_line);
-            if (err == 0)
+            if (err == (short)ErrorCode.NO_ERROR)
             {
                 if (base_line == 0)
                     ckBaseLine.Checked = false;
@@ -813,7 +813,7 @@ namespace LANNOTRA {
             
             cd = new CmdDebug("GetDL30xBackLight");
             err = AIProtocol.GetDL30xBackLight(gIO, ref cd, ref backlight);
-            if (err == 0)
+            if (err == (short)ErrorCode.NO_ERROR)
             {
                 trkBackLight.Value = backlight;
             }
@@ -859,7 +859,7 @@ namespace LANNOTRA {
                 sv+=  (ushort)( safeBit[ch] << ch);
 
             err = AIProtocol.SetPower_Safe_AI(gIO, ref cd, pv, sv);
-            if (err == 0) {
+            if (err == (short)ErrorCode.NO_ERROR) {
                 powerONValue = pv;
                 safeValue = sv;
             }
@@ -962,7 +962,7 @@ namespace LANNOTRA {
             short err = 0;
             CmdDebug cd = new CmdDebug("SetHumidityOffset");
             err = AIProtocol.SetDL30xHumidityOffset(gIO, ref cd, value);
-            if (err == 0)
+            if (err == (short)ErrorCode.NO_ERROR)
             {
                 GetHumidityOffset();
             }
@@ -974,7 +974,7 @@ namespace LANNOTRA {
             double offset = 0;
             CmdDebug cd = new CmdDebug("");
             err = AIProtocol.GetDL30xHumidityOffset(gIO, ref cd, ref offset);
-            if (err == 0)
+            if (err == (short)ErrorCode.NO_ERROR)
             {
                 txtHumidityOffset.Text = Utility.Double2Str(offset, 3, 2);
             }
@@ -994,7 +994,7 @@ namespace LANNOTRA {
             CmdDebug cd = new CmdDebug("SetHumidityOffset");
             err = AIProtocol.SetDL30xHumidityOffset(gIO, ref cd, value);
 
-            if (err == 0)
+            if (err == (short)ErrorCode.NO_ERROR)
             {
                 GetHumidityOffset();
             }
@@ -1014,7 +1014,7 @@ namespace LANNOTRA {
             CmdDebug cd = new CmdDebug("SetHumidityOffset");
             err = AIProtocol.SetDL30xTemperatureOffset(gIO, ref cd, value);
 
-            if (err == 0)
+            if (err == (short)ErrorCode.NO_ERROR)
             {
                 GetTemperatureOffset();
             }
@@ -1026,7 +1026,7 @@ namespace LANNOTRA {
             double value = 0;
             CmdDebug cd = new CmdDebug("GetTemperatureOffset");
             err = AIProtocol.GetDL30xTemperatureOffset(gIO, ref cd, ref value);
-            if (err == 0)
+            if (err == (short)ErrorCode.NO_ERROR)
             {
                 txtTemperatureOffset.Text = Utility.Double2Str(value, 3, 2);
             }
@@ -1045,7 +1045,7 @@ namespace LANNOTRA {
             CmdDebug cd = new CmdDebug("SetHumidityOffset");
             err = AIProtocol.SetDL30xTemperatureOffset(gIO, ref cd, value);
 
-            if (err == 0)
+            if (err == (short)ErrorCode.NO_ERROR)
             {
                 GetTemperatureOffset();
             }
