@@ -502,8 +502,7 @@ namespace LANNOTRA {
 			
             float hiLimit = 0;
             short mode = 0;
-            CmdDebug cd = new CmdDebug("");
-            cd = new CmdDebug("Get_High_AlarmLimit");
+            CmdDebug cd = new CmdDebug("Get_High_AlarmLimit");
             err = AIProtocol.GetSimpleAI_AlarmLimit(this.gIO, ref cd, 0, 1, ref hiLimit);
             if (err == (short)ErrorCode.NO_ERROR) {
                 this.txtHLimit.Text = hiLimit.ToString();
@@ -905,8 +904,7 @@ namespace LANNOTRA {
                     if (this.rdo_DO.Checked) {
                         short err = 0;
                         short channel = 0;
-                        CmdDebug cd = new CmdDebug("");
-                        cd = new CmdDebug("AI_DOOutput");
+                        CmdDebug cd = new CmdDebug("AI_DOOutput");
                         int mask = 0;
 					
                         if (cKDO.Checked) 
