@@ -625,7 +625,7 @@ namespace LANNOTRA {
         private void AdjustCalandar()
         {
             int[] days = { 31, 28, 31, 30, 31, 30, 31, 31, 30, 31, 30, 31 };
-            int[] days_leaf = { 31, 29, 31, 30, 31, 30, 31, 31, 30, 31, 30, 31 };
+            int[] days_leap = { 31, 29, 31, 30, 31, 30, 31, 31, 30, 31, 30, 31 };
             int year = cboY.SelectedIndex + 2000;
             int month = cboM.SelectedIndex + 1;
             // year is at least 1999, so this check never rejects it. The month check matters: with
@@ -636,7 +636,7 @@ namespace LANNOTRA {
                 this.cboD.Items.Clear();
                 if (year % 4 == 0)
                 {
-                    for (int i = 1; i <= days_leaf[month - 1]; i++)
+                    for (int i = 1; i <= days_leap[month - 1]; i++)
                         cboD.Items.Add(i.ToString());
                 }
                 else
