@@ -48,7 +48,7 @@ namespace LANNOTRA {
         private System.Windows.Forms.ListBox lstAbout;
         private System.Windows.Forms.Button btnExit;
         private System.Windows.Forms.StatusBar statusBar;
-        private System.Windows.Forms.Label label3;
+        private System.Windows.Forms.Label lbTemperature;
         private System.Windows.Forms.Label lbHumidity;
         private System.Windows.Forms.Label lbCO;
         private System.Windows.Forms.TextBox txtTemperatureOffset;
@@ -64,10 +64,10 @@ namespace LANNOTRA {
         private System.Windows.Forms.TextBox txtAI0;
         private System.Windows.Forms.Label lbAlarmMode;
         private System.Windows.Forms.Label lbHighAlarm;
-        private System.Windows.Forms.Panel panel2;
-        private System.Windows.Forms.Panel panel1;
+        private System.Windows.Forms.Panel panelHumidity;
+        private System.Windows.Forms.Panel panelTemperature;
         private System.Windows.Forms.Button btnSetAlarm;
-        private System.Windows.Forms.Panel panel3;
+        private System.Windows.Forms.Panel panelCO;
         private System.Windows.Forms.TextBox txtHLimit;
         private System.Windows.Forms.ComboBox cboAlarmMode;
         private System.Windows.Forms.Label lbAlarmStatus;
@@ -83,7 +83,7 @@ namespace LANNOTRA {
         private ushort safeValue = 0;
         private System.Windows.Forms.PictureBox picTC;
         private System.Windows.Forms.Label lbHumidityOffset;
-        private System.Windows.Forms.Label label6;
+        private System.Windows.Forms.Label lbTemperatureOffset;
         private System.Windows.Forms.Button btnClearLatch;
         private System.Windows.Forms.TextBox txtBuzzer;
         private System.Windows.Forms.Label lbAlmBuzzer;
@@ -99,9 +99,9 @@ namespace LANNOTRA {
         private System.Windows.Forms.Label lbMonth;
         private System.Windows.Forms.ComboBox cboY;
         private System.Windows.Forms.Label lbYear;
-        private System.Windows.Forms.Label label4;
-        private System.Windows.Forms.Label label2;
-        private System.Windows.Forms.Label label1;
+        private System.Windows.Forms.Label lbSecond;
+        private System.Windows.Forms.Label lbMinute;
+        private System.Windows.Forms.Label lbHour;
         private System.Windows.Forms.DomainUpDown udS;
         private System.Windows.Forms.DomainUpDown udM;
         private System.Windows.Forms.DomainUpDown udH;
@@ -124,7 +124,7 @@ namespace LANNOTRA {
         private System.Windows.Forms.RadioButton rdo1th;
         private System.Windows.Forms.RadioButton rdo1;
         private System.Windows.Forms.Label lbDegree;
-        private System.Windows.Forms.Panel panel4;
+        private System.Windows.Forms.Panel panelDew;
         private System.Windows.Forms.PictureBox picDTF;
         private System.Windows.Forms.PictureBox picDTC;
         private System.Windows.Forms.TextBox txtAI4;
@@ -292,24 +292,18 @@ namespace LANNOTRA {
         /// it freezes the window and the loop can never be stopped.
         /// </summary>
         private void RunMonitor() {
-            int state = 0;
             while (runFlag) {
                 try {
                     ReadAI();
-                    state = 0;
                     System.Threading.Thread.Sleep(2);
                     GetAlarmDIOStatus();
                     getDOAlarmON();
-                    state = 1;
                     System.Threading.Thread.Sleep(2);
                     GetRTC();
-                    state = 2;
                     System.Threading.Thread.Sleep(2);
                     UpdateAlarmDO();
-                    state = 3;
                     System.Threading.Thread.Sleep(2);
                     wdt.UpdateWDT();
-                    state = 4;
                     if (gIO.isOffline) System.Threading.Thread.Sleep(10);
                     Application.DoEvents();
                 } catch (Exception) {
@@ -324,18 +318,18 @@ namespace LANNOTRA {
             // step with the ch loop below.
             TextBox[] viewTxtBox = { this.txtAI0, this.txtAI1, this.txtAI2, this.txtAI3, this.txtAI4, this.txtAI5 };
 
-            short err = (short)-1;
-            short index = (short)0;
-            float value = (float)0.0;
-            short Status = (short)0;
+            short err = -1;
+            short dataFormat = 0;
+            float value = 0;
+            short hex = 0;
             CmdDebug cd = new CmdDebug("ReadAI");
 
             // Channel 0 is shown raw. Channels 1 to 5 are divided by 100 when useProtocol is
             // greater than 0, so a raw 2534 is shown as 25.34. With useProtocol at 0 the value is
             // shown as it arrives.
             for (short ch = 0; ch < 6; ch++) {
-                err = AIProtocol.ReadAI(gIO, ref cd, ch, index, (short)14, ref value, ref Status);
-                if (err == 0) {
+                err = AIProtocol.ReadAI(gIO, ref cd, ch, dataFormat, 14, ref value, ref hex);
+                if (err == (short)ErrorCode.NO_ERROR) {
                     if (ch == 0)
                         viewTxtBox[ch].Text = value.ToString();
                     else {
@@ -409,11 +403,11 @@ namespace LANNOTRA {
         
         private void btnSetting_Click(object sender, System.EventArgs e) {
             try {
-                byte flag = 0;// set Value parameter;
+                byte tt = 0;// set Value parameter;
                 short err = 0;
-                err = ioConfig.UpdateModuleConfig(flag);
+                err = ioConfig.UpdateModuleConfig(tt);
 
-                if (err != 0) {
+                if (err != (short)ErrorCode.NO_ERROR) {
                     runFlag = false;
                     this.Close();
                 }
@@ -428,12 +422,6 @@ namespace LANNOTRA {
         //===============================================================
         private void LoadConfig(CIO io) {
             gIO = io;
-
-            int showProtocol = 0;
-            if (gIO.isRemote)
-                showProtocol = gIO.remoteProtocol;
-            else
-                showProtocol = gIO.useProtocol;
 
             //===================
             // Get data format(Data Engineering, 2's Complement)
@@ -478,8 +466,7 @@ namespace LANNOTRA {
         
         private void UpdateAlarmConfig() {
             float submit_HiLimit = 0;
-            float submit_LoLimit = 0;
-            short flag = 0;
+            short mode = 0;
 
             string[] cMode = { "D", "M", "L" };
 
@@ -489,14 +476,14 @@ namespace LANNOTRA {
             // SelectedIndex selects both the command and the entry in cMode: 0 disables the alarm,
             // 1 sends "M" and 2 sends "L". If nothing is selected the index is -1, and cMode[-1]
             // throws.
-            flag = (short)this.cboAlarmMode.SelectedIndex;
-            if (flag == 0) {
+            mode = (short)this.cboAlarmMode.SelectedIndex;
+            if (mode == 0) {
                 cd = new CmdDebug("DisableAI_ChAlarm");
                 err = AIProtocol.DisableAI_ChAlarm(this.gIO, ref cd, 0);
             }
             else {
                 cd = new CmdDebug("EnableAI_ChAlarmMode");
-                err = AIProtocol.EnableAI_ChAlarmMode(this.gIO, ref cd, 0, cMode[flag]);
+                err = AIProtocol.EnableAI_ChAlarmMode(this.gIO, ref cd, 0, cMode[mode]);
             }
                 
             ///======================================== set high alarm limit			
@@ -514,23 +501,20 @@ namespace LANNOTRA {
             short interval = 0;
 			
             float hiLimit = 0;
-            float loLimit = 0;
-            short c1 = 0;
-            CmdDebug cd = new CmdDebug("");
-            cd = new CmdDebug("Get_High_AlarmLimit");
+            short mode = 0;
+            CmdDebug cd = new CmdDebug("Get_High_AlarmLimit");
             err = AIProtocol.GetSimpleAI_AlarmLimit(this.gIO, ref cd, 0, 1, ref hiLimit);
-            if (err == 0) {
+            if (err == (short)ErrorCode.NO_ERROR) {
                 this.txtHLimit.Text = hiLimit.ToString();
             }
 
             cd = new CmdDebug("GetAI_ChAlarmMode");
-            err = AIProtocol.GetAI_ChAlarmMode(gIO, ref cd, 0, ref c1);
-            if (err == 0) {
+            err = AIProtocol.GetAI_ChAlarmMode(gIO, ref cd, 0, ref mode);
+            if (err == (short)ErrorCode.NO_ERROR) {
                 // The device's mode code is used directly as the combo index, which holds only for
-                // codes 0 to 2. Manual DO control is enabled only while the alarm is disabled,
-                // presumably because the alarm drives the output in the other modes.
-                this.cboAlarmMode.SelectedIndex = c1;
-                if (c1 == 0)
+                // codes 0 to 2. Manual DO control is enabled only while the alarm is disabled.
+                this.cboAlarmMode.SelectedIndex = mode;
+                if (mode == 0)
                     this.panelDO.Enabled = true;
                 else
                     this.panelDO.Enabled = false;
@@ -547,20 +531,19 @@ namespace LANNOTRA {
         public short GetAlarmDIOStatus()
         {
             short err = 0;
-            short chNo = 0;
-            short highFlag = 0;
-            short lowFlag = 0;
-            short Value = 0;
+            short alarmMode = 0;
+            short doValue = 0;
+            short diValue = 0;
             CmdDebug cd = new CmdDebug("GetAlarmStatus_DIO");
-            // activated is cleared while cKDO.Checked is written from the device's alarm flag.
+            // activated is cleared while cKDO.Checked is written from the device's DO value.
             // That stops cKDO_CheckStateChanged from sending the value straight back as a DO
             // output command, and it also mutes OnConfigEvent messages for the duration of the
             // read.
             activated = false; //for Individual select  DO when  
-            err = AIProtocol.GetSimpleAI_AlarmStatus_DIO(gIO, ref cd, ref chNo, ref highFlag, ref Value);
-            if (err == 0)
+            err = AIProtocol.GetSimpleAI_AlarmStatus_DIO(gIO, ref cd, ref alarmMode, ref doValue, ref diValue);
+            if (err == (short)ErrorCode.NO_ERROR)
             {
-				if (highFlag > 0) {
+				if (doValue > 0) {
 					this.cKDO.Checked = true;
 				}
 				else {
@@ -573,19 +556,17 @@ namespace LANNOTRA {
         private void getDOAlarmON()
         {
             short err = 0;
-            short interval = 0;
             
             short highFlag = 0;
             short lowFlag = 0;
-            byte[] bit = new byte[1];
-            byte[] bit2 = new byte[1];
-            short Value = 0;
+            byte[] hiBits = new byte[1];
+            byte[] loBits = new byte[1];
             CmdDebug cd = new CmdDebug("GetAIAlarmON_HiLo");
             // Same guard as in GetAlarmDIOStatus. Events raised during this read are not shown,
             // and activated is set back to true afterward even if the read fails.
             activated = false; //for Individual select  DO when  
-            err = AIProtocol.GetAIAlarmON_HiLo(gIO, ref cd, -1, ref highFlag, ref lowFlag, bit, bit2);
-            if (err == 0) {
+            err = AIProtocol.GetAIAlarmON_HiLo(gIO, ref cd, -1, ref highFlag, ref lowFlag, hiBits, loBits);
+            if (err == (short)ErrorCode.NO_ERROR) {
                 if (highFlag > 0) {
                     lbAlarmStatus.BackColor = Color.Red;
                 }
@@ -598,10 +579,6 @@ namespace LANNOTRA {
         private void btnClearLatch_Click(object sender, System.EventArgs e)
         {
             short err = 0;
-            short chNo = 0;
-            short highFlag = 0;
-            short lowFlag = 0;
-            short Value = 0;
             CmdDebug cd = new CmdDebug("GetAlarmStatus_DIO");
 
 
@@ -648,7 +625,7 @@ namespace LANNOTRA {
         private void AdjustCalandar()
         {
             int[] days = { 31, 28, 31, 30, 31, 30, 31, 31, 30, 31, 30, 31 };
-            int[] days_leaf = { 31, 29, 31, 30, 31, 30, 31, 31, 30, 31, 30, 31 };
+            int[] days_leap = { 31, 29, 31, 30, 31, 30, 31, 31, 30, 31, 30, 31 };
             int year = cboY.SelectedIndex + 2000;
             int month = cboM.SelectedIndex + 1;
             // year is at least 1999, so this check never rejects it. The month check matters: with
@@ -659,7 +636,7 @@ namespace LANNOTRA {
                 this.cboD.Items.Clear();
                 if (year % 4 == 0)
                 {
-                    for (int i = 1; i <= days_leaf[month - 1]; i++)
+                    for (int i = 1; i <= days_leap[month - 1]; i++)
                         cboD.Items.Add(i.ToString());
                 }
                 else
@@ -734,7 +711,7 @@ namespace LANNOTRA {
         /// </summary>
         private bool UpdateSystem()
         {
-            bool flag = false;
+            bool applied = false;
             short err = 0;
 
             short base_line = 0;
@@ -750,7 +727,7 @@ namespace LANNOTRA {
             //Back light
             backlight = (short)trkBackLight.Value;
             err = AIProtocol.SetDL30xBackLight(gIO, ref cd, backlight);
-            if (err == 0)
+            if (err == (short)ErrorCode.NO_ERROR)
             {
                 trkBackLight.Value = backlight;
             }
@@ -772,11 +749,11 @@ namespace LANNOTRA {
             minute = (short)udM.SelectedIndex;
             second = (short)udS.SelectedIndex;
             err = AIProtocol.SetDL30xRTC(gIO, ref cd, year, month, day, hour, minute, second);
-            if(err == 0)
+            if(err == (short)ErrorCode.NO_ERROR)
             {
-                flag = true;
+                applied = true;
             }
-            return flag;
+            return applied;
         }
         private void GetRTC()
         {
@@ -787,11 +764,10 @@ namespace LANNOTRA {
             short hour=0;
             short minute = 0;
             short second = 0;
-            short week = 0;
             CmdDebug cd = new CmdDebug("GetRTC");
             try {
                 err = AIProtocol.GetDL30xRTC(gIO, ref cd, ref year, ref month, ref day, ref hour, ref minute, ref second);
-                if(err == 0)
+                if(err == (short)ErrorCode.NO_ERROR)
                 {
                     // While the user is editing, the poll loop must not overwrite the pickers. The
                     // device's clock values are used directly as indexes: year 0 to 99, month 1 to
@@ -826,7 +802,7 @@ namespace LANNOTRA {
 
             CmdDebug cd = new CmdDebug("GetBaseLineStatus");
             err = AIProtocol.GetDL30xAutoBaseline(gIO, ref cd, ref base_line);
-            if (err == 0)
+            if (err == (short)ErrorCode.NO_ERROR)
             {
                 if (base_line == 0)
                     ckBaseLine.Checked = false;
@@ -836,7 +812,7 @@ namespace LANNOTRA {
             
             cd = new CmdDebug("GetDL30xBackLight");
             err = AIProtocol.GetDL30xBackLight(gIO, ref cd, ref backlight);
-            if (err == 0)
+            if (err == (short)ErrorCode.NO_ERROR)
             {
                 trkBackLight.Value = backlight;
             }
@@ -882,7 +858,7 @@ namespace LANNOTRA {
                 sv+=  (ushort)( safeBit[ch] << ch);
 
             err = AIProtocol.SetPower_Safe_AI(gIO, ref cd, pv, sv);
-            if (err == 0) {
+            if (err == (short)ErrorCode.NO_ERROR) {
                 powerONValue = pv;
                 safeValue = sv;
             }
@@ -927,25 +903,24 @@ namespace LANNOTRA {
                 if (panelDO.Enabled) {
                     if (this.rdo_DO.Checked) {
                         short err = 0;
-                        short flag = 0;
-                        CmdDebug cd = new CmdDebug("");
-                        cd = new CmdDebug("AI_DOOutput");
-                        int tmp = 0;
+                        short channel = 0;
+                        CmdDebug cd = new CmdDebug("AI_DOOutput");
+                        int mask = 0;
 					
                         if (cKDO.Checked) 
-                            doBit[flag] = 1;
+                            doBit[channel] = 1;
                         else 
-                            doBit[flag] = 0; 
+                            doBit[channel] = 0; 
 					
                         // With useProtocol above 0, one channel is written. Otherwise all channel
                         // bits are packed into a mask and sent with channel -1; for example, doBit
                         // {1} gives 1.
                         if (gIO.useProtocol > 0) 
-                            err = AIProtocol.SetAI_DOOutput(gIO, ref cd, flag, (short)doBit[flag]);
+                            err = AIProtocol.SetAI_DOOutput(gIO, ref cd, channel, doBit[channel]);
                         else {
 							for (int ch=0; ch<DOCh; ch++)
-								tmp += (doBit[ch] << ch);
-                            err = AIProtocol.SetAI_DOOutput(gIO, ref cd, (short)-1, (short)tmp);
+								mask += (doBit[ch] << ch);
+                            err = AIProtocol.SetAI_DOOutput(gIO, ref cd, -1, (short)mask);
                         }
                     }
                 }
@@ -985,7 +960,7 @@ namespace LANNOTRA {
             short err = 0;
             CmdDebug cd = new CmdDebug("SetHumidityOffset");
             err = AIProtocol.SetDL30xHumidityOffset(gIO, ref cd, value);
-            if (err == 0)
+            if (err == (short)ErrorCode.NO_ERROR)
             {
                 GetHumidityOffset();
             }
@@ -994,12 +969,12 @@ namespace LANNOTRA {
         private void GetHumidityOffset()
         {
             short err = 0;
-            double pfV = 0;
+            double offset = 0;
             CmdDebug cd = new CmdDebug("");
-            err = AIProtocol.GetDL30xHumidityOffset(gIO, ref cd, ref pfV);
-            if (err == 0)
+            err = AIProtocol.GetDL30xHumidityOffset(gIO, ref cd, ref offset);
+            if (err == (short)ErrorCode.NO_ERROR)
             {
-                txtHumidityOffset.Text = Utility.Double2Str(pfV, 3, 2);
+                txtHumidityOffset.Text = Utility.Double2Str(offset, 3, 2);
             }
         }
 
@@ -1017,7 +992,7 @@ namespace LANNOTRA {
             CmdDebug cd = new CmdDebug("SetHumidityOffset");
             err = AIProtocol.SetDL30xHumidityOffset(gIO, ref cd, value);
 
-            if (err == 0)
+            if (err == (short)ErrorCode.NO_ERROR)
             {
                 GetHumidityOffset();
             }
@@ -1037,7 +1012,7 @@ namespace LANNOTRA {
             CmdDebug cd = new CmdDebug("SetHumidityOffset");
             err = AIProtocol.SetDL30xTemperatureOffset(gIO, ref cd, value);
 
-            if (err == 0)
+            if (err == (short)ErrorCode.NO_ERROR)
             {
                 GetTemperatureOffset();
             }
@@ -1049,7 +1024,7 @@ namespace LANNOTRA {
             double value = 0;
             CmdDebug cd = new CmdDebug("GetTemperatureOffset");
             err = AIProtocol.GetDL30xTemperatureOffset(gIO, ref cd, ref value);
-            if (err == 0)
+            if (err == (short)ErrorCode.NO_ERROR)
             {
                 txtTemperatureOffset.Text = Utility.Double2Str(value, 3, 2);
             }
@@ -1068,7 +1043,7 @@ namespace LANNOTRA {
             CmdDebug cd = new CmdDebug("SetHumidityOffset");
             err = AIProtocol.SetDL30xTemperatureOffset(gIO, ref cd, value);
 
-            if (err == 0)
+            if (err == (short)ErrorCode.NO_ERROR)
             {
                 GetTemperatureOffset();
             }
@@ -1105,7 +1080,7 @@ namespace LANNOTRA {
             this.tbConfiguration = new System.Windows.Forms.TabPage();
             this.btnSetting = new System.Windows.Forms.Button();
             this.tbAI = new System.Windows.Forms.TabPage();
-            this.panel4 = new System.Windows.Forms.Panel();
+            this.panelDew = new System.Windows.Forms.Panel();
             this.picDTF = new System.Windows.Forms.PictureBox();
             this.picDTC = new System.Windows.Forms.PictureBox();
             this.txtAI4 = new System.Windows.Forms.TextBox();
@@ -1114,7 +1089,7 @@ namespace LANNOTRA {
             this.rdo1th = new System.Windows.Forms.RadioButton();
             this.rdo1 = new System.Windows.Forms.RadioButton();
             this.lbDegree = new System.Windows.Forms.Label();
-            this.panel3 = new System.Windows.Forms.Panel();
+            this.panelCO = new System.Windows.Forms.Panel();
             this.lbSec = new System.Windows.Forms.Label();
             this.txtBuzzer = new System.Windows.Forms.TextBox();
             this.lbAlmBuzzer = new System.Windows.Forms.Label();
@@ -1129,21 +1104,21 @@ namespace LANNOTRA {
             this.lbAlarmMode = new System.Windows.Forms.Label();
             this.lbHighAlarm = new System.Windows.Forms.Label();
             this.txtAI0 = new System.Windows.Forms.TextBox();
-            this.panel2 = new System.Windows.Forms.Panel();
+            this.panelHumidity = new System.Windows.Forms.Panel();
             this.lbHumidityOffset = new System.Windows.Forms.Label();
             this.txtAI1 = new System.Windows.Forms.TextBox();
             this.btnHumidityUp = new System.Windows.Forms.Button();
             this.btnHumidityDown = new System.Windows.Forms.Button();
             this.txtHumidityOffset = new System.Windows.Forms.TextBox();
             this.lbHumidity = new System.Windows.Forms.Label();
-            this.panel1 = new System.Windows.Forms.Panel();
-            this.label6 = new System.Windows.Forms.Label();
+            this.panelTemperature = new System.Windows.Forms.Panel();
+            this.lbTemperatureOffset = new System.Windows.Forms.Label();
             this.picTF = new System.Windows.Forms.PictureBox();
             this.picTC = new System.Windows.Forms.PictureBox();
             this.txtAI2 = new System.Windows.Forms.TextBox();
             this.btnTemperatureUp = new System.Windows.Forms.Button();
             this.btnTemperatureDown = new System.Windows.Forms.Button();
-            this.label3 = new System.Windows.Forms.Label();
+            this.lbTemperature = new System.Windows.Forms.Label();
             this.txtTemperatureOffset = new System.Windows.Forms.TextBox();
             this.txtAI3 = new System.Windows.Forms.TextBox();
             this.tbWDT = new System.Windows.Forms.TabPage();
@@ -1162,9 +1137,9 @@ namespace LANNOTRA {
             this.lbMonth = new System.Windows.Forms.Label();
             this.cboY = new System.Windows.Forms.ComboBox();
             this.lbYear = new System.Windows.Forms.Label();
-            this.label4 = new System.Windows.Forms.Label();
-            this.label2 = new System.Windows.Forms.Label();
-            this.label1 = new System.Windows.Forms.Label();
+            this.lbSecond = new System.Windows.Forms.Label();
+            this.lbMinute = new System.Windows.Forms.Label();
+            this.lbHour = new System.Windows.Forms.Label();
             this.udS = new System.Windows.Forms.DomainUpDown();
             this.udM = new System.Windows.Forms.DomainUpDown();
             this.udH = new System.Windows.Forms.DomainUpDown();
@@ -1187,10 +1162,10 @@ namespace LANNOTRA {
             this.tabAI.SuspendLayout();
             this.tbConfiguration.SuspendLayout();
             this.tbAI.SuspendLayout();
-            this.panel4.SuspendLayout();
-            this.panel3.SuspendLayout();
-            this.panel2.SuspendLayout();
-            this.panel1.SuspendLayout();
+            this.panelDew.SuspendLayout();
+            this.panelCO.SuspendLayout();
+            this.panelHumidity.SuspendLayout();
+            this.panelTemperature.SuspendLayout();
             this.tbSystem.SuspendLayout();
             this.panelSys.SuspendLayout();
             this.tbEvent.SuspendLayout();
@@ -1312,28 +1287,28 @@ namespace LANNOTRA {
             // 
             // tbAI
             // 
-            this.tbAI.Controls.Add(this.panel4);
+            this.tbAI.Controls.Add(this.panelDew);
             this.tbAI.Controls.Add(this.rdo1th);
             this.tbAI.Controls.Add(this.rdo1);
             this.tbAI.Controls.Add(this.lbDegree);
-            this.tbAI.Controls.Add(this.panel3);
-            this.tbAI.Controls.Add(this.panel2);
-            this.tbAI.Controls.Add(this.panel1);
+            this.tbAI.Controls.Add(this.panelCO);
+            this.tbAI.Controls.Add(this.panelHumidity);
+            this.tbAI.Controls.Add(this.panelTemperature);
             this.tbAI.Location = new System.Drawing.Point(4, 25);
             this.tbAI.Name = "tbAI";
             this.tbAI.Size = new System.Drawing.Size(638, 307);
             this.tbAI.Text = "AI";
             // 
-            // panel4
+            // panelDew
             // 
-            this.panel4.Controls.Add(this.picDTF);
-            this.panel4.Controls.Add(this.picDTC);
-            this.panel4.Controls.Add(this.txtAI4);
-            this.panel4.Controls.Add(this.lbDew);
-            this.panel4.Controls.Add(this.txtAI5);
-            this.panel4.Location = new System.Drawing.Point(348, 195);
-            this.panel4.Name = "panel4";
-            this.panel4.Size = new System.Drawing.Size(276, 91);
+            this.panelDew.Controls.Add(this.picDTF);
+            this.panelDew.Controls.Add(this.picDTC);
+            this.panelDew.Controls.Add(this.txtAI4);
+            this.panelDew.Controls.Add(this.lbDew);
+            this.panelDew.Controls.Add(this.txtAI5);
+            this.panelDew.Location = new System.Drawing.Point(348, 195);
+            this.panelDew.Name = "panelDew";
+            this.panelDew.Size = new System.Drawing.Size(276, 91);
             // 
             // picDTF
             // 
@@ -1397,25 +1372,25 @@ namespace LANNOTRA {
             this.lbDegree.Size = new System.Drawing.Size(116, 19);
             this.lbDegree.Text = "Degree of offset";
             // 
-            // panel3
+            // panelCO
             // 
-            this.panel3.Controls.Add(this.lbSec);
-            this.panel3.Controls.Add(this.txtBuzzer);
-            this.panel3.Controls.Add(this.lbAlmBuzzer);
-            this.panel3.Controls.Add(this.trkBuzzer);
-            this.panel3.Controls.Add(this.btnClearLatch);
-            this.panel3.Controls.Add(this.lbAlarmStatus);
-            this.panel3.Controls.Add(this.lbAlm);
-            this.panel3.Controls.Add(this.cboAlarmMode);
-            this.panel3.Controls.Add(this.lbCO);
-            this.panel3.Controls.Add(this.txtHLimit);
-            this.panel3.Controls.Add(this.btnSetAlarm);
-            this.panel3.Controls.Add(this.lbAlarmMode);
-            this.panel3.Controls.Add(this.lbHighAlarm);
-            this.panel3.Controls.Add(this.txtAI0);
-            this.panel3.Location = new System.Drawing.Point(12, 11);
-            this.panel3.Name = "panel3";
-            this.panel3.Size = new System.Drawing.Size(318, 275);
+            this.panelCO.Controls.Add(this.lbSec);
+            this.panelCO.Controls.Add(this.txtBuzzer);
+            this.panelCO.Controls.Add(this.lbAlmBuzzer);
+            this.panelCO.Controls.Add(this.trkBuzzer);
+            this.panelCO.Controls.Add(this.btnClearLatch);
+            this.panelCO.Controls.Add(this.lbAlarmStatus);
+            this.panelCO.Controls.Add(this.lbAlm);
+            this.panelCO.Controls.Add(this.cboAlarmMode);
+            this.panelCO.Controls.Add(this.lbCO);
+            this.panelCO.Controls.Add(this.txtHLimit);
+            this.panelCO.Controls.Add(this.btnSetAlarm);
+            this.panelCO.Controls.Add(this.lbAlarmMode);
+            this.panelCO.Controls.Add(this.lbHighAlarm);
+            this.panelCO.Controls.Add(this.txtAI0);
+            this.panelCO.Location = new System.Drawing.Point(12, 11);
+            this.panelCO.Name = "panelCO";
+            this.panelCO.Size = new System.Drawing.Size(318, 275);
             // 
             // lbSec
             // 
@@ -1524,17 +1499,17 @@ namespace LANNOTRA {
             this.txtAI0.Size = new System.Drawing.Size(111, 23);
             this.txtAI0.TabIndex = 6;
             // 
-            // panel2
+            // panelHumidity
             // 
-            this.panel2.Controls.Add(this.lbHumidityOffset);
-            this.panel2.Controls.Add(this.txtAI1);
-            this.panel2.Controls.Add(this.btnHumidityUp);
-            this.panel2.Controls.Add(this.btnHumidityDown);
-            this.panel2.Controls.Add(this.txtHumidityOffset);
-            this.panel2.Controls.Add(this.lbHumidity);
-            this.panel2.Location = new System.Drawing.Point(348, 30);
-            this.panel2.Name = "panel2";
-            this.panel2.Size = new System.Drawing.Size(275, 62);
+            this.panelHumidity.Controls.Add(this.lbHumidityOffset);
+            this.panelHumidity.Controls.Add(this.txtAI1);
+            this.panelHumidity.Controls.Add(this.btnHumidityUp);
+            this.panelHumidity.Controls.Add(this.btnHumidityDown);
+            this.panelHumidity.Controls.Add(this.txtHumidityOffset);
+            this.panelHumidity.Controls.Add(this.lbHumidity);
+            this.panelHumidity.Location = new System.Drawing.Point(348, 30);
+            this.panelHumidity.Name = "panelHumidity";
+            this.panelHumidity.Size = new System.Drawing.Size(275, 62);
             // 
             // lbHumidityOffset
             // 
@@ -1582,27 +1557,27 @@ namespace LANNOTRA {
             this.lbHumidity.Size = new System.Drawing.Size(90, 19);
             this.lbHumidity.Text = "Humidity (%)";
             // 
-            // panel1
+            // panelTemperature
             // 
-            this.panel1.Controls.Add(this.label6);
-            this.panel1.Controls.Add(this.picTF);
-            this.panel1.Controls.Add(this.picTC);
-            this.panel1.Controls.Add(this.txtAI2);
-            this.panel1.Controls.Add(this.btnTemperatureUp);
-            this.panel1.Controls.Add(this.btnTemperatureDown);
-            this.panel1.Controls.Add(this.label3);
-            this.panel1.Controls.Add(this.txtTemperatureOffset);
-            this.panel1.Controls.Add(this.txtAI3);
-            this.panel1.Location = new System.Drawing.Point(348, 98);
-            this.panel1.Name = "panel1";
-            this.panel1.Size = new System.Drawing.Size(276, 91);
+            this.panelTemperature.Controls.Add(this.lbTemperatureOffset);
+            this.panelTemperature.Controls.Add(this.picTF);
+            this.panelTemperature.Controls.Add(this.picTC);
+            this.panelTemperature.Controls.Add(this.txtAI2);
+            this.panelTemperature.Controls.Add(this.btnTemperatureUp);
+            this.panelTemperature.Controls.Add(this.btnTemperatureDown);
+            this.panelTemperature.Controls.Add(this.lbTemperature);
+            this.panelTemperature.Controls.Add(this.txtTemperatureOffset);
+            this.panelTemperature.Controls.Add(this.txtAI3);
+            this.panelTemperature.Location = new System.Drawing.Point(348, 98);
+            this.panelTemperature.Name = "panelTemperature";
+            this.panelTemperature.Size = new System.Drawing.Size(276, 91);
             // 
-            // label6
+            // lbTemperatureOffset
             // 
-            this.label6.Location = new System.Drawing.Point(169, 6);
-            this.label6.Name = "label6";
-            this.label6.Size = new System.Drawing.Size(90, 19);
-            this.label6.Text = "Offset";
+            this.lbTemperatureOffset.Location = new System.Drawing.Point(169, 6);
+            this.lbTemperatureOffset.Name = "lbTemperatureOffset";
+            this.lbTemperatureOffset.Size = new System.Drawing.Size(90, 19);
+            this.lbTemperatureOffset.Text = "Offset";
             // 
             // picTF
             // 
@@ -1645,12 +1620,12 @@ namespace LANNOTRA {
             this.btnTemperatureDown.Text = "-";
             this.btnTemperatureDown.Click += new System.EventHandler(this.btnTemperatureDown_Click);
             // 
-            // label3
+            // lbTemperature
             // 
-            this.label3.Location = new System.Drawing.Point(9, 6);
-            this.label3.Name = "label3";
-            this.label3.Size = new System.Drawing.Size(90, 19);
-            this.label3.Text = "Temperature";
+            this.lbTemperature.Location = new System.Drawing.Point(9, 6);
+            this.lbTemperature.Name = "lbTemperature";
+            this.lbTemperature.Size = new System.Drawing.Size(90, 19);
+            this.lbTemperature.Text = "Temperature";
             // 
             // txtTemperatureOffset
             // 
@@ -1706,9 +1681,9 @@ namespace LANNOTRA {
             this.panelSys.Controls.Add(this.lbMonth);
             this.panelSys.Controls.Add(this.cboY);
             this.panelSys.Controls.Add(this.lbYear);
-            this.panelSys.Controls.Add(this.label4);
-            this.panelSys.Controls.Add(this.label2);
-            this.panelSys.Controls.Add(this.label1);
+            this.panelSys.Controls.Add(this.lbSecond);
+            this.panelSys.Controls.Add(this.lbMinute);
+            this.panelSys.Controls.Add(this.lbHour);
             this.panelSys.Controls.Add(this.udS);
             this.panelSys.Controls.Add(this.udM);
             this.panelSys.Controls.Add(this.udH);
@@ -1808,26 +1783,26 @@ namespace LANNOTRA {
             this.lbYear.Size = new System.Drawing.Size(66, 21);
             this.lbYear.Text = "Year";
             // 
-            // label4
+            // lbSecond
             // 
-            this.label4.Location = new System.Drawing.Point(231, 212);
-            this.label4.Name = "label4";
-            this.label4.Size = new System.Drawing.Size(51, 19);
-            this.label4.Text = "Second";
+            this.lbSecond.Location = new System.Drawing.Point(231, 212);
+            this.lbSecond.Name = "lbSecond";
+            this.lbSecond.Size = new System.Drawing.Size(51, 19);
+            this.lbSecond.Text = "Second";
             // 
-            // label2
+            // lbMinute
             // 
-            this.label2.Location = new System.Drawing.Point(126, 212);
-            this.label2.Name = "label2";
-            this.label2.Size = new System.Drawing.Size(51, 19);
-            this.label2.Text = "Minute";
+            this.lbMinute.Location = new System.Drawing.Point(126, 212);
+            this.lbMinute.Name = "lbMinute";
+            this.lbMinute.Size = new System.Drawing.Size(51, 19);
+            this.lbMinute.Text = "Minute";
             // 
-            // label1
+            // lbHour
             // 
-            this.label1.Location = new System.Drawing.Point(25, 212);
-            this.label1.Name = "label1";
-            this.label1.Size = new System.Drawing.Size(51, 19);
-            this.label1.Text = "Hour";
+            this.lbHour.Location = new System.Drawing.Point(25, 212);
+            this.lbHour.Name = "lbHour";
+            this.lbHour.Size = new System.Drawing.Size(51, 19);
+            this.lbHour.Text = "Hour";
             // 
             // udS
             // 
@@ -1990,10 +1965,10 @@ namespace LANNOTRA {
             this.tabAI.ResumeLayout(false);
             this.tbConfiguration.ResumeLayout(false);
             this.tbAI.ResumeLayout(false);
-            this.panel4.ResumeLayout(false);
-            this.panel3.ResumeLayout(false);
-            this.panel2.ResumeLayout(false);
-            this.panel1.ResumeLayout(false);
+            this.panelDew.ResumeLayout(false);
+            this.panelCO.ResumeLayout(false);
+            this.panelHumidity.ResumeLayout(false);
+            this.panelTemperature.ResumeLayout(false);
             this.tbSystem.ResumeLayout(false);
             this.panelSys.ResumeLayout(false);
             this.tbEvent.ResumeLayout(false);
