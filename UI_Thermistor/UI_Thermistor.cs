@@ -56,9 +56,9 @@ namespace LANNOTRA
         private System.Windows.Forms.StatusBar statusBar;
         private System.Windows.Forms.TabPage tabDO;
         private System.Windows.Forms.TabPage tbConfiguration;
-        private System.Windows.Forms.PictureBox pictureBox2;
+        private System.Windows.Forms.PictureBox picF;
         private System.Windows.Forms.RadioButton rdoF;
-        private System.Windows.Forms.PictureBox pictureBox1;
+        private System.Windows.Forms.PictureBox picC;
         private System.Windows.Forms.RadioButton rdoC;
         private System.Windows.Forms.Label lbDisplayFormat;
         private System.Windows.Forms.Label lbDataFormat;
@@ -69,7 +69,7 @@ namespace LANNOTRA
         private System.Windows.Forms.TabPage tbAI;
         private System.Windows.Forms.TabPage tbAbout;
         private System.Windows.Forms.ListBox lstAbout;
-        private System.Windows.Forms.Label label2;
+        private System.Windows.Forms.Label lbWDTTimeout;
         private System.Windows.Forms.TabControl tabUserDefine;
         private System.Windows.Forms.TabPage tabCoefficients;
         private System.Windows.Forms.TabPage tabResistor;
@@ -92,8 +92,8 @@ namespace LANNOTRA
         private System.Windows.Forms.TextBox txtUserTypeHelp;
         private System.Windows.Forms.Label lbHexFormat;
         private System.Windows.Forms.Label lbFloatFormat;
-        private System.Windows.Forms.Label label3;
-        private System.Windows.Forms.Label label4;
+        private System.Windows.Forms.Label lbTemperature;
+        private System.Windows.Forms.Label lbResistorValue;
         private System.Windows.Forms.TextBox txtT3;
         private System.Windows.Forms.TextBox txtT2;
         private System.Windows.Forms.TextBox txtT1;
@@ -103,13 +103,13 @@ namespace LANNOTRA
         private System.Windows.Forms.Label lbR3;
         private System.Windows.Forms.Label lbR2;
         private System.Windows.Forms.Label lbR1;
-        private System.Windows.Forms.Label label8;
+        private System.Windows.Forms.Label lbResistorInfor;
         private System.Windows.Forms.Button btnExit;
         private System.Windows.Forms.SaveFileDialog saveDlg;
         private System.Windows.Forms.Label lbT3;
         private System.Windows.Forms.Label lbT2;
         private System.Windows.Forms.Label lbT1;
-        private System.Windows.Forms.PictureBox pictureBox3;
+        private System.Windows.Forms.PictureBox picTempC;
         #endregion
 
         #region IO Related
@@ -1121,12 +1121,12 @@ namespace LANNOTRA
             this.lbA = new System.Windows.Forms.Label();
             this.lbCoeffInfor = new System.Windows.Forms.Label();
             this.tabResistor = new System.Windows.Forms.TabPage();
-            this.pictureBox3 = new System.Windows.Forms.PictureBox();
+            this.picTempC = new System.Windows.Forms.PictureBox();
             this.lbT3 = new System.Windows.Forms.Label();
             this.lbT2 = new System.Windows.Forms.Label();
             this.lbT1 = new System.Windows.Forms.Label();
-            this.label3 = new System.Windows.Forms.Label();
-            this.label4 = new System.Windows.Forms.Label();
+            this.lbTemperature = new System.Windows.Forms.Label();
+            this.lbResistorValue = new System.Windows.Forms.Label();
             this.txtT3 = new System.Windows.Forms.TextBox();
             this.txtT2 = new System.Windows.Forms.TextBox();
             this.txtT1 = new System.Windows.Forms.TextBox();
@@ -1136,16 +1136,16 @@ namespace LANNOTRA
             this.lbR3 = new System.Windows.Forms.Label();
             this.lbR2 = new System.Windows.Forms.Label();
             this.lbR1 = new System.Windows.Forms.Label();
-            this.label8 = new System.Windows.Forms.Label();
+            this.lbResistorInfor = new System.Windows.Forms.Label();
             this.tabHelp = new System.Windows.Forms.TabPage();
             this.txtUserTypeHelp = new System.Windows.Forms.TextBox();
             this.tabWDT = new System.Windows.Forms.TabPage();
             this.statusBar = new System.Windows.Forms.StatusBar();
             this.tabDO = new System.Windows.Forms.TabPage();
             this.tbConfiguration = new System.Windows.Forms.TabPage();
-            this.pictureBox2 = new System.Windows.Forms.PictureBox();
+            this.picF = new System.Windows.Forms.PictureBox();
             this.rdoF = new System.Windows.Forms.RadioButton();
-            this.pictureBox1 = new System.Windows.Forms.PictureBox();
+            this.picC = new System.Windows.Forms.PictureBox();
             this.rdoC = new System.Windows.Forms.RadioButton();
             this.lbDisplayFormat = new System.Windows.Forms.Label();
             this.lbDataFormat = new System.Windows.Forms.Label();
@@ -1157,7 +1157,7 @@ namespace LANNOTRA
             this.tbAbout = new System.Windows.Forms.TabPage();
             this.lstAbout = new System.Windows.Forms.ListBox();
             this.btnExit = new System.Windows.Forms.Button();
-            this.label2 = new System.Windows.Forms.Label();
+            this.lbWDTTimeout = new System.Windows.Forms.Label();
             this.saveDlg = new System.Windows.Forms.SaveFileDialog();
             this.tbEvent.SuspendLayout();
             this.tabUserDefineRange.SuspendLayout();
@@ -1397,12 +1397,12 @@ namespace LANNOTRA
             // 
             // tabResistor
             // 
-            this.tabResistor.Controls.Add(this.pictureBox3);
+            this.tabResistor.Controls.Add(this.picTempC);
             this.tabResistor.Controls.Add(this.lbT3);
             this.tabResistor.Controls.Add(this.lbT2);
             this.tabResistor.Controls.Add(this.lbT1);
-            this.tabResistor.Controls.Add(this.label3);
-            this.tabResistor.Controls.Add(this.label4);
+            this.tabResistor.Controls.Add(this.lbTemperature);
+            this.tabResistor.Controls.Add(this.lbResistorValue);
             this.tabResistor.Controls.Add(this.txtT3);
             this.tabResistor.Controls.Add(this.txtT2);
             this.tabResistor.Controls.Add(this.txtT1);
@@ -1412,18 +1412,18 @@ namespace LANNOTRA
             this.tabResistor.Controls.Add(this.lbR3);
             this.tabResistor.Controls.Add(this.lbR2);
             this.tabResistor.Controls.Add(this.lbR1);
-            this.tabResistor.Controls.Add(this.label8);
+            this.tabResistor.Controls.Add(this.lbResistorInfor);
             this.tabResistor.Location = new System.Drawing.Point(4, 25);
             this.tabResistor.Name = "tabResistor";
             this.tabResistor.Size = new System.Drawing.Size(477, 240);
             this.tabResistor.Text = "Set By Resistor and Temperature";
             // 
-            // pictureBox3
+            // picTempC
             // 
-            this.pictureBox3.Image = ((System.Drawing.Image)(resources.GetObject("pictureBox3.Image")));
-            this.pictureBox3.Location = new System.Drawing.Point(392, 13);
-            this.pictureBox3.Name = "pictureBox3";
-            this.pictureBox3.Size = new System.Drawing.Size(22, 22);
+            this.picTempC.Image = ((System.Drawing.Image)(resources.GetObject("picTempC.Image")));
+            this.picTempC.Location = new System.Drawing.Point(392, 13);
+            this.picTempC.Name = "picTempC";
+            this.picTempC.Size = new System.Drawing.Size(22, 22);
             // 
             // lbT3
             // 
@@ -1446,21 +1446,21 @@ namespace LANNOTRA
             this.lbT1.Size = new System.Drawing.Size(28, 17);
             this.lbT1.Text = "T1";
             // 
-            // label3
+            // lbTemperature
             // 
-            this.label3.Location = new System.Drawing.Point(294, 16);
-            this.label3.Name = "label3";
-            this.label3.Size = new System.Drawing.Size(104, 19);
-            this.label3.Text = "Temperature";
-            this.label3.TextAlign = System.Drawing.ContentAlignment.TopCenter;
+            this.lbTemperature.Location = new System.Drawing.Point(294, 16);
+            this.lbTemperature.Name = "lbTemperature";
+            this.lbTemperature.Size = new System.Drawing.Size(104, 19);
+            this.lbTemperature.Text = "Temperature";
+            this.lbTemperature.TextAlign = System.Drawing.ContentAlignment.TopCenter;
             // 
-            // label4
+            // lbResistorValue
             // 
-            this.label4.Location = new System.Drawing.Point(83, 16);
-            this.label4.Name = "label4";
-            this.label4.Size = new System.Drawing.Size(114, 19);
-            this.label4.Text = "Resistor Value";
-            this.label4.TextAlign = System.Drawing.ContentAlignment.TopCenter;
+            this.lbResistorValue.Location = new System.Drawing.Point(83, 16);
+            this.lbResistorValue.Name = "lbResistorValue";
+            this.lbResistorValue.Size = new System.Drawing.Size(114, 19);
+            this.lbResistorValue.Text = "Resistor Value";
+            this.lbResistorValue.TextAlign = System.Drawing.ContentAlignment.TopCenter;
             // 
             // txtT3
             // 
@@ -1525,14 +1525,14 @@ namespace LANNOTRA
             this.lbR1.Size = new System.Drawing.Size(68, 17);
             this.lbR1.Text = "R1(ohms)";
             // 
-            // label8
+            // lbResistorInfor
             // 
-            this.label8.BackColor = System.Drawing.Color.White;
-            this.label8.Location = new System.Drawing.Point(58, 183);
-            this.label8.Name = "label8";
-            this.label8.Size = new System.Drawing.Size(350, 20);
-            this.label8.Text = "Please input resistor and temperature values";
-            this.label8.TextAlign = System.Drawing.ContentAlignment.TopCenter;
+            this.lbResistorInfor.BackColor = System.Drawing.Color.White;
+            this.lbResistorInfor.Location = new System.Drawing.Point(58, 183);
+            this.lbResistorInfor.Name = "lbResistorInfor";
+            this.lbResistorInfor.Size = new System.Drawing.Size(350, 20);
+            this.lbResistorInfor.Text = "Please input resistor and temperature values";
+            this.lbResistorInfor.TextAlign = System.Drawing.ContentAlignment.TopCenter;
             // 
             // tabHelp
             // 
@@ -1574,9 +1574,9 @@ namespace LANNOTRA
             // 
             // tbConfiguration
             // 
-            this.tbConfiguration.Controls.Add(this.pictureBox2);
+            this.tbConfiguration.Controls.Add(this.picF);
             this.tbConfiguration.Controls.Add(this.rdoF);
-            this.tbConfiguration.Controls.Add(this.pictureBox1);
+            this.tbConfiguration.Controls.Add(this.picC);
             this.tbConfiguration.Controls.Add(this.rdoC);
             this.tbConfiguration.Controls.Add(this.lbDisplayFormat);
             this.tbConfiguration.Controls.Add(this.lbDataFormat);
@@ -1587,12 +1587,12 @@ namespace LANNOTRA
             this.tbConfiguration.Size = new System.Drawing.Size(663, 275);
             this.tbConfiguration.Text = "Configuration";
             // 
-            // pictureBox2
+            // picF
             // 
-            this.pictureBox2.Image = ((System.Drawing.Image)(resources.GetObject("pictureBox2.Image")));
-            this.pictureBox2.Location = new System.Drawing.Point(213, 201);
-            this.pictureBox2.Name = "pictureBox2";
-            this.pictureBox2.Size = new System.Drawing.Size(22, 22);
+            this.picF.Image = ((System.Drawing.Image)(resources.GetObject("picF.Image")));
+            this.picF.Location = new System.Drawing.Point(213, 201);
+            this.picF.Name = "picF";
+            this.picF.Size = new System.Drawing.Size(22, 22);
             // 
             // rdoF
             // 
@@ -1603,12 +1603,12 @@ namespace LANNOTRA
             this.rdoF.TabStop = false;
             this.rdoF.CheckedChanged += new System.EventHandler(this.rdoF_CheckedChanged);
             // 
-            // pictureBox1
+            // picC
             // 
-            this.pictureBox1.Image = ((System.Drawing.Image)(resources.GetObject("pictureBox1.Image")));
-            this.pictureBox1.Location = new System.Drawing.Point(140, 202);
-            this.pictureBox1.Name = "pictureBox1";
-            this.pictureBox1.Size = new System.Drawing.Size(22, 22);
+            this.picC.Image = ((System.Drawing.Image)(resources.GetObject("picC.Image")));
+            this.picC.Location = new System.Drawing.Point(140, 202);
+            this.picC.Name = "picC";
+            this.picC.Size = new System.Drawing.Size(22, 22);
             // 
             // rdoC
             // 
@@ -1706,12 +1706,12 @@ namespace LANNOTRA
             this.btnExit.Text = "Exit";
             this.btnExit.Click += new System.EventHandler(this.btnExit_Click);
             // 
-            // label2
+            // lbWDTTimeout
             // 
-            this.label2.Location = new System.Drawing.Point(51, 46);
-            this.label2.Name = "label2";
-            this.label2.Size = new System.Drawing.Size(103, 20);
-            this.label2.Text = "WDT Timeout";
+            this.lbWDTTimeout.Location = new System.Drawing.Point(51, 46);
+            this.lbWDTTimeout.Name = "lbWDTTimeout";
+            this.lbWDTTimeout.Size = new System.Drawing.Size(103, 20);
+            this.lbWDTTimeout.Text = "WDT Timeout";
             // 
             // UI_Thermistor
             // 
@@ -1722,7 +1722,7 @@ namespace LANNOTRA
             this.Controls.Add(this.statusBar);
             this.Controls.Add(this.tabAI);
             this.Controls.Add(this.btnExit);
-            this.Controls.Add(this.label2);
+            this.Controls.Add(this.lbWDTTimeout);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
             this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
             this.MaximizeBox = false;
