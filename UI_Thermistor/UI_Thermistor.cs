@@ -85,9 +85,9 @@ namespace LANNOTRA
         private System.Windows.Forms.TextBox txtAHex;
         private System.Windows.Forms.Label lbUserTypeCode;
         private System.Windows.Forms.ComboBox cboUserTypeCode;
-        private System.Windows.Forms.Button btnCalcuate;
+        private System.Windows.Forms.Button btnCalculate;
         private System.Windows.Forms.Button btnClearUserCoeff;
-        private System.Windows.Forms.Button btnSerUserType;
+        private System.Windows.Forms.Button btnSetUserType;
         private System.Windows.Forms.TabPage tabHelp;
         private System.Windows.Forms.TextBox txtUserTypeHelp;
         private System.Windows.Forms.Label lbHexFormat;
@@ -417,7 +417,7 @@ namespace LANNOTRA
                 if (gIO.module.autoConfig == true && (gIO.isOffline == false))
                 {
                     cboDataFormat.Enabled = false;
-                    this.btnSerUserType.Enabled = false;
+                    this.btnSetUserType.Enabled = false;
                     this.btnSetting.Enabled = false;
                 }
             }
@@ -663,7 +663,7 @@ namespace LANNOTRA
             return true;
         }
         #endregion
-        private void btnCalcuate_Click(object sender, EventArgs e)
+        private void btnCalculate_Click(object sender, EventArgs e)
         {
             double rfvalue;
             int i;
@@ -678,7 +678,7 @@ namespace LANNOTRA
                 {
                     if ((txtAFloat.Text != "") && (txtBFloat.Text != "") && (txtCFloat.Text != ""))
                     {
-                        // The hex boxes are what btnSerUserType_Click writes, so edits to the float
+                        // The hex boxes are what btnSetUserType_Click writes, so edits to the float
                         // boxes reach the module only after Calculate.
                         txtAHex.Text = string.Format("{0:X8}", Utility.FloatToHex(Utility.Str2Float(txtAFloat.Text)));
                         txtBHex.Text = string.Format("{0:X8}", Utility.FloatToHex(Utility.Str2Float(txtBFloat.Text)));
@@ -755,7 +755,7 @@ namespace LANNOTRA
             txtR3.Text = "";
 
         }
-        private void btnSerUserType_Click(object sender, EventArgs e)
+        private void btnSetUserType_Click(object sender, EventArgs e)
         {
             short Result = -1;
             if (txtAHex.Text == "" || txtBHex.Text == "" || txtCHex.Text == "")
@@ -1101,11 +1101,11 @@ namespace LANNOTRA
             this.lstEvent = new System.Windows.Forms.ListBox();
             this.btnClear = new System.Windows.Forms.Button();
             this.tabUserDefineRange = new System.Windows.Forms.TabPage();
-            this.btnSerUserType = new System.Windows.Forms.Button();
+            this.btnSetUserType = new System.Windows.Forms.Button();
             this.btnClearUserCoeff = new System.Windows.Forms.Button();
             this.lbUserTypeCode = new System.Windows.Forms.Label();
             this.cboUserTypeCode = new System.Windows.Forms.ComboBox();
-            this.btnCalcuate = new System.Windows.Forms.Button();
+            this.btnCalculate = new System.Windows.Forms.Button();
             this.tabUserDefine = new System.Windows.Forms.TabControl();
             this.tabCoefficients = new System.Windows.Forms.TabPage();
             this.lbHexFormat = new System.Windows.Forms.Label();
@@ -1216,25 +1216,25 @@ namespace LANNOTRA
             // 
             // tabUserDefineRange
             // 
-            this.tabUserDefineRange.Controls.Add(this.btnSerUserType);
+            this.tabUserDefineRange.Controls.Add(this.btnSetUserType);
             this.tabUserDefineRange.Controls.Add(this.btnClearUserCoeff);
             this.tabUserDefineRange.Controls.Add(this.lbUserTypeCode);
             this.tabUserDefineRange.Controls.Add(this.cboUserTypeCode);
-            this.tabUserDefineRange.Controls.Add(this.btnCalcuate);
+            this.tabUserDefineRange.Controls.Add(this.btnCalculate);
             this.tabUserDefineRange.Controls.Add(this.tabUserDefine);
             this.tabUserDefineRange.Location = new System.Drawing.Point(4, 25);
             this.tabUserDefineRange.Name = "tabUserDefineRange";
             this.tabUserDefineRange.Size = new System.Drawing.Size(663, 275);
             this.tabUserDefineRange.Text = "User Defined Type";
             // 
-            // btnSerUserType
+            // btnSetUserType
             // 
-            this.btnSerUserType.Location = new System.Drawing.Point(494, 199);
-            this.btnSerUserType.Name = "btnSerUserType";
-            this.btnSerUserType.Size = new System.Drawing.Size(105, 32);
-            this.btnSerUserType.TabIndex = 5;
-            this.btnSerUserType.Text = "Setting";
-            this.btnSerUserType.Click += new System.EventHandler(this.btnSerUserType_Click);
+            this.btnSetUserType.Location = new System.Drawing.Point(494, 199);
+            this.btnSetUserType.Name = "btnSetUserType";
+            this.btnSetUserType.Size = new System.Drawing.Size(105, 32);
+            this.btnSetUserType.TabIndex = 5;
+            this.btnSetUserType.Text = "Setting";
+            this.btnSetUserType.Click += new System.EventHandler(this.btnSetUserType_Click);
             // 
             // btnClearUserCoeff
             // 
@@ -1268,14 +1268,14 @@ namespace LANNOTRA
             this.cboUserTypeCode.TabIndex = 2;
             this.cboUserTypeCode.SelectedIndexChanged += new System.EventHandler(this.cboUserTypeCode_SelectedIndexChanged);
             // 
-            // btnCalcuate
+            // btnCalculate
             // 
-            this.btnCalcuate.Location = new System.Drawing.Point(494, 92);
-            this.btnCalcuate.Name = "btnCalcuate";
-            this.btnCalcuate.Size = new System.Drawing.Size(105, 32);
-            this.btnCalcuate.TabIndex = 1;
-            this.btnCalcuate.Text = "Calcualte";
-            this.btnCalcuate.Click += new System.EventHandler(this.btnCalcuate_Click);
+            this.btnCalculate.Location = new System.Drawing.Point(494, 92);
+            this.btnCalculate.Name = "btnCalculate";
+            this.btnCalculate.Size = new System.Drawing.Size(105, 32);
+            this.btnCalculate.TabIndex = 1;
+            this.btnCalculate.Text = "Calcualte";
+            this.btnCalculate.Click += new System.EventHandler(this.btnCalculate_Click);
             // 
             // tabUserDefine
             // 

@@ -88,7 +88,7 @@ namespace DCON.Tests
                         box("txtAFloat").Text = "0.001";
                         box("txtBFloat").Text = "0.0002";
                         box("txtCFloat").Text = "0.0000001";
-                        Ui.Get<Button>(f, "btnCalcuate").PerformClick();
+                        Ui.Get<Button>(f, "btnCalculate").PerformClick();
                         seen.Add(box("txtAHex").Text + " " + box("txtBHex").Text + " " + box("txtCHex").Text);
                         how.SelectedIndex = 1;
                         // A 10K thermistor: 32650 ohms at 0 C, 10000 at 25 C, 3603 at 50 C.
@@ -98,9 +98,9 @@ namespace DCON.Tests
                         box("txtT2").Text = "25";
                         box("txtR3").Text = "3603";
                         box("txtT3").Text = "50";
-                        Ui.Get<Button>(f, "btnCalcuate").PerformClick();
+                        Ui.Get<Button>(f, "btnCalculate").PerformClick();
                         seen.Add(box("txtAFloat").Text.Substring(0, 7) + " " + box("txtBFloat").Text.Substring(0, 7));
-                        Ui.Get<Button>(f, "btnSerUserType").PerformClick();
+                        Ui.Get<Button>(f, "btnSetUserType").PerformClick();
                         string a = "", b = "", c = "";
                         AIProtocol.GetUserDefineTypeCode(io, ref cmd, 0x71, ref a, ref b, ref c);
                         seen.Add((a + b + c == box("txtAHex").Text + box("txtBHex").Text + box("txtCHex").Text) + " " + a);
@@ -109,7 +109,7 @@ namespace DCON.Tests
                         box("txtT1").Text = "zero";
                         List<string> shown = new List<string>();
                         Ui.OnMessageBox(shown);
-                        Ui.Get<Button>(f, "btnCalcuate").PerformClick();
+                        Ui.Get<Button>(f, "btnCalculate").PerformClick();
                         seen.Add(string.Join("|", shown) + " " + (a == box("txtAHex").Text));
                     } };
             });
