@@ -146,10 +146,9 @@ namespace LANNOTRA
         #region Constructor
         public UI_Thermistor(CIO io, bool ifOffline)
         {
-            Assembly ayResource = Assembly.GetExecutingAssembly();
-            AssemblyName anResource = ayResource.GetName();
-            this.assemName = anResource.Name;
-            this.assemVer = anResource.Version.ToString();
+            AssemblyName assemblyName = Assembly.GetExecutingAssembly().GetName();
+            this.assemName = assemblyName.Name;
+            this.assemVer = assemblyName.Version.ToString();
             gIO = io;
             // Set before ConfigID, which reads isOffline for the auto-config check.
             gIO.isOffline = ifOffline;
@@ -665,11 +664,11 @@ namespace LANNOTRA
         #endregion
         private void btnCalculate_Click(object sender, EventArgs e)
         {
-            double rfvalue;
+            double lnR;
             int i;
             double[] coefarr = new double[3];
             double[,] aarr = new double[3, 3];
-            double[] xkarr = new double[3];
+            double[] invTemp = new double[3];
             try
             {
                 // Tab 0 takes typed coefficients and only refreshes their hex form. Tab 1 solves for
@@ -693,9 +692,9 @@ namespace LANNOTRA
                         // Steinhart-Hart form 1/T = A + B ln R + C (ln R)^3 with T in kelvin. The
                         // entered temperatures are taken as Celsius and shifted by 273.15. Example: 25
                         // gives 1/298.15 ≈ 0.0033540.
-                        xkarr[0] = 1 / (273.15 + Convert.ToDouble(txtT1.Text));
-                        xkarr[1] = 1 / (273.15 + Convert.ToDouble(txtT2.Text));
-                        xkarr[2] = 1 / (273.15 + Convert.ToDouble(txtT3.Text));
+                        invTemp[0] = 1 / (273.15 + Convert.ToDouble(txtT1.Text));
+                        invTemp[1] = 1 / (273.15 + Convert.ToDouble(txtT2.Text));
+                        invTemp[2] = 1 / (273.15 + Convert.ToDouble(txtT3.Text));
                         // Each row is [1, ln R, (ln R)^3] for one pair. Example: R = 10000 ohms gives
                         // ln R ≈ 9.2103 and a cube of ≈ 781.3. R must be positive, because Math.Log
                         // returns negative infinity for 0 and NaN for negatives.
@@ -703,19 +702,19 @@ namespace LANNOTRA
                         {
                             aarr[i, 0] = 1;
                             if (i == 0)
-                                rfvalue = Math.Log(Convert.ToDouble(txtR1.Text));
+                                lnR = Math.Log(Convert.ToDouble(txtR1.Text));
                             else if (i == 1)
-                                rfvalue = Math.Log(Convert.ToDouble(txtR2.Text));
+                                lnR = Math.Log(Convert.ToDouble(txtR2.Text));
                             else if (i == 2)
-                                rfvalue = Math.Log(Convert.ToDouble(txtR3.Text));
+                                lnR = Math.Log(Convert.ToDouble(txtR3.Text));
                             else
-                                rfvalue = 0;
-                            aarr[i, 1] = rfvalue;
-                            aarr[i, 2] = rfvalue * rfvalue * rfvalue;
+                                lnR = 0;
+                            aarr[i, 1] = lnR;
+                            aarr[i, 2] = lnR * lnR * lnR;
                         }
-                        // lineq overwrites aarr and xkarr. coefarr receives A, B and C in that order;
+                        // lineq overwrites aarr and invTemp. coefarr receives A, B and C in that order;
                         // a singular system leaves the boxes as they were.
-                        if (!lineq(aarr, xkarr, coefarr, 3))
+                        if (!lineq(aarr, invTemp, coefarr, 3))
                             return;
                     
                         txtAFloat.Text = coefarr[0].ToString();
@@ -812,7 +811,7 @@ namespace LANNOTRA
             // don't write FF bits.
             if(frmActivated && activated)
             {
-                byte indexTemp = 0x00;
+                byte dataFormat = 0x00;
                 if(gIO.isRemote)
                 {
                     if (gIO.remoteProtocol > 0)
@@ -820,23 +819,23 @@ namespace LANNOTRA
                         switch (cboDataFormat.SelectedIndex)
                         {
                             case 0:
-                                indexTemp = 0x02;
+                                dataFormat = 0x02;
                                 break;
                             case 1:
-                                indexTemp = 0x00;
+                                dataFormat = 0x00;
                                 break;
                         }
                     }
                     else
-                        indexTemp = (byte)cboDataFormat.SelectedIndex;
+                        dataFormat = (byte)cboDataFormat.SelectedIndex;
 
                     // FF bit 0 and bit 1 take the low and high bit of the format. For example,
                     // format 3 sets both and format 2 sets only bit 1.
-                    switch (indexTemp)
+                    switch (dataFormat)
                     {
                         case 0x00:
                         case 0x01:
-                            ioConfig.SetFFBit(0, indexTemp);
+                            ioConfig.SetFFBit(0, dataFormat);
                             ioConfig.SetFFBit(1, 0x00);
                             break;
                         case 0x02:
@@ -856,21 +855,21 @@ namespace LANNOTRA
                         switch (cboDataFormat.SelectedIndex)
                         {
                             case 0:
-                                indexTemp = 0x02;
+                                dataFormat = 0x02;
                                 break;
                             case 1:
-                                indexTemp = 0x00;
+                                dataFormat = 0x00;
                                 break;
                         }
                     }
                     else
-                        indexTemp = (byte)cboDataFormat.SelectedIndex;
+                        dataFormat = (byte)cboDataFormat.SelectedIndex;
 
-                    switch (indexTemp)
+                    switch (dataFormat)
                     {
                         case 0x00:
                         case 0x01:
-                            ioConfig.SetFFBit(0, indexTemp);
+                            ioConfig.SetFFBit(0, dataFormat);
                             ioConfig.SetFFBit(1, 0x00);
                             break;
                         case 0x02:
