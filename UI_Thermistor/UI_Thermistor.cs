@@ -210,12 +210,9 @@ namespace LANNOTRA
                     SetDisplayFormat("C");
                 else
                     SetDisplayFormat("F");
-                byte pos = 0x00;
-                short st = 0x00;
-                st = ioConfig.UpdateModuleConfig(pos);
                 // On success the configuration and display format are read back so the controls
                 // reflect the module.
-                if(st != 0)
+                if(ioConfig.UpdateModuleConfig(0x00) != (short)ErrorCode.NO_ERROR)
                 {
                     runFlag = false;
                     this.Close();
@@ -290,10 +287,8 @@ namespace LANNOTRA
         }
         public short SetDisplayFormat(string format)
         {
-            short Result = 0x00;
             CmdDebug m_CmdDbg = new CmdDebug("SetDisplayFormat");
-            Result = AIProtocol.SetDisplayFormat(gIO, ref m_CmdDbg, format);
-            return Result;
+            return AIProtocol.SetDisplayFormat(gIO, ref m_CmdDbg, format);
         }
         public short GetDisplayFormat()
         {
@@ -301,7 +296,7 @@ namespace LANNOTRA
             short format = 0x00;
             CmdDebug m_CmdDbg = new CmdDebug("GetDisplayFormat");
             Result = AIProtocol.GetDisplayFormat(gIO, ref m_CmdDbg, ref format);
-            if (Result == 0)
+            if (Result == (short)Var.ErrorCode.OK)
             {
                 // Format 0 checks Celsius and any other value checks Fahrenheit. On failure the
                 // radio buttons are left unchanged.
@@ -768,7 +763,7 @@ namespace LANNOTRA
             Result = AIProtocol.SetUserDefineTypeCode(gIO, ref m_CmdDbg, typeCode, this.txtAHex.Text, this.txtBHex.Text, this.txtCHex.Text);
             // On success the coefficients are read back so the hex boxes show what the module
             // holds.
-            if( Result == 0)
+            if( Result == (short)Var.ErrorCode.OK)
                 GetUserDefineTypeCode(typeCode);
         }
 
@@ -784,7 +779,7 @@ namespace LANNOTRA
             string coeffB = string.Empty;
             string coeffC = string.Empty;
             Result = AIProtocol.GetUserDefineTypeCode(gIO, ref m_CmdDbg, typeCode, ref coeffA, ref coeffB, ref coeffC);
-            if (Result == 0)
+            if (Result == (short)Var.ErrorCode.OK)
             {
                 this.txtAHex.Text = coeffA;
                 this.txtBHex.Text = coeffB;
