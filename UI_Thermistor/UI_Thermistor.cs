@@ -56,9 +56,9 @@ namespace LANNOTRA
         private System.Windows.Forms.StatusBar statusBar;
         private System.Windows.Forms.TabPage tabDO;
         private System.Windows.Forms.TabPage tbConfiguration;
-        private System.Windows.Forms.PictureBox pictureBox2;
+        private System.Windows.Forms.PictureBox picF;
         private System.Windows.Forms.RadioButton rdoF;
-        private System.Windows.Forms.PictureBox pictureBox1;
+        private System.Windows.Forms.PictureBox picC;
         private System.Windows.Forms.RadioButton rdoC;
         private System.Windows.Forms.Label lbDisplayFormat;
         private System.Windows.Forms.Label lbDataFormat;
@@ -69,7 +69,7 @@ namespace LANNOTRA
         private System.Windows.Forms.TabPage tbAI;
         private System.Windows.Forms.TabPage tbAbout;
         private System.Windows.Forms.ListBox lstAbout;
-        private System.Windows.Forms.Label label2;
+        private System.Windows.Forms.Label lbWDTTimeout;
         private System.Windows.Forms.TabControl tabUserDefine;
         private System.Windows.Forms.TabPage tabCoefficients;
         private System.Windows.Forms.TabPage tabResistor;
@@ -85,15 +85,15 @@ namespace LANNOTRA
         private System.Windows.Forms.TextBox txtAHex;
         private System.Windows.Forms.Label lbUserTypeCode;
         private System.Windows.Forms.ComboBox cboUserTypeCode;
-        private System.Windows.Forms.Button btnCalcuate;
+        private System.Windows.Forms.Button btnCalculate;
         private System.Windows.Forms.Button btnClearUserCoeff;
-        private System.Windows.Forms.Button btnSerUserType;
+        private System.Windows.Forms.Button btnSetUserType;
         private System.Windows.Forms.TabPage tabHelp;
         private System.Windows.Forms.TextBox txtUserTypeHelp;
         private System.Windows.Forms.Label lbHexFormat;
         private System.Windows.Forms.Label lbFloatFormat;
-        private System.Windows.Forms.Label label3;
-        private System.Windows.Forms.Label label4;
+        private System.Windows.Forms.Label lbTemperature;
+        private System.Windows.Forms.Label lbResistorValue;
         private System.Windows.Forms.TextBox txtT3;
         private System.Windows.Forms.TextBox txtT2;
         private System.Windows.Forms.TextBox txtT1;
@@ -103,13 +103,13 @@ namespace LANNOTRA
         private System.Windows.Forms.Label lbR3;
         private System.Windows.Forms.Label lbR2;
         private System.Windows.Forms.Label lbR1;
-        private System.Windows.Forms.Label label8;
+        private System.Windows.Forms.Label lbResistorInfor;
         private System.Windows.Forms.Button btnExit;
         private System.Windows.Forms.SaveFileDialog saveDlg;
         private System.Windows.Forms.Label lbT3;
         private System.Windows.Forms.Label lbT2;
         private System.Windows.Forms.Label lbT1;
-        private System.Windows.Forms.PictureBox pictureBox3;
+        private System.Windows.Forms.PictureBox picTempC;
         #endregion
 
         #region IO Related
@@ -146,10 +146,9 @@ namespace LANNOTRA
         #region Constructor
         public UI_Thermistor(CIO io, bool ifOffline)
         {
-            Assembly ayResource = Assembly.GetExecutingAssembly();
-            AssemblyName anResource = ayResource.GetName();
-            this.assemName = anResource.Name;
-            this.assemVer = anResource.Version.ToString();
+            AssemblyName assemblyName = Assembly.GetExecutingAssembly().GetName();
+            this.assemName = assemblyName.Name;
+            this.assemVer = assemblyName.Version.ToString();
             gIO = io;
             // Set before ConfigID, which reads isOffline for the auto-config check.
             gIO.isOffline = ifOffline;
@@ -211,12 +210,9 @@ namespace LANNOTRA
                     SetDisplayFormat("C");
                 else
                     SetDisplayFormat("F");
-                byte pos = 0x00;
-                short st = 0x00;
-                st = ioConfig.UpdateModuleConfig(pos);
                 // On success the configuration and display format are read back so the controls
                 // reflect the module.
-                if(st != 0)
+                if(ioConfig.UpdateModuleConfig(0x00) != (short)ErrorCode.NO_ERROR)
                 {
                     runFlag = false;
                     this.Close();
@@ -291,10 +287,8 @@ namespace LANNOTRA
         }
         public short SetDisplayFormat(string format)
         {
-            short Result = 0x00;
             CmdDebug m_CmdDbg = new CmdDebug("SetDisplayFormat");
-            Result = AIProtocol.SetDisplayFormat(gIO, ref m_CmdDbg, format);
-            return Result;
+            return AIProtocol.SetDisplayFormat(gIO, ref m_CmdDbg, format);
         }
         public short GetDisplayFormat()
         {
@@ -302,7 +296,7 @@ namespace LANNOTRA
             short format = 0x00;
             CmdDebug m_CmdDbg = new CmdDebug("GetDisplayFormat");
             Result = AIProtocol.GetDisplayFormat(gIO, ref m_CmdDbg, ref format);
-            if (Result == 0)
+            if (Result == (short)Var.ErrorCode.OK)
             {
                 // Format 0 checks Celsius and any other value checks Fahrenheit. On failure the
                 // radio buttons are left unchanged.
@@ -417,7 +411,7 @@ namespace LANNOTRA
                 if (gIO.module.autoConfig == true && (gIO.isOffline == false))
                 {
                     cboDataFormat.Enabled = false;
-                    this.btnSerUserType.Enabled = false;
+                    this.btnSetUserType.Enabled = false;
                     this.btnSetting.Enabled = false;
                 }
             }
@@ -663,13 +657,13 @@ namespace LANNOTRA
             return true;
         }
         #endregion
-        private void btnCalcuate_Click(object sender, EventArgs e)
+        private void btnCalculate_Click(object sender, EventArgs e)
         {
-            double rfvalue;
+            double lnR;
             int i;
             double[] coefarr = new double[3];
             double[,] aarr = new double[3, 3];
-            double[] xkarr = new double[3];
+            double[] invTemp = new double[3];
             try
             {
                 // Tab 0 takes typed coefficients and only refreshes their hex form. Tab 1 solves for
@@ -678,7 +672,7 @@ namespace LANNOTRA
                 {
                     if ((txtAFloat.Text != "") && (txtBFloat.Text != "") && (txtCFloat.Text != ""))
                     {
-                        // The hex boxes are what btnSerUserType_Click writes, so edits to the float
+                        // The hex boxes are what btnSetUserType_Click writes, so edits to the float
                         // boxes reach the module only after Calculate.
                         txtAHex.Text = string.Format("{0:X8}", Utility.FloatToHex(Utility.Str2Float(txtAFloat.Text)));
                         txtBHex.Text = string.Format("{0:X8}", Utility.FloatToHex(Utility.Str2Float(txtBFloat.Text)));
@@ -693,9 +687,9 @@ namespace LANNOTRA
                         // Steinhart-Hart form 1/T = A + B ln R + C (ln R)^3 with T in kelvin. The
                         // entered temperatures are taken as Celsius and shifted by 273.15. Example: 25
                         // gives 1/298.15 ≈ 0.0033540.
-                        xkarr[0] = 1 / (273.15 + Convert.ToDouble(txtT1.Text));
-                        xkarr[1] = 1 / (273.15 + Convert.ToDouble(txtT2.Text));
-                        xkarr[2] = 1 / (273.15 + Convert.ToDouble(txtT3.Text));
+                        invTemp[0] = 1 / (273.15 + Convert.ToDouble(txtT1.Text));
+                        invTemp[1] = 1 / (273.15 + Convert.ToDouble(txtT2.Text));
+                        invTemp[2] = 1 / (273.15 + Convert.ToDouble(txtT3.Text));
                         // Each row is [1, ln R, (ln R)^3] for one pair. Example: R = 10000 ohms gives
                         // ln R ≈ 9.2103 and a cube of ≈ 781.3. R must be positive, because Math.Log
                         // returns negative infinity for 0 and NaN for negatives.
@@ -703,19 +697,19 @@ namespace LANNOTRA
                         {
                             aarr[i, 0] = 1;
                             if (i == 0)
-                                rfvalue = Math.Log(Convert.ToDouble(txtR1.Text));
+                                lnR = Math.Log(Convert.ToDouble(txtR1.Text));
                             else if (i == 1)
-                                rfvalue = Math.Log(Convert.ToDouble(txtR2.Text));
+                                lnR = Math.Log(Convert.ToDouble(txtR2.Text));
                             else if (i == 2)
-                                rfvalue = Math.Log(Convert.ToDouble(txtR3.Text));
+                                lnR = Math.Log(Convert.ToDouble(txtR3.Text));
                             else
-                                rfvalue = 0;
-                            aarr[i, 1] = rfvalue;
-                            aarr[i, 2] = rfvalue * rfvalue * rfvalue;
+                                lnR = 0;
+                            aarr[i, 1] = lnR;
+                            aarr[i, 2] = lnR * lnR * lnR;
                         }
-                        // lineq overwrites aarr and xkarr. coefarr receives A, B and C in that order;
+                        // lineq overwrites aarr and invTemp. coefarr receives A, B and C in that order;
                         // a singular system leaves the boxes as they were.
-                        if (!lineq(aarr, xkarr, coefarr, 3))
+                        if (!lineq(aarr, invTemp, coefarr, 3))
                             return;
                     
                         txtAFloat.Text = coefarr[0].ToString();
@@ -755,7 +749,7 @@ namespace LANNOTRA
             txtR3.Text = "";
 
         }
-        private void btnSerUserType_Click(object sender, EventArgs e)
+        private void btnSetUserType_Click(object sender, EventArgs e)
         {
             short Result = -1;
             if (txtAHex.Text == "" || txtBHex.Text == "" || txtCHex.Text == "")
@@ -769,7 +763,7 @@ namespace LANNOTRA
             Result = AIProtocol.SetUserDefineTypeCode(gIO, ref m_CmdDbg, typeCode, this.txtAHex.Text, this.txtBHex.Text, this.txtCHex.Text);
             // On success the coefficients are read back so the hex boxes show what the module
             // holds.
-            if( Result == 0)
+            if( Result == (short)Var.ErrorCode.OK)
                 GetUserDefineTypeCode(typeCode);
         }
 
@@ -785,7 +779,7 @@ namespace LANNOTRA
             string coeffB = string.Empty;
             string coeffC = string.Empty;
             Result = AIProtocol.GetUserDefineTypeCode(gIO, ref m_CmdDbg, typeCode, ref coeffA, ref coeffB, ref coeffC);
-            if (Result == 0)
+            if (Result == (short)Var.ErrorCode.OK)
             {
                 this.txtAHex.Text = coeffA;
                 this.txtBHex.Text = coeffB;
@@ -812,7 +806,7 @@ namespace LANNOTRA
             // don't write FF bits.
             if(frmActivated && activated)
             {
-                byte indexTemp = 0x00;
+                byte dataFormat = 0x00;
                 if(gIO.isRemote)
                 {
                     if (gIO.remoteProtocol > 0)
@@ -820,23 +814,23 @@ namespace LANNOTRA
                         switch (cboDataFormat.SelectedIndex)
                         {
                             case 0:
-                                indexTemp = 0x02;
+                                dataFormat = 0x02;
                                 break;
                             case 1:
-                                indexTemp = 0x00;
+                                dataFormat = 0x00;
                                 break;
                         }
                     }
                     else
-                        indexTemp = (byte)cboDataFormat.SelectedIndex;
+                        dataFormat = (byte)cboDataFormat.SelectedIndex;
 
                     // FF bit 0 and bit 1 take the low and high bit of the format. For example,
                     // format 3 sets both and format 2 sets only bit 1.
-                    switch (indexTemp)
+                    switch (dataFormat)
                     {
                         case 0x00:
                         case 0x01:
-                            ioConfig.SetFFBit(0, indexTemp);
+                            ioConfig.SetFFBit(0, dataFormat);
                             ioConfig.SetFFBit(1, 0x00);
                             break;
                         case 0x02:
@@ -856,21 +850,21 @@ namespace LANNOTRA
                         switch (cboDataFormat.SelectedIndex)
                         {
                             case 0:
-                                indexTemp = 0x02;
+                                dataFormat = 0x02;
                                 break;
                             case 1:
-                                indexTemp = 0x00;
+                                dataFormat = 0x00;
                                 break;
                         }
                     }
                     else
-                        indexTemp = (byte)cboDataFormat.SelectedIndex;
+                        dataFormat = (byte)cboDataFormat.SelectedIndex;
 
-                    switch (indexTemp)
+                    switch (dataFormat)
                     {
                         case 0x00:
                         case 0x01:
-                            ioConfig.SetFFBit(0, indexTemp);
+                            ioConfig.SetFFBit(0, dataFormat);
                             ioConfig.SetFFBit(1, 0x00);
                             break;
                         case 0x02:
@@ -1101,11 +1095,11 @@ namespace LANNOTRA
             this.lstEvent = new System.Windows.Forms.ListBox();
             this.btnClear = new System.Windows.Forms.Button();
             this.tabUserDefineRange = new System.Windows.Forms.TabPage();
-            this.btnSerUserType = new System.Windows.Forms.Button();
+            this.btnSetUserType = new System.Windows.Forms.Button();
             this.btnClearUserCoeff = new System.Windows.Forms.Button();
             this.lbUserTypeCode = new System.Windows.Forms.Label();
             this.cboUserTypeCode = new System.Windows.Forms.ComboBox();
-            this.btnCalcuate = new System.Windows.Forms.Button();
+            this.btnCalculate = new System.Windows.Forms.Button();
             this.tabUserDefine = new System.Windows.Forms.TabControl();
             this.tabCoefficients = new System.Windows.Forms.TabPage();
             this.lbHexFormat = new System.Windows.Forms.Label();
@@ -1121,12 +1115,12 @@ namespace LANNOTRA
             this.lbA = new System.Windows.Forms.Label();
             this.lbCoeffInfor = new System.Windows.Forms.Label();
             this.tabResistor = new System.Windows.Forms.TabPage();
-            this.pictureBox3 = new System.Windows.Forms.PictureBox();
+            this.picTempC = new System.Windows.Forms.PictureBox();
             this.lbT3 = new System.Windows.Forms.Label();
             this.lbT2 = new System.Windows.Forms.Label();
             this.lbT1 = new System.Windows.Forms.Label();
-            this.label3 = new System.Windows.Forms.Label();
-            this.label4 = new System.Windows.Forms.Label();
+            this.lbTemperature = new System.Windows.Forms.Label();
+            this.lbResistorValue = new System.Windows.Forms.Label();
             this.txtT3 = new System.Windows.Forms.TextBox();
             this.txtT2 = new System.Windows.Forms.TextBox();
             this.txtT1 = new System.Windows.Forms.TextBox();
@@ -1136,16 +1130,16 @@ namespace LANNOTRA
             this.lbR3 = new System.Windows.Forms.Label();
             this.lbR2 = new System.Windows.Forms.Label();
             this.lbR1 = new System.Windows.Forms.Label();
-            this.label8 = new System.Windows.Forms.Label();
+            this.lbResistorInfor = new System.Windows.Forms.Label();
             this.tabHelp = new System.Windows.Forms.TabPage();
             this.txtUserTypeHelp = new System.Windows.Forms.TextBox();
             this.tabWDT = new System.Windows.Forms.TabPage();
             this.statusBar = new System.Windows.Forms.StatusBar();
             this.tabDO = new System.Windows.Forms.TabPage();
             this.tbConfiguration = new System.Windows.Forms.TabPage();
-            this.pictureBox2 = new System.Windows.Forms.PictureBox();
+            this.picF = new System.Windows.Forms.PictureBox();
             this.rdoF = new System.Windows.Forms.RadioButton();
-            this.pictureBox1 = new System.Windows.Forms.PictureBox();
+            this.picC = new System.Windows.Forms.PictureBox();
             this.rdoC = new System.Windows.Forms.RadioButton();
             this.lbDisplayFormat = new System.Windows.Forms.Label();
             this.lbDataFormat = new System.Windows.Forms.Label();
@@ -1157,7 +1151,7 @@ namespace LANNOTRA
             this.tbAbout = new System.Windows.Forms.TabPage();
             this.lstAbout = new System.Windows.Forms.ListBox();
             this.btnExit = new System.Windows.Forms.Button();
-            this.label2 = new System.Windows.Forms.Label();
+            this.lbWDTTimeout = new System.Windows.Forms.Label();
             this.saveDlg = new System.Windows.Forms.SaveFileDialog();
             this.tbEvent.SuspendLayout();
             this.tabUserDefineRange.SuspendLayout();
@@ -1216,25 +1210,25 @@ namespace LANNOTRA
             // 
             // tabUserDefineRange
             // 
-            this.tabUserDefineRange.Controls.Add(this.btnSerUserType);
+            this.tabUserDefineRange.Controls.Add(this.btnSetUserType);
             this.tabUserDefineRange.Controls.Add(this.btnClearUserCoeff);
             this.tabUserDefineRange.Controls.Add(this.lbUserTypeCode);
             this.tabUserDefineRange.Controls.Add(this.cboUserTypeCode);
-            this.tabUserDefineRange.Controls.Add(this.btnCalcuate);
+            this.tabUserDefineRange.Controls.Add(this.btnCalculate);
             this.tabUserDefineRange.Controls.Add(this.tabUserDefine);
             this.tabUserDefineRange.Location = new System.Drawing.Point(4, 25);
             this.tabUserDefineRange.Name = "tabUserDefineRange";
             this.tabUserDefineRange.Size = new System.Drawing.Size(663, 275);
             this.tabUserDefineRange.Text = "User Defined Type";
             // 
-            // btnSerUserType
+            // btnSetUserType
             // 
-            this.btnSerUserType.Location = new System.Drawing.Point(494, 199);
-            this.btnSerUserType.Name = "btnSerUserType";
-            this.btnSerUserType.Size = new System.Drawing.Size(105, 32);
-            this.btnSerUserType.TabIndex = 5;
-            this.btnSerUserType.Text = "Setting";
-            this.btnSerUserType.Click += new System.EventHandler(this.btnSerUserType_Click);
+            this.btnSetUserType.Location = new System.Drawing.Point(494, 199);
+            this.btnSetUserType.Name = "btnSetUserType";
+            this.btnSetUserType.Size = new System.Drawing.Size(105, 32);
+            this.btnSetUserType.TabIndex = 5;
+            this.btnSetUserType.Text = "Setting";
+            this.btnSetUserType.Click += new System.EventHandler(this.btnSetUserType_Click);
             // 
             // btnClearUserCoeff
             // 
@@ -1268,14 +1262,14 @@ namespace LANNOTRA
             this.cboUserTypeCode.TabIndex = 2;
             this.cboUserTypeCode.SelectedIndexChanged += new System.EventHandler(this.cboUserTypeCode_SelectedIndexChanged);
             // 
-            // btnCalcuate
+            // btnCalculate
             // 
-            this.btnCalcuate.Location = new System.Drawing.Point(494, 92);
-            this.btnCalcuate.Name = "btnCalcuate";
-            this.btnCalcuate.Size = new System.Drawing.Size(105, 32);
-            this.btnCalcuate.TabIndex = 1;
-            this.btnCalcuate.Text = "Calcualte";
-            this.btnCalcuate.Click += new System.EventHandler(this.btnCalcuate_Click);
+            this.btnCalculate.Location = new System.Drawing.Point(494, 92);
+            this.btnCalculate.Name = "btnCalculate";
+            this.btnCalculate.Size = new System.Drawing.Size(105, 32);
+            this.btnCalculate.TabIndex = 1;
+            this.btnCalculate.Text = "Calcualte";
+            this.btnCalculate.Click += new System.EventHandler(this.btnCalculate_Click);
             // 
             // tabUserDefine
             // 
@@ -1397,12 +1391,12 @@ namespace LANNOTRA
             // 
             // tabResistor
             // 
-            this.tabResistor.Controls.Add(this.pictureBox3);
+            this.tabResistor.Controls.Add(this.picTempC);
             this.tabResistor.Controls.Add(this.lbT3);
             this.tabResistor.Controls.Add(this.lbT2);
             this.tabResistor.Controls.Add(this.lbT1);
-            this.tabResistor.Controls.Add(this.label3);
-            this.tabResistor.Controls.Add(this.label4);
+            this.tabResistor.Controls.Add(this.lbTemperature);
+            this.tabResistor.Controls.Add(this.lbResistorValue);
             this.tabResistor.Controls.Add(this.txtT3);
             this.tabResistor.Controls.Add(this.txtT2);
             this.tabResistor.Controls.Add(this.txtT1);
@@ -1412,18 +1406,18 @@ namespace LANNOTRA
             this.tabResistor.Controls.Add(this.lbR3);
             this.tabResistor.Controls.Add(this.lbR2);
             this.tabResistor.Controls.Add(this.lbR1);
-            this.tabResistor.Controls.Add(this.label8);
+            this.tabResistor.Controls.Add(this.lbResistorInfor);
             this.tabResistor.Location = new System.Drawing.Point(4, 25);
             this.tabResistor.Name = "tabResistor";
             this.tabResistor.Size = new System.Drawing.Size(477, 240);
             this.tabResistor.Text = "Set By Resistor and Temperature";
             // 
-            // pictureBox3
+            // picTempC
             // 
-            this.pictureBox3.Image = ((System.Drawing.Image)(resources.GetObject("pictureBox3.Image")));
-            this.pictureBox3.Location = new System.Drawing.Point(392, 13);
-            this.pictureBox3.Name = "pictureBox3";
-            this.pictureBox3.Size = new System.Drawing.Size(22, 22);
+            this.picTempC.Image = ((System.Drawing.Image)(resources.GetObject("picTempC.Image")));
+            this.picTempC.Location = new System.Drawing.Point(392, 13);
+            this.picTempC.Name = "picTempC";
+            this.picTempC.Size = new System.Drawing.Size(22, 22);
             // 
             // lbT3
             // 
@@ -1446,21 +1440,21 @@ namespace LANNOTRA
             this.lbT1.Size = new System.Drawing.Size(28, 17);
             this.lbT1.Text = "T1";
             // 
-            // label3
+            // lbTemperature
             // 
-            this.label3.Location = new System.Drawing.Point(294, 16);
-            this.label3.Name = "label3";
-            this.label3.Size = new System.Drawing.Size(104, 19);
-            this.label3.Text = "Temperature";
-            this.label3.TextAlign = System.Drawing.ContentAlignment.TopCenter;
+            this.lbTemperature.Location = new System.Drawing.Point(294, 16);
+            this.lbTemperature.Name = "lbTemperature";
+            this.lbTemperature.Size = new System.Drawing.Size(104, 19);
+            this.lbTemperature.Text = "Temperature";
+            this.lbTemperature.TextAlign = System.Drawing.ContentAlignment.TopCenter;
             // 
-            // label4
+            // lbResistorValue
             // 
-            this.label4.Location = new System.Drawing.Point(83, 16);
-            this.label4.Name = "label4";
-            this.label4.Size = new System.Drawing.Size(114, 19);
-            this.label4.Text = "Resistor Value";
-            this.label4.TextAlign = System.Drawing.ContentAlignment.TopCenter;
+            this.lbResistorValue.Location = new System.Drawing.Point(83, 16);
+            this.lbResistorValue.Name = "lbResistorValue";
+            this.lbResistorValue.Size = new System.Drawing.Size(114, 19);
+            this.lbResistorValue.Text = "Resistor Value";
+            this.lbResistorValue.TextAlign = System.Drawing.ContentAlignment.TopCenter;
             // 
             // txtT3
             // 
@@ -1525,14 +1519,14 @@ namespace LANNOTRA
             this.lbR1.Size = new System.Drawing.Size(68, 17);
             this.lbR1.Text = "R1(ohms)";
             // 
-            // label8
+            // lbResistorInfor
             // 
-            this.label8.BackColor = System.Drawing.Color.White;
-            this.label8.Location = new System.Drawing.Point(58, 183);
-            this.label8.Name = "label8";
-            this.label8.Size = new System.Drawing.Size(350, 20);
-            this.label8.Text = "Please input resistor and temperature values";
-            this.label8.TextAlign = System.Drawing.ContentAlignment.TopCenter;
+            this.lbResistorInfor.BackColor = System.Drawing.Color.White;
+            this.lbResistorInfor.Location = new System.Drawing.Point(58, 183);
+            this.lbResistorInfor.Name = "lbResistorInfor";
+            this.lbResistorInfor.Size = new System.Drawing.Size(350, 20);
+            this.lbResistorInfor.Text = "Please input resistor and temperature values";
+            this.lbResistorInfor.TextAlign = System.Drawing.ContentAlignment.TopCenter;
             // 
             // tabHelp
             // 
@@ -1574,9 +1568,9 @@ namespace LANNOTRA
             // 
             // tbConfiguration
             // 
-            this.tbConfiguration.Controls.Add(this.pictureBox2);
+            this.tbConfiguration.Controls.Add(this.picF);
             this.tbConfiguration.Controls.Add(this.rdoF);
-            this.tbConfiguration.Controls.Add(this.pictureBox1);
+            this.tbConfiguration.Controls.Add(this.picC);
             this.tbConfiguration.Controls.Add(this.rdoC);
             this.tbConfiguration.Controls.Add(this.lbDisplayFormat);
             this.tbConfiguration.Controls.Add(this.lbDataFormat);
@@ -1587,12 +1581,12 @@ namespace LANNOTRA
             this.tbConfiguration.Size = new System.Drawing.Size(663, 275);
             this.tbConfiguration.Text = "Configuration";
             // 
-            // pictureBox2
+            // picF
             // 
-            this.pictureBox2.Image = ((System.Drawing.Image)(resources.GetObject("pictureBox2.Image")));
-            this.pictureBox2.Location = new System.Drawing.Point(213, 201);
-            this.pictureBox2.Name = "pictureBox2";
-            this.pictureBox2.Size = new System.Drawing.Size(22, 22);
+            this.picF.Image = ((System.Drawing.Image)(resources.GetObject("picF.Image")));
+            this.picF.Location = new System.Drawing.Point(213, 201);
+            this.picF.Name = "picF";
+            this.picF.Size = new System.Drawing.Size(22, 22);
             // 
             // rdoF
             // 
@@ -1603,12 +1597,12 @@ namespace LANNOTRA
             this.rdoF.TabStop = false;
             this.rdoF.CheckedChanged += new System.EventHandler(this.rdoF_CheckedChanged);
             // 
-            // pictureBox1
+            // picC
             // 
-            this.pictureBox1.Image = ((System.Drawing.Image)(resources.GetObject("pictureBox1.Image")));
-            this.pictureBox1.Location = new System.Drawing.Point(140, 202);
-            this.pictureBox1.Name = "pictureBox1";
-            this.pictureBox1.Size = new System.Drawing.Size(22, 22);
+            this.picC.Image = ((System.Drawing.Image)(resources.GetObject("picC.Image")));
+            this.picC.Location = new System.Drawing.Point(140, 202);
+            this.picC.Name = "picC";
+            this.picC.Size = new System.Drawing.Size(22, 22);
             // 
             // rdoC
             // 
@@ -1706,12 +1700,12 @@ namespace LANNOTRA
             this.btnExit.Text = "Exit";
             this.btnExit.Click += new System.EventHandler(this.btnExit_Click);
             // 
-            // label2
+            // lbWDTTimeout
             // 
-            this.label2.Location = new System.Drawing.Point(51, 46);
-            this.label2.Name = "label2";
-            this.label2.Size = new System.Drawing.Size(103, 20);
-            this.label2.Text = "WDT Timeout";
+            this.lbWDTTimeout.Location = new System.Drawing.Point(51, 46);
+            this.lbWDTTimeout.Name = "lbWDTTimeout";
+            this.lbWDTTimeout.Size = new System.Drawing.Size(103, 20);
+            this.lbWDTTimeout.Text = "WDT Timeout";
             // 
             // UI_Thermistor
             // 
@@ -1722,7 +1716,7 @@ namespace LANNOTRA
             this.Controls.Add(this.statusBar);
             this.Controls.Add(this.tabAI);
             this.Controls.Add(this.btnExit);
-            this.Controls.Add(this.label2);
+            this.Controls.Add(this.lbWDTTimeout);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
             this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
             this.MaximizeBox = false;
