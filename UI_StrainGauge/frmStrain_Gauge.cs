@@ -412,10 +412,10 @@ namespace LANNOTRA
                         step = 2;
                         useChannelTypeCode = ai.UpdateAI();
                         step = 3;
-                        short DOValue = 0;
-                        short CounterValue = 0;
-                        short Frequency = 0;
-                        di.UpdateAlarmDIO(ref DOValue, ref CounterValue, ref Frequency);
+                        short alarmMode = 0;
+                        short doValue = 0;
+                        short diValue = 0;
+                        di.UpdateAlarmDIO(ref alarmMode, ref doValue, ref diValue);
 
                         step = 4;
                         doAlm.UpdateAlarmDO(DO);  
@@ -427,12 +427,12 @@ namespace LANNOTRA
                         step = 2;
                         useChannelTypeCode = ai.UpdateAI(); 
                         step = 3;
-                        short DIStatus = 0;
-                        short CounterValue = 0;
-                        short Frequency = 0;
+                        short alarmMode = 0;
+                        short doValue = 0;
+                        short diValue = 0;
 
                         step = 4;
-                        di.UpdateAlarmDIO(ref DIStatus, ref CounterValue, ref Frequency);
+                        di.UpdateAlarmDIO(ref alarmMode, ref doValue, ref diValue);
 
                         step = 5;
                         doAlm.UpdateAlarmDO(DO);
