@@ -195,9 +195,6 @@ namespace LANNOTRA
         {
             try
             {
-                string targetType = gIO.module.ID;
-
-                int targetFW = Firmware;
                  cboDataFormat.Items.Clear();
                 // Modbus lists formatString[2] first and formatString[0] second; the data-format
                 // handler and LoadConfig depend on that order.
@@ -602,8 +599,7 @@ namespace LANNOTRA
             {
                 if (frmActivated && activated)
                 {
-                    byte byData = (byte)cboTypeCode.SelectedIndex;
-                    useTT = byData;
+                    useTT = (byte)cboTypeCode.SelectedIndex;
                 }
                 int index = -1;
                 String moduleConfig = string.Empty;
@@ -631,9 +627,8 @@ namespace LANNOTRA
         private void btnAOPowerOn_Click(object sender, System.EventArgs e)
         {
             CmdDebug cmdInfo = new CmdDebug("SetExcitationAOAsPowerOn");
-            short status = 0;
             float value = Utility.Str2Float(txtVO.Text);
-            AOProtocol.SetPowerOn_AO(gIO, ref cmdInfo, (short)(-1), (short)0, status, value);
+            AOProtocol.SetPowerOn_AO(gIO, ref cmdInfo, (short)(-1), (short)0, 0, value);
         }
         private void showExcitation()
         {
