@@ -506,7 +506,7 @@ namespace LANNOTRA
             if (frmActivated && activated)
             {
            
-                byte byData = 0;// 0:Eng 1:pert 2:Hex
+                byte formatCode = 0;// 0:Eng 1:pert 2:Hex
 
                 if (gIO.isRemote)
                 {
@@ -517,26 +517,26 @@ namespace LANNOTRA
                         switch (cboDataFormat.SelectedIndex)
                         {
                             case 0://Engineering
-                                byData = 2;
+                                formatCode = 2;
                                 break;
                             case 1://Hex
-                                byData = 0;
+                                formatCode = 0;
                                 break;
                         }
                     }
                     else//DCON 
                     {
                         // Under DCON the items are in code order, so the index is the code.
-                        byData = (byte)cboDataFormat.SelectedIndex;
+                        formatCode = (byte)cboDataFormat.SelectedIndex;
                     }
 
                     // The code goes into FF bits 0 and 1 so that the two low bits equal it: 0
                     // gives 00, 1 gives 01, 2 gives 10. LoadConfig reads them back with FF & 0x03.
-                    switch (byData)
+                    switch (formatCode)
                     {
                         case 0: // Engineering
                         case 1: // Percent 
-                            ioConfig.SetFFBit(0, byData);
+                            ioConfig.SetFFBit(0, formatCode);
                             ioConfig.SetFFBit(1, (byte)0);
                             break;
                         case 2:// HexData
@@ -552,25 +552,25 @@ namespace LANNOTRA
                         switch (cboDataFormat.SelectedIndex)
                         {
                             case 0://Engineering
-                                byData = 2;
+                                formatCode = 2;
                                 break;
                             case 1://Hex
-                                byData = 0;
+                                formatCode = 0;
                                 break;
                         }
                     }
                     else//DCON 
                     {
-                        byData = (byte)cboDataFormat.SelectedIndex;
+                        formatCode = (byte)cboDataFormat.SelectedIndex;
                     }
 
                     // Same bit layout as the remote branch above: the two low FF bits equal the
                     // format code.
-                    switch (byData)
+                    switch (formatCode)
                     {
                         case 0: // Engineering
                         case 1: // Percent 
-                            ioConfig.SetFFBit(0, byData);
+                            ioConfig.SetFFBit(0, formatCode);
                             ioConfig.SetFFBit(1, (byte)0);
                             break;
                         case 2:// HexData
@@ -586,10 +586,10 @@ namespace LANNOTRA
         {
             if (frmActivated && activated)
             {
-                byte byData = (byte)cboInputFilter.SelectedIndex;
+                byte filterIndex = (byte)cboInputFilter.SelectedIndex;
                 // The filter choice is FF bit 7; LoadConfig reads it with (FF & 0x80) >> 7, so FF
                 // 0x82 shows filter index 1 and format code 2.
-                ioConfig.SetFFBit(7, byData);
+                ioConfig.SetFFBit(7, filterIndex);
             }
         }
 
@@ -605,11 +605,11 @@ namespace LANNOTRA
                 String moduleConfig = string.Empty;
                 if (gIO.isRemote)
                 {
-                    byte byData = 0;
+                    byte typeCode = 0;
                     // Unlike the useTT update above, this path is not gated by activated, so it
                     // also runs when LoadConfig selects the item.
-                    string[] keepData = ((string)cboTypeCode.Items[cboTypeCode.SelectedIndex]).Split();                  
-                    byData = Convert.ToByte(keepData[0].Substring(1, 2), 16);
+                    string[] itemParts = ((string)cboTypeCode.Items[cboTypeCode.SelectedIndex]).Split();                  
+                    typeCode = Convert.ToByte(itemParts[0].Substring(1, 2), 16);
                     moduleConfig = OffLineIO.GetCmd(gIO.slotLocate, "MODULE_CONFIG", ref index);
                     if (index != -1)
                     {
@@ -617,7 +617,7 @@ namespace LANNOTRA
                         // the two at offset 2 within them with the new code; "AABBCCDD" with code
                         // 0x0A becomes "AA0ACCDD".
                         string data = moduleConfig.Substring(2, 8);
-                        data = data.Substring(0, 2) + byData.ToString("X2") + data.Substring(4, 4);
+                        data = data.Substring(0, 2) + typeCode.ToString("X2") + data.Substring(4, 4);
                         OffLineIO.SetCmd(gIO, gIO.netAddress, gIO.slotLocate, ref index, "25", "MODULE_CONFIG", data);
                     }
                 }
@@ -704,8 +704,8 @@ namespace LANNOTRA
                     MessageBox.Show("Please select a type code", "Error");
                     return;
                 }
-                string[] keepData = ((string)cboTypeCode.Items[cboTypeCode.SelectedIndex]).Split();
-                tt = Convert.ToByte(keepData[0].Substring(1, 2), 16);
+                string[] itemParts = ((string)cboTypeCode.Items[cboTypeCode.SelectedIndex]).Split();
+                tt = Convert.ToByte(itemParts[0].Substring(1, 2), 16);
                 useChannelTypeCode[0] = tt;
             }
             status = ioConfig.UpdateModuleConfig(tt);
@@ -764,10 +764,10 @@ namespace LANNOTRA
             {
                 for (int idx = 0; idx < cboTypeCode.Items.Count; idx++)
                 {
-                    string[] keepData = ((string)cboTypeCode.Items[idx]).Split();
+                    string[] itemParts = ((string)cboTypeCode.Items[idx]).Split();
                     // Items read "[hh] name"; the two hex digits after the bracket are the type
                     // code, so "[0A] ..." parses to 10.
-                    if (Convert.ToByte(keepData[0].Substring(1, 2), 16) == gIO.TT)
+                    if (Convert.ToByte(itemParts[0].Substring(1, 2), 16) == gIO.TT)
                     {
                         useChannelTypeCode[0] = (byte)gIO.TT;
                         cboTypeCode.SelectedIndex = idx;
