@@ -472,7 +472,7 @@ namespace LANNOTRA
 
                 // Casting through ushort zero-extends, so a negative short carries no sign bits
                 // into the upper half of the uint.
-                Protocol.toBinary((uint)(ushort)comVal, (short)2, bridgeBit);
+                Protocol.toBinary((uint)(ushort)comVal, 2, bridgeBit);
                 cboBridge[0].SelectedIndex = bridgeBit[0];
                 cboBridge[1].SelectedIndex = bridgeBit[1];
             }
@@ -537,11 +537,11 @@ namespace LANNOTRA
                         case 0: // Engineering
                         case 1: // Percent 
                             ioConfig.SetFFBit(0, formatCode);
-                            ioConfig.SetFFBit(1, (byte)0);
+                            ioConfig.SetFFBit(1, 0);
                             break;
                         case 2:// HexData
-                            ioConfig.SetFFBit(0, (byte)0);
-                            ioConfig.SetFFBit(1, (byte)1);
+                            ioConfig.SetFFBit(0, 0);
+                            ioConfig.SetFFBit(1, 1);
                             break;
                     }
                 }
@@ -571,11 +571,11 @@ namespace LANNOTRA
                         case 0: // Engineering
                         case 1: // Percent 
                             ioConfig.SetFFBit(0, formatCode);
-                            ioConfig.SetFFBit(1, (byte)0);
+                            ioConfig.SetFFBit(1, 0);
                             break;
                         case 2:// HexData
-                            ioConfig.SetFFBit(0, (byte)0);
-                            ioConfig.SetFFBit(1, (byte)1);
+                            ioConfig.SetFFBit(0, 0);
+                            ioConfig.SetFFBit(1, 1);
                             break;
 
                     }
@@ -628,7 +628,7 @@ namespace LANNOTRA
         {
             CmdDebug cmdInfo = new CmdDebug("SetExcitationAOAsPowerOn");
             float value = Utility.Str2Float(txtVO.Text);
-            AOProtocol.SetPowerOn_AO(gIO, ref cmdInfo, (short)(-1), (short)0, 0, value);
+            AOProtocol.SetPowerOn_AO(gIO, ref cmdInfo, -1, 0, 0, value);
         }
         private void showExcitation()
         {
@@ -636,7 +636,7 @@ namespace LANNOTRA
             float data = 0;
             short status = 0;
             CmdDebug cmdInfo = new CmdDebug("Read Excitation AO");
-            status = AOProtocol.Read_AO(gIO, ref cmdInfo, (short)(-1), (short)0, ref data, ref dataFormat);
+            status = AOProtocol.Read_AO(gIO, ref cmdInfo, -1, 0, ref data, ref dataFormat);
             if (status == 0)
             {
                 if (gIO.useProtocol > 0)
@@ -658,11 +658,11 @@ namespace LANNOTRA
             CmdDebug cmdInfo = new CmdDebug("Write Excitation AO");
             if (gIO.useProtocol > 0)
             {                
-                AOProtocol.Write_AO(gIO, ref cmdInfo, (short)(-1), (short)0, data * 1000, (short)0);
+                AOProtocol.Write_AO(gIO, ref cmdInfo, -1, 0, data * 1000, 0);
             }
             else
             {
-                AOProtocol.Write_AO(gIO, ref cmdInfo, (short)(-1), (short)0, data, (short)0);
+                AOProtocol.Write_AO(gIO, ref cmdInfo, -1, 0, data, 0);
             }
             showExcitation();
         }
