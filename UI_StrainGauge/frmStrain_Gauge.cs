@@ -467,7 +467,7 @@ namespace LANNOTRA
             short comVal = 0;
             activated = false;
             status = AIProtocol.GetAI_Bridge(gIO, ref cmdDebug, ref comVal);
-            if (status == 0)
+            if (status == (short)Var.ErrorCode.OK)
             {
 
                 // Casting through ushort zero-extends, so a negative short carries no sign bits
@@ -497,7 +497,7 @@ namespace LANNOTRA
                 CmdDebug cmdDebug = new CmdDebug("SetBridge_" + chIdx.ToString());
                 status = AIProtocol.SetAI_Bridge(gIO, ref cmdDebug, comVal);
                 // Reads the module back so both combos show what it accepted.
-                if (status == 0)
+                if (status == (short)Var.ErrorCode.OK)
                     GetBridgeStatus();
             }
         }
@@ -637,7 +637,7 @@ namespace LANNOTRA
             short status = 0;
             CmdDebug cmdInfo = new CmdDebug("Read Excitation AO");
             status = AOProtocol.Read_AO(gIO, ref cmdInfo, -1, 0, ref data, ref dataFormat);
-            if (status == 0)
+            if (status == (short)Var.ErrorCode.OK)
             {
                 if (gIO.useProtocol > 0)
                 {
@@ -711,7 +711,7 @@ namespace LANNOTRA
             status = ioConfig.UpdateModuleConfig(tt);
             // A failed write stops the monitor loop and closes the window; success reloads the
             // combos from the module.
-            if (status != 0)
+            if (status != (short)ErrorCode.NO_ERROR)
             {
                 runFlag = false;
                 this.Close();
