@@ -195,9 +195,6 @@ namespace LANNOTRA
         {
             try
             {
-                string targetType = gIO.module.ID;
-
-                int targetFW = Firmware;
                  cboDataFormat.Items.Clear();
                 // Modbus lists formatString[2] first and formatString[0] second; the data-format
                 // handler and LoadConfig depend on that order.
@@ -412,10 +409,10 @@ namespace LANNOTRA
                         step = 2;
                         useChannelTypeCode = ai.UpdateAI();
                         step = 3;
-                        short DOValue = 0;
-                        short CounterValue = 0;
-                        short Frequency = 0;
-                        di.UpdateAlarmDIO(ref DOValue, ref CounterValue, ref Frequency);
+                        short alarmMode = 0;
+                        short doValue = 0;
+                        short diValue = 0;
+                        di.UpdateAlarmDIO(ref alarmMode, ref doValue, ref diValue);
 
                         step = 4;
                         doAlm.UpdateAlarmDO(DO);  
@@ -427,12 +424,12 @@ namespace LANNOTRA
                         step = 2;
                         useChannelTypeCode = ai.UpdateAI(); 
                         step = 3;
-                        short DIStatus = 0;
-                        short CounterValue = 0;
-                        short Frequency = 0;
+                        short alarmMode = 0;
+                        short doValue = 0;
+                        short diValue = 0;
 
                         step = 4;
-                        di.UpdateAlarmDIO(ref DIStatus, ref CounterValue, ref Frequency);
+                        di.UpdateAlarmDIO(ref alarmMode, ref doValue, ref diValue);
 
                         step = 5;
                         doAlm.UpdateAlarmDO(DO);
@@ -470,12 +467,12 @@ namespace LANNOTRA
             short comVal = 0;
             activated = false;
             status = AIProtocol.GetAI_Bridge(gIO, ref cmdDebug, ref comVal);
-            if (status == 0)
+            if (status == (short)Var.ErrorCode.OK)
             {
 
                 // Casting through ushort zero-extends, so a negative short carries no sign bits
                 // into the upper half of the uint.
-                Protocol.toBinary((uint)(ushort)comVal, (short)2, bridgeBit);
+                Protocol.toBinary((uint)(ushort)comVal, 2, bridgeBit);
                 cboBridge[0].SelectedIndex = bridgeBit[0];
                 cboBridge[1].SelectedIndex = bridgeBit[1];
             }
@@ -500,7 +497,7 @@ namespace LANNOTRA
                 CmdDebug cmdDebug = new CmdDebug("SetBridge_" + chIdx.ToString());
                 status = AIProtocol.SetAI_Bridge(gIO, ref cmdDebug, comVal);
                 // Reads the module back so both combos show what it accepted.
-                if (status == 0)
+                if (status == (short)Var.ErrorCode.OK)
                     GetBridgeStatus();
             }
         }
@@ -509,7 +506,7 @@ namespace LANNOTRA
             if (frmActivated && activated)
             {
            
-                byte byData = 0;// 0:Eng 1:pert 2:Hex
+                byte formatCode = 0;// 0:Eng 1:pert 2:Hex
 
                 if (gIO.isRemote)
                 {
@@ -520,31 +517,31 @@ namespace LANNOTRA
                         switch (cboDataFormat.SelectedIndex)
                         {
                             case 0://Engineering
-                                byData = 2;
+                                formatCode = 2;
                                 break;
                             case 1://Hex
-                                byData = 0;
+                                formatCode = 0;
                                 break;
                         }
                     }
                     else//DCON 
                     {
                         // Under DCON the items are in code order, so the index is the code.
-                        byData = (byte)cboDataFormat.SelectedIndex;
+                        formatCode = (byte)cboDataFormat.SelectedIndex;
                     }
 
                     // The code goes into FF bits 0 and 1 so that the two low bits equal it: 0
                     // gives 00, 1 gives 01, 2 gives 10. LoadConfig reads them back with FF & 0x03.
-                    switch (byData)
+                    switch (formatCode)
                     {
                         case 0: // Engineering
                         case 1: // Percent 
-                            ioConfig.SetFFBit(0, byData);
-                            ioConfig.SetFFBit(1, (byte)0);
+                            ioConfig.SetFFBit(0, formatCode);
+                            ioConfig.SetFFBit(1, 0);
                             break;
                         case 2:// HexData
-                            ioConfig.SetFFBit(0, (byte)0);
-                            ioConfig.SetFFBit(1, (byte)1);
+                            ioConfig.SetFFBit(0, 0);
+                            ioConfig.SetFFBit(1, 1);
                             break;
                     }
                 }
@@ -555,30 +552,30 @@ namespace LANNOTRA
                         switch (cboDataFormat.SelectedIndex)
                         {
                             case 0://Engineering
-                                byData = 2;
+                                formatCode = 2;
                                 break;
                             case 1://Hex
-                                byData = 0;
+                                formatCode = 0;
                                 break;
                         }
                     }
                     else//DCON 
                     {
-                        byData = (byte)cboDataFormat.SelectedIndex;
+                        formatCode = (byte)cboDataFormat.SelectedIndex;
                     }
 
                     // Same bit layout as the remote branch above: the two low FF bits equal the
                     // format code.
-                    switch (byData)
+                    switch (formatCode)
                     {
                         case 0: // Engineering
                         case 1: // Percent 
-                            ioConfig.SetFFBit(0, byData);
-                            ioConfig.SetFFBit(1, (byte)0);
+                            ioConfig.SetFFBit(0, formatCode);
+                            ioConfig.SetFFBit(1, 0);
                             break;
                         case 2:// HexData
-                            ioConfig.SetFFBit(0, (byte)0);
-                            ioConfig.SetFFBit(1, (byte)1);
+                            ioConfig.SetFFBit(0, 0);
+                            ioConfig.SetFFBit(1, 1);
                             break;
 
                     }
@@ -589,10 +586,10 @@ namespace LANNOTRA
         {
             if (frmActivated && activated)
             {
-                byte byData = (byte)cboInputFilter.SelectedIndex;
+                byte filterIndex = (byte)cboInputFilter.SelectedIndex;
                 // The filter choice is FF bit 7; LoadConfig reads it with (FF & 0x80) >> 7, so FF
                 // 0x82 shows filter index 1 and format code 2.
-                ioConfig.SetFFBit(7, byData);
+                ioConfig.SetFFBit(7, filterIndex);
             }
         }
 
@@ -602,18 +599,17 @@ namespace LANNOTRA
             {
                 if (frmActivated && activated)
                 {
-                    byte byData = (byte)cboTypeCode.SelectedIndex;
-                    useTT = byData;
+                    useTT = (byte)cboTypeCode.SelectedIndex;
                 }
                 int index = -1;
                 String moduleConfig = string.Empty;
                 if (gIO.isRemote)
                 {
-                    byte byData = 0;
+                    byte typeCode = 0;
                     // Unlike the useTT update above, this path is not gated by activated, so it
                     // also runs when LoadConfig selects the item.
-                    string[] keepData = ((string)cboTypeCode.Items[cboTypeCode.SelectedIndex]).Split();                  
-                    byData = Convert.ToByte(keepData[0].Substring(1, 2), 16);
+                    string[] itemParts = ((string)cboTypeCode.Items[cboTypeCode.SelectedIndex]).Split();                  
+                    typeCode = Convert.ToByte(itemParts[0].Substring(1, 2), 16);
                     moduleConfig = OffLineIO.GetCmd(gIO.slotLocate, "MODULE_CONFIG", ref index);
                     if (index != -1)
                     {
@@ -621,7 +617,7 @@ namespace LANNOTRA
                         // the two at offset 2 within them with the new code; "AABBCCDD" with code
                         // 0x0A becomes "AA0ACCDD".
                         string data = moduleConfig.Substring(2, 8);
-                        data = data.Substring(0, 2) + byData.ToString("X2") + data.Substring(4, 4);
+                        data = data.Substring(0, 2) + typeCode.ToString("X2") + data.Substring(4, 4);
                         OffLineIO.SetCmd(gIO, gIO.netAddress, gIO.slotLocate, ref index, "25", "MODULE_CONFIG", data);
                     }
                 }
@@ -631,9 +627,8 @@ namespace LANNOTRA
         private void btnAOPowerOn_Click(object sender, System.EventArgs e)
         {
             CmdDebug cmdInfo = new CmdDebug("SetExcitationAOAsPowerOn");
-            short status = 0;
             float value = Utility.Str2Float(txtVO.Text);
-            AOProtocol.SetPowerOn_AO(gIO, ref cmdInfo, (short)(-1), (short)0, status, value);
+            AOProtocol.SetPowerOn_AO(gIO, ref cmdInfo, -1, 0, 0, value);
         }
         private void showExcitation()
         {
@@ -641,8 +636,8 @@ namespace LANNOTRA
             float data = 0;
             short status = 0;
             CmdDebug cmdInfo = new CmdDebug("Read Excitation AO");
-            status = AOProtocol.Read_AO(gIO, ref cmdInfo, (short)(-1), (short)0, ref data, ref dataFormat);
-            if (status == 0)
+            status = AOProtocol.Read_AO(gIO, ref cmdInfo, -1, 0, ref data, ref dataFormat);
+            if (status == (short)Var.ErrorCode.OK)
             {
                 if (gIO.useProtocol > 0)
                 {
@@ -663,11 +658,11 @@ namespace LANNOTRA
             CmdDebug cmdInfo = new CmdDebug("Write Excitation AO");
             if (gIO.useProtocol > 0)
             {                
-                AOProtocol.Write_AO(gIO, ref cmdInfo, (short)(-1), (short)0, data * 1000, (short)0);
+                AOProtocol.Write_AO(gIO, ref cmdInfo, -1, 0, data * 1000, 0);
             }
             else
             {
-                AOProtocol.Write_AO(gIO, ref cmdInfo, (short)(-1), (short)0, data, (short)0);
+                AOProtocol.Write_AO(gIO, ref cmdInfo, -1, 0, data, 0);
             }
             showExcitation();
         }
@@ -709,14 +704,14 @@ namespace LANNOTRA
                     MessageBox.Show("Please select a type code", "Error");
                     return;
                 }
-                string[] keepData = ((string)cboTypeCode.Items[cboTypeCode.SelectedIndex]).Split();
-                tt = Convert.ToByte(keepData[0].Substring(1, 2), 16);
+                string[] itemParts = ((string)cboTypeCode.Items[cboTypeCode.SelectedIndex]).Split();
+                tt = Convert.ToByte(itemParts[0].Substring(1, 2), 16);
                 useChannelTypeCode[0] = tt;
             }
             status = ioConfig.UpdateModuleConfig(tt);
             // A failed write stops the monitor loop and closes the window; success reloads the
             // combos from the module.
-            if (status != 0)
+            if (status != (short)ErrorCode.NO_ERROR)
             {
                 runFlag = false;
                 this.Close();
@@ -769,10 +764,10 @@ namespace LANNOTRA
             {
                 for (int idx = 0; idx < cboTypeCode.Items.Count; idx++)
                 {
-                    string[] keepData = ((string)cboTypeCode.Items[idx]).Split();
+                    string[] itemParts = ((string)cboTypeCode.Items[idx]).Split();
                     // Items read "[hh] name"; the two hex digits after the bracket are the type
                     // code, so "[0A] ..." parses to 10.
-                    if (Convert.ToByte(keepData[0].Substring(1, 2), 16) == gIO.TT)
+                    if (Convert.ToByte(itemParts[0].Substring(1, 2), 16) == gIO.TT)
                     {
                         useChannelTypeCode[0] = (byte)gIO.TT;
                         cboTypeCode.SelectedIndex = idx;
