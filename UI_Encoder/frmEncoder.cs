@@ -191,16 +191,16 @@ namespace LANNOTRA
 			{
 				switch(grade)
 				{
-					case 0:
-					case 4:
-						if(this.ckLogOption.Checked&&grade==0)lstEvent.Items.Add(title+"==>"+message);
+					case (int)ConfigGrade.normalConfigOK:
+					case (int)ConfigGrade.pollingError:
+						if(this.ckLogOption.Checked&&grade==(int)ConfigGrade.normalConfigOK)lstEvent.Items.Add(title+"==>"+message);
 						this.statusBar.Text = title+"==>"+message;
 						break;
-					case 1:
+					case (int)ConfigGrade.normalConfigError:
 						System.Windows.Forms.MessageBox.Show (message, title);
 						lstEvent.Items.Add(title+"==>"+message);
 						break;
-					case 2:
+					case (int)ConfigGrade.communicationConfigOK:
 						if (this.ckLogOption.Checked)
 						{
 							lstEvent.Items.Add(title+"==>"+message);
@@ -209,11 +209,11 @@ namespace LANNOTRA
 						this.runFlag=false;
 						this.Close();
 						break;
-					case 3:
+					case (int)ConfigGrade.communicationConfigError:
 						lstEvent.Items.Add(title+"==>"+message);
 						System.Windows.Forms.MessageBox.Show(Var.communicationConfigError,message);
 						break;
-					case 5:
+					case (int)ConfigGrade.possibleInitConfig:
 						System.Windows.Forms.MessageBox.Show (Var.possibleInitConfigInfo, title);
 						lstEvent.Items.Add(title+"==>"+message);
 						break;
