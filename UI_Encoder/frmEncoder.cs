@@ -231,10 +231,7 @@ namespace LANNOTRA
         {
             try
             {
-                byte setCmd = 0x53;
-                short iret = 0;
-                iret = ioConfig.UpdateModuleConfig(setCmd);
-                if (iret != 0)
+                if (ioConfig.UpdateModuleConfig(0x53) != (short)ErrorCode.NO_ERROR)
                 {
                     runFlag = false;
                     this.Close();
