@@ -143,7 +143,6 @@ namespace LANNOTRA
         {
             try
             {
-                string ID = gIO.module.ID;
                 ioConfig = new ConfigCtrl(gIO, OfflineFlag, supportParity, supportDelay, supportModbusEngineer, supportModuleTypeCode);
                 this.tabEncoder.TabPages[0].Controls.Add(ioConfig);
 
@@ -177,7 +176,6 @@ namespace LANNOTRA
 		
 		private void OnProtocolChanged(int protocol)
 		{
-			bool isRemote = gIO.isRemote;
 		}
 		
 		private void OnExceptionMessage(string exceptionSource, string msg)
@@ -399,7 +397,6 @@ namespace LANNOTRA
 
 		#region execute Command
 		private byte[,] bitMode = new byte[3,4];
-		private byte[] XORBit = new byte[8];
 		/// <summary> XOR Check Box </summary>
 		private void SetXOR(object sender, System.EventArgs e)
 		{
