@@ -379,7 +379,7 @@ namespace LANNOTRA
 			{this.txtEncoder0,	this.txtEncoder1,	this.txtEncoder2 };
 
 			int iencoder=0;
-            CmdDebug debugCmd = new CmdDebug("ReadCounter");
+            CmdDebug debugCmd;
             if (cboSyncOption.SelectedIndex < 1)
             {
                 debugCmd = new CmdDebug("Get_Encode");
