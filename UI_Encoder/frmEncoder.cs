@@ -113,8 +113,7 @@ namespace LANNOTRA
 
 		public frmEncoder(CIO io, bool ifOffline)
 		{
-			System.Reflection.Assembly ThisAssem = System.Reflection.Assembly.GetExecutingAssembly();
-			System.Reflection.AssemblyName ThisAssemName = ThisAssem.GetName();
+			System.Reflection.AssemblyName ThisAssemName = System.Reflection.Assembly.GetExecutingAssembly().GetName();
 			this.assemName = ThisAssemName.Name;
 			this.assemVer = ThisAssemName.Version.ToString();
 
