@@ -113,8 +113,7 @@ namespace LANNOTRA
 
 		public frmEncoder(CIO io, bool ifOffline)
 		{
-			System.Reflection.Assembly ThisAssem = System.Reflection.Assembly.GetExecutingAssembly();
-			System.Reflection.AssemblyName ThisAssemName = ThisAssem.GetName();
+			System.Reflection.AssemblyName ThisAssemName = System.Reflection.Assembly.GetExecutingAssembly().GetName();
 			this.assemName = ThisAssemName.Name;
 			this.assemVer = ThisAssemName.Version.ToString();
 
@@ -143,7 +142,6 @@ namespace LANNOTRA
         {
             try
             {
-                string ID = gIO.module.ID;
                 ioConfig = new ConfigCtrl(gIO, OfflineFlag, supportParity, supportDelay, supportModbusEngineer, supportModuleTypeCode);
                 this.tabEncoder.TabPages[0].Controls.Add(ioConfig);
 
@@ -177,7 +175,6 @@ namespace LANNOTRA
 		
 		private void OnProtocolChanged(int protocol)
 		{
-			bool isRemote = gIO.isRemote;
 		}
 		
 		private void OnExceptionMessage(string exceptionSource, string msg)
@@ -191,16 +188,16 @@ namespace LANNOTRA
 			{
 				switch(grade)
 				{
-					case 0:
-					case 4:
-						if(this.ckLogOption.Checked&&grade==0)lstEvent.Items.Add(title+"==>"+message);
+					case (int)ConfigGrade.normalConfigOK:
+					case (int)ConfigGrade.pollingError:
+						if(this.ckLogOption.Checked&&grade==(int)ConfigGrade.normalConfigOK)lstEvent.Items.Add(title+"==>"+message);
 						this.statusBar.Text = title+"==>"+message;
 						break;
-					case 1:
+					case (int)ConfigGrade.normalConfigError:
 						System.Windows.Forms.MessageBox.Show (message, title);
 						lstEvent.Items.Add(title+"==>"+message);
 						break;
-					case 2:
+					case (int)ConfigGrade.communicationConfigOK:
 						if (this.ckLogOption.Checked)
 						{
 							lstEvent.Items.Add(title+"==>"+message);
@@ -209,11 +206,11 @@ namespace LANNOTRA
 						this.runFlag=false;
 						this.Close();
 						break;
-					case 3:
+					case (int)ConfigGrade.communicationConfigError:
 						lstEvent.Items.Add(title+"==>"+message);
 						System.Windows.Forms.MessageBox.Show(Var.communicationConfigError,message);
 						break;
-					case 5:
+					case (int)ConfigGrade.possibleInitConfig:
 						System.Windows.Forms.MessageBox.Show (Var.possibleInitConfigInfo, title);
 						lstEvent.Items.Add(title+"==>"+message);
 						break;
@@ -231,10 +228,7 @@ namespace LANNOTRA
         {
             try
             {
-                byte setCmd = 0x53;
-                short iret = 0;
-                iret = ioConfig.UpdateModuleConfig(setCmd);
-                if (iret != 0)
+                if (ioConfig.UpdateModuleConfig(0x53) != (short)ErrorCode.NO_ERROR)
                 {
                     runFlag = false;
                     this.Close();
@@ -384,7 +378,7 @@ namespace LANNOTRA
 			{this.txtEncoder0,	this.txtEncoder1,	this.txtEncoder2 };
 
 			int iencoder=0;
-            CmdDebug debugCmd = new CmdDebug("ReadCounter");
+            CmdDebug debugCmd;
             if (cboSyncOption.SelectedIndex < 1)
             {
                 debugCmd = new CmdDebug("Get_Encode");
@@ -402,7 +396,6 @@ namespace LANNOTRA
 
 		#region execute Command
 		private byte[,] bitMode = new byte[3,4];
-		private byte[] XORBit = new byte[8];
 		/// <summary> XOR Check Box </summary>
 		private void SetXOR(object sender, System.EventArgs e)
 		{
