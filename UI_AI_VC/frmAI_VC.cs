@@ -226,11 +226,11 @@ namespace LANNOTRA
 		/// </summary>
 		private void ConfigID()
 		{
-			string tmp_s;
-			byte rc;
+			string moduleID;
+			byte code;
             int firmware = Firmware;
 
-            tmp_s = gIO.module.ID;
+            moduleID = gIO.module.ID;
 
             #region General Model 
 
@@ -262,39 +262,39 @@ namespace LANNOTRA
 
 			// A firmware number or a model substring can enable parity, delay and Modbus
 			// engineering support.
-			if(firmware>=45574 || tmp_s.IndexOf("02")>=0 || tmp_s.IndexOf("003")>=0) 
+			if(firmware>=45574 || moduleID.IndexOf("02")>=0 || moduleID.IndexOf("003")>=0) 
 			{
 				supportParity=true;
 			}
-			if(firmware>=45825 || tmp_s.IndexOf("02")>=0 || tmp_s.IndexOf("003")>=0) 
+			if(firmware>=45825 || moduleID.IndexOf("02")>=0 || moduleID.IndexOf("003")>=0) 
 			{ 
 				supportDelay=true;
 			}
 
-			if(firmware>=209 || tmp_s.IndexOf("02")>=0 || tmp_s.IndexOf("003")>=0) 
+			if(firmware>=209 || moduleID.IndexOf("02")>=0 || moduleID.IndexOf("003")>=0) 
 			{ 
 				supportModbusEngineer=true; 
             }
             
 			// For ASCII 17 models firmware 49412 turns delay support back off, and 7017A5 always
 			// has it.
-			if(gIO.useProtocol<1 && tmp_s.IndexOf("17")>=0)
+			if(gIO.useProtocol<1 && moduleID.IndexOf("17")>=0)
 			{
 				if(firmware>=45825) supportDelay=true;
 				if(firmware==49412) supportDelay=false;
-				if(tmp_s=="7017A5") supportDelay = true;
+				if(moduleID=="7017A5") supportDelay = true;
 			}
             else
             {
-                if (tmp_s == "7017A5") supportDelay = true;
+                if (moduleID == "7017A5") supportDelay = true;
             }
             // Substring(0, 2) throws for an ID shorter than two characters.
-            if (tmp_s.IndexOf("tAD") >= 0 || tmp_s.Substring(0, 2) == "XV")
+            if (moduleID.IndexOf("tAD") >= 0 || moduleID.Substring(0, 2) == "XV")
             {
                 supportParity = true;
                 supportModbusEngineer = true;
             
-                if (tmp_s.Substring(0, 2) == "ZT" || tmp_s.Substring(0, 2) == "20")
+                if (moduleID.Substring(0, 2) == "ZT" || moduleID.Substring(0, 2) == "20")
                 {
                     supportDelay = true;
                 }
@@ -330,9 +330,9 @@ namespace LANNOTRA
 				supportModuleTypeCode=false;
 				// Supported channel codes 7 to 13 plus 26 go into 8 slots, with index = code - 7.
 				supportChannelTypeCode=new byte[8];
-				for(rc=7;rc<=13;rc++)
+				for(code=7;code<=13;code++)
 				{
-					supportChannelTypeCode[rc-7]=rc;
+					supportChannelTypeCode[code-7]=code;
 				}
 				supportChannelTypeCode[7]=26;
 
@@ -380,9 +380,9 @@ namespace LANNOTRA
                 if (ID == "ZT-2017")
                 {
                     supportChannelTypeCode = new byte[8];
-                    for (rc = 7; rc <= 13; rc++)
+                    for (code = 7; code <= 13; code++)
                     {
-                        supportChannelTypeCode[rc - 7] = rc;
+                        supportChannelTypeCode[code - 7] = code;
                     }
                     supportChannelTypeCode[7] = 26;
                 }
@@ -415,9 +415,9 @@ namespace LANNOTRA
             {
                 supportModuleTypeCode = false;
                 supportChannelTypeCode = new byte[9];
-                for (rc = 7; rc <= 13; rc++)
+                for (code = 7; code <= 13; code++)
                 {
-                    supportChannelTypeCode[rc - 7] = rc;
+                    supportChannelTypeCode[code - 7] = code;
                 }
                 supportChannelTypeCode[7] = 26;
                 supportChannelTypeCode[8] = 29;
@@ -436,9 +436,9 @@ namespace LANNOTRA
             {
                 supportModuleTypeCode = false;
                 supportChannelTypeCode = new byte[9];
-                for (rc = 0; rc < 8; rc++)
+                for (code = 0; code < 8; code++)
                 {
-                    supportChannelTypeCode[rc] = rc;
+                    supportChannelTypeCode[code] = code;
                 }
                 supportChannelTypeCode[8]=26;
                 ioConfig = new ConfigCtrl(gIO, OfflineFlag, supportParity, supportDelay, supportModbusEngineer, supportModuleTypeCode);
@@ -465,9 +465,9 @@ namespace LANNOTRA
                 supportModbusEngineer = true;
                 supportModuleTypeCode = false;
                 supportChannelTypeCode = new byte[8];
-                for (rc = 7; rc <= 13; rc++)
+                for (code = 7; code <= 13; code++)
                 {
-                    supportChannelTypeCode[rc - 7] = rc;
+                    supportChannelTypeCode[code - 7] = code;
                 }
                 supportChannelTypeCode[7] = 26;
                 gIO.module.hasDIActive = true;
@@ -518,9 +518,9 @@ namespace LANNOTRA
                 supportModuleTypeCode = false;
                 supportChannelTypeCode = new byte[8];
                 // Codes 5 to 10 fill slots 0 to 5, then 13 and 26 follow.
-                for (rc = 5; rc <= 10; rc++)
+                for (code = 5; code <= 10; code++)
                 {
-                    supportChannelTypeCode[rc - 5] = rc;
+                    supportChannelTypeCode[code - 5] = code;
                 }
                 supportChannelTypeCode[6] = 13;
                 supportChannelTypeCode[7] = 26;
@@ -578,9 +578,9 @@ namespace LANNOTRA
 
 				supportModuleTypeCode=false;
 				supportChannelTypeCode=new byte[8];
-				for(rc=7;rc<=13;rc++)
+				for(code=7;code<=13;code++)
 				{
-					supportChannelTypeCode[rc-7]=rc;
+					supportChannelTypeCode[code-7]=code;
 				}
 				supportChannelTypeCode[7]=26;
 
@@ -612,9 +612,9 @@ namespace LANNOTRA
                 lbFilter.Visible = false;
                 supportModuleTypeCode = false;
 				supportChannelTypeCode=new byte[8];
-				for(rc=5;rc<=10;rc++)
+				for(code=5;code<=10;code++)
 				{
-					supportChannelTypeCode[rc-5]=rc;
+					supportChannelTypeCode[code-5]=code;
 				}
 				supportChannelTypeCode[6]=13;
 				supportChannelTypeCode[7]=26;
@@ -659,23 +659,23 @@ namespace LANNOTRA
                     hasAO = true;
                     supportAoChannelTypeCode = new byte[6];
 
-                    for (rc = 0; rc < 6; rc++)
+                    for (code = 0; code < 6; code++)
                     {
-                        supportAoChannelTypeCode[rc] = rc;
+                        supportAoChannelTypeCode[code] = code;
                     }
                     ao = new AOCtrl(gIO, OfflineFlag, multiTypeCode, supportAoChannelTypeCode);
                     this.tbAO.Controls.Add(ao);
                 }
 
 			}
-			else if(tmp_s.IndexOf("7012")>=0)
+			else if(moduleID.IndexOf("7012")>=0)
 			{
 				supportDelay=false;
 				supportModuleTypeCode=true;
 				supportChannelTypeCode=new byte[6];
-				for(rc=8;rc<=13;rc++)
+				for(code=8;code<=13;code++)
 				{
-					supportChannelTypeCode[rc-8]=rc;
+					supportChannelTypeCode[code-8]=code;
 				}
 				ioConfig=new ConfigCtrl(gIO,OfflineFlag,supportParity,supportDelay,supportModbusEngineer,supportModuleTypeCode);
 				this.tbConfiguration.Controls.Add(ioConfig);
@@ -723,7 +723,7 @@ namespace LANNOTRA
 				
 
 			}
-            else if (tmp_s.IndexOf("tAD")>=0)
+            else if (moduleID.IndexOf("tAD")>=0)
             {
                 if (ID != "tAD4P2C2")
                 {
@@ -797,10 +797,10 @@ namespace LANNOTRA
             {
                 supportModuleTypeCode = false;
                 supportChannelTypeCode = new byte[8];
-                for (rc = 7; rc <= 13; rc++)
+                for (code = 7; code <= 13; code++)
                 {
-                    supportChannelTypeCode[rc - 7] = rc;
-                    cboTypeCode.Items.Add("[" + Utility.Hex(rc, 2) + "] " + Var.gsRangeCode[rc]);
+                    supportChannelTypeCode[code - 7] = code;
+                    cboTypeCode.Items.Add("[" + Utility.Hex(code, 2) + "] " + Var.gsRangeCode[code]);
                 }
                 supportChannelTypeCode[7] = 26;
                 cboTypeCode.Items.Add("[" + Utility.Hex(26, 2) + "] " + Var.gsRangeCode[26]);
@@ -815,10 +815,10 @@ namespace LANNOTRA
             {
                 supportModuleTypeCode = false;
                 supportChannelTypeCode = new byte[5];
-                for (rc = 8; rc <= 12; rc++)
+                for (code = 8; code <= 12; code++)
                 {
-                    supportChannelTypeCode[rc - 8] = rc;
-                    cboTypeCode.Items.Add("[" + Utility.Hex(rc, 2) + "] " + Var.gRMSRangeCode[rc]);
+                    supportChannelTypeCode[code - 8] = code;
+                    cboTypeCode.Items.Add("[" + Utility.Hex(code, 2) + "] " + Var.gRMSRangeCode[code]);
                 }
                 cboTypeCode.Items.Add("[" + Utility.Hex(255, 2) + "] " + Var.gsRangeCode[255]);
                 ConfigTypeWDT(true, hasWDT);
@@ -828,7 +828,7 @@ namespace LANNOTRA
 			else
 			{				
 				supportModuleTypeCode=true;
-                if (tmp_s.IndexOf("C") >= 0)
+                if (moduleID.IndexOf("C") >= 0)
                 {
                     // Firmware 0 is treated like new firmware and gets the full code list.
                     if ((Firmware >= 45570) || (Firmware == 0))
@@ -848,7 +848,7 @@ namespace LANNOTRA
                         cboTypeCode.Items.Add("[" + Utility.Hex(13, 2) + "] " + Var.gsRangeCode[13]);
                     }
                 }
-                else if ((tmp_s.IndexOf("ML") >= 0) || (tmp_s.IndexOf("E5") >= 0))
+                else if ((moduleID.IndexOf("ML") >= 0) || (moduleID.IndexOf("E5") >= 0))
                 {
                     if ((Firmware >= 45320) || (Firmware == 0))
                 	{
@@ -863,9 +863,9 @@ namespace LANNOTRA
                         supportChannelTypeCode = new byte[2];
                         supportChannelTypeCode[0] = 27;
                         supportChannelTypeCode[1] = 28;
-                        for (rc = 27; rc <= 28; rc++)
+                        for (code = 27; code <= 28; code++)
                         {
-                            cboTypeCode.Items.Add("[" + Utility.Hex(rc, 2) + "] " + Var.gsRangeCode[rc]);
+                            cboTypeCode.Items.Add("[" + Utility.Hex(code, 2) + "] " + Var.gsRangeCode[code]);
                         }
                     }
                 }
@@ -874,25 +874,25 @@ namespace LANNOTRA
                     supportChannelTypeCode = new byte[2];
                     supportChannelTypeCode[0] = 27;
                     supportChannelTypeCode[1] = 28;
-                    for (rc = 27; rc <= 28; rc++)
+                    for (code = 27; code <= 28; code++)
                     {
-                        cboTypeCode.Items.Add("[" + Utility.Hex(rc, 2) + "] " + Var.gsRangeCode[rc]);
+                        cboTypeCode.Items.Add("[" + Utility.Hex(code, 2) + "] " + Var.gsRangeCode[code]);
                     }
                 }
                 else if (ID == "87017R" && Firmware>=62208)
                 {
 					supportDelay=false;
 					supportChannelTypeCode=new byte[9];
-					for(rc=7;rc<=13;rc++)
+					for(code=7;code<=13;code++)
 					{
-						supportChannelTypeCode[rc-7]=rc;
+						supportChannelTypeCode[code-7]=code;
 					}
 					supportChannelTypeCode[7]=26;
 					supportChannelTypeCode[8]=29;
 
-					for(rc=7;rc<=13;rc++)
+					for(code=7;code<=13;code++)
 					{
-						cboTypeCode.Items.Add("["+Utility.Hex(rc,2)+"] "+Var.gsRangeCode[rc]);
+						cboTypeCode.Items.Add("["+Utility.Hex(code,2)+"] "+Var.gsRangeCode[code]);
 					}
 					cboTypeCode.Items.Add("["+Utility.Hex(26,2)+"] "+Var.gsRangeCode[26]);
 					cboTypeCode.Items.Add("["+Utility.Hex(29,2)+"] "+Var.gsRangeCode[29]);
@@ -901,15 +901,15 @@ namespace LANNOTRA
                 else if (ID=="87017R"&&Firmware<61440&&Firmware>=45570)
                 {
 						supportChannelTypeCode=new byte[8];
-						for(rc=7;rc<=13;rc++)
+						for(code=7;code<=13;code++)
 						{
-							supportChannelTypeCode[rc-7]=rc;
+							supportChannelTypeCode[code-7]=code;
 						}
 						supportChannelTypeCode[7]=26;
 
-						for(rc=7;rc<=13;rc++)
+						for(code=7;code<=13;code++)
 						{
-							cboTypeCode.Items.Add("["+Utility.Hex(rc,2)+"] "+Var.gsRangeCode[rc]);
+							cboTypeCode.Items.Add("["+Utility.Hex(code,2)+"] "+Var.gsRangeCode[code]);
 						}
 						cboTypeCode.Items.Add("["+Utility.Hex(26,2)+"] "+Var.gsRangeCode[26]);
                 }
@@ -918,15 +918,15 @@ namespace LANNOTRA
                 else if (Firmware>=45570)
                 {
 						supportChannelTypeCode=new byte[8];
-						for(rc=7;rc<=13;rc++)
+						for(code=7;code<=13;code++)
 						{
-							supportChannelTypeCode[rc-7]=rc;
+							supportChannelTypeCode[code-7]=code;
 						}
 						supportChannelTypeCode[7]=26;
 
-						for(rc=7;rc<=13;rc++)
+						for(code=7;code<=13;code++)
 						{
-							cboTypeCode.Items.Add("["+Utility.Hex(rc,2)+"] "+Var.gsRangeCode[rc]);
+							cboTypeCode.Items.Add("["+Utility.Hex(code,2)+"] "+Var.gsRangeCode[code]);
 						}
 									
 						cboTypeCode.Items.Add("["+Utility.Hex(26,2)+"] "+Var.gsRangeCode[26]);
@@ -934,14 +934,14 @@ namespace LANNOTRA
                 else
                 {
                     supportChannelTypeCode = new byte[6];
-                    for (rc = 8; rc <= 13; rc++)
+                    for (code = 8; code <= 13; code++)
                     {
-                        supportChannelTypeCode[rc - 8] = rc;
+                        supportChannelTypeCode[code - 8] = code;
                     }
 
-                    for (rc = 8; rc <= 13; rc++)
+                    for (code = 8; code <= 13; code++)
                     {
-                        cboTypeCode.Items.Add("[" + Utility.Hex(rc, 2) + "] " + Var.gsRangeCode[rc]);
+                        cboTypeCode.Items.Add("[" + Utility.Hex(code, 2) + "] " + Var.gsRangeCode[code]);
                     }
                 }
                 if (ID == "7017" && Firmware >= 49412)
@@ -971,9 +971,9 @@ namespace LANNOTRA
 
 			if(gIO.useProtocol==0)
 			{
-				for(rc=0;rc<3;rc++)
+				for(code=0;code<3;code++)
 				{
-					cboDataFormat.Items.Add(Var.formatString[rc]);
+					cboDataFormat.Items.Add(Var.formatString[code]);
 				}
 			}
 			else
@@ -1703,18 +1703,18 @@ namespace LANNOTRA
 		}
 
 		/// <summary>
-		/// A returned rc of 1 from the connector query means disconnected; the text is only updated
+		/// A dsubState of 1 from the connector query means disconnected; the text is only updated
 		/// when the query succeeds.
 		/// </summary>
 		public short GetDSubStatus()
 		{
-			byte rc=0;
+			byte dsubState=0;
 			short result=0;
-			CmdDebug ccc=new CmdDebug("GetDSubStatus");
-            result = Protocol.GetDSubConnector(gIO, ref ccc, ref rc);
+			CmdDebug cmdDebug=new CmdDebug("GetDSubStatus");
+            result = Protocol.GetDSubConnector(gIO, ref cmdDebug, ref dsubState);
 			if(result==0)
 			{
-				if(rc==1)
+				if(dsubState==1)
 					this.txtDSub.Text="Disconnected";
 				else
 					this.txtDSub.Text="Connected";
@@ -1737,7 +1737,7 @@ namespace LANNOTRA
 			{	
                 if (tmpID.IndexOf("17Z") >= 0 || tmpID.IndexOf("17D") >= 0)
                 {
-                    CmdDebug ccc = new CmdDebug("SetSingleMode");
+                    CmdDebug cmdDebug = new CmdDebug("SetSingleMode");
                     if (ckSingleEnded.Checked == false)
                     {
                         mode = 0;
@@ -1752,7 +1752,7 @@ namespace LANNOTRA
 					    OffLineIO.ChangeSingle_DifferentConfigCmd(gIO,isSingleEnded);
 					    rc=0;
                     }
-                    else rc = AIProtocol.Set17ZSingleEnded(gIO, ref ccc, mode);
+                    else rc = AIProtocol.Set17ZSingleEnded(gIO, ref cmdDebug, mode);
 				    if(rc==0)
                     {
 					    if(!OfflineFlag)
