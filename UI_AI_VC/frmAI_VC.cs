@@ -1109,12 +1109,12 @@ namespace LANNOTRA
 		{
 			bool ifFind=false;
 			gIO=io;
-			int tmpProtocol=0;
+			int protocol=0;
 			
-            if (gIO.isRemote) tmpProtocol = gIO.remoteProtocol;
-            else tmpProtocol = gIO.useProtocol;
+            if (gIO.isRemote) protocol = gIO.remoteProtocol;
+            else protocol = gIO.useProtocol;
 
-            if (tmpProtocol < 1)
+            if (protocol < 1)
             {
                 // Under the ASCII protocol the combo holds all three formats in order, so the low
                 // two FF bits index it directly.
@@ -1200,9 +1200,9 @@ namespace LANNOTRA
 				System.Threading.Thread.Sleep(100);
 
 			}
-			catch(Exception nme)
+			catch(Exception ex)
 			{
-				EventCenter.Raise(nme.Message,"Exception at Form Load");
+				EventCenter.Raise(ex.Message,"Exception at Form Load");
 			}
 
             // Firmware is shown as four hex digits, for example 45833 becomes "B309".
@@ -1361,14 +1361,14 @@ namespace LANNOTRA
 		private void RunMonitor()
 		{
             int step = 0;
-			bool flag=false;
+			bool mixedTypeCodes=false;
 
             bool hasChanged=false;
             byte use_tt = 0;
             byte use_ff = 0;
             // Holds one alarm value per DO channel; it is passed to the DO panel and then replaced
             // with values from the AI alarm panel.
-            short[] val=new short[DOCh];
+            short[] alarmValues=new short[DOCh];
 			while(runFlag)
 			{
 				try
@@ -1452,7 +1452,7 @@ namespace LANNOTRA
                         useChannelTypeCode=ai.UpdateAI();
                         if ((ID == "7017R" && Firmware >= 45833) || ID == "7017RM")
                         {
-                            flag = false;
+                            mixedTypeCodes = false;
                             // With more than one type code among channels the module is in
                             // per-channel mode; if the module TT has not caught up (not 0xFF), or
                             // it is 0xFF while all channels are the same, the config is read again
@@ -1462,19 +1462,19 @@ namespace LANNOTRA
                             {
                                 if (useChannelTypeCode[i] != firstTT)
                                 {
-                                    flag = true;
+                                    mixedTypeCodes = true;
                                     break;
                                 }
 
                             }
 
-                            if (flag && gIO.TT != 0XFF)
+                            if (mixedTypeCodes && gIO.TT != 0XFF)
                             {
                                 ioConfig.GetConfig(ref use_tt, ref use_ff);
-                                flag = false;
+                                mixedTypeCodes = false;
                                 LoadConfig(gIO);
                             }
-                            if (!flag && gIO.TT == 0XFF)
+                            if (!mixedTypeCodes && gIO.TT == 0XFF)
                             {
                                 ioConfig.GetConfig(ref use_tt, ref use_ff);
                                 LoadConfig(gIO);
@@ -1492,13 +1492,13 @@ namespace LANNOTRA
 					{
 						step=1;
 						
-						doAlarm.UpdateAlarmDO(val);
+						doAlarm.UpdateAlarmDO(alarmValues);
 
-                        // XV models have no AI alarm panel, so val is not refreshed from one.
+                        // XV models have no AI alarm panel, so alarmValues is not refreshed from one.
                         if (ID.Substring(0, 2) != "XV")
                         {
                             step = 2;
-							val=aiAlarm.UpdateUseTypeCode(useChannelTypeCode);
+							alarmValues=aiAlarm.UpdateUseTypeCode(useChannelTypeCode);
 							
                         }
 						
@@ -1818,9 +1818,9 @@ namespace LANNOTRA
 					Document.TLog(ID, lstEvent.Items[i].ToString());
 				statusBar.Text = "Save Event Log OK";
 			}
-			catch (Exception xxx)
+			catch (Exception ex)
 			{
-				EventCenter.Raise(xxx.Message, "Exception at SaveEventMessage");
+				EventCenter.Raise(ex.Message, "Exception at SaveEventMessage");
 			}
 		}
 		private void btnClear_Click(object sender, System.EventArgs e)
