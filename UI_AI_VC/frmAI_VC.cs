@@ -110,8 +110,7 @@ namespace LANNOTRA
 
         public frmAI_VC(CIO io,bool ifOffline)
 		{
-            System.Reflection.Assembly mya = System.Reflection.Assembly.GetExecutingAssembly();
-            System.Reflection.AssemblyName myName = mya.GetName();
+            System.Reflection.AssemblyName myName = System.Reflection.Assembly.GetExecutingAssembly().GetName();
             assemName = myName.Name;
             assemVer = myName.Version.ToString();
             gIO=io;
