@@ -502,7 +502,7 @@ namespace LANNOTRA
                 this.tbAI.Controls.Add(aiAlarm);
                 ai.Top = ai.Top + 20;
 
-                doAlarm = new DOAlarmCtrl(gIO, OfflineFlag, (short)DOCh);
+                doAlarm = new DOAlarmCtrl(gIO, OfflineFlag, DOCh);
                 this.tbAI.Controls.Add(doAlarm);
                 doAlarm.Location = new System.Drawing.Point(ai.Left,
                     ai.Top+ai.Height);
@@ -554,7 +554,7 @@ namespace LANNOTRA
                 this.tbAI.Controls.Add(aiAlarm);
                 ai.Top = ai.Top + 20;
 
-                doAlarm = new DOAlarmCtrl(gIO, OfflineFlag, (short)DOCh);
+                doAlarm = new DOAlarmCtrl(gIO, OfflineFlag, DOCh);
                 this.tbAI.Controls.Add(doAlarm);
                 if (ID == "tAD4P2C2")
                 {
@@ -593,7 +593,7 @@ namespace LANNOTRA
                 this.tabAlarm.Controls.Add(aiAlarm);
                 ai.Top = ai.Top + 20;
 
-                doAlarm = new DOAlarmCtrl(gIO, OfflineFlag,(short)DOCh);
+                doAlarm = new DOAlarmCtrl(gIO, OfflineFlag,DOCh);
                 this.tabAlarm.Controls.Add(doAlarm);
                 doAlarm.Location = new System.Drawing.Point(tabAlarm.Left,
                    aiAlarm.Top + aiAlarm.Height + 15);
@@ -649,7 +649,7 @@ namespace LANNOTRA
 				this.tbDI.Controls.Add(diCnt);
 				diCnt.Location=new Point(diLatch.Left,diLatch.Top+diLatch.Height);
 
-                doAlarm = new DOAlarmCtrl(gIO, OfflineFlag, (short)DOCh);
+                doAlarm = new DOAlarmCtrl(gIO, OfflineFlag, DOCh);
                 tabAlarm.Text = "DO";
                 this.tabAlarm.Controls.Add(doAlarm);
 
@@ -1833,9 +1833,9 @@ namespace LANNOTRA
 		private void ckSoftWDT_CheckStateChanged(object sender, System.EventArgs e)
 		{
 			if(ckSoftWDT.Checked)
-				ioConfig.SetFFBit(4,(byte)1);
+				ioConfig.SetFFBit(4,1);
 			else
-				ioConfig.SetFFBit(4,(byte)0);
+				ioConfig.SetFFBit(4,0);
 		}
 
         #region Windows Form Designer generated code
