@@ -1786,7 +1786,6 @@ namespace LANNOTRA
 
 			int pos=-1;
 			string strCmd=string.Empty;
-			string strResp=string.Empty;
 
 			if(gIO.isRemote)
 			{
@@ -1801,11 +1800,11 @@ namespace LANNOTRA
 					// Takes the 8 hex characters after the 2-character prefix; characters 2-3 of
 					// that block are replaced by the new type code, and the other parts stay
 					// unchanged.
-					string ss=strCmd.Substring(2,8);
-					ss=ss.Substring(0,2)+ttValue.ToString("X2")+ss.Substring(4,4);
+					string configData=strCmd.Substring(2,8);
+					configData=configData.Substring(0,2)+ttValue.ToString("X2")+configData.Substring(4,4);
 
-					strResp=OffLineIO.SetCmd(gIO,gIO.netAddress,gIO.slotLocate,ref pos,
-						"25","MODULE_CONFIG",ss);
+					OffLineIO.SetCmd(gIO,gIO.netAddress,gIO.slotLocate,ref pos,
+						"25","MODULE_CONFIG",configData);
 				}
 			}
 		}		
