@@ -184,7 +184,7 @@ namespace LANNOTRA
 			string Id=gIO.module.ID;
 			CmdDebug cmdDebug = new CmdDebug("GetSingleMode");
 			result = AIProtocol.Get17ZSingleEnded(gIO, ref cmdDebug, ref isSingle);
-			if(result==0)
+			if(result==(short)ErrorCode.NO_ERROR)
 			{
 				if(isSingle==0)
 				{
@@ -1669,7 +1669,7 @@ namespace LANNOTRA
 			rc=ioConfig.UpdateModuleConfig(ttValue);
 			
 			// A non-zero result closes the form and stops the monitor loop.
-			if(rc!=0)
+			if(rc!=(short)ErrorCode.NO_ERROR)
 			{
 				runFlag=false;
 				Close();
@@ -1711,7 +1711,7 @@ namespace LANNOTRA
 			short result=0;
 			CmdDebug cmdDebug=new CmdDebug("GetDSubStatus");
             result = Protocol.GetDSubConnector(gIO, ref cmdDebug, ref dsubState);
-			if(result==0)
+			if(result==(short)ErrorCode.NO_ERROR)
 			{
 				if(dsubState==1)
 					this.txtDSub.Text="Disconnected";
@@ -1752,7 +1752,7 @@ namespace LANNOTRA
 					    rc=0;
                     }
                     else rc = AIProtocol.Set17ZSingleEnded(gIO, ref cmdDebug, mode);
-				    if(rc==0)
+				    if(rc==(short)ErrorCode.NO_ERROR)
                     {
 					    if(!OfflineFlag)
 						    GetSingleMode();
