@@ -143,7 +143,7 @@ namespace LANNOTRA
         {
             if (gIO.isRemote == true)
             {
-                if (protocol == 2) gIO.remoteProtocol = 3;
+                if (protocol == 2) gIO.remoteProtocol = COMM_PROTOCOL.Modbus_ASCII;
                 else gIO.remoteProtocol = (short)protocol;
 
                 cboDataFormat.Items.Clear();
@@ -968,7 +968,7 @@ namespace LANNOTRA
 			
 
 
-			if(gIO.useProtocol==0)
+			if(gIO.useProtocol==COMM_PROTOCOL.Traditional_DCON)
 			{
 				for(code=0;code<3;code++)
 				{
