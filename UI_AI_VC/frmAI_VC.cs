@@ -1050,11 +1050,11 @@ namespace LANNOTRA
 			{
 				switch(grade)
 				{
-					case 0://event
-					case 4://special AI
+					case (int)ConfigGrade.normalConfigOK://event
+					case (int)ConfigGrade.pollingError://special AI
 						if (ckLogOption.Checked)
 						{
-							if (grade == 0) lstEvent.Items.Add(title + "==>" + message);
+							if (grade == (int)ConfigGrade.normalConfigOK) lstEvent.Items.Add(title + "==>" + message);
 						}
 						statusBar.Text=title+"==>"+ message;
 
@@ -1075,11 +1075,11 @@ namespace LANNOTRA
 							}
 						}
 						break;
-					case 1: //pop warning
+					case (int)ConfigGrade.normalConfigError: //pop warning
 						MessageBox.Show(message,title);
 						lstEvent.Items.Add(title + "==>" + message);
 						break;
-					case 2:
+					case (int)ConfigGrade.communicationConfigOK:
 						if (ckLogOption.Checked) lstEvent.Items.Add(title + "==>" + message);
 						MessageBox.Show(Var.communicationConfigInfo,message);
 						runFlag=false;
@@ -1087,11 +1087,11 @@ namespace LANNOTRA
 						// form is closed.
 						this.Close();
 						break;
-					case 3:
+					case (int)ConfigGrade.communicationConfigError:
 						lstEvent.Items.Add(title + "==>" + message);
 						MessageBox.Show(Var.communicationConfigError,message);
 						break;
-					case 5 :
+					case (int)ConfigGrade.possibleInitConfig:
 						MessageBox.Show(Var.possibleInitConfigInfo,title);
 						lstEvent.Items.Add(title + "==>" + message);
 						break;
