@@ -110,8 +110,7 @@ namespace LANNOTRA
 
         public frmAI_VC(CIO io,bool ifOffline)
 		{
-            System.Reflection.Assembly mya = System.Reflection.Assembly.GetExecutingAssembly();
-            System.Reflection.AssemblyName myName = mya.GetName();
+            System.Reflection.AssemblyName myName = System.Reflection.Assembly.GetExecutingAssembly().GetName();
             assemName = myName.Name;
             assemVer = myName.Version.ToString();
             gIO=io;
@@ -144,7 +143,7 @@ namespace LANNOTRA
         {
             if (gIO.isRemote == true)
             {
-                if (protocol == 2) gIO.remoteProtocol = 3;
+                if (protocol == 2) gIO.remoteProtocol = COMM_PROTOCOL.Modbus_ASCII;
                 else gIO.remoteProtocol = (short)protocol;
 
                 cboDataFormat.Items.Clear();
@@ -185,7 +184,7 @@ namespace LANNOTRA
 			string Id=gIO.module.ID;
 			CmdDebug cmdDebug = new CmdDebug("GetSingleMode");
 			result = AIProtocol.Get17ZSingleEnded(gIO, ref cmdDebug, ref isSingle);
-			if(result==0)
+			if(result==(short)ErrorCode.NO_ERROR)
 			{
 				if(isSingle==0)
 				{
@@ -226,11 +225,11 @@ namespace LANNOTRA
 		/// </summary>
 		private void ConfigID()
 		{
-			string tmp_s;
-			byte rc;
+			string moduleID;
+			byte code;
             int firmware = Firmware;
 
-            tmp_s = gIO.module.ID;
+            moduleID = gIO.module.ID;
 
             #region General Model 
 
@@ -262,39 +261,39 @@ namespace LANNOTRA
 
 			// A firmware number or a model substring can enable parity, delay and Modbus
 			// engineering support.
-			if(firmware>=45574 || tmp_s.IndexOf("02")>=0 || tmp_s.IndexOf("003")>=0) 
+			if(firmware>=45574 || moduleID.IndexOf("02")>=0 || moduleID.IndexOf("003")>=0) 
 			{
 				supportParity=true;
 			}
-			if(firmware>=45825 || tmp_s.IndexOf("02")>=0 || tmp_s.IndexOf("003")>=0) 
+			if(firmware>=45825 || moduleID.IndexOf("02")>=0 || moduleID.IndexOf("003")>=0) 
 			{ 
 				supportDelay=true;
 			}
 
-			if(firmware>=209 || tmp_s.IndexOf("02")>=0 || tmp_s.IndexOf("003")>=0) 
+			if(firmware>=209 || moduleID.IndexOf("02")>=0 || moduleID.IndexOf("003")>=0) 
 			{ 
 				supportModbusEngineer=true; 
             }
             
 			// For ASCII 17 models firmware 49412 turns delay support back off, and 7017A5 always
 			// has it.
-			if(gIO.useProtocol<1 && tmp_s.IndexOf("17")>=0)
+			if(gIO.useProtocol<1 && moduleID.IndexOf("17")>=0)
 			{
 				if(firmware>=45825) supportDelay=true;
 				if(firmware==49412) supportDelay=false;
-				if(tmp_s=="7017A5") supportDelay = true;
+				if(moduleID=="7017A5") supportDelay = true;
 			}
             else
             {
-                if (tmp_s == "7017A5") supportDelay = true;
+                if (moduleID == "7017A5") supportDelay = true;
             }
             // Substring(0, 2) throws for an ID shorter than two characters.
-            if (tmp_s.IndexOf("tAD") >= 0 || tmp_s.Substring(0, 2) == "XV")
+            if (moduleID.IndexOf("tAD") >= 0 || moduleID.Substring(0, 2) == "XV")
             {
                 supportParity = true;
                 supportModbusEngineer = true;
             
-                if (tmp_s.Substring(0, 2) == "ZT" || tmp_s.Substring(0, 2) == "20")
+                if (moduleID.Substring(0, 2) == "ZT" || moduleID.Substring(0, 2) == "20")
                 {
                     supportDelay = true;
                 }
@@ -330,9 +329,9 @@ namespace LANNOTRA
 				supportModuleTypeCode=false;
 				// Supported channel codes 7 to 13 plus 26 go into 8 slots, with index = code - 7.
 				supportChannelTypeCode=new byte[8];
-				for(rc=7;rc<=13;rc++)
+				for(code=7;code<=13;code++)
 				{
-					supportChannelTypeCode[rc-7]=rc;
+					supportChannelTypeCode[code-7]=code;
 				}
 				supportChannelTypeCode[7]=26;
 
@@ -380,9 +379,9 @@ namespace LANNOTRA
                 if (ID == "ZT-2017")
                 {
                     supportChannelTypeCode = new byte[8];
-                    for (rc = 7; rc <= 13; rc++)
+                    for (code = 7; code <= 13; code++)
                     {
-                        supportChannelTypeCode[rc - 7] = rc;
+                        supportChannelTypeCode[code - 7] = code;
                     }
                     supportChannelTypeCode[7] = 26;
                 }
@@ -415,9 +414,9 @@ namespace LANNOTRA
             {
                 supportModuleTypeCode = false;
                 supportChannelTypeCode = new byte[9];
-                for (rc = 7; rc <= 13; rc++)
+                for (code = 7; code <= 13; code++)
                 {
-                    supportChannelTypeCode[rc - 7] = rc;
+                    supportChannelTypeCode[code - 7] = code;
                 }
                 supportChannelTypeCode[7] = 26;
                 supportChannelTypeCode[8] = 29;
@@ -436,9 +435,9 @@ namespace LANNOTRA
             {
                 supportModuleTypeCode = false;
                 supportChannelTypeCode = new byte[9];
-                for (rc = 0; rc < 8; rc++)
+                for (code = 0; code < 8; code++)
                 {
-                    supportChannelTypeCode[rc] = rc;
+                    supportChannelTypeCode[code] = code;
                 }
                 supportChannelTypeCode[8]=26;
                 ioConfig = new ConfigCtrl(gIO, OfflineFlag, supportParity, supportDelay, supportModbusEngineer, supportModuleTypeCode);
@@ -465,9 +464,9 @@ namespace LANNOTRA
                 supportModbusEngineer = true;
                 supportModuleTypeCode = false;
                 supportChannelTypeCode = new byte[8];
-                for (rc = 7; rc <= 13; rc++)
+                for (code = 7; code <= 13; code++)
                 {
-                    supportChannelTypeCode[rc - 7] = rc;
+                    supportChannelTypeCode[code - 7] = code;
                 }
                 supportChannelTypeCode[7] = 26;
                 gIO.module.hasDIActive = true;
@@ -503,7 +502,7 @@ namespace LANNOTRA
                 this.tbAI.Controls.Add(aiAlarm);
                 ai.Top = ai.Top + 20;
 
-                doAlarm = new DOAlarmCtrl(gIO, OfflineFlag, (short)DOCh);
+                doAlarm = new DOAlarmCtrl(gIO, OfflineFlag, DOCh);
                 this.tbAI.Controls.Add(doAlarm);
                 doAlarm.Location = new System.Drawing.Point(ai.Left,
                     ai.Top+ai.Height);
@@ -518,9 +517,9 @@ namespace LANNOTRA
                 supportModuleTypeCode = false;
                 supportChannelTypeCode = new byte[8];
                 // Codes 5 to 10 fill slots 0 to 5, then 13 and 26 follow.
-                for (rc = 5; rc <= 10; rc++)
+                for (code = 5; code <= 10; code++)
                 {
-                    supportChannelTypeCode[rc - 5] = rc;
+                    supportChannelTypeCode[code - 5] = code;
                 }
                 supportChannelTypeCode[6] = 13;
                 supportChannelTypeCode[7] = 26;
@@ -555,7 +554,7 @@ namespace LANNOTRA
                 this.tbAI.Controls.Add(aiAlarm);
                 ai.Top = ai.Top + 20;
 
-                doAlarm = new DOAlarmCtrl(gIO, OfflineFlag, (short)DOCh);
+                doAlarm = new DOAlarmCtrl(gIO, OfflineFlag, DOCh);
                 this.tbAI.Controls.Add(doAlarm);
                 if (ID == "tAD4P2C2")
                 {
@@ -578,9 +577,9 @@ namespace LANNOTRA
 
 				supportModuleTypeCode=false;
 				supportChannelTypeCode=new byte[8];
-				for(rc=7;rc<=13;rc++)
+				for(code=7;code<=13;code++)
 				{
-					supportChannelTypeCode[rc-7]=rc;
+					supportChannelTypeCode[code-7]=code;
 				}
 				supportChannelTypeCode[7]=26;
 
@@ -594,7 +593,7 @@ namespace LANNOTRA
                 this.tabAlarm.Controls.Add(aiAlarm);
                 ai.Top = ai.Top + 20;
 
-                doAlarm = new DOAlarmCtrl(gIO, OfflineFlag,(short)DOCh);
+                doAlarm = new DOAlarmCtrl(gIO, OfflineFlag,DOCh);
                 this.tabAlarm.Controls.Add(doAlarm);
                 doAlarm.Location = new System.Drawing.Point(tabAlarm.Left,
                    aiAlarm.Top + aiAlarm.Height + 15);
@@ -612,9 +611,9 @@ namespace LANNOTRA
                 lbFilter.Visible = false;
                 supportModuleTypeCode = false;
 				supportChannelTypeCode=new byte[8];
-				for(rc=5;rc<=10;rc++)
+				for(code=5;code<=10;code++)
 				{
-					supportChannelTypeCode[rc-5]=rc;
+					supportChannelTypeCode[code-5]=code;
 				}
 				supportChannelTypeCode[6]=13;
 				supportChannelTypeCode[7]=26;
@@ -650,7 +649,7 @@ namespace LANNOTRA
 				this.tbDI.Controls.Add(diCnt);
 				diCnt.Location=new Point(diLatch.Left,diLatch.Top+diLatch.Height);
 
-                doAlarm = new DOAlarmCtrl(gIO, OfflineFlag, (short)DOCh);
+                doAlarm = new DOAlarmCtrl(gIO, OfflineFlag, DOCh);
                 tabAlarm.Text = "DO";
                 this.tabAlarm.Controls.Add(doAlarm);
 
@@ -659,23 +658,23 @@ namespace LANNOTRA
                     hasAO = true;
                     supportAoChannelTypeCode = new byte[6];
 
-                    for (rc = 0; rc < 6; rc++)
+                    for (code = 0; code < 6; code++)
                     {
-                        supportAoChannelTypeCode[rc] = rc;
+                        supportAoChannelTypeCode[code] = code;
                     }
                     ao = new AOCtrl(gIO, OfflineFlag, multiTypeCode, supportAoChannelTypeCode);
                     this.tbAO.Controls.Add(ao);
                 }
 
 			}
-			else if(tmp_s.IndexOf("7012")>=0)
+			else if(moduleID.IndexOf("7012")>=0)
 			{
 				supportDelay=false;
 				supportModuleTypeCode=true;
 				supportChannelTypeCode=new byte[6];
-				for(rc=8;rc<=13;rc++)
+				for(code=8;code<=13;code++)
 				{
-					supportChannelTypeCode[rc-8]=rc;
+					supportChannelTypeCode[code-8]=code;
 				}
 				ioConfig=new ConfigCtrl(gIO,OfflineFlag,supportParity,supportDelay,supportModbusEngineer,supportModuleTypeCode);
 				this.tbConfiguration.Controls.Add(ioConfig);
@@ -723,7 +722,7 @@ namespace LANNOTRA
 				
 
 			}
-            else if (tmp_s.IndexOf("tAD")>=0)
+            else if (moduleID.IndexOf("tAD")>=0)
             {
                 if (ID != "tAD4P2C2")
                 {
@@ -797,10 +796,10 @@ namespace LANNOTRA
             {
                 supportModuleTypeCode = false;
                 supportChannelTypeCode = new byte[8];
-                for (rc = 7; rc <= 13; rc++)
+                for (code = 7; code <= 13; code++)
                 {
-                    supportChannelTypeCode[rc - 7] = rc;
-                    cboTypeCode.Items.Add("[" + Utility.Hex(rc, 2) + "] " + Var.gsRangeCode[rc]);
+                    supportChannelTypeCode[code - 7] = code;
+                    cboTypeCode.Items.Add("[" + Utility.Hex(code, 2) + "] " + Var.gsRangeCode[code]);
                 }
                 supportChannelTypeCode[7] = 26;
                 cboTypeCode.Items.Add("[" + Utility.Hex(26, 2) + "] " + Var.gsRangeCode[26]);
@@ -815,10 +814,10 @@ namespace LANNOTRA
             {
                 supportModuleTypeCode = false;
                 supportChannelTypeCode = new byte[5];
-                for (rc = 8; rc <= 12; rc++)
+                for (code = 8; code <= 12; code++)
                 {
-                    supportChannelTypeCode[rc - 8] = rc;
-                    cboTypeCode.Items.Add("[" + Utility.Hex(rc, 2) + "] " + Var.gRMSRangeCode[rc]);
+                    supportChannelTypeCode[code - 8] = code;
+                    cboTypeCode.Items.Add("[" + Utility.Hex(code, 2) + "] " + Var.gRMSRangeCode[code]);
                 }
                 cboTypeCode.Items.Add("[" + Utility.Hex(255, 2) + "] " + Var.gsRangeCode[255]);
                 ConfigTypeWDT(true, hasWDT);
@@ -828,7 +827,7 @@ namespace LANNOTRA
 			else
 			{				
 				supportModuleTypeCode=true;
-                if (tmp_s.IndexOf("C") >= 0)
+                if (moduleID.IndexOf("C") >= 0)
                 {
                     // Firmware 0 is treated like new firmware and gets the full code list.
                     if ((Firmware >= 45570) || (Firmware == 0))
@@ -848,7 +847,7 @@ namespace LANNOTRA
                         cboTypeCode.Items.Add("[" + Utility.Hex(13, 2) + "] " + Var.gsRangeCode[13]);
                     }
                 }
-                else if ((tmp_s.IndexOf("ML") >= 0) || (tmp_s.IndexOf("E5") >= 0))
+                else if ((moduleID.IndexOf("ML") >= 0) || (moduleID.IndexOf("E5") >= 0))
                 {
                     if ((Firmware >= 45320) || (Firmware == 0))
                 	{
@@ -863,9 +862,9 @@ namespace LANNOTRA
                         supportChannelTypeCode = new byte[2];
                         supportChannelTypeCode[0] = 27;
                         supportChannelTypeCode[1] = 28;
-                        for (rc = 27; rc <= 28; rc++)
+                        for (code = 27; code <= 28; code++)
                         {
-                            cboTypeCode.Items.Add("[" + Utility.Hex(rc, 2) + "] " + Var.gsRangeCode[rc]);
+                            cboTypeCode.Items.Add("[" + Utility.Hex(code, 2) + "] " + Var.gsRangeCode[code]);
                         }
                     }
                 }
@@ -874,25 +873,25 @@ namespace LANNOTRA
                     supportChannelTypeCode = new byte[2];
                     supportChannelTypeCode[0] = 27;
                     supportChannelTypeCode[1] = 28;
-                    for (rc = 27; rc <= 28; rc++)
+                    for (code = 27; code <= 28; code++)
                     {
-                        cboTypeCode.Items.Add("[" + Utility.Hex(rc, 2) + "] " + Var.gsRangeCode[rc]);
+                        cboTypeCode.Items.Add("[" + Utility.Hex(code, 2) + "] " + Var.gsRangeCode[code]);
                     }
                 }
                 else if (ID == "87017R" && Firmware>=62208)
                 {
 					supportDelay=false;
 					supportChannelTypeCode=new byte[9];
-					for(rc=7;rc<=13;rc++)
+					for(code=7;code<=13;code++)
 					{
-						supportChannelTypeCode[rc-7]=rc;
+						supportChannelTypeCode[code-7]=code;
 					}
 					supportChannelTypeCode[7]=26;
 					supportChannelTypeCode[8]=29;
 
-					for(rc=7;rc<=13;rc++)
+					for(code=7;code<=13;code++)
 					{
-						cboTypeCode.Items.Add("["+Utility.Hex(rc,2)+"] "+Var.gsRangeCode[rc]);
+						cboTypeCode.Items.Add("["+Utility.Hex(code,2)+"] "+Var.gsRangeCode[code]);
 					}
 					cboTypeCode.Items.Add("["+Utility.Hex(26,2)+"] "+Var.gsRangeCode[26]);
 					cboTypeCode.Items.Add("["+Utility.Hex(29,2)+"] "+Var.gsRangeCode[29]);
@@ -901,15 +900,15 @@ namespace LANNOTRA
                 else if (ID=="87017R"&&Firmware<61440&&Firmware>=45570)
                 {
 						supportChannelTypeCode=new byte[8];
-						for(rc=7;rc<=13;rc++)
+						for(code=7;code<=13;code++)
 						{
-							supportChannelTypeCode[rc-7]=rc;
+							supportChannelTypeCode[code-7]=code;
 						}
 						supportChannelTypeCode[7]=26;
 
-						for(rc=7;rc<=13;rc++)
+						for(code=7;code<=13;code++)
 						{
-							cboTypeCode.Items.Add("["+Utility.Hex(rc,2)+"] "+Var.gsRangeCode[rc]);
+							cboTypeCode.Items.Add("["+Utility.Hex(code,2)+"] "+Var.gsRangeCode[code]);
 						}
 						cboTypeCode.Items.Add("["+Utility.Hex(26,2)+"] "+Var.gsRangeCode[26]);
                 }
@@ -918,15 +917,15 @@ namespace LANNOTRA
                 else if (Firmware>=45570)
                 {
 						supportChannelTypeCode=new byte[8];
-						for(rc=7;rc<=13;rc++)
+						for(code=7;code<=13;code++)
 						{
-							supportChannelTypeCode[rc-7]=rc;
+							supportChannelTypeCode[code-7]=code;
 						}
 						supportChannelTypeCode[7]=26;
 
-						for(rc=7;rc<=13;rc++)
+						for(code=7;code<=13;code++)
 						{
-							cboTypeCode.Items.Add("["+Utility.Hex(rc,2)+"] "+Var.gsRangeCode[rc]);
+							cboTypeCode.Items.Add("["+Utility.Hex(code,2)+"] "+Var.gsRangeCode[code]);
 						}
 									
 						cboTypeCode.Items.Add("["+Utility.Hex(26,2)+"] "+Var.gsRangeCode[26]);
@@ -934,14 +933,14 @@ namespace LANNOTRA
                 else
                 {
                     supportChannelTypeCode = new byte[6];
-                    for (rc = 8; rc <= 13; rc++)
+                    for (code = 8; code <= 13; code++)
                     {
-                        supportChannelTypeCode[rc - 8] = rc;
+                        supportChannelTypeCode[code - 8] = code;
                     }
 
-                    for (rc = 8; rc <= 13; rc++)
+                    for (code = 8; code <= 13; code++)
                     {
-                        cboTypeCode.Items.Add("[" + Utility.Hex(rc, 2) + "] " + Var.gsRangeCode[rc]);
+                        cboTypeCode.Items.Add("[" + Utility.Hex(code, 2) + "] " + Var.gsRangeCode[code]);
                     }
                 }
                 if (ID == "7017" && Firmware >= 49412)
@@ -969,11 +968,11 @@ namespace LANNOTRA
 			
 
 
-			if(gIO.useProtocol==0)
+			if(gIO.useProtocol==COMM_PROTOCOL.Traditional_DCON)
 			{
-				for(rc=0;rc<3;rc++)
+				for(code=0;code<3;code++)
 				{
-					cboDataFormat.Items.Add(Var.formatString[rc]);
+					cboDataFormat.Items.Add(Var.formatString[code]);
 				}
 			}
 			else
@@ -1051,11 +1050,11 @@ namespace LANNOTRA
 			{
 				switch(grade)
 				{
-					case 0://event
-					case 4://special AI
+					case (int)ConfigGrade.normalConfigOK://event
+					case (int)ConfigGrade.pollingError://special AI
 						if (ckLogOption.Checked)
 						{
-							if (grade == 0) lstEvent.Items.Add(title + "==>" + message);
+							if (grade == (int)ConfigGrade.normalConfigOK) lstEvent.Items.Add(title + "==>" + message);
 						}
 						statusBar.Text=title+"==>"+ message;
 
@@ -1076,11 +1075,11 @@ namespace LANNOTRA
 							}
 						}
 						break;
-					case 1: //pop warning
+					case (int)ConfigGrade.normalConfigError: //pop warning
 						MessageBox.Show(message,title);
 						lstEvent.Items.Add(title + "==>" + message);
 						break;
-					case 2:
+					case (int)ConfigGrade.communicationConfigOK:
 						if (ckLogOption.Checked) lstEvent.Items.Add(title + "==>" + message);
 						MessageBox.Show(Var.communicationConfigInfo,message);
 						runFlag=false;
@@ -1088,11 +1087,11 @@ namespace LANNOTRA
 						// form is closed.
 						this.Close();
 						break;
-					case 3:
+					case (int)ConfigGrade.communicationConfigError:
 						lstEvent.Items.Add(title + "==>" + message);
 						MessageBox.Show(Var.communicationConfigError,message);
 						break;
-					case 5 :
+					case (int)ConfigGrade.possibleInitConfig:
 						MessageBox.Show(Var.possibleInitConfigInfo,title);
 						lstEvent.Items.Add(title + "==>" + message);
 						break;
@@ -1109,12 +1108,12 @@ namespace LANNOTRA
 		{
 			bool ifFind=false;
 			gIO=io;
-			int tmpProtocol=0;
+			int protocol=0;
 			
-            if (gIO.isRemote) tmpProtocol = gIO.remoteProtocol;
-            else tmpProtocol = gIO.useProtocol;
+            if (gIO.isRemote) protocol = gIO.remoteProtocol;
+            else protocol = gIO.useProtocol;
 
-            if (tmpProtocol < 1)
+            if (protocol < 1)
             {
                 // Under the ASCII protocol the combo holds all three formats in order, so the low
                 // two FF bits index it directly.
@@ -1200,9 +1199,9 @@ namespace LANNOTRA
 				System.Threading.Thread.Sleep(100);
 
 			}
-			catch(Exception nme)
+			catch(Exception ex)
 			{
-				EventCenter.Raise(nme.Message,"Exception at Form Load");
+				EventCenter.Raise(ex.Message,"Exception at Form Load");
 			}
 
             // Firmware is shown as four hex digits, for example 45833 becomes "B309".
@@ -1361,14 +1360,14 @@ namespace LANNOTRA
 		private void RunMonitor()
 		{
             int step = 0;
-			bool flag=false;
+			bool mixedTypeCodes=false;
 
             bool hasChanged=false;
             byte use_tt = 0;
             byte use_ff = 0;
             // Holds one alarm value per DO channel; it is passed to the DO panel and then replaced
             // with values from the AI alarm panel.
-            short[] val=new short[DOCh];
+            short[] alarmValues=new short[DOCh];
 			while(runFlag)
 			{
 				try
@@ -1452,7 +1451,7 @@ namespace LANNOTRA
                         useChannelTypeCode=ai.UpdateAI();
                         if ((ID == "7017R" && Firmware >= 45833) || ID == "7017RM")
                         {
-                            flag = false;
+                            mixedTypeCodes = false;
                             // With more than one type code among channels the module is in
                             // per-channel mode; if the module TT has not caught up (not 0xFF), or
                             // it is 0xFF while all channels are the same, the config is read again
@@ -1462,19 +1461,19 @@ namespace LANNOTRA
                             {
                                 if (useChannelTypeCode[i] != firstTT)
                                 {
-                                    flag = true;
+                                    mixedTypeCodes = true;
                                     break;
                                 }
 
                             }
 
-                            if (flag && gIO.TT != 0XFF)
+                            if (mixedTypeCodes && gIO.TT != 0XFF)
                             {
                                 ioConfig.GetConfig(ref use_tt, ref use_ff);
-                                flag = false;
+                                mixedTypeCodes = false;
                                 LoadConfig(gIO);
                             }
-                            if (!flag && gIO.TT == 0XFF)
+                            if (!mixedTypeCodes && gIO.TT == 0XFF)
                             {
                                 ioConfig.GetConfig(ref use_tt, ref use_ff);
                                 LoadConfig(gIO);
@@ -1492,13 +1491,13 @@ namespace LANNOTRA
 					{
 						step=1;
 						
-						doAlarm.UpdateAlarmDO(val);
+						doAlarm.UpdateAlarmDO(alarmValues);
 
-                        // XV models have no AI alarm panel, so val is not refreshed from one.
+                        // XV models have no AI alarm panel, so alarmValues is not refreshed from one.
                         if (ID.Substring(0, 2) != "XV")
                         {
                             step = 2;
-							val=aiAlarm.UpdateUseTypeCode(useChannelTypeCode);
+							alarmValues=aiAlarm.UpdateUseTypeCode(useChannelTypeCode);
 							
                         }
 						
@@ -1670,7 +1669,7 @@ namespace LANNOTRA
 			rc=ioConfig.UpdateModuleConfig(ttValue);
 			
 			// A non-zero result closes the form and stops the monitor loop.
-			if(rc!=0)
+			if(rc!=(short)ErrorCode.NO_ERROR)
 			{
 				runFlag=false;
 				Close();
@@ -1703,18 +1702,18 @@ namespace LANNOTRA
 		}
 
 		/// <summary>
-		/// A returned rc of 1 from the connector query means disconnected; the text is only updated
+		/// A dsubState of 1 from the connector query means disconnected; the text is only updated
 		/// when the query succeeds.
 		/// </summary>
 		public short GetDSubStatus()
 		{
-			byte rc=0;
+			byte dsubState=0;
 			short result=0;
-			CmdDebug ccc=new CmdDebug("GetDSubStatus");
-            result = Protocol.GetDSubConnector(gIO, ref ccc, ref rc);
-			if(result==0)
+			CmdDebug cmdDebug=new CmdDebug("GetDSubStatus");
+            result = Protocol.GetDSubConnector(gIO, ref cmdDebug, ref dsubState);
+			if(result==(short)ErrorCode.NO_ERROR)
 			{
-				if(rc==1)
+				if(dsubState==1)
 					this.txtDSub.Text="Disconnected";
 				else
 					this.txtDSub.Text="Connected";
@@ -1737,7 +1736,7 @@ namespace LANNOTRA
 			{	
                 if (tmpID.IndexOf("17Z") >= 0 || tmpID.IndexOf("17D") >= 0)
                 {
-                    CmdDebug ccc = new CmdDebug("SetSingleMode");
+                    CmdDebug cmdDebug = new CmdDebug("SetSingleMode");
                     if (ckSingleEnded.Checked == false)
                     {
                         mode = 0;
@@ -1752,8 +1751,8 @@ namespace LANNOTRA
 					    OffLineIO.ChangeSingle_DifferentConfigCmd(gIO,isSingleEnded);
 					    rc=0;
                     }
-                    else rc = AIProtocol.Set17ZSingleEnded(gIO, ref ccc, mode);
-				    if(rc==0)
+                    else rc = AIProtocol.Set17ZSingleEnded(gIO, ref cmdDebug, mode);
+				    if(rc==(short)ErrorCode.NO_ERROR)
                     {
 					    if(!OfflineFlag)
 						    GetSingleMode();
@@ -1787,7 +1786,6 @@ namespace LANNOTRA
 
 			int pos=-1;
 			string strCmd=string.Empty;
-			string strResp=string.Empty;
 
 			if(gIO.isRemote)
 			{
@@ -1802,11 +1800,11 @@ namespace LANNOTRA
 					// Takes the 8 hex characters after the 2-character prefix; characters 2-3 of
 					// that block are replaced by the new type code, and the other parts stay
 					// unchanged.
-					string ss=strCmd.Substring(2,8);
-					ss=ss.Substring(0,2)+ttValue.ToString("X2")+ss.Substring(4,4);
+					string configData=strCmd.Substring(2,8);
+					configData=configData.Substring(0,2)+ttValue.ToString("X2")+configData.Substring(4,4);
 
-					strResp=OffLineIO.SetCmd(gIO,gIO.netAddress,gIO.slotLocate,ref pos,
-						"25","MODULE_CONFIG",ss);
+					OffLineIO.SetCmd(gIO,gIO.netAddress,gIO.slotLocate,ref pos,
+						"25","MODULE_CONFIG",configData);
 				}
 			}
 		}		
@@ -1818,9 +1816,9 @@ namespace LANNOTRA
 					Document.TLog(ID, lstEvent.Items[i].ToString());
 				statusBar.Text = "Save Event Log OK";
 			}
-			catch (Exception xxx)
+			catch (Exception ex)
 			{
-				EventCenter.Raise(xxx.Message, "Exception at SaveEventMessage");
+				EventCenter.Raise(ex.Message, "Exception at SaveEventMessage");
 			}
 		}
 		private void btnClear_Click(object sender, System.EventArgs e)
@@ -1834,9 +1832,9 @@ namespace LANNOTRA
 		private void ckSoftWDT_CheckStateChanged(object sender, System.EventArgs e)
 		{
 			if(ckSoftWDT.Checked)
-				ioConfig.SetFFBit(4,(byte)1);
+				ioConfig.SetFFBit(4,1);
 			else
-				ioConfig.SetFFBit(4,(byte)0);
+				ioConfig.SetFFBit(4,0);
 		}
 
         #region Windows Form Designer generated code
